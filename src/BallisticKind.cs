@@ -1,0 +1,13 @@
+public enum BallisticKind
+{
+	/// <summary>
+	/// Numbered from 0; inserting an entry shifts every later value.
+	/// </summary>
+	Straight = 0,
+	LockOn,
+	Fixity,
+	Launch,
+	Breath,
+	Variable,
+	Put,
+}

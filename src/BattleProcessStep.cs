@@ -1,0 +1,35 @@
+public enum BattleProcessStep
+{
+    Uninitialize = 0,
+    Initialize = 1,
+    TransitioMatchingRoom = 2,
+    MatchingStarted = 3,
+    RequestStartBattleAPI = 4,
+    MatchingFinish = 5,
+    TransitionQuest = 6,
+    InitializedPlayer = 7,
+    VSBattle = 8,
+    RequestStartBattleConfirmAPI = 9,
+    MemberIntroduction = 10,
+    LoadingResource = 11,
+    StartMapView = 12,
+    BattleSetting =13,
+    BattleStart =14,
+    BattleMain = 15,
+    BattlePause = 16,
+    BattleStaging = 17,
+    BattleFinish = 18,
+    RequestEndBattleAPI = 19,
+    RequestBattleResultAPI = 20,
+    RequestBattleScoreAPI = 21,
+    BattleResult = 22,
+    EndTutorial = 23,
+    DisconnectedPhoton = 24,
+    Dispose = 25,
+    BattleError = 26,
+    Wait = 27,
+    /// <summary>
+    /// Follows Wait = 27, so it is 28, one past the last step.
+    /// </summary>
+    ProcessMax,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries only the inherited Sender.
+/// </summary>
+public class CharacterRespawnEvent : CharacterEvent {
+}

@@ -1,0 +1,7 @@
+using LitJson;
+using UnityEngine;
+
+// ミッション報酬受け取り
+public class JsonData_ReceiptMissionReward : JsonData
+{
+}

@@ -1,0 +1,7 @@
+using LitJson;
+using UnityEngine;
+
+// プレゼントボックスから受け取り
+public class JsonData_ReceiptPresent : JsonData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// SellInventoryの結果jsonデータクラス
+/// </summary>
+public class JsonData_SellInventoryResult : LitJson.JsonData
+{
+}

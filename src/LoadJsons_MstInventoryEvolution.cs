@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// MstInventoryEvolutionのjsonロード
+/// </summary>
+public class LoadJsons_MstInventoryEvolution : ILoadJsonUserDefault<MstInventoryEvolution>
+{
+}

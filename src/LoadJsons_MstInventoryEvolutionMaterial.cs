@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// MstInventoryEvolutionMaterialのjsonロード
+/// </summary>
+public class LoadJsons_MstInventoryEvolutionMaterial : ILoadJsonUserDefault<MstInventoryEvolutionMaterial>
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// MstInventorySaleValueのjsonロード
+/// </summary>
+public class LoadJsons_MstInventorySaleValue : ILoadJsonUserDefault<MstInventorySaleValue>
+{
+}
