@@ -1,4 +1,3 @@
-using BackGround;
 using System;
 using UnityEngine;
 

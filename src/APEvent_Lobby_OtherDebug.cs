@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Debug = AppDebug;
 
 /// <summary>
 /// その他画面でのイベント

@@ -1,5 +1,3 @@
-using Battle;
-using Server.UserDatas;
 
 public static class AbnormalStatusDefine
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
+using UnityExtends;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 
 /// <summary>
 /// Applies one loaded scene record (VALVORIA.element) to the object just created (VALVORIA.newpref).

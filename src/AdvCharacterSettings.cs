@@ -2,7 +2,6 @@ using System;
 using System.Security;
 using System.Security.Cryptography;
 using UnityEngine;
-using XMLModelMass;
 
 public class AdvCharacterSettings : MonoBehaviour
 {

@@ -197,7 +197,7 @@ public class AndAppManager : SingletonByMonoBehaviour<AndAppManager>
 		// A fetch starts only when one is queued and no purchase, consume or fetch is in flight.
 		// isPayment then blocks further fetches until the callback clears it.
 		if (isUpdatePurchases && !isPayment) {
-			AndApp.Payment.GetPurchases(delegate(Error error, List<Purchase> purchases) {
+			AndApp.Payment.GetPurchases(delegate(Error error, List<AndApp.Purchase> purchases) {
 				// On error the fetch is queued again and is retried on a later frame.
 				if ( checkErrorCode ( error ) != 0 ) {
 					isUpdatePurchases = true;
@@ -211,7 +211,7 @@ public class AndAppManager : SingletonByMonoBehaviour<AndAppManager>
 				// successful fetch, whatever matched.
 				for(;soldOuts.Count > 0;){
 					for(int i=0;i<activePurchases.Count;i++){
-						Purchase p = activePurchases[i];
+						AndApp.Purchase p = activePurchases[i];
 
 						if(soldOuts.Contains(p.TransactionId)){
 							soldOuts.Remove(p.TransactionId);
@@ -289,7 +289,7 @@ public class AndAppManager : SingletonByMonoBehaviour<AndAppManager>
 		return true;
 	}
 	
-	private void OnPurchaseSucceeded(Purchase purchase)
+	private void OnPurchaseSucceeded(AndApp.Purchase purchase)
 	{
 		// Success does not consume anything. It only queues a fetch so the new receipt appears in
 		// activePurchases.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ServerDataDefine;
-using MonsterCollection.GameData;
 
 /// <summary>
 /// Debug screen handler. While the try flag is set, it draws again after each result via LoopFlag.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using useresourcedata;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LoadJsons_EndBattle;
+using static LoadJsons_EndBattle;
 using UnityEngine;
 
 public class BaseMaster : BaseCommon

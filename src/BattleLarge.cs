@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using StateMachine;
 
 /// <summary>
 /// Lobby screen for choosing the large machine. The grid is built once in Awake; each time the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// Driven as a step machine from updateControll: Wait, then Init once, then Setup each time the

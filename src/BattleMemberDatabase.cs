@@ -1,4 +1,3 @@
-using Define;
 using LitJson;
 using System;
 using System.Collections.Generic;

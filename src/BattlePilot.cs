@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using StateMachine;
 
 /// <summary>
 /// Lobby screen for choosing the support pilot. Its structure matches the large-machine screen,

@@ -1,5 +1,5 @@
-using LoadJsons_EndBattle;
-using MyUtility;
+using static LoadJsons_EndBattle;
+using static MyUtility;
 using System;
 using System.Linq;
 using UnityEngine;

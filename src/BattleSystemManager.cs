@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using ChrDefine = CharacterBase.CharacterDefine;
 
 /// <summary>
 /// Runs one battle as a chain of BattleProcessStep coroutines registered in RegisterProcess.

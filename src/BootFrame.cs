@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using DownloadData;
 
 #if ANDAPP_NEW_PATCH_FRAMEWORK
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public class CharacterEventHandler
+public partial class CharacterEventHandler
 {
     public enum CharacterEventType
     {

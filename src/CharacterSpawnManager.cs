@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ChrDefine;
+using static ChrDefine;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using lornevia;
 
 public class ContainerResult : GachaResult
 {

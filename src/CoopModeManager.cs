@@ -1,5 +1,4 @@
 using System.Linq;
-using ChrDefine;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 
-using Debug = AppDebug;
 
 // クエスト進行情報のまとめ
 public class DebugQuestStepClearTool : MonoBehaviour {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using VALVORIASendMessageTelegram = LocationBackGround_Async<LocationBackGround_PhaseNameType>.VALVORIASendMessageTelegram;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Server.UserDatas;
 public enum DispType
 {
 	/// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DialogRequestManager;
+using static DialogRequestManager;
 
 /// <summary>
 /// This is the saved transfer-code record; all fields are null in a new or cleared record.

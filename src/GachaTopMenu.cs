@@ -59,6 +59,19 @@ public class GachaTopMenu : SingletonByMonoBehaviour<GachaTopMenu>
     [SerializeField] UILabel            _EnclouserNumLabel;
     [SerializeField] GachaEnclosureData _SelectedGachaData;
 
+    /// <summary>
+    /// One gacha page: its single and multi draw settings (either may be null), the text shown
+    /// under them and the prize list, fetched for gachaId when first shown.
+    /// </summary>
+    public class PageData
+    {
+        public int                  gachaId;
+        public string               description;
+        public GachaSettingData     onceGacha;
+        public GachaSettingData     moreGacha;
+        public GetGachaPrizeList    gachaPrizeList;
+    }
+
 
     void RequestGachaListAPI()
     {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
+using MasterDataGeneralCharacter = MstMonster;
 
 /// <summary>
 /// Commander unit: UnitMax is 1, so each owner holds at most one general, always at _UnitArray[0].

@@ -17,7 +17,7 @@ public class GuidedWeapon : WeaponBulletBase
         // 基地のみは生成と取り消さない
         if (Owner.CharType == CharacterCore.CharacterType.Base) return;
 
-        if (Status.MotionName == WeaponStatus.WeaponMotionName.Non) return;
+        if (Status.MotionName == MotionTag.NONE) return;
 
         // The huge end frame leaves the stop to the callback, which keeps running while it returns
         // true and ends once it returns false.
@@ -170,7 +170,7 @@ public class GuidedWeapon : WeaponBulletBase
         {
             PlayWeaponAnime();
             // アクションを追加
-            if (Status.MotionName != WeaponStatus.WeaponMotionName.Non)
+            if (Status.MotionName != MotionTag.NONE)
             {
                 Owner.Motion.SetAction(Status.MotionName, CreateCallback);
                 PlayMotion();

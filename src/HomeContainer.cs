@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using AndApp.Packet;
-using SOULCRUSH.Utility.Constant;
 
 /// <summary>
 /// ホームコンテナ管理メソッド

@@ -78,4 +78,5 @@ public abstract class LLState_Base<T> : ILocationLoaderOnState
     public override void OnSetNextState()
     {}
     public override void changeSubState( Type t ){      }
+    public override ILocationLoaderOnState[] subStateArray(){ return new ILocationLoaderOnState[0]; }
 }

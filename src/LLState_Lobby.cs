@@ -260,7 +260,7 @@ public class LLState_Lobby : LLState_Base<Lobby> {
             Debug.Log("***ScreenMaskController.setActive : LLState_Lobby.Execute 639 : false : key=" + hundle);
 			ScreenMaskController.setActive(false, hundle);
 			LoadBase.isLoading(false, hundle);
-			var fader = BackGroundFrame.getScreenFader(LLState_Lobby.changeStateScreenType());
+			var fader = BackGroundFrame.getScreenFader(changeStateScreenType());
 			if (fader)
 				fader.toChange = true;
 		};

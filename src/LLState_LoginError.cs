@@ -1,8 +1,4 @@
 using UnityEngine;
-using Scm.Common;
-using Scm.Common.GameParameter;
-using Scm.Common.Master;
-using Wizard;
 
 /// <summary>
 /// Error-dialog state. The dialog kind is fixed when the state is built and is read only when the

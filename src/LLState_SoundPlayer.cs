@@ -1,8 +1,5 @@
-using Scm.Common.GameParameter;
-using Scm.Common.Master;
 using UnityEngine;
 
-using Wizard;
 
 /// <summary>
 /// Sound player state. The device back key replaces BackGroundFrame.next_state with a new

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard;
 
 /// <summary>
 /// Takeover state with no behaviour of its own. Everything comes from LLState_Base&lt;Takeover&gt;.

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Template;
-using Template.DtEvent;
-using Template.Menu;
 using UnityEngine;
 
 /// <summary>

@@ -260,12 +260,12 @@ public class LabTelmerioSelect : LabMenuRoot
         {
             if (ParameterUserProfile.IsHeaderOnly())
             {
-                ParameterUserProfile.instance.ChangeParametor(WelnovoExtensions.PamarameterController.StateOutinType.IN);
+                ParameterUserProfile.instance.ChangeParametor("IN");
             }
 
             if (LobbyFooterController.IsFooterBackAndHomeOnly())
             {
-                SystemBase<LobbyFooterController>.Instance.ChangeParametor(WelnovoExtensions.PamarameterController.StateOutinType.IN);
+                SystemBase<LobbyFooterController>.Instance.ChangeParametor("IN");
             }
 
             APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Lab), true);
@@ -788,7 +788,7 @@ public class LabTelmerioSelect : LabMenuRoot
         {
             if (LobbyFooterController.IsFooterBackAndHomeOnly())
             {
-                SystemBase<LobbyFooterController>.Instance.ChangeParametor(WelnovoExtensions.PamarameterController.StateOutinType.IN);
+                SystemBase<LobbyFooterController>.Instance.ChangeParametor("IN");
             }
 
             APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Lab), true);

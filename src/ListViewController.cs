@@ -208,12 +208,12 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
     {
         if(barArea)
         {
-            var _ScrollBar       = FindGameObject(this.gameObject, "ViewRoot/viewport/Scroll Bar");
+            var _ScrollBar       = GameObjectExtension.FindGameObject(this.gameObject, "ViewRoot/viewport/Scroll Bar");
             _ScrollBar.transform.position      = barArea.gameObject.transform.position;
-            var _ScrollBarBack   = FindGameObject(_ScrollBar, "Background");
+            var _ScrollBarBack   = GameObjectExtension.FindGameObject(_ScrollBar, "Background");
             _ScrollBarBack.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
             _ScrollBarBack.GetComponent<UISprite>().SetDimensions(barArea.width, barArea.height);
-            var _ScrollBarFore   = FindGameObject(_ScrollBar, "Foreground");
+            var _ScrollBarFore   = GameObjectExtension.FindGameObject(_ScrollBar, "Foreground");
             _ScrollBarFore.transform.localPosition = new Vector3(2.0f, 4.0f, 0.0f);
             _ScrollBarFore.GetComponent<UISprite>().SetDimensions(barArea.width, barArea.height-30);
             _ScrollBar.SetActive(true);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using LitJson;
-using Norlevan.UI;
 
 
 public class LoadJsons_CharacterSound : ILoadJsonUserDefault<CharacterSound>

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// 0.アカウントの有無を確認
 /// ・外部DB
 /// </summary>
-public class LoadJsons_LoginCheckparams : ILoadJsonUserNlib<JsonData_LoginCheckparams, Nlib.LoginCheckparams>
+public class LoadJsons_LoginCheckparams : ILoadJsonUserNlib<JsonData_LoginCheckparams, LoginCheckparams>
 {
 	/// <summary> ローカルデータ切り替え </summary>
 	public NlibAccountPostParameter nlibAccountPostParameter = new NlibAccountPostParameter();
@@ -135,7 +135,7 @@ public class LoadJsons_LoginCheckparams : ILoadJsonUserNlib<JsonData_LoginCheckp
 	{
 		// The as cast gives null when the response is not a LoginCheckparams, and that null is
 		// passed on to Account.Activate.
-		var p = val as Nlib.LoginCheckparams;
+		var p = val as LoginCheckparams;
 		Account.Activate(p);
 		base.setParamExtension(ref val);
 	}

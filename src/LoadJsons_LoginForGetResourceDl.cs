@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// 0.アカウントの有無を起動時に確認
 /// 外部DB
 /// </summary>
-public class LoadJsons_LoginForGetResourceDl : ILoadJsonUserNlib<JsonData_LoginForGetResourceDl, Nlib.LoginCheckparams>
+public class LoadJsons_LoginForGetResourceDl : ILoadJsonUserNlib<JsonData_LoginForGetResourceDl, LoginCheckparams>
 {
 	/// <summary> ローカルデータ切り替え </summary>
 	public NlibAccountPostParameter nlibAccountPostParameter = new NlibAccountPostParameter();
@@ -101,7 +101,7 @@ public class LoadJsons_LoginForGetResourceDl : ILoadJsonUserNlib<JsonData_LoginF
 	/// <summary> シーン遷移等更に行うなら使用する </summary>
 	protected override void setParamExtension(ref ISetting val)
 	{
-		Account.Activate(val as Nlib.LoginCheckparams);
+		Account.Activate(val as LoginCheckparams);
 		base.setParamExtension(ref val);
 	}
 

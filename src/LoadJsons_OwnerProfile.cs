@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Network;
-using Cloader;
 /// <summary>
 /// 本情報
 /// </summary>

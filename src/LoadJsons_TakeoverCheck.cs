@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Nlib;
 
 /// <summary>
 /// 統合コードチェックAPI
 /// </summary>
-public class LoadJsons_TakeoverCheck : ILoadJsonUserNlib<JsonData_TakeoverCheck, Nlib.TakeOverCheck>
+public class LoadJsons_TakeoverCheck : ILoadJsonUserNlib<JsonData_TakeoverCheck, TakeOverCheck>
 {
 	public enum DataStatus
 	{

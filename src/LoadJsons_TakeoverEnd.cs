@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Nlib;
 
 /// <summary>
 /// 引き継ぎ終了API
 /// </summary>
-public class LoadJsons_TakeoverEnd : ILoadJsonUserNlib<JsonData_TakeoverEnd, Nlib.TakeOverEnd>
+public class LoadJsons_TakeoverEnd : ILoadJsonUserNlib<JsonData_TakeoverEnd, TakeOverEnd>
 {
 	public enum DataStatus
 	{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 引き継ぎ条件通知API
 /// </summary>
-public class LoadJsons_TakeoverStart : ILoadJsonUserNlib<JsonData_TakeoverStart, Nlib.TakeOverStart>
+public class LoadJsons_TakeoverStart : ILoadJsonUserNlib<JsonData_TakeoverStart, TakeOverStart>
 {
 	/// <summary> 通信先の登録名 </summary>
 	public override string getMyApiName()

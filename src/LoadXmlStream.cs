@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using System.Text;
 using UnityEngine;
-using quaribex.lib;
 
 public class LoadXmlStream : ILoadStreamingAssets
 {

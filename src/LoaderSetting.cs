@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Mobile;
 using UnityEngine;
 using System;
 

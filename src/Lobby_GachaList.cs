@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using ModelCSV;
 /// <summary>
 /// Picks up to max_select cards into collect. A null slot is empty; a card's selectindex is its
 /// slot plus one, and 0 means unselected.

@@ -1,5 +1,4 @@
 using LitJson;
-using Message;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,7 +37,7 @@ public class LocalPush : SystemBase<LocalPush>
   private void Awake()
   {
     string str = Messages.get(LocationEntityBase<BackGroundFrame>.getInstance().transform, "LocalPush.Setting");
-    if (Message.Messages.isError(LocationEntityBase<BackGroundFrame>.getInstance().transform, str))
+    if (Messages.isError(LocationEntityBase<BackGroundFrame>.getInstance().transform, str))
     {
       Debug.LogError("Messages.isError \n{0}", (object) str);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AndroidActivityPlugin;
-using LocationEntityProc;
 using System.Linq;
 
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Force.AC;
 
 // メモリ情報
 public class MUTaskCallGC:IMainframeUpdateTask

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Force.AC;
 
 /// <summary>
 /// Debug overlay that rebuilds its text every check_fps_interval seconds.

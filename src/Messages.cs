@@ -7,9 +7,7 @@ using xmlFct = System.Security.SecurityElement;
 using System.Reflection;
 using System.Diagnostics;
 
-using Force.AC;
 
-using Force;
 
 
 

@@ -1,5 +1,4 @@
 using System;
-using ObjectModel;
 using UnityEngine;
 
 public class MultiShootingWeapon : ShootingWeapon

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityExtends;
 using System.Collections.Generic;
 
 public class MyConfigure {

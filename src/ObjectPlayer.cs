@@ -180,7 +180,7 @@ public class ObjectPlayer : SingletonByMonoBehaviour<ObjectPlayer>
             // Waits a frame at a time until the motion tag is NON. The flags are checked again
             // because a hit can land during the wait. Only a return that is still unhurt sets
             // RETURN_ALIVE_FLAG.
-            while (motion.PlayMotionTag != PlayerDamageMotion.MotionIndex.NON) { yield return 0; }
+            while (motion.PlayMotionTag != MotionTag.NONE) { yield return 0; }
             if (!PlayableChar.CheckChrFlag(CharacterCore.CHRFLAG.DEAD | CharacterCore.CHRFLAG.DAMAGED))
             {
                 PlayableChar.SetChrFlag(RETURN_ALIVE_FLAG);

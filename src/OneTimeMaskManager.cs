@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Runtime.InteropServices; // DllImport するのに必要
 using System;
 using System.Collections.Generic;
-using DebugTools;
 using System.Linq;
 
 public class OneTimeMaskManager : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mst;
 
 /// <summary>
 /// Character catalog. It waits for its prefabs, hides the detail panels and opens the selection

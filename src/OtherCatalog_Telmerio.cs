@@ -1,9 +1,5 @@
 using UnityEngine;
 using Andapp;
-using ServerModel;
-using Mst;
-using SoundCommand;
-using OnlineBattle;
 
 public class OtherCatalog_Telmerio : LabMenuRoot
 {

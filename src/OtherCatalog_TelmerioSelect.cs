@@ -1,11 +1,7 @@
 using UnityEngine;
-using OnlineBattle;
 using System.Collections.Generic;
 using Andapp;
-using ServerModel;
-using Mst;
 using System;
-using SoundCommand;
 using System.Linq;
 
 public class OtherCatalog_TelmerioSelect : LabTelmerioSelect

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using OnlineBattle;
 
 /// <summary>
 /// Page controller whose state only advances from loading to object setup; Instance holds the live

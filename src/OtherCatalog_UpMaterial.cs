@@ -1,5 +1,4 @@
 using UnityEngine;
-using OnlineBattle;
 using System.Collections.Generic;
 
 /// <summary>

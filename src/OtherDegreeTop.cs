@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using ZoidDefine;
-using ValraLix;
 
 /// <summary>
 /// Lobby screen listing owned titles. It waits until all four Attach_ callbacks have supplied their

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ValraLix;
 
 /// <summary>
 /// List row for one owned item. It shows the item's details, and its button starts using the item.

@@ -68,7 +68,7 @@ public class ParticleController : MonoBehaviour {
                         if( _Life <= 0 && _OnStop == true ) {
                                 // This check on this catches a destroyed component, as Unity
                                 // compares destroyed objects equal to null.
-                                if( this != null && GameObjectExtensions.GetActive( gameObject ) == false ) {
+                                if( this != null && GameObjectExtension.GetActive( gameObject ) == false ) {
                                         return false;
                                 }
                                 if( _UseAnimator == true && _IsAnimetionFinish == true ) {

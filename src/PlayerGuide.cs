@@ -160,3 +160,33 @@ public class PlayerGuideItemContainer : IDisposable
 	}
 
 }
+
+/// <summary>
+/// Player guide location: loaded once at login and kept, it hosts the guides' coroutines. While
+/// the home tutorial runs, every NGUI event also calls EventHackName here, so any button also
+/// moves the guide on.
+/// </summary>
+public class PlayerGuide : LocationDefault<PlayerGuide>
+{
+	public static MonoBehaviour CorutineRoot
+	{
+		get { return getInstance(); }
+	}
+
+	public bool isEventHack;
+
+	public string EventHackName = "Call_NGUI_Touch";
+
+	/// <summary>
+	/// Turns the event hook on for the home tutorial, off otherwise.
+	/// </summary>
+	public void HackCheck()
+	{
+		isEventHack = APEvent_PlayerGuide.IsHomeTutorial();
+	}
+
+	public void Call_NGUI_Touch()
+	{
+		APEvent_PlayerGuide.Touch2NextPage();
+	}
+}

@@ -1,6 +1,4 @@
 using System.Linq;
-using FormulaBase;
-using ParameterWrapper.ResultWrapper;
 using UnityEngine;
 using UnityEngine.UI;
 

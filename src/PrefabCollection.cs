@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using GameDataEditor;
 
 /// <summary>
 /// One downloaded template, keyed by bundle plus resource; matchkey is set only on entries kept in

@@ -1,4 +1,3 @@
-using ShopUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using Force;
 
 public class QueEntityStocker
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Da;
 
 /// <summary>
 /// Area weapon with two hit paths. SearchTargetAndAttack sweeps every hostile kind within
@@ -182,7 +181,7 @@ public class RangeSpecialWeapon : WeaponBase
 		Owner.SetChrFlag(CharacterCore.CharacterFlags.FromWeaponAction);
 
 		//任意でモーションをかける
-		if (Status.MotionName != ZoidDefine.Motion_Name.None_Motion)
+		if (Status.MotionName != MotionTag.NONE)
 			PlayMotion();
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Da;
 
 /// <summary>
 /// Area weapon that hits around the owner within FiringRange, picking target kinds by

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Da;
 
 /// <summary>
 /// Heals allies of the owner's team within FiringRange. It spends magazine ammo or energy depending

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Keeps one object per type T, encrypted with save_key_name. The directory depends on version,
 /// build target and mode, and a memory cache holds the last stored value per type.
 /// </summary>
-public class SaveGame {
+public partial class SaveGame {
 
 	private static readonly string SAVE_PATH_FORMAT = "{0}/{1}";
 	private static readonly string DATA_PATH_FORMAT = "{0}/{1}/{2}.{3}.xml";

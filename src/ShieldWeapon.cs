@@ -1,5 +1,4 @@
 using UnityEngine;
-using Da;
 
 /// <summary>
 /// Energy shield with a trigger box on a child of the owner. It lasts Status.LifeTime of battle
@@ -66,7 +65,7 @@ public class ShieldWeapon : WeaponBase
 
 		SingletonByMonoBehaviour<AudioManager3D>.Instance.ReqSE(Owner.gameObject, Status.FireSE);
 		string effect = Status.EffectName;
-		if (Status.MotionName != ZoidDefine.Motion_Name.None_Motion)
+		if (Status.MotionName != MotionTag.NONE)
 		{
 			PlayMotion();
 			Owner.SetChrFlag(CharacterCore.CharacterFlags.FromWeaponAction | CharacterCore.CharacterFlags.CloseShield);
@@ -99,7 +98,7 @@ public class ShieldWeapon : WeaponBase
 		_Executing = false;
 
 		Owner.SetChrFlag(CharacterCore.CharacterFlags.WeaponStop);
-		if (Status.MotionName != ZoidDefine.Motion_Name.None_Motion)
+		if (Status.MotionName != MotionTag.NONE)
 		{
 			StopMotion();
 			Owner.ClrChrFlag(CharacterCore.CharacterFlags.FromWeaponAction | CharacterCore.CharacterFlags.CloseShield);

@@ -1,4 +1,3 @@
-using imitate2;
 
 using System;
 using System.Collections.Generic;

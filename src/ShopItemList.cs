@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using LitJson;
-using LinqFastEach;
 
 /// <summary>
 /// ショップ商品リストデータ.
@@ -60,4 +60,13 @@ public class ShopProductData : PrizeData {
 /// </summary>
 public class ShopItemListGetter : ISettingGetter<ShopProductData>{
 
+}
+
+/// <summary>
+/// ショップ商品リスト: the items on sale and the sets among them.
+/// </summary>
+[Serializable]
+public class ShopItemList : ISetting {
+	public List<ShopItemData> itemList;
+	public List<ShopBundleData> bundleList;
 }

@@ -1,4 +1,3 @@
-using Quest.Constant;
 
 
 public abstract class TelopDefines {

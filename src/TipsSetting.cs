@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VALVORIASendMessageTelegram = LocationBackGround_Async<LocationBackGround_PhaseNameType>.VALVORIASendMessageTelegram;
 using UnityEngine;
 
 

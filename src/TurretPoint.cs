@@ -1,7 +1,5 @@
-using com.elvitec.omu;
 using System;
 using UnityEngine;
-using UT;
 using Object = UnityEngine.Object;
 
 public class TurretPoint : MonoBehaviour

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SM;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using WsWeb;
 
 /// <summary>
 /// Singleton that runs scripted tutorial and training rows one by one. It checks each row's clear

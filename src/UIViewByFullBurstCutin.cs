@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Special-attack cut-in. Initilaze must run before the setters or Exec, since they use the

@@ -31,7 +31,7 @@ public class UIViewByHPGauge : UIViewBase
 
       // 色の変更
       // 敵なら赤、味方なら青
-      if (_Target.OwnTeam == DataTable.ChrDefine.UnitTeam.Empire)
+      if (_Target.OwnTeam == ChrDefine.UnitTeam.Empire)
       {
         _Sprite.spriteName = "game_red_gauge";
       }

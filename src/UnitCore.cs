@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Battle;
-using Battle.User;
 
 [Serializable]
 public class UnitCore : CharacterCore

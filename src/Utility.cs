@@ -95,6 +95,13 @@ public static class MyMath
 		}
 		return (float)System.Math.Floor(angle * Rad2Deg);
 	}
+
+	/// <summary>
+	/// MyUtility.ToRoundDown called on a float: 1.239f.ToRoundDown(2) gives 1.23
+	/// </summary>
+	static public double ToRoundDown(this float value, int iDigits) {
+		return MyUtility.ToRoundDown(value, iDigits);
+	}
 }
 /// <summary>
 /// ゲームで使うユーティリティ

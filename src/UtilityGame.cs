@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using XmlDataContainer;
 
 /// <summary>
 /// Static helpers for stat growth, battle damage, upgrade costs and asset names; every member is

@@ -312,7 +312,7 @@ public class WeaponBase : MonoBehaviour
     /// </summary>
     protected bool PlayMotion()
     {
-        if (Status.MotionName == MotionName.NULL)
+        if (Status.MotionName == MotionTag.NONE)
             return false;
 
         Owner.Motion.PlayMotionRepeat(Status.MotionName);

@@ -1,0 +1,6 @@
+/// <summary>
+/// Screen shown while a new account is created.
+/// </summary>
+public class CreateAccount : LocationDefault<CreateAccount>
+{
+}

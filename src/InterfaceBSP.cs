@@ -1,0 +1,7 @@
+
+/// <summary>
+/// Marks the battle stage parameter classes.
+/// </summary>
+public interface InterfaceBSP
+{
+}

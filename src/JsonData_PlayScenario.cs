@@ -1,0 +1,8 @@
+using LitJson;
+
+/// <summary>
+/// Reply of LoadJsons_PlayScenario.
+/// </summary>
+public class JsonData_PlayScenario : JsonData
+{
+}

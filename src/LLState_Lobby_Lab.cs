@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Lab tab of the lobby with its equipment and telmerio screens.
+/// </summary>
+public class LLState_Lobby_Lab : LLState_Lobby_Base<Lobby_Lab>
+{
+	private ILocationLoaderOnState[] states = new ILocationLoaderOnState[]{
+		new LLState_Lobby_LabEquip(false)
+		,new LLState_Lobby_LabTelmerioAttachment(false)
+		,new LLState_Lobby_LabTelmerioLevelUp(false)
+		,new LLState_Lobby_LabTelmerioUpgrade(false)
+	};
+
+	public Type currentLobbyState{get;set;}
+
+	public LLState_Lobby_Lab(bool startup_setactive = false) : base(startup_setactive)
+	{
+	}
+
+	public override ILocationLoaderOnState[] subStateArray()
+	{
+		return states;
+	}
+
+	public override void changeSubState(Type t)
+	{
+		changeLobbyState(t);
+	}
+
+	/// <summary>
+	/// The target is added to the frame on first use, set to show once loaded, and shown; of the
+	/// others, hidden ones are removed and shown ones are hidden.
+	/// </summary>
+	public void changeLobbyState(Type t)
+	{
+		foreach (var state in states) {
+			if (LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance(state.GetType()) == null) {
+				if (state.GetType() == t) {
+					currentLobbyState = t;
+					state.SetConstructor(true);
+					BackGroundFrame.additive_state = state;
+					state.callActive();
+				}
+			} else {
+				if (state.GetType() == t) {
+					currentLobbyState = t;
+					state.callActive();
+				} else if (!state.isActive()) {
+					LocationEntityBase<BackGroundFrame>.RemoveLocation(state);
+				} else {
+					state.callNonActive();
+				}
+			}
+		}
+	}
+}

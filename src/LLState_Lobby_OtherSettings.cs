@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Settings screen of the other menu.
+/// </summary>
+public class LLState_Lobby_OtherSettings : LLState_Lobby_ChildBase<Lobby_OtherSettings>
+{
+	public LLState_Lobby_OtherSettings(bool startup_setactive = false) : base(startup_setactive)
+	{
+		// Back from this sub-screen returns to the Other menu.
+		parentState = typeof(LLState_Lobby_Other);
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Twitter panel of the other menu.
+/// </summary>
+public class Lobby_OtherTwitter : Lobby_Basic<Lobby_OtherTwitter>
+{
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// 武器成長補正テーブル. Keyed "rare_growthType_level"; value is in 1/10000 of the span from
+/// the base value to the max value.
+/// </summary>
+[System.Serializable]
+public class MstEquipGrowthCoefTable : ISetting
+{
+	public int value;
+
+	public static ILoadJsonUserDefault<MstEquipGrowthCoefTable> GetInstance()
+	{
+		return ILoadJsonUserDefault<MstEquipGrowthCoefTable>.GetInstance();
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// One line of a story scene as the log keeps it: who speaks and what.
+/// </summary>
+public class SequenceMessageBox
+{
+	public string user;
+	public string message;
+}

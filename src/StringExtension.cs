@@ -1,0 +1,26 @@
+/// <summary>
+/// Helpers called on strings: "{0}_{1}".Replacement(a, b), name.IsNullOrEmpty().
+/// </summary>
+public static class StringExtension
+{
+	/// <summary>
+	/// string.Format with this string as the format.
+	/// </summary>
+	public static string Replacement(this string format, params object[] args)
+	{
+		return string.Format(format, args);
+	}
+
+	public static bool IsNullOrEmpty(this string self)
+	{
+		return string.IsNullOrEmpty(self);
+	}
+
+	/// <summary>
+	/// The enum member named by this string (MyRefretion.parseEnum).
+	/// </summary>
+	public static T parseEnum<T>(this string self)
+	{
+		return MyRefretion.parseEnum<T>(self);
+	}
+}
