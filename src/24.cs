@@ -593,7 +593,7 @@ public class LoadStreamPolling{
 		};
 	}
 
-	public static void Create<T>(T user,float interval) where T : ILoadStreamUser {
+	public static void Create<T>(T user,float interval = 0f) where T : ILoadStreamUser {
 		Debug.Log("polling next access... {0}, {1} seconds\nuri :: {2}",typeof(T),interval,LoadUri.getUriName(user.transform));
 		QueboxCollection.Que.Add(new QueEntity_Default(getAction(user)),interval,true);
 	}

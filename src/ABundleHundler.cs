@@ -654,7 +654,7 @@ public class ABundleHundler : ABSettingFormat
 		// Factory assets are always downloadable, whatever the load type.
 		if (this.checksetting_AccessFrom == IAssetBundleReloadSetting.accessFrom.FactoryAsset){
 			n = 2;
-		} else if (this.checksetting_LoadType == IAssetBundleReloadSetting.loadType.LoginOnly && isNewOrUpdateAsset ()) {
+		} else if (this.checksetting_LoadType == IAssetBundleReloadSetting.loadType.AllReloadAsset && isNewOrUpdateAsset ()) {
 			n = 3;
 		} else if (this.checksetting_LoadType == IAssetBundleReloadSetting.loadType.UpdateAssetOnly && isUpdateAsset ()) {
 			n = 4;

@@ -132,9 +132,9 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base
 		};
 
 		DialogController.setActive (
-			message_head: message_args[0],
-			message_text: message_args[1],
-			customize: buttons
+			header: message_args[0],
+			message: message_args[1],
+			setting: buttons
 		);
 	}
 
@@ -211,10 +211,10 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base
 			}
 
 			if (APEvent_PlayerGuide.OnPlayerGuide(
-			_guideKeyName : aGuideName, 
-			is_wait_exec : true,
-			action_end : aEndAction,
-			is_timeOut : false))
+			aCode : aGuideName, 
+			aSave : true,
+			aEndAction : aEndAction,
+			isForced : false))
 			{
 				Change_BattlePause_Set();
 
@@ -361,12 +361,12 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base
 				loader.LoadAsyncResult = null;
 			};
 			LocationEntityBase<Quest>.getInstance().StartCoroutine(c.loader.loadAsync(
-				assetbundle_name : c.bundle,
-				assetname : c.resource,
-				isOnce : true,
-				_is_active_wait : true,
-				callback:callback,
-				enabledPackageList:false
+				bundle : c.bundle,
+				resource : c.resource,
+				instantiate : true,
+				showinfo : true,
+				resultaction:callback,
+				ifExists:false
 			));
 		}
 

@@ -194,8 +194,8 @@ public class AssetBundleDLFromXML : MonoBehaviour {
 
 	public void LoadXml(bool fromServer, string category, System.Action setListLoaded, System.Action setListMissing){
 		LoaderSetting.pathType type = LoaderSetting_Method.isDLFromServer (fromServer, null)
-			? LoaderSetting.pathType.assetbundlelist
-			: LoaderSetting.pathType.assetbundlelist_local;
+			? LoaderSetting.pathType.AssetBundleList_Of_WWW
+			: LoaderSetting.pathType.AssetBundleList_Of_Local;
 		string path = LoaderSetting_Method.getApiPath (category, type, null);
 
 		assetBundleListSetting = new AssetBundleListSetting ();

@@ -10,4 +10,5 @@ public enum BallisticKind
 	Breath,
 	Variable,
 	Put,
+	Undefine = -1,	// 未設定
 }

@@ -320,8 +320,8 @@ public class BaseCommon : CharacterCore
 		// changed while they are being enumerated.
 		List<CharacterUnit> targets = new List<CharacterUnit>();
 		
-		this.FindRangeInTargetController.Position	= this.transform.position;
-		this.FindRangeInTargetController.Range		= this.DestructionArea;
+		FindRangeInTargetController.Position	= this.transform.position;
+		FindRangeInTargetController.Range		= this.DestructionArea;
 		
 		// リストから範囲内のユニットを探索
 		foreach( var unit in UnitController.Instance.GetUnitList_E() )
@@ -523,7 +523,7 @@ public class BaseCommon : CharacterCore
 		{
 			this.mProductTime = 0.0f;
 
-			uint createID = SingletonByMonoBehaviour<UnitController>.Instance.GetUnitUniqueID( this.OwnTeam, CharacterCore.CharacterType.Soldier );
+			uint createID = SystemBase<UnitController>.Instance.GetUnitUniqueID( this.OwnTeam, CharacterCore.CharacterType.Soldier );
 
 			string id = BattleConfig.Instance.GetSoldierId( this.OwnTeam );
 
@@ -619,8 +619,8 @@ public class BaseCommon : CharacterCore
 		
 		// Uses the undisturbed SearchRad. On a hit, the first non-null member of the nearest group
 		// becomes the target and replaces any player picked by SearchTelmerio.
-		this.FindRangeInTargetController.Position	= this.transform.position;
-		this.FindRangeInTargetController.Range		= this.SearchRad;
+		FindRangeInTargetController.Position	= this.transform.position;
+		FindRangeInTargetController.Range		= this.SearchRad;
 
 		// リストから範囲内のユニットを探索
 		if( FindRangeInTargetController.FindNearestTargetInRange(

@@ -177,7 +177,7 @@ public class BaseGeneral : BaseCommon
 			// Runs after the general is created. The new unit is tagged General and so is spared.
 			this.UnitDestruction();
 
-			SingletonByMonoBehaviour<BaseController>.Instance.RemoveBase( bg );
+			SystemBase<BaseController>.Instance.RemoveBase( bg );
 			bg.gameObject.RemoveSelfImmediate();
 
 			this.SetChrFlag( ChrDefine.FLAG_BIT_DEATH_TRIGGER );
@@ -362,7 +362,7 @@ public class BaseGeneral : BaseCommon
 				//今フレームの間ダメージ判定を受けないように
 				this.gameObject.SetActive(false);
 
-				SingletonByMonoBehaviour<BaseController>.Instance.RemoveBase( bg );
+				SystemBase<BaseController>.Instance.RemoveBase( bg );
 				bg.gameObject.RemoveSelfImmediate();
 				
 				this.SetChrFlag( ChrDefine.FLAG_BIT_DEATH_TRIGGER );

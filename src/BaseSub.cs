@@ -447,7 +447,7 @@ public class BaseSub : BaseCommon
     /// </summary>
     protected bool UpdateRotetoWeapon()
     {
-        var weapon = GetWeaposData();
+        var weapon = GetWeaposData(0);
         Transform weaponMuzzle = weapon.MuzzlePeek.transform;
 
         Vector3 selfDir;
@@ -553,7 +553,7 @@ public class BaseSub : BaseCommon
             if (AttackTime >= AttackInterval)
             {
                 AttackTime = 0;
-                GetWeaposData().Exec(AttackTarget);
+                GetWeaposData(0).Exec(AttackTarget);
                 return;
             }
         }

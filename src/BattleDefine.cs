@@ -13,6 +13,10 @@ public static class BattleDefine
     /// </summary>
     public const float SOLDIER_PRODUCT_INTERVAL = 12f;
     public const float SOLDIER_PRODUCT_INTERVAL_BASE_MASTER = 22f;
+    /// <summary>
+    /// 将軍の生産時間. Other general builds also wait 12 seconds.
+    /// </summary>
+    public const float GENERAL_PRODUCT_INTERVAL = 12f;
     //====================================================================
     //  [ バトル関係のデフォルト定義 ]
     //====================================================================
@@ -290,6 +294,27 @@ public static class BattleDefine
     /// </summary>
     public static readonly float TURN_MOVE_FORCE = 0.9f;
 
+    #endregion
+
+    #region キャラ状態フラグ
+    // CharacterCore's names for the ChrDefine.CHRF bits it sets and tests.
+    public const uint CHR_FLAG_RESERVED01       = ChrDefine.CHRF.INIT;              //初期化済み
+    public const uint CHR_FLAG_DEATH            = ChrDefine.CHRF.DEAD;              //死亡
+    public const uint CHR_FLAG_RESERVED03       = ChrDefine.CHRF.DYING;             //死亡処理中
+    public const uint CHR_FLAG_UNDEATHABLE      = ChrDefine.CHRF.DISCONNECTION;     //切断
+    public const uint CHR_FLAG_ATTACK           = ChrDefine.CHRF.ATTACKING;         //攻撃中
+    public const uint CHR_FLAG_DISABLE          = ChrDefine.CHRF.ACTIONLOCK;        //アクション禁止
+    public const uint CHR_FLAG_RECOVERY         = ChrDefine.CHRF.ENRECOVERY;        //EN回復中
+    public const uint CHR_FLAG_DOWN             = ChrDefine.CHRF.DOWN;              //ダウン
+    public const uint CHR_FLAG_RECOIL           = ChrDefine.CHRF.RECOIL;            //反動
+    public const uint CHR_FLAG_INVINCIBLE       = ChrDefine.CHRF.INVINCIBLE;        //無敵
+    public const uint CHR_FLAG_DAMAGE           = ChrDefine.CHRF.DAMEGE;            //ダメージリアクション中
+    public const uint CHR_FLAG_HOWL             = ChrDefine.CHRF.EFFECTLOCK;        //咆哮中は移動不可
+    public const uint CHR_FLAG_FB_STANDBY       = ChrDefine.CHRF.FULLBURST_READY;   //フルバーストのチャージ完了
+    public const uint CHR_FLAG_FB_FINISH        = ChrDefine.CHRF.FULLBURST_NOT_USE; //フルバースト使用済み
+    public const uint CHR_FLAG_FB_DURATION      = ChrDefine.CHRF.SUPER_ARMOR;       //フルバースト中はダウンしない
+    public const uint CHR_FLAG_FB_MOVE_SKILL    = ChrDefine.CHRF.SLOHLY_MOVE;
+    public const uint CHR_FLAG_CONTINUE_HOWL    = ChrDefine.CHRF.BUFF_SPO;
     #endregion
 
     #region Enum

@@ -199,9 +199,9 @@ public class BattleProcessController : SingletonByMonoBehaviour<BattleProcessCon
             if (Instance == null) {
                 return false;
             }
-            // Every step at or past Max_Finish counts as finished, which depends on the enum
+            // Every step at or past BattleFinish counts as finished, which depends on the enum
             // order.
-            return (int)Instance._Process >= (int)BattleProcessStep.Max_Finish;
+            return (int)Instance._Process >= (int)BattleProcessStep.BattleFinish;
         }
     }
 
@@ -258,7 +258,7 @@ public class BattleProcessController : SingletonByMonoBehaviour<BattleProcessCon
         base.Awake();
 
         // Wait is registered with no callback, so it stays current until the step is set.
-        _ProcessList = new BattleProcessItem[(int)BattleProcessStep.Max];
+        _ProcessList = new BattleProcessItem[(int)BattleProcessStep.ProcessMax];
 
         RegisterProcess(BattleProcessStep.Wait);
     }
@@ -363,7 +363,7 @@ public class BattleProcessController : SingletonByMonoBehaviour<BattleProcessCon
         // _ProcessIndex still record the requested step, and nothing is sent to other players.
         if (BattleSystemManager.HasInstance() 
             && BattleSystemManager.Instance.MemberDatabase.Progress == BattleMemberDatabase.MemberProgress.Error) {
-            _CurrentProcess = _ProcessList[(int)BattleProcessStep.Error];
+            _CurrentProcess = _ProcessList[(int)BattleProcessStep.BattleError];
             _CurrentProcess.Initialzie();
             _ProcessIndex = step;
             _Process = (BattleProcessStep)step;

@@ -25,6 +25,22 @@ public class BattleResultData : ISetting
     /// <summary>0:NULL / 1:勝利 / 2:敗北 / 3:引き分け</summary>
     public int result;
 
+    /// <summary>
+    /// The codes of result as the login check sorts them into won and lost. The numbers are the
+    /// result screen's (UIViewByResultView.ResultReason), the same BattlestatusDefine.Result names:
+    /// three ways to win and four to lose.
+    /// </summary>
+    public enum Result
+    {
+        WIN_CUZ_ENEMY_LOSE      = UIViewByResultView.ResultReason.Win,
+        WIN_OR_LOSE_BOSS        = UIViewByResultView.ResultReason.PERFECT,
+        WIN_OR_LOSE_BOSS_ESCAPE = UIViewByResultView.ResultReason.Dominant,
+        LOSE_CUZ_NOBASE         = UIViewByResultView.ResultReason.Surrender,
+        DRAW_OPPOWIN            = UIViewByResultView.ResultReason.Recessive,
+        DRAW_OPPOLOSE           = UIViewByResultView.ResultReason.Lose,
+        ESCAPE                  = UIViewByResultView.ResultReason.Disconnection,
+    }
+
     /// <summary> コンテナID </summary>
     public int containerId;
 

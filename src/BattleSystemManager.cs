@@ -100,6 +100,11 @@ public class BattleSystemManager : SingletonByMonoBehaviour<BattleSystemManager>
     }
     public bool IsBattleUpdate { get { return _IsBattleUpdate; } set { _IsBattleUpdate = value; } }
     /// <summary>
+    /// 各チームの獲得スコア(BattleScoreManagerの勝利ポイント)
+    /// </summary>
+    public int ScoreRepublic { get { return BattleScoreManager.Instance.GetVictoryPoint(ChrDefine.UnitTeam.Republic); } }
+    public int ScoreEmpire { get { return BattleScoreManager.Instance.GetVictoryPoint(ChrDefine.UnitTeam.Empire); } }
+    /// <summary>
     /// Every caller pauses time, but only an online host also switches the flow between BattleMain
     /// and BattlePause.
     /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.UI;
 
 #if ANDAPP_NEW_PATCH_FRAMEWORK
 

@@ -141,7 +141,7 @@ public class BuildPoint : MonoBehaviour
 
         IsBuild = true;
 
-        SystemBase<BaseController>.Instance.BuildBase(this, TeamTag, LaneID, BuildType, MedalSupply, uniqueId);
+        SystemBase<BaseController>.Instance.BuildBase(this, TeamTag, LaneID, BuildType, MedalSupply, uniqueId, 12f);
 
         _AlreadyBuild = true;
 

@@ -69,7 +69,7 @@ public class CharacterAISearchTarget : CharacterAIBase
 
 			CharacterCore target = null;
 			if (FindRangeInTargetController.FindNearestTargetInRange(
-				out target,
+				ref target,
 				SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(MasterPlayerCore.HostileTeam),FuncDiscoveryCheck))
 			{
 				// 射程範囲内なので敵を設定
@@ -114,7 +114,7 @@ public class CharacterAISearchTarget : CharacterAIBase
 			
 			BaseCommon target = null;
 			if (FindRangeInTargetController.FindNearestTargetInRange(
-				out target,
+				ref target,
 				SystemBase<BaseController>.Instance.GetBaseList(MasterPlayerCore.HostileTeam)))
 			{
 				// 射程範囲内なので敵を設定

@@ -12,6 +12,75 @@ public abstract class CharacterCore : MonoBehaviour
     /// </summary>
     private const uint CHR_FLAG_DAMAGE_GUARD = 0x10000000;
 
+    #region 状態フラグの別名
+    // The weapons, the tutorial and the battle UI name the ChrDefine.CHRF bits by their own words.
+    // Each name is one of the CHRF values, so all of them read and write mCharacterFlag alike.
+    public class CHRFLAG
+    {
+        public const uint DEAD                      = ChrDefine.CHRF.DEAD;
+        public const uint DAMAGED                   = ChrDefine.CHRF.DYING;             //撃墜中
+        public const uint DISCONNECT                = ChrDefine.CHRF.DISCONNECTION;
+        public const uint ISRETRY                   = ChrDefine.CHRF.WEAPON_LEVEL_UP;   //再接続で戻った(記録のみ)
+    }
+
+    public class CharacterFlag
+    {
+        public const uint DEAD                      = ChrDefine.CHRF.DEAD;
+        public const uint DESTROYED                 = ChrDefine.CHRF.DEAD;
+        public const uint INVINCIBLE                = ChrDefine.CHRF.INVINCIBLE;
+        public const uint ENTERING                  = ChrDefine.CHRF.INSIDE;            //要塞に入っている
+        public const uint WARP                      = ChrDefine.CHRF.INSIDE;
+        public const uint STEALTH                   = ChrDefine.CHRF.STEALTH;
+        public const uint STEALTH_HACKING           = ChrDefine.CHRF.STEALTH;
+        public const uint WARP_DISABLE              = ChrDefine.CHRF.BUSH;              //草むらに隠れている
+    }
+
+    public class CharacterFlags
+    {
+        public const uint Death                     = ChrDefine.CHRF.DEAD;
+        public const uint Invincible                = ChrDefine.CHRF.INVINCIBLE;
+        public const uint NoDamage                  = ChrDefine.CHRF.DEBUG_NOTDAMEGE;
+        public const uint Respawn                   = ChrDefine.CHRF.WITHDRAWAL;
+        public const uint Escape                    = ChrDefine.CHRF.WITHDRAWAL;
+        public const uint OutBattleZone             = ChrDefine.CHRF.INSIDE;
+        public const uint FromWeaponAction          = ChrDefine.CHRF.ATTACKING;
+        public const uint CloseShield               = ChrDefine.CHRF.SUPER_ARMOR;
+        /// <summary>
+        /// Set while no duration weapon runs: energy recovers then.
+        /// </summary>
+        public const uint WeaponStop                = ChrDefine.CHRF.ENRECOVERY;
+    }
+
+    public class ChrFlag
+    {
+        public const uint INVINCIBLE                = ChrDefine.CHRF.INVINCIBLE;
+        public const uint DISABLEPRODUCTION         = ChrDefine.CHRF.ACTIONLOCK;        //生産停止
+        public const uint STOPDRIVE                 = ChrDefine.CHRF.ACTIONLOCK;        //移動不可
+        public const uint STARTLOCKON               = ChrDefine.CHRF.FULLBURST_NOT_USE; //フルバースト不可
+        public const uint WAITCHANGESTATE           = ChrDefine.CHRF.STEP;              //建築不可
+    }
+
+    public class Flag
+    {
+        public const uint Chr_NoneInput             = ChrDefine.CHRF.ATTACKING;
+        public const uint Chr_DashRam               = ChrDefine.CHRF.DASH;
+        public const uint Chr_DashStart             = ChrDefine.CHRF.DASH;
+        public const uint Chr_HyperSpeedDash        = ChrDefine.CHRF.STEP;
+        public const uint Chr_NewFrozen             = ChrDefine.CHRF.EFFECTLOCK;
+        public const uint Chr_Dodge                 = ChrDefine.CHRF.STEP;
+        public const uint Chr_AttackPause           = ChrDefine.CHRF.DAMEGE;
+        public const uint Chr_SheakPause            = ChrDefine.CHRF.DOWN;
+        /// <summary>
+        /// Set while the dash or fixed weapon is not running: energy recovers then.
+        /// </summary>
+        public const uint Chr_NoSharedAttackMotion  = ChrDefine.CHRF.ENRECOVERY;
+        public const uint MELEE_ENABLE              = ChrDefine.CHRF.ATTACKING;
+        public const uint MELEE_DISABLE             = ChrDefine.CHRF.ENRECOVERY;
+        public const uint ON_ENCHANT_MELEE_SHIELD   = ChrDefine.CHRF.SUPER_ARMOR;
+        public const uint BOSS_RANK_X               = ChrDefine.CHRF.SUPER_ARMOR;      //大型は引き寄せられない
+    }
+    #endregion
+
     [SerializeField]
     private StatusController mStatus;
 	private ShaderController mShader;
@@ -272,7 +341,7 @@ public abstract class CharacterCore : MonoBehaviour
 	public ChrDefine.UnitTeam HostileTeam
 	{
 		// Two-team rule: any team other than Empire has Empire as its hostile team.
-		get { return (mTeamType == ChrDefine.UnitTeam.Empire ? ChrDefine.UnitTeam.ZAFT : ChrDefine.UnitTeam.Empire); }
+		get { return (mTeamType == ChrDefine.UnitTeam.Empire ? ChrDefine.UnitTeam.Republic : ChrDefine.UnitTeam.Empire); }
 	}
 
 	public bool IsDeath

@@ -119,7 +119,7 @@ public class CharacterRollController : MonoBehaviour
             return;
         }
         // On death, the role particle plays its "OUT" animation.
-        player.Roll._Enchant.Particle.PlayAnimation("OUT");
+        player.Roll._Enchant.Particle.PlayAnimation("OUT", null);
     }
 
     /// <summary>

@@ -106,6 +106,109 @@ public class ChrDefine {
     }
     #endregion
 
+    #region 状態フラグの別名
+    // Other parts of the battle name the CHRF bits and masks by their own words. Each name below
+    // is one of the CHRF values, so every caller still reads and writes the same bits.
+
+    // ユニット(兵・将)の行動
+    public const uint CHAR_BIT_SIEGE                = CHRF.SIEGE;
+    public const uint CHAR_BIT_ADJUST               = CHRF.ADJUST;
+    public const uint CHAR_BIT_CHASE                = CHRF.CHASE;
+    public const uint CHAR_BIT_RESTRAINT            = CHRF.WITHDRAWAL;      //待機・帰還
+    public const uint UNIT_1_SIEGE                  = CHRF.ATTACKING;       //攻撃中は移動・旋回しない
+    public const uint UNIT_1_NONE                   = CHRF.NOTDISCOVER;     //狙えないプレイヤー
+    public const uint UNIT_1_KNOCK                  = CHRF.DEBUG_NOTSOLIDER;
+    public const uint MODEL_1_NON_MOVE              = CHRF.ACTIONLOCK;
+    public const uint MODEL_1_NO_ATTACK             = CHRF.DEBUG_NOTATTACK;
+
+    // 拠点
+    public const uint FLAG_BIT_IGNORANCE            = CHRF.INIT;
+    public const uint FLAG_BIT_STOP_PRODUCT         = CHRF.ACTIONLOCK;      //生産停止
+    public const uint FLAG_BIT_STOP_SEARCH          = CHRF.DEBUG_NOTATTACK;
+    public const uint FLAG_BIT_APPLY_INVISIBLE      = CHRF.STEALTH;
+    public const uint FLAG_BIT_DEATH_TRIGGER        = CHRF.INVINCIBLE;      //破壊処理中は無敵
+    public const uint FLAG_BIT_ME_DESTROY           = CHRF.DEAD;
+    public const uint FLAG_BIT_APPLY_FALL_POSITION  = CHRF.DEAD;
+    public const uint FLAG_BIT_ERASE                = CHRF.DEAD;
+    public const uint NOT_FOUND_FLAGS               = CHRF.NOTDISCOVER;
+    public const uint INVINCIBLE_FLAGS              = CHRF.NOTDAMEGE;
+
+    public class CHRFLAG
+    {
+        public const uint DEATH                     = CHRF.DEAD;
+        public const uint TO_BE_DESTROYED_OBJECT    = CHRF.DEAD;
+        public const uint NONE_CATEGORY_2           = CHRF.DEAD;
+        public const uint KILL_TERGET               = CHRF.INIT;
+        public const uint DEATH_SE                  = CHRF.INIT;
+        public const uint BASE_GUARD_ATTACK         = CHRF.INIT;
+    }
+
+    public class CHRFLAG_ATTACKDISABLE
+    {
+        public const uint ATTACK_DISABLE_ALL        = CHRF.NOTATTACK;
+        public const uint ATTACK_DISABLE_MAIN       = CHRF.DEBUG_NOTATTACK;
+    }
+
+    // 兵
+    public class CharaFlagBitFlag
+    {
+        public const uint DEATH_BMASK               = CHRF.DEAD;
+        public const uint DYING_BMASK               = CHRF.DYING;
+        public const uint EXPLOSION_BMASK           = CHRF.DEBUG_NOTSOLIDER;
+    }
+
+    // プレイヤー
+    public class CheckFlag
+    {
+        public const uint Retire                    = CHRF.DISCONNECTION;
+    }
+
+    public class ChrFlag
+    {
+        public const uint GameLeft                  = CHRF.DISCONNECTION;
+        public const uint dead                      = CHRF.DEAD;
+        public const uint _invalid                  = CHRF.DYING;
+        public const uint _standby                  = CHRF.WITHDRAWAL;      //リスポーン待ち
+        public const uint empty_side                = CHRF.WITHDRAWAL;
+        public const uint cloak                     = CHRF.STEALTH;
+        public const uint hologram                  = CHRF.BUSH;
+    }
+
+    public class EnumChrFlag
+    {
+        public const uint FULL_BURST_MAX            = CHRF.FULLBURST_READY;
+        public const uint IN_BUSH                   = CHRF.BUSH;
+    }
+
+    public class Flag
+    {
+        public const uint Dead                      = CHRF.DEAD;
+        public const uint DeathMask                 = CHRF.DEAD | CHRF.DYING;
+        public const uint DeadMask                  = CHRF.NOTSEARCH;
+        public const uint StunMask                  = CHRF.DOWN | CHRF.STEP | CHRF.DAMEGE;
+        public const uint HideMask                  = CHRF.BUSH;
+    }
+    #endregion
+
+    #region 固有ID
+    // UniqueID: bits 0-19 count, bits 24-27 the owning player, bits 28-31 the team. The main base
+    // is the team alone.
+    public const int IDNUM_BASE_PLAYER              = 24;
+    public const uint IDNUM_MASK_PLAYER             = 0x0Fu;
+    public const uint IDNUM_MASK_BASE               = 0x0FFFFFFFu;
+    public const uint ID_BASE_MAIN                  = 0u;
+    #endregion
+
+    #region 武器の攻撃タイプ
+    public class AttackType
+    {
+        /// <summary>
+        /// The part's attack is added to the character's attack.
+        /// </summary>
+        public const int USER_ATK_RATE = 3;
+    }
+    #endregion
+
     #region ロール種別Enum
     /// <summary>
     /// ロール種別

@@ -12,6 +12,16 @@ public static class ComponentExtension
 		return self.gameObject.GetComponentSafe<T>();
 	}
 
+	/// <summary>
+	/// As GetComponentSafe, then setup is run on the component.
+	/// </summary>
+	public static T GetComponentSafe<T>(this Component self, Action<T> setup) where T : Component
+	{
+		T component = self.gameObject.GetComponentSafe<T>();
+		setup(component);
+		return component;
+	}
+
 	public static T[] GetComponentsInChildrenWithoutSelf<T>(this Component self, bool includeInactive = false) where T : Component
 	{
 		return self.gameObject.GetComponentsInChildrenWithoutSelf<T>(includeInactive);
@@ -45,6 +55,14 @@ public static class ComponentExtension
 	public static GameObject[] GetChildren(this Component self, bool includeInactive = false)
 	{
 		return self.gameObject.GetChildren(includeInactive);
+	}
+
+	/// <summary>
+	/// The direct child at index (sibling order), as its GameObject.
+	/// </summary>
+	public static GameObject GetChild(this Component self, int index)
+	{
+		return self.transform.GetChild(index).gameObject;
 	}
 
 	public static void ExecuteChildren(this Component self, Action<GameObject> action, bool includeInactive = true)

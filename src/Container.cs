@@ -834,9 +834,8 @@ public class Container : UIControllBase
 
 		case ContainerStep.ContainerAnimWait:
 			bool tap = false;
-			// In any frame where button 0 is not held, the animator jumps to "container" and the
-			// wait ends.
-			if (InputByTouch.GetMouseButton(0) == false)
+			// In the frame a touch begins, the animator jumps to "container" and the wait ends.
+			if (InputByTouch.GetMouseButton(0) == 0)
 			{
 				tap = true;
 				SingletonByMonoBehaviour<LobbyBackGround3D>.Instance.PlayContainerGetAnimation("container");

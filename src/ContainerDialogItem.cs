@@ -287,7 +287,7 @@ public class ContainerDialogItem : UIControllBase
 		string[] s = null;
 		switch((LoadJsons_SetContainerUnlockTimer.DataStatus)status)
 		{
-		case LoadJsons_SetContainerUnlockTimer.DataStatus.success:
+		case LoadJsons_SetContainerUnlockTimer.DataStatus.none:
 
 			break;
 		case LoadJsons_SetContainerUnlockTimer.DataStatus.no_container:

@@ -586,7 +586,7 @@ public class CoopBattleSetting : SingletonByMonoBehaviour<CoopBattleSetting>
         }
         // Each sprite gets its own instantiated atlas, which is why the destroy trigger below is
         // attached.
-        mSprite.atlas = PrefabCollection.Instantiate(loader.LoadAsyncResult, mSprite);
+        mSprite.atlas = PrefabCollection.Instantiate<UIAtlas>(loader.LoadAsyncResult, mSprite);
         var pilot_name = msp.img.Split('_');
         // Keeps the part of the image name before the first '_' and appends "_02". For example,
         // "abc_01" becomes "abc_02".

@@ -86,7 +86,17 @@ public class DialogController:BRINENEX_Animator_Controll {
 		no,
 		submit,
 		close,
-		help
+		help,
+		// Other names the dialogs are built with. Each is one of the buttons above: the first of two
+		// buttons is yes, the second no, a button shown alone submit.
+		Yes = yes, OK = yes, NOMAL = yes, FIRST = yes, first = yes, LEFT = yes, left = yes, LHS = yes, SELECTOR_1 = yes, SELECT0 = yes,
+		CUSTOMBUTTON_0 = yes, _0 = yes, t2l = yes, SELECTOR_LEFTBUTTON = yes, right_button = yes, bottom = yes, close_button = yes, err_ok = yes,
+		No = no, CANCEL = no, SECOND = no, second = no, RIGHT = no, right = no, RHS = no, SELECTOR_0 = no, SELECT1 = no,
+		CUSTOMBUTTON_1 = no, _1 = no, t2r = no, SELECTOR_RIGHTBUTTON = no, left_button = no, top = no, focus_button = no,
+		ok = submit, positive = submit, center = submit, CENTER = submit, middle = submit, middle_left = submit, DONE = submit,
+		DETERMINATION = submit, THIRD = submit, third = submit, SELECTOR_2 = submit, SELECT2 = submit, CUSTOMBUTTON_2 = submit, _2 = submit,
+		t2o = submit, SELECTOR_CENTERBUTTON = submit, s2 = submit, rigth = submit, sure = submit, accept = submit, positiveButton = submit,
+		Select_LeftButton = submit, cancel = submit
 	};
 
 	[UnityEngine.SerializeField]
@@ -195,6 +205,8 @@ public class DialogController:BRINENEX_Animator_Controll {
 	public class Customize {
 		public string text;
 		public Action action;
+		public Customize() { }
+		public Customize(string text, Action action) { this.text = text; this.action = action; }
 	}
 	public class DialogSetting {
 		public UnityEngine.GameObject target;

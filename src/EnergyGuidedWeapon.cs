@@ -59,7 +59,7 @@ public class EnergyGuidedWeapon : GuidedWeapon
 			CreateBullet(_target);
 			return;
 		}
-		else if( Owner.CharType != CharacterCore.CharacterType.Player )
+		else if( Owner.CharType != CharacterCore.CharacterType.Telmerio )
 		{
 			UnitTarget	= _target;
 		}

@@ -85,4 +85,13 @@ public class StampData:PrizeData
         get;
         set;
     }
+
+    /// <summary>
+    /// True when the master table of the prize's category has its item, so its icon and name
+    /// can be built.
+    /// </summary>
+    public bool isValid()
+    {
+        return getMstItem<object>() != null;
+    }
 }

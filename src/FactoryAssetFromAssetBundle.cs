@@ -248,7 +248,7 @@ public class FactoryAssetFromAssetBundle<T> where T: class{
 						// then yields forever and never reaches setLoaded.
 						if(!AssetBundleDLFromXML.instance.requestReboot){
 							AssetBundleDLFromXML.instance.requestReboot = true;
-							if(OneTimeMaskManager.instance){ OneTimeMaskManager.InMask(this); }
+							if(OneTimeMaskManager.instance){ OneTimeMaskManager.InMask(this, 0f); }
 							Action dialogcallback = ()=>{
 								LoaderSetting.SkipBootFrame = true;
 								OnBoot.instance.Reboot();

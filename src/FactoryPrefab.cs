@@ -34,7 +34,7 @@ public class FactoryPrefab{
 		return FactoryPrefab.Create(original, getTransform(parent), original.name, true);
 	}
 
-	public static GameObject Create(GameObject original, Transform parent, string name, bool awake){
+	public static GameObject Create(GameObject original, Transform parent, string name, bool awake = true){
 		return FactoryPrefab.Initialize(
 			/* */GameObject.Instantiate(original),
 			original, parent, name, awake);

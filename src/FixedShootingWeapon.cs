@@ -160,7 +160,7 @@ public class FixedShootingWeapon : WeaponBulletBase
 		_MuzzleEffect = ParticleManager.View(this.MuzzlePeek, "EHC_Muzzle{0}".Replacement(Status.EffectName));
 		
 		// A non-player that has no explicit target aims at UnitTarget.
-		if (Owner.CharType != CharacterCore.CharacterType.Player && _target == null) {
+		if (Owner.CharType != CharacterCore.CharacterType.Telmerio && _target == null) {
 			obj.Setup(this, UnitTarget);
 		}
 		else {

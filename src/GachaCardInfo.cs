@@ -128,7 +128,7 @@ public class GachaCardInfo : UIControllBase {
 		// when it is not null.
 		DialogController.Show(Lobby.getInstance().transform, "NormalCardDetail.OnCharacterSoundButton", () =>
 				{
-				}, charactersound.detail);
+				}, new object[] { charactersound.detail });
 	}
 
 }

@@ -196,7 +196,7 @@ public class GachaReloadController : MonoBehaviour {
             // The menu is rebuilt only once the new JSON is loaded and the gacha menu exists.
             if (waitcount-- < 0 && GachaTopMenu.getInstance() && isLoadedReloadJson() )  ////fakegachaをdestroy前にlobbytopmenu引っかかるので
             {   // コルーチン開始後になるべく早く新しいデータが取れている
-                GachaTopMenu.getInstance().Resetting();
+                GachaTopMenu.getInstance().GachaReload();
                 timer = INTERVAL;	// 次のリロードタイミング
                 step = Step.start;
             }

@@ -64,6 +64,8 @@ public class GachaResult : UIControllBase
 
 	/** 結果情報 */
 	protected LotteryResultDetail _GachaResultDetail;
+	/** 結果情報(テキスト版) */
+	protected GachaResultDetail _GachaResultDetailText;
 	
 	/////////////////////////////////////////
 	// 演出プレハブ
@@ -240,6 +242,10 @@ public class GachaResult : UIControllBase
 	public void	SetGachaResultDetail(LotteryResultDetail grd)
 	{
 		_GachaResultDetail = grd;
+	}
+	public void	SetGachaResultDetail(GachaResultDetail grd)
+	{
+		_GachaResultDetailText = grd;
 	}
 	public void	SetGachaResulGet(GachaResultGet grd)
 	{

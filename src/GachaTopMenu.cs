@@ -49,6 +49,16 @@ public class GachaTopMenu : SingletonByMonoBehaviour<GachaTopMenu>
     /// </summary>
     public static    int                AwakeEnclosureId = 0;
 
+    /// <summary>
+    /// Banner category of the gacha screen; the reload check compares only these banners.
+    /// </summary>
+    public static  readonly string  categoryStr = BannerList.CategoryEnum.GachaWVB.ToString();
+
+    /// <summary>
+    /// Page whose draws the result screen's draw-again buttons repeat.
+    /// </summary>
+    public static    PageData           NowPageData;
+
     [SerializeField] GameObject         _SideGachaOriginObj;
     [SerializeField] UIGrid             _SideGachaListRoot;
 
@@ -653,6 +663,22 @@ public class GachaTopMenu : SingletonByMonoBehaviour<GachaTopMenu>
     {
         // Skips the master load; the next Update requests the list again.
         _Step = ProcessStep.ReLoad;
+    }
+
+    /// <summary>
+    /// Restarts the recommended-banner rotation of every item under the menu from its first banner.
+    /// </summary>
+    public void ResetRecommendInfo()
+    {
+        foreach (GachaTopItem item in GetComponentsInChildren<GachaTopItem>())
+        {
+            item.initRecommendData();
+        }
+    }
+
+    public static GachaTopMenu getInstance()
+    {
+        return Instance;
     }
 
     public void Close()

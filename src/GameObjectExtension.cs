@@ -7,7 +7,7 @@ using UnityEngine;
 /// Lookups, parenting and removal on a GameObject. ComponentExtension hands the same calls on from
 /// a component to its GameObject.
 /// </summary>
-public static class GameObjectExtension
+public static partial class GameObjectExtension
 {
 	#region Get
 	/// <summary>
@@ -122,22 +122,6 @@ public static class GameObjectExtension
 			action(child);
 		}
 	}
-
-	/// <summary>
-	/// The joint of a model, looked up and cached by ModelJointCashier.
-	/// </summary>
-	public static GameObject GetJoint(this GameObject self, string jointName, int deep = 10)
-	{
-		return ModelJointCashier.GetJoint(self, jointName, deep);
-	}
-
-	/// <summary>
-	/// The component kept by ObjectCharacterTemp for this object.
-	/// </summary>
-	public static T GetTemp<T>(this GameObject self) where T : Component
-	{
-		return ObjectCharacterTemp.GetTemp<T>(self);
-	}
 	#endregion
 
 	#region Find
@@ -240,27 +224,6 @@ public static class GameObjectExtension
 		{
 			child.gameObject.SetTagRecursively(tag);
 		}
-	}
-
-	/// <summary>
-	/// Adds event trigger (default onClick) on this object that calls methodName on target.
-	/// </summary>
-	public static UIEventTrigger AddEventTrigger(this GameObject self, MonoBehaviour target, string methodName, string trigger = "onClick")
-	{
-		return LPDNGUI.AddEventTrigger(self, target, methodName, trigger);
-	}
-
-	/// <summary>
-	/// A copy of this object under parent.
-	/// </summary>
-	public static GameObject Create(this GameObject original, GameObject parent)
-	{
-		return FactoryPrefab.Create(original, parent);
-	}
-
-	public static LoadPrefabs CreateAutoComponentObjectFromIndex(this GameObject self, ILocationEntity targetLocation, string index)
-	{
-		return LoaderAttatch.CreateAutoComponentObjectFromIndex(self, targetLocation, index);
 	}
 	#endregion
 

@@ -68,7 +68,7 @@ public class GeneralCore : UnitCore {
         AttackTarget = null;
 
         if(CheckChrFlag(Flags.ReturnFlag | Flags.BattleFlag) == true) { return; }
-        if(GetUnitState() == CharacterUnit.eUNITSTATE.ID || GetUnitState() == CharacterUnit.eUNITSTATE.NONE || GetUnitState() == CharacterUnit.eUNITSTATE.FINISH) { return; }
+        if(GetUnitState() == CharacterUnit.eUNITSTATE.WAIT || GetUnitState() == CharacterUnit.eUNITSTATE.NONE || GetUnitState() == CharacterUnit.eUNITSTATE.FINISH) { return; }
 
         switch(GetUnitState())
         {
@@ -129,7 +129,7 @@ public class GeneralCore : UnitCore {
 
         // An existing target is checked again before the state checks, so it can be dropped in
         // FORM, SIEGE or BATTLE even though no new one is searched for there.
-        if(GetUnitState() == CharacterUnit.eUNITSTATE.ID) { return; }
+        if(GetUnitState() == CharacterUnit.eUNITSTATE.WAIT) { return; }
         if(GetUnitState() == CharacterUnit.eUNITSTATE.FORM) { return; }
         if(GetUnitState() == CharacterUnit.eUNITSTATE.SIEGE) { return; }
         if(GetUnitState() == CharacterUnit.eUNITSTATE.BATTLE) { return; }
@@ -204,7 +204,7 @@ public class GeneralCore : UnitCore {
         if(AttackTarget == null) { return; }
         if(mUnitOwner.CheckAdjust() == true) { return; }
         if(mUnitOwner.CheckSiege() == true) { return; }
-        if(GetUnitState() == CharacterUnit.eUNITSTATE.ID) { return; }
+        if(GetUnitState() == CharacterUnit.eUNITSTATE.WAIT) { return; }
         if(GetUnitState() == CharacterUnit.eUNITSTATE.FORM) { return; }
 
         if(CheckChrFlag(ATTACK_DISABLE_FLAGS) == true) { return; }
@@ -271,7 +271,7 @@ public class GeneralCore : UnitCore {
         if(!SystemBase<UnitController>.Instance.IsAliveGeneralUnit)
         {
             // 再生できないBGM再生されていたら再生中のBGM止めておく
-            SingletonByMonoBehaviour<AudioManager3D>.Instance.PlayAfterStopBGM(SingletonByMonoBehaviour<BattleSystemManager>.Instance.BattleBGMName);
+            SingletonByMonoBehaviour<AudioManager3D>.Instance.PlayAfterStopBGM(SingletonByMonoBehaviour<BattleSystemManager>.Instance.BattleBGMName, 1.0f);
         }
         if(LastAttacker != null && LastAttacker.CharType == CharacterType.Telmerio) {
             LastAttacker.OnRecoveryFB(BattleDefine.CHARGE_FB_BREAK_GENERAL);
@@ -351,7 +351,7 @@ public class GeneralCore : UnitCore {
         if(!SystemBase<UnitController>.Instance.IsAliveGeneralUnit)
         {
             // 再生できないBGM再生されていたら再生中のBGM止めておく
-            SingletonByMonoBehaviour<AudioManager3D>.Instance.PlayAfterStopBGM(SingletonByMonoBehaviour<BattleSystemManager>.Instance.BattleBGMName);
+            SingletonByMonoBehaviour<AudioManager3D>.Instance.PlayAfterStopBGM(SingletonByMonoBehaviour<BattleSystemManager>.Instance.BattleBGMName, 1.0f);
         }
         // Unlike DeathCoroutine, this path never records the owner in
         // DestroyGeneralUnitUniqueIDList.
@@ -473,7 +473,7 @@ public class GeneralCore : UnitCore {
         if(mDamegaStateEffect != null) { return false; }
 
         //エフェクト生成
-        mDamegaStateEffect = ParticleManager.View(ModelJointCashier.GetJoint(this.gameObject, "breast_j003", ModelJointCashier.JOINT_INDEX.EFFECT),
+        mDamegaStateEffect = ParticleManager.View(ModelJointCashier.GetJoint(this.gameObject, "breast_j003"),
             "EHC_HalfDamage");
 
         // Returns true only on the call that creates the effect. After that the field stays set
@@ -545,7 +545,7 @@ public class GeneralCore : UnitCore {
     protected override void UpdateMain() {
         base.UpdateMain();
         // No position sync in BATTLE or the inactive states.
-        if( GetUnitState() == CharacterUnit.eUNITSTATE.ID
+        if( GetUnitState() == CharacterUnit.eUNITSTATE.WAIT
             || GetUnitState() == CharacterUnit.eUNITSTATE.NONE
             || GetUnitState() == CharacterUnit.eUNITSTATE.FINISH
             || GetUnitState() == CharacterUnit.eUNITSTATE.BATTLE) {

@@ -51,13 +51,13 @@ public class GeneralNode : MonoBehaviour
 
 
 		//ゼネラルパワーを消失させる
-		SingletonByMonoBehaviour<BattleSystemManager>.Instance.PlayableChar.HaveGeneralElement = false;
+		SingletonByMonoBehaviour<ObjectPlayer>.Instance.PlayableChar.HaveGeneralElement = false;
 
 		// The out animation runs on this node; the marker for this node is closed only after the
 		// coroutine finishes.
 		StartCoroutine(OutAnimCoroutine());
 		//呼び出しボタンのマーカー閉じる
-		SingletonByMonoBehaviour<GeneralRootController>.Instance.ShowSelectRootMarkerOther(this, false);
+		SingletonByMonoBehaviour<GeneralRootController>.Instance.ShowSelectOtherNavigationMarker(this, false);
 	}
 
 	void Start()
@@ -83,7 +83,7 @@ public class GeneralNode : MonoBehaviour
 			yield return Wait;
 		}
 		//呼び出しボタンのマーカー閉じる
-		SingletonByMonoBehaviour<GeneralRootController>.Instance.ShowSelectRootMarkerThis(this, false);
+		SingletonByMonoBehaviour<GeneralRootController>.Instance.ShowSelectNavigationMarker(this, false);
 		yield break;
 
 	}

@@ -213,7 +213,7 @@ public class GeneralRootController : SingletonByMonoBehaviour<GeneralRootControl
 	/// たまに使うメソッドだからと思ってリファクタリングしました。
 	/// 自分以外のオブジェクトの表示切り替えに使えます。
 	/// </summary>
-	public void ShowSelectOtherNavigationMarker(GeneralNavigation node,bool active)
+	public void ShowSelectOtherNavigationMarker(Component node,bool active)
 	{
 		var node_object = node.GetChild(0);
 		
@@ -234,7 +234,7 @@ public class GeneralRootController : SingletonByMonoBehaviour<GeneralRootControl
 
 	}
 
-	public void ShowSelectNavigationMarker(GeneralNavigation node,bool active)
+	public void ShowSelectNavigationMarker(Component node,bool active)
 	{
 		var node_object = node.GetChild(0);
 

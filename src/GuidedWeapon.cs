@@ -157,7 +157,7 @@ public class GuidedWeapon : WeaponBulletBase
             return;
         }
 
-        if (Owner.CharType != CharacterCore.CharacterType.Player)
+        if (Owner.CharType != CharacterCore.CharacterType.Telmerio)
         {
             // ユニットの発射射撃物は、指定ターゲットの対象が異なるため、記録する
             UnitTarget = _target;

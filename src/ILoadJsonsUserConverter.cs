@@ -18,17 +18,17 @@ public static class ILoadJsonsUserConverter
 		var values = new float[parts.Length];
 		for (int i = 0; i < parts.Length; i++)
 		{
-			values[i] = ParseFloat(parts[i]);
+			values[i] = float.Parse(parts[i].Trim(), CultureInfo.InvariantCulture);
 		}
 		return values;
 	}
 
 	/// <summary>
-	/// Empty text gives 0.
+	/// Json numbers arrive as double.
 	/// </summary>
-	public static float ParseFloat(string s)
+	public static float ParseFloat(double d)
 	{
-		return string.IsNullOrEmpty(s) ? 0f : float.Parse(s.Trim(), CultureInfo.InvariantCulture);
+		return (float)d;
 	}
 
 	/// <summary>

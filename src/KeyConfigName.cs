@@ -31,4 +31,9 @@ public enum KeyConfigName
 	Stamp3,
 	Stamp4,
 	Stamp5,
+
+	// Added after Stamp5, so the numbers above stay as they are.
+	MapZoomOut,
+	GeneralB,
+	MenuOpen,
 }

@@ -12,9 +12,13 @@ public class LLState_BootFrame : LLState_Base<BootFrame>
 {
 	public bool isInitialize;
 
-	public LLState_BootFrame (bool initialize = true)
+	/// <summary>
+	/// boot (back to the title after a failed request) and ErrorLocation (after an error dialog)
+	/// always initialize.
+	/// </summary>
+	public LLState_BootFrame (bool initialize = true, bool boot = false, bool ErrorLocation = false)
 	{
-		this.isInitialize = initialize;
+		this.isInitialize = initialize || boot || ErrorLocation;
 	}
 
 	public static string skiphundler = "LLState_BootFrame.Execute.SkipBootFrame";

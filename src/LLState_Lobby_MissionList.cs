@@ -14,8 +14,18 @@ public class LLState_Lobby_MissionList : LLState_Lobby_Base<Lobby_MissionList>
 
 	public Type currentLobbyState{get;set;}
 
+	public bool requestList = false;
+
 	public LLState_Lobby_MissionList(bool startup_setactive = false) : base(startup_setactive)
 	{
+	}
+
+	/// <summary>
+	/// Raised on every activation so the mission list fetches its list again.
+	/// </summary>
+	public override void callActive(){
+		requestList = true;
+		base.callActive();
 	}
 
 	public override ILocationLoaderOnState[] subStateArray()

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class LLState_Lobby_OtherSettings : LLState_Lobby_ChildBase<Lobby_OtherSettings>
 {
+	/// <summary>
+	/// Set when the settings are opened from a battle; the battle variant of the screen is loaded.
+	/// </summary>
+	public bool OnBattle;
+
 	public LLState_Lobby_OtherSettings(bool startup_setactive = false) : base(startup_setactive)
 	{
 		// Back from this sub-screen returns to the Other menu.

@@ -241,7 +241,7 @@ public class LLState_LoginCheck : LLState_Base<LoginCheck>{
             // Each side starts with 3 bases; destroyed = 3 - opponent's remaining, e.g. 1
             // remaining gives 2.
             int buildcnt = 3;
-            if(log.team == (int)PlayerTeam.Type.Republic)
+            if(log.team == (int)ChrDefine.UnitTeam.Republic)
                 breakbasecnt = log.remainingBase_2;
             else
                 breakbasecnt = log.remainingBase_1;

@@ -132,7 +132,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
     */
     public static void DeleteSaveData()
     {
-        LocationEntityBase<BackGroundFrame>.getSaveInstance().Delete<Savedata_VSequence>();
+        LocationDefault<BackGroundFrame>.getSaveInstance().Delete<Savedata_VSequence>();
     }
     /**
     遷移先状態取得
@@ -442,7 +442,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
         // Appended after the log delegate, so the caller's callback runs second in Close.
         endofsequence += tocallback ?? delegate { };
         Debug.Log("save Savedata_VSequence");
-        var svf = LocationEntityBase<BackGroundFrame>.getSaveInstance();
+        var svf = LocationDefault<BackGroundFrame>.getSaveInstance();
         // Saved even when the id was zeroed. state is the next-state type name, or null when there
         // is none, which isSavedata treats as no save.
         svf.Store(new Savedata_VSequence { eventid = m_EventId, state = toState == null ? null : toState.GetType().ToString(), questtelegram = args as QuestCheckTelegram});
@@ -478,7 +478,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
     */
     public static Savedata_VSequence getSavedata()
     {
-        return LocationEntityBase<BackGroundFrame>.getSaveInstance().Read<Savedata_VSequence>();
+        return LocationDefault<BackGroundFrame>.getSaveInstance().Read<Savedata_VSequence>();
     }
 
     /**

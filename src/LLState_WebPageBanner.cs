@@ -60,9 +60,13 @@ public class LLState_WebPageBanner : LLState_Base<WebPageBanner>
 		LocationEntityBase<BackGroundFrame>.RemoveLocation(this);
 	}
 
+	/// <summary>
+	/// The lobby sends the back button while it walks the additive states, so the page is closed
+	/// on the next queue run rather than at once.
+	/// </summary>
 	public override void OnBackButton()
 	{
-		callNonActive();
+		QueboxCollection.createQueboxAndAddQue("LLState_WebPageBanner.OnBackButton." + GetHashCode(), () => true, callNonActive);
 	}
 
 	public override void Close()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class LPDNGUI : ILoadPrefabsDecorator {
     private static readonly float stack_actions_interval = 0.01f;

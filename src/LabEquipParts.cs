@@ -379,12 +379,12 @@ public class LabEquipParts : SingletonByMonoBehaviour<LabEquipParts>
 		anim.ResetTrigger("VIEW");
 		// エフェクト開始
 		anim.SetTrigger("IN");
-		while (anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0))
+		while (anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0) != 0)
 		{
 			yield return true;
 		}
 		anim.SetTrigger("OUT");
-		while (!anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0))
+		while (!anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0) != 0)
 		{
 			yield return true;
 		}
@@ -452,12 +452,12 @@ public class LabEquipParts : SingletonByMonoBehaviour<LabEquipParts>
 		anim.ResetTrigger("VIEW");
 		// エフェクト開始
 		anim.SetTrigger("IN");
-		while (anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0))
+		while (anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0) != 0)
 		{
 			yield return true;
 		}
 		anim.SetTrigger("OUT");
-		while (!anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0))
+		while (!anim.GetCurrentAnimatorStateInfo(0).IsName("levelup@disable") && InputByTouch.GetMouseButton(0) != 0)
 		{
 			yield return true;
 		}

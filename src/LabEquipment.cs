@@ -208,7 +208,7 @@ public class LabEquipment : MonoBehaviour
             else
             {
                 // チュートリアルの時使用しないパーツはボタンごと削除
-                _PartsButton[i].RemoveComponentImmediate<CapsuleCollider>();
+                _PartsButton[i].gameObject.RemoveComponentImmediate<CapsuleCollider>();
             }
 
             var costRoot = _PartsIcon[i].GetParent().FindDeepest("cost_base", 10);

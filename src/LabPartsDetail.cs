@@ -635,7 +635,7 @@ public class LabPartsDetail : MonoBehaviour
 				int equipUseType = lobbyChara.UseEquipType;
 				// Type and cost are only checked in the PARTS scene; in other scenes the set
 				// button keeps whatever enabled state it already had.
-				if (LabEquipParts.SceneKind == LabEquipParts.E_SCENEKIND.PARTS) {
+				if (LabEquipParts.SceneKind == LabEquipParts.SceneProcessKind.Equipment) {
 					int tmp;
 					// The part already in the selected slot is removed from the used-type mask, so
 					// swapping in a part of the same type stays allowed. Example: used mask

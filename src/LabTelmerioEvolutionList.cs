@@ -455,18 +455,18 @@ public class LabTelmerioEvolutionList : SingletonByMonoBehaviour<LabTelmerioEvol
 		yield return true;
 		_Evolution.SetActive(false);
 
-		// Each effect wait lasts only while the touch is held, up to 1 s here and 3 s below. After
-		// a release, SkipFlag stays set and the later waits end at once.
+		// Each effect wait lasts until a touch begins, up to 1 s here and 3 s below. After a tap,
+		// SkipFlag stays set and the later waits end at once.
 		bool SkipFlag = false;
 		float delta = 0.0f;
 		//before effect
-		while (delta < 1.0f && InputByTouch.GetMouseButton(0) == true)
+		while (delta < 1.0f && InputByTouch.GetMouseButton(0) != 0)
 		{
 			delta += Time.deltaTime;
 			yield return true;
 		}
 		//フリックされた
-		if (InputByTouch.GetMouseButton(0) == false)
+		if (InputByTouch.GetMouseButton(0) == 0)
 		{
 			SkipFlag = true;
 		}
@@ -478,13 +478,13 @@ public class LabTelmerioEvolutionList : SingletonByMonoBehaviour<LabTelmerioEvol
 
 		delta = 0.0f;
 		//before effect
-		while (delta < 3.0f && InputByTouch.GetMouseButton(0) == true && SkipFlag == false)
+		while (delta < 3.0f && InputByTouch.GetMouseButton(0) != 0 && SkipFlag == false)
 		{
 			delta += Time.deltaTime;
 			yield return true;
 		}
 		//フリックされた
-		if (InputByTouch.GetMouseButton(0) == false)
+		if (InputByTouch.GetMouseButton(0) == 0)
 		{
 			SkipFlag = true;
 		}
@@ -499,13 +499,13 @@ public class LabTelmerioEvolutionList : SingletonByMonoBehaviour<LabTelmerioEvol
 
 		// Waits for the animator to leave "upgrade@disable" after IN, then, below, to return to it
 		// after OUT.
-		while (anim.GetCurrentAnimatorStateInfo(0).IsName("upgrade@disable") == true && InputByTouch.GetMouseButton(0) == true && !SkipFlag)
+		while (anim.GetCurrentAnimatorStateInfo(0).IsName("upgrade@disable") == true && InputByTouch.GetMouseButton(0) != 0 && !SkipFlag)
 		{
 			yield return true;
 		}
 		anim.SetTrigger("OUT");
 
-		while (anim.GetCurrentAnimatorStateInfo(0).IsName("upgrade@disable") == false && InputByTouch.GetMouseButton(0) == true && SkipFlag == false)
+		while (anim.GetCurrentAnimatorStateInfo(0).IsName("upgrade@disable") == false && InputByTouch.GetMouseButton(0) != 0 && SkipFlag == false)
 		{
 			yield return true;
 		}

@@ -117,7 +117,7 @@ public class LabTelmerioSkinCatalog : MonoBehaviour
 			_DefaultColorItem = FactoryPrefab.Create(_TelmerioListitemBase);
 			_DefaultColorItem.name = "remove_btn";
 			UISprite uISprite = GameObjectExtension.FindComponent<UISprite>(_DefaultColorItem, "icon");
-			string chrIconAtlas = UtilityGame.GetChrIconAtlas(string.Empty);
+			string chrIconAtlas = UtilityGame.GetChrIconAtlas();
 			UIAtlas iconAtlas = SystemBase<IconResManager>.Instance.GetIconAtlas(chrIconAtlas);
 			uISprite.atlas = iconAtlas;
 			uISprite.spriteName = "STAN_0000";
@@ -137,7 +137,7 @@ public class LabTelmerioSkinCatalog : MonoBehaviour
 		}
 		ChangeActiveDefaultSkinIcon();
 		ListTelmerioSkin.SetBaseMonster(SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar.MstData);
-		ListTelmerioSkin.RemoveButtonEnable();
+		ListTelmerioSkin.RemoveButtonEnable(enable: true);
 		ListTelmerioSkin.SetRemoveSelectCallback(delegate
 		{
 			SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ChangeSkin(0);

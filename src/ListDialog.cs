@@ -177,6 +177,32 @@ public class ListDialog<T> : DialogController where T : ListDialog<T>
 
     //-------------------------------------------------------------------------
     /// <summary>
+    /// ダイアログの表示切り替え
+    /// </summary>
+    //-------------------------------------------------------------------------
+    public static void SetActive(bool active)
+    {
+        // Does nothing until a dialog of this type has run Awake.
+        if (instance == null)
+        {
+            return;
+        }
+
+        if (active)
+        {
+            // The close button hides the dialog again.
+            instance._Callback = instance.OnClose_CardsSelectDialog;
+            instance.gameObject.SetActive(true);
+            instance.UpdateUI();
+        }
+        else
+        {
+            instance.OnClose_CardsSelectDialog();
+        }
+    }
+
+    //-------------------------------------------------------------------------
+    /// <summary>
     /// ダイアログを閉じる時の処理
     /// </summary>
     //-------------------------------------------------------------------------

@@ -1,11 +1,10 @@
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 
-public class LoadAssetBundle : ILoadStreamingAssets {
+public partial class LoadAssetBundle : ILoadStreamingAssets {
 	public static Dictionary<Error, string> errors = new Dictionary<Error, string> () {
 		{ Error.already, "same name is already loaded" },
 		{ Error.crcmismatch, "CRC Mismatch" },

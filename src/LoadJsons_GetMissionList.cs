@@ -118,7 +118,7 @@ public class LoadJsons_GetMissionList : ILoadJsonUserNlib <JsonData_MissionList,
 				saveData.clearStateMissionIds = clearStateMissionIds;
 				LoadJsons_OwnerProfile.MissinSaveStore(saveData);
 				#endregion
-			}, _message);
+			}, new object[] { _message });
 		}
 	}
 }

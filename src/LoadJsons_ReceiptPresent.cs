@@ -12,11 +12,12 @@ public class LoadJsons_ReceiptPresent : ILoadJsonUserNlib<JsonData_ReceiptPresen
 	public enum DataStatus
 	{
 		/// <summary>
-		/// Server data statuses for a missing present, a present already received, and a full card
-		/// box.
+		/// Server data statuses for a missing present, a present already received, an expired
+		/// present and a full card box.
 		/// </summary>
 		no_present = 140001,
 		received_present = 140002,
+		time_limit = 140003,
 		overflow_cardbox = 140004,
 	}
 	

@@ -112,11 +112,12 @@ public class LoadUri
 	}
 
 	/// <summary>
-	/// The event handler type of the location: APEvent_ + its name, else APEvent.
+	/// The event handler type of the location: APEvent_ + its name, else the base every handler
+	/// derives from (abstract, so a location with no handler of its own gets none added).
 	/// </summary>
 	public static Type getTypeAPEvent(Transform tf)
 	{
-		return Type.GetType(string.Format(LoaderSetting.VALVORIAAttachEventName, getUriParent(tf))) ?? typeof(APEvent);
+		return Type.GetType(string.Format(LoaderSetting.VALVORIAAttachEventName, getUriParent(tf))) ?? typeof(AttachPrefabEvent_Base);
 	}
 
 	/// <summary>

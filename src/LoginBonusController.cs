@@ -39,13 +39,13 @@ public class LoginBonusController : SystemBase<LoginBonusController>
 
 	private void AttachStampPrefab(VALVORIASendMessageTelegram telegram)
 	{
-		UnityEngine.Debug.Log("AttachStampPrefab : {0}", new object[] { telegram.gameObject.name });
+		Debug.Log("AttachStampPrefab : {0}", new object[] { telegram.gameObject.name });
 		this.m_stamp_prefab = telegram.gameObject;
 	}
 
 	private void AttachGetPrefab(VALVORIASendMessageTelegram telegram)
 	{
-		UnityEngine.Debug.Log("AttachGetPrefab : {0}", new object[] { telegram.gameObject.name });
+		Debug.Log("AttachGetPrefab : {0}", new object[] { telegram.gameObject.name });
 		this.m_get_prefab = telegram.gameObject;
 	}
 

@@ -89,10 +89,10 @@ public class MatchingDialog : SingletonByMonoBehaviour<MatchingDialog>
 		switch (_Situation)
 		{
 			case MatchingSituation.ConnectServer:
-				// Relies on enum order: any state from ConnectedToNameServer to CreatedRoom counts
+				// Relies on enum order: any state from ConnectedToServer to Joined counts
 				// as connected.
-				if (PhotonController.ConnectState >= PhotonController.PhotonConnectState.ConnectedToNameServer &&
-					PhotonController.ConnectState <= PhotonController.PhotonConnectState.CreatedRoom)
+				if (PhotonController.ConnectState >= PhotonController.PhotonConnectState.ConnectedToServer &&
+					PhotonController.ConnectState <= PhotonController.PhotonConnectState.Joined)
 				{
 					UpdateSituation();
 				}

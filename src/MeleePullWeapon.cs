@@ -74,7 +74,7 @@ public class MeleePullWeapon : WeaponBase
                 continue;
             }
             if (chr.CheckChrFlag((uint) (CharacterCore.Flag.BOSS_RANK_X))) continue;
-            if (chr.CharType != CharacterCore.CharacterType.Player) continue;
+            if (chr.CharType != CharacterCore.CharacterType.Telmerio) continue;
 
             // 見つからない場合はこの時点で代入できるようにしておく
             if (_PullChar != null)

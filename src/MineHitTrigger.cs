@@ -226,7 +226,7 @@ public class MineHitTrigger : HitTriggerBase
 		{
 		case WeaponStatus.WeaponAttribute.Telmerio:
 				if(FindRangeInTargetController.FindTargetInRange(
-					out outHit, 
+					ref outHit, 
 					SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(Bullet.Owner.HostileTeam), FuncDiscoveryCheckPlayer, null))
 				{
 					return true;
@@ -236,14 +236,14 @@ public class MineHitTrigger : HitTriggerBase
 				foreach(var unit in SystemBase<UnitController>.Instance.GetUnitList(Bullet.Owner.HostileTeam))
 				{
 					if(FindRangeInTargetController.FindTargetInRange(
-						out outHitUnit, 
+						ref outHitUnit, 
 						unit.GetUnitArray(), FuncDiscoveryCheckZako, null))
 					{
 						return true;
 					}
 				}
 				if(FindRangeInTargetController.FindTargetInRange(
-					out outHitTurret, 
+					ref outHitTurret, 
 					SystemBase<TurretController>.Instance.GetTurretList(Bullet.Owner.HostileTeam), FuncDiscoveryCheckTurret, null))
 				{
 					return true;
@@ -252,7 +252,7 @@ public class MineHitTrigger : HitTriggerBase
 		// Free checks players first, then unit groups, then turrets.
 		case WeaponStatus.WeaponAttribute.Free:
 				if(FindRangeInTargetController.FindTargetInRange(
-					out outHit, 
+					ref outHit, 
 					SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(Bullet.Owner.HostileTeam), FuncDiscoveryCheckPlayer, null))
 				{
 					return true;
@@ -260,14 +260,14 @@ public class MineHitTrigger : HitTriggerBase
 				foreach(var unit in SystemBase<UnitController>.Instance.GetUnitList(Bullet.Owner.HostileTeam))
 				{
 					if(FindRangeInTargetController.FindTargetInRange(
-						out outHitUnit, 
+						ref outHitUnit, 
 						unit.GetUnitArray(), FuncDiscoveryCheckZako, null))
 					{
 						return true;
 					}
 				}
 				if(FindRangeInTargetController.FindTargetInRange(
-					out outHitTurret, 
+					ref outHitTurret, 
 					SystemBase<TurretController>.Instance.GetTurretList(Bullet.Owner.HostileTeam), FuncDiscoveryCheckTurret, null))
 				{
 					return true;

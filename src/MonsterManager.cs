@@ -561,4 +561,39 @@ public class MonsterManager : Lobby_Basic<MonsterManager>
 	}
 
 	#endregion
+
+	#region マスタデータ
+	/// <summary>
+	/// Master rows by id, for screens that show a result of any kind.
+	/// </summary>
+	public class MasterData
+	{
+		public MstEvolutionMaterial GetMstEvolutionMaterial(string mstId)
+		{
+			return ILoadJsonUserDefault<MstEvolutionMaterial>.GetInstance().Get(mstId);
+		}
+
+		public WeaponStatus GetWeaponStatus(string mstId)
+		{
+			return ILoadJsonUserDefault<WeaponStatus>.GetInstance().Get(mstId);
+		}
+
+		public MstItem GetMstItem(string mstId)
+		{
+			return ILoadJsonUserDefault<MstItem>.GetInstance().Get(mstId);
+		}
+
+		public MstMonster GetMstTelmerio(string mstId)
+		{
+			return getMonster(mstId);
+		}
+	}
+
+	private static readonly MasterData masterData = new MasterData();
+
+	public static MasterData getMasterData()
+	{
+		return masterData;
+	}
+	#endregion
 }

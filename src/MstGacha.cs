@@ -12,4 +12,5 @@ public class MstGacha : ISetting
 	public string	mainImage;
 	public string	subImage;
 	public string	WebViewURL;
+	public string	Image { get { return mainImage; } }
 }

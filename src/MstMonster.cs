@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 //機体マスター
 [System.Serializable]
@@ -201,6 +202,11 @@ public class MstMonster : MstCharacter
 	//耐性情報
 	public string tolerance;
 
+	//スキル情報
+	public List<SkillInfo> skills;
+
+	public static ILoadJsonUserDefault<MstMonster> GetInstance() { return ILoadJsonUserDefault<MstMonster>.GetInstance(); }
+	public static Dictionary<string, MstMonster> GetAll() { return GetInstance().GetAll(); }
 }
 
 //jsonファイル取得クラス

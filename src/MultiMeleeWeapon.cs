@@ -95,7 +95,7 @@ public class MultiMeleeWeapon : WeaponBase
 			FindRangeInTargetController.Range = value * (float)base.Owner.SearchRadTelmerio * 0.01f;
 			// The predicate returns true for null, so candidates it matches are skipped. Targets
 			// with 262144 count only when the owner has it too.
-			if (FindRangeInTargetController.FindNearestTargetInRange(out nearestTarget, SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(base.Owner.HostileTeam), (CharacterCore c) => c == null || c.CheckChrFlag(2097158u) || c.CheckChrFlag(134217728u) || (c.CheckChrFlag(262144u) && !base.Owner.CheckChrFlag(262144u))))
+			if (FindRangeInTargetController.FindNearestTargetInRange(ref nearestTarget, SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(base.Owner.HostileTeam), (CharacterCore c) => c == null || c.CheckChrFlag(2097158u) || c.CheckChrFlag(134217728u) || (c.CheckChrFlag(262144u) && !base.Owner.CheckChrFlag(262144u))))
 			{
 				SetLockonTarget(nearestTarget);
 				// Only the local player, or an offline game, broadcasts the lock so other clients

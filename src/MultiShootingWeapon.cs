@@ -279,7 +279,7 @@ public class MultiShootingWeapon : ShootingWeapon
 			PostExecute();
 			return;
 		}
-		if (base.Owner.CharType != CharacterCore.CharacterType.Player)
+		if (base.Owner.CharType != CharacterCore.CharacterType.Telmerio)
 		{
 			UnitTarget = _target;
 		}

@@ -243,7 +243,7 @@ public class ObjectPlayer : SingletonByMonoBehaviour<ObjectPlayer>
         PlayableChar.SendPhotonSyncData(PhotonSyncObject.SyncDataType.MoveStop);
 
         // ロックオンの表示
-        SingletonByMonoBehaviour<BattleUIManager>.Instance.Show_Target( (int)eTARGET_CURSOR_MODE.RECONNECT );
+        SingletonByMonoBehaviour<BattleUIManager>.Instance.Show_Target( BattleUIController.HideOption.SHOW_TARGET_INFO );
 
         // The effect is created only when none exists, so rejoining does not stack a second one.
         if (PlayableChar.CheckChrFlag(ChrDefine.EnumChrFlag.FULL_BURST_MAX) && PlayableChar.FullBurstParticle == null)

@@ -299,7 +299,7 @@ using System.Text.RegularExpressions;
 		/// scene reload action and decides when to run it; with no callback the scene reloads at
 		/// once.
 		/// </summary>
-		public void Reboot( System.Action<System.Action> act )
+		public void Reboot( System.Action<System.Action> act = null )
 		{
             Debug.Log("********************* Reboot start *********************");
             LLState_BootFrame.ExecBootInitial();

@@ -7,6 +7,11 @@ using System.Text;
 
 public class PlayerCore : CharacterCore
 {
+	/// <summary>
+	/// 攻撃対象にできない状態: dead, leaving, down, inside a fortress or hidden in a bush.
+	/// </summary>
+	public const uint ATTACK_DISABLE = ChrDefine.CHRF.NOTDISCOVER;
+
 	[SerializeField]
 	private string _UseLargeTelmerioId;
 	public string UseLargeTelmerioId
@@ -853,7 +858,7 @@ public class PlayerCore : CharacterCore
             }
 
             // 対象者を判別
-            if ( this.FindRangeInTargetController.IsTargetInRange( this.gameObject.transform.position, target.gameObject ) )
+            if ( FindRangeInTargetController.IsTargetInRange( this.gameObject.transform.position, target.gameObject ) )
             {
                 int sendValue = _point;
                 // パーセンテージ回復の場合
@@ -878,7 +883,7 @@ public class PlayerCore : CharacterCore
         {
             return;
         }
-        base.SendPhotonSyncData( PhotonSyncObject.SyncDataType.UseRecoveryItem
+        this.SendPhotonSyncData( PhotonSyncObject.SyncDataType.UseRecoveryItem
             , _point, _r, _type);
     }
 

@@ -209,7 +209,7 @@ public class PrefabCollection : MonoBehaviour
 		return null;
 	}
 
-	public static bool isCollectable<T>( string bundle, string resource, T asset )
+	public static bool isCollectable<T>( string bundle, string resource, T asset = default(T) )
 	{ 
 		// True only when a downloader exists, the bundle is flagged onetime and ifOnetimeToUnload
 		// is off; the first condition in the return adds that the asset type must be GameObject.

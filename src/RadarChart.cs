@@ -150,7 +150,7 @@ public class RadarChart : UIControllBase
 
         if (_CobwebChart != null)
         {
-            _CobwebChart.UpdateData(num);
+            _CobwebChart.UpdateData(new float[][] { num });
         }
     }
 }

@@ -370,13 +370,13 @@ public class ResultController : SingletonByMonoBehaviour<ResultController>
                     break;
                 }
                 //ランクiDに違いがあれば表示する
-                if( Result_League.Kind == UIViewByLeague.eLabel.New )
+                if( Result_League.Kind == UIViewByLeague.LeagueKind.Promotion )
                 {
-                    Result_Emblem.Show( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger );
+                    Result_Emblem.Show( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger, false );
                 }
                 else
                 {
-                    Result_Emblem.Show( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isOld: true );
+                    Result_Emblem.Show( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isDown: true );
                 }
                 NowResultStep = ResultStep.League;
                 Result_League.ShowWindow();
@@ -396,15 +396,15 @@ public class ResultController : SingletonByMonoBehaviour<ResultController>
                     }
                     else
                     {
-                        if( Result_League.Kind == UIViewByLeague.eLabel.New )
+                        if( Result_League.Kind == UIViewByLeague.LeagueKind.Promotion )
                         {
                             //「ライバル救出」中心に表示するように変更
-                            Result_Emblem.Hide( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger );
+                            Result_Emblem.Hide( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger, false );
                         }
                         else
                         {
                             //「ライバル救出」中心に表示するように変更
-                            Result_Emblem.Hide( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isOld: true );
+                            Result_Emblem.Hide( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isDown: true );
                         }
                         NowResultStep = ResultStep.LeagueEmblemCloseWait;
                     }
@@ -416,15 +416,15 @@ public class ResultController : SingletonByMonoBehaviour<ResultController>
                 //タッチ待ち
                 if( InputByTouch.GetMouseButton( 0 ) == InputByTouch.TouchInfo.Ended )
                 {
-                    if( Result_League.Kind == UIViewByLeague.eLabel.New )
+                    if( Result_League.Kind == UIViewByLeague.LeagueKind.Promotion )
                     {
                         //「ライバル救出」中心に表示するように変更
-                        Result_Emblem.Hide( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger );
+                        Result_Emblem.Hide( Result_League.NewLeagueRankInfo.embleName, Result_League.NewLeagueRankInfo.animeTrigger, false );
                     }
                     else
                     {
                         //「ライバル救出」中心に表示するように変更
-                        Result_Emblem.Hide( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isOld: true );
+                        Result_Emblem.Hide( Result_League.OldLeagueRankInfo.embleName, Result_League.OldLeagueRankInfo.animeTrigger, isDown: true );
                     }
                     NowResultStep = ResultStep.LeagueEmblemCloseWait;
                 }

@@ -52,7 +52,7 @@ public class ScoreController : MonoBehaviour
 	{
 		// Once the battle has a finish reason, all Add and Update calls do nothing, so the totals
 		// stay frozen at their end-of-match values.
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}
@@ -62,7 +62,7 @@ public class ScoreController : MonoBehaviour
 
 	public void AddKillSoldierCount()
 	{
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}
@@ -72,7 +72,7 @@ public class ScoreController : MonoBehaviour
 
 	public void AddDeathCount()
 	{
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}
@@ -82,7 +82,7 @@ public class ScoreController : MonoBehaviour
 
 	public void AddGiveDamage( int damage )
 	{
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}
@@ -92,7 +92,7 @@ public class ScoreController : MonoBehaviour
 
 	public void UpdateSupportZoidTime()
 	{
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}
@@ -104,7 +104,7 @@ public class ScoreController : MonoBehaviour
 
 	public void UpdateSupportSoldierTime()
 	{
-		if( BattleScoreManager.Instance.FinishReason != BattleScoreManager.FINISH_REASON.NONE )
+		if( BattleScoreManager.Instance.FinishReason != LoadJsons_EndBattle.FinishReason.None )
 		{
 			return;
 		}

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// セット販売. The set of one shop item: its name, price and currency, how often it was bought of
-/// how many times allowed, and the items and gacha draws it holds.
+/// how many times allowed, when its sale ends (null for no end), and the items and gacha draws it
+/// holds.
 /// </summary>
 [Serializable]
 public class ShopBundleData
@@ -15,6 +16,7 @@ public class ShopBundleData
 	public int costType;
 	public int buyCount;
 	public int maxBuyCount;
+	public MyDateTime endDate;
 	public List<BundleItemInfo> items;
 	public List<BundleGachaInfo> gachas;
 }

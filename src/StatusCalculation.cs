@@ -383,7 +383,7 @@ public static class StatusCalculation {
     /// <param name="mst"></param>
     /// <param name="tuningValue">部品のチューニング値</param>
     /// <returns></returns>
-    public static float CalcPartStatusF(StatusKind kind, int level, WeaponStatus mst, int tuningValue) {
+    public static float CalcPartStatusF(StatusKind kind, int level, WeaponStatus mst, int tuningValue = 0) {
         string key = "{0}_{1}".Replacement(mst.Kind, mst.Rare);
         var tuning = EquipTuningValue.GetInstance().Get(key);
 
@@ -445,7 +445,7 @@ public static class StatusCalculation {
     /// <param name="level"></param>
     /// <param name="mst"></param>
     /// <returns></returns>
-    public static int CalcPartStatus(StatusKind kind, int level, WeaponStatus mst, int tuningValue) {
+    public static int CalcPartStatus(StatusKind kind, int level, WeaponStatus mst, int tuningValue = 0) {
         // Rounded up per part, so two parts worth 1.2 each add up to 4, not 3.
         return Mathf.CeilToInt(CalcPartStatusF(kind, level, mst, tuningValue));
     }

@@ -990,7 +990,7 @@ public class StatusController
 		// 90 raises it to 90.
 		System.Func<CharacterTolerance, float, float> sum = ( tol, param ) =>
 		{
-			if( tol.Process == CharacterTolerance.ToleranceProcess.Adding )
+			if( tol.Process == CharacterTolerance.AddingProcess.Addition )
 			{
 				param += tol.Value;
 				if( param > 100 )

@@ -251,7 +251,7 @@ public class StepLoaderController : MonoBehaviour
         Debug.Log("<color=#ffffff>isEnemyInitialFinished? {0}</color>", isEnemyInitialFinished());
         foreach (LoadPrefabs p in loaded)
         {
-            Debug.Log("path : {0}", p.transform.getUriName());
+            Debug.Log("path : {0}", LoadUri.getUriName(p.transform));
         }
     }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Helpers called on strings: "{0}_{1}".Replacement(a, b), name.IsNullOrEmpty().
 /// </summary>
-public static class StringExtension
+public static partial class StringExtension
 {
 	/// <summary>
 	/// string.Format with this string as the format.
@@ -14,13 +14,5 @@ public static class StringExtension
 	public static bool IsNullOrEmpty(this string self)
 	{
 		return string.IsNullOrEmpty(self);
-	}
-
-	/// <summary>
-	/// The enum member named by this string (MyRefretion.parseEnum).
-	/// </summary>
-	public static T parseEnum<T>(this string self)
-	{
-		return MyRefretion.parseEnum<T>(self);
 	}
 }

@@ -199,10 +199,9 @@ public class TurretCore : UnitCore
 		// Waits one frame before playing the damage motion.
 		yield return 0;
 		//ダメージモーション
-		Motion.PlayMotion("ABN_DAMAGE", false);
-		while (Motion.IsPlayingMotion == true)
+		Motion.PlayMotion(MotionTag.DAMAGE, false);
+		while (Motion.PlayMotionTag == MotionTag.DAMAGE)
 		{
-			if (Motion.IsEndMotion == true) break;
 			// A multi-hit does not wait for the damage motion to end.
 			if (multiHit == true) break;
 			yield return 0;
@@ -242,6 +241,20 @@ public class TurretCore : UnitCore
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// 状態フラグに合わせたモーションに戻す. A turret that is down stays in its down motion;
+	/// otherwise it goes back to standing.
+	/// </summary>
+	private void SetMotionByStatusFlag()
+	{
+		if (CheckChrFlag(BattleDefine.CHR_FLAG_DOWN))
+		{
+			Motion.PlayMotion(MotionTag.DOWN, true);
+			return;
+		}
+		Motion.StopMotionAll();
 	}
 
 	/// <summary>

@@ -62,7 +62,7 @@ public class UIViewByRespawnPlayer : UIViewBase
                 UIViewByReturnMaster.ReturnInvalid = false;
 
                 //本拠地に戻してよい時、本拠地(母艦)に戻す
-                SingletonByMonoBehaviour<ObjectPlayer>.Instance.PlayableChar.RespawnBasemaster(uniCheck:false);
+                SingletonByMonoBehaviour<ObjectPlayer>.Instance.PlayableChar.RespawnBasemaster(false);
 
                 comp.SetActive(false);
             };

@@ -664,7 +664,7 @@ public class UIViewByResultDialog : UIViewBase
 		{
 			case PrizeData.prize_type.CATEGORY_INVENTORY:
 			case PrizeData.prize_type.CATEGORY_HUGE_ZOID:
-				IEnumerable<MstMonster> temp = MonsterManager.FindMaster(f => f.index == _id);
+				IEnumerable<MstMonster> temp = MonsterManager.FindMaster(f => f.index == _id, null);
 				// A monster lookup with no match gives an empty MstMonster rather than null. The
 				// other categories return whatever Get returns, and `as T` gives null if T does
 				// not match the category's type.

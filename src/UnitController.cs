@@ -452,7 +452,7 @@ public class UnitController : SystemBase<UnitController> {
 			if (unit == null)
 				continue;
 
-			if (unit.UnitState == CharacterUnit.eUNITSTATE.NONE || unit.UnitState == CharacterUnit.eUNITSTATE.BASE)
+			if (unit.UnitState == CharacterUnit.eUNITSTATE.NONE || unit.UnitState == CharacterUnit.eUNITSTATE.START)
 			{
 				unitlist.RemoveAt(i);
 			}
@@ -465,7 +465,7 @@ public class UnitController : SystemBase<UnitController> {
 		// 予約をかけたにも関わらず同期対象に含まれなかったユニットは消す
 		if (unitlist.Any())
 		{
-			// What is left is every active unit that is not NONE or BASE and was never reserved.
+			// What is left is every active unit that is not NONE or START and was never reserved.
 			// Generals are spared.
 			for (int i = 0; i < unitlist.Count; i++)
 			{
@@ -579,9 +579,9 @@ public class UnitController : SystemBase<UnitController> {
 			PhotonController.Instance.SendSyncDataNotBuffering(PhotonSyncDataType.UnitSync,
 					"{0}|{1}".Replacement((int)PhotonSyncObject.SyncDataType.ReserveForceSyncUnit, characterUnit.UniqueId));
 
-			// Only units still in NONE or BASE are also sent as a new base creation followed by
+			// Only units still in NONE or START are also sent as a new base creation followed by
 			// one message per living core.
-			if (characterUnit.UnitState != CharacterUnit.eUNITSTATE.NONE && characterUnit.UnitState != CharacterUnit.eUNITSTATE.BASE)
+			if (characterUnit.UnitState != CharacterUnit.eUNITSTATE.NONE && characterUnit.UnitState != CharacterUnit.eUNITSTATE.START)
 				continue;
 
 			PhotonController.Instance.SendSyncDataNotBuffering(PhotonSyncDataType.BaseSync,

@@ -9,5 +9,8 @@ public class UriElements
 {
 	public List<UriElement> values = new List<UriElement>();
 
-	public int Count { get { return values.Count; } }
+	public int Count()
+	{
+		return values.Count;
+	}
 }

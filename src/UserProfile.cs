@@ -467,4 +467,21 @@ public partial class UserProfile : UserProfileBase
 			return checkClearStateMissionExcept(clearStateNormalMissionIds.Concat(clearStateLimitMissionIds).ToArray());
 		}
 	}
+
+	/// <summary>
+	/// One line ("  ○" and the mission text) for each id not notified yet, that is, not among the
+	/// ids saved when the last notice closed (SaveData_Mission and SaveData_DailyMission).
+	/// </summary>
+	public static List<string> checkClearStateMissionExcept(int[] ids)
+	{
+		List<int> notified = new List<int>();
+		SaveData_Mission normal = LoadJsons_OwnerProfile.MissinSaveRead();
+		if (normal != null && normal.clearStateMissionIds != null) notified.AddRange(normal.clearStateMissionIds);
+		SaveData_DailyMission daily = LoadJsons_OwnerProfile.DailyMissinSaveRead();
+		if (daily != null && daily.clearStateMissionIds != null) notified.AddRange(daily.clearStateMissionIds);
+
+		return ids.Except(notified)
+			.Select(id => string.Format(ClearStateMissionStringFormat, MissionDetailGetter.GetMissionDetail(id.ToString()).content))
+			.ToList();
+	}
 }

@@ -775,7 +775,7 @@ public class UtilityGame
 				if(((BaseCommon)target).BuildType == BaseController.eBuildType.Base)
 					return GetDamageAddRateOfBase(attacker, target, weapon);
 	    	
-				if(((BaseCommon)target).BuildType == BaseController.eBuildType.MasterBase)
+				if(((BaseCommon)target).BuildType == BaseController.eBuildType.Master)
 					return GetDamageAddRateOfBaseMaster(attacker, target, weapon);
 			}
 		}

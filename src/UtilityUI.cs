@@ -421,7 +421,7 @@ public static class UtilityUI
     /// </summary>
     /// <param name="sprite">対象とするsprite</param>
     /// <param name="mstData">マスタデータ</param>
-    public static void SetMstPilotIcon(UISprite sprite, MstSubPilot mstData, int iconNumber)
+    public static void SetMstPilotIcon(UISprite sprite, MstSubPilot mstData, int iconNumber = 0)
     {
         if (sprite == null)
         {

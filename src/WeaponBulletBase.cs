@@ -562,7 +562,7 @@ public class WeaponBulletBase : WeaponBase
         // --------ユニットおよびゾイドの検索-------------------
         if (Status.Attribute == WeaponStatus.WeaponAttribute.Telmerio)
         {
-            List<PlayerCore> playerList = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(Owner.HostileTeam);
+            PlayerCore[] playerList = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(Owner.HostileTeam);
             foreach (var player in playerList)
             {
 				if (player == null)

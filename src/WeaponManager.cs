@@ -627,7 +627,7 @@ public class WeaponManager : SingletonByMonoBehaviour<WeaponManager>
         // and the caller gets null.
         if (forCache)
         {
-            _BulletCache.Release(status.Name, ret);
+            _BulletCache.Release(status.index, ret);
             return null;
         }
         else

@@ -346,7 +346,7 @@ public class WeaponPadController : SystemBase<WeaponPadController>
 		//レディ中はボタンの処理を終了する
 		if (SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsTutorialBattle == true)
 		{
-			if (TutorialSystemManager.Instance.ClearCondition == TutorialSystemManager.CLEAR_CONDITION.ATTACK_STOP)
+			if (TutorialSystemManager.Instance.ClearCondition == TutorialSystemManager.TutorialClearCondition.ATTACK_STOP)
 			{
 				return;
 			}

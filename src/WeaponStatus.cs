@@ -33,6 +33,7 @@ public class WeaponStatus : ISetting
 	public WeaponAttribute Attribute;			// 攻撃対象の属性
 	public int AttackType;						// 攻撃タイプ(2:最大HPの割合で回復, 3:キャラの攻撃力に加算)
 	public int EquipType;						// 装備箇所(ビット)
+	public string CharaIds;						// 装備できるキャラID(カンマ区切り, 0は全キャラ)
 
 	public string ModelId;						// モデル名
 	public string AsseBundle;					// モデルのアセットバンドル
@@ -102,9 +103,9 @@ public class WeaponStatus : ISetting
 	public float subD;							// 再生補正値
 	public float subE;							// ダッシュ補正値
 
-	public string _Collider;					// 当たり判定 "x,y,z"
-	public string _Center;						// 当たり判定の中心 "x,y,z"
-	public string _OffsetAnchor;				// 弾道のぶれ幅 "x,y"
+	public Vector3 Collider;					// 当たり判定(x:半径, y:長さ, z:カプセルの軸)
+	public Vector3 Center;						// 当たり判定の中心
+	public Vector3 OffsetAnchor;				// 弾道のぶれ幅(x, y)
 
 	/// <summary>
 	/// チーム毎のキャラ補正. Set from the battle config for the match; null outside a match.
@@ -149,24 +150,6 @@ public class WeaponStatus : ISetting
 	public int KindID
 	{
 		get { return (int)Kind; }
-	}
-
-	/// <summary>
-	/// x is the radius (the width of a box), y the length, z the axis of a capsule.
-	/// </summary>
-	public Vector3 Collider
-	{
-		get { return ILoadJsonsUserConverter.ParseVector3(_Collider); }
-	}
-
-	public Vector3 Center
-	{
-		get { return ILoadJsonsUserConverter.ParseVector3(_Center); }
-	}
-
-	public Vector3 OffsetAnchor
-	{
-		get { return ILoadJsonsUserConverter.ParseVector3(_OffsetAnchor); }
 	}
 
 	/// <summary>

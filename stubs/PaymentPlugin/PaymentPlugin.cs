@@ -79,7 +79,8 @@ public static class PaymentPlugin
 
 	public static int GetTransactionCount() { return _Receipts.Count; }
 
-	public static string[] GetTransactionIds() { return _Receipts.ConvertAll(r => r.TransactionId).ToArray(); }
+	// The ids in one string, comma-separated, as the game passes them on to the server.
+	public static string GetTransactionIds() { return string.Join(",", _Receipts.ConvertAll(r => r.TransactionId).ToArray()); }
 
 	public static int GetReceiptListSize() { return _Receipts.Count; }
 

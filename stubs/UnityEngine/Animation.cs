@@ -178,6 +178,9 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+		// Values set by hash id (StringToHash of the name); the name getters read them too.
+		readonly Dictionary<int, float> m_FloatsById = new Dictionary<int, float>();
+		readonly Dictionary<int, int> m_IntsById = new Dictionary<int, int>();
 		readonly Dictionary<string, bool> m_Triggers = new Dictionary<string, bool>();
 		string m_State = "";
 		float m_StateStart;
@@ -209,10 +212,12 @@ namespace UnityEngine
 			return m_Triggers.TryGetValue(name, out v) && v;
 		}
 
-		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
+		public void SetFloat(string name, float value) { m_Floats[name] = value; m_FloatsById.Remove(StringToHash(name)); }
+		public void SetFloat(int id, float value) { m_FloatsById[id] = value; }
+		public float GetFloat(string name) { float v; return m_FloatsById.TryGetValue(StringToHash(name), out v) || m_Floats.TryGetValue(name, out v) ? v : 0f; }
+		public void SetInteger(string name, int value) { m_Ints[name] = value; m_IntsById.Remove(StringToHash(name)); }
+		public void SetInteger(int id, int value) { m_IntsById[id] = value; }
+		public int GetInteger(string name) { int v; return m_IntsById.TryGetValue(StringToHash(name), out v) || m_Ints.TryGetValue(name, out v) ? v : 0; }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -223,12 +228,20 @@ namespace UnityEngine
 			m_StateStart = Time.time - normalizedTime / Mathf.Max(speed, 0.0001f);
 		}
 
+		// States are known here by name only, so a hash restarts the current state at normalizedTime.
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			m_StateStart = Time.time - normalizedTime / Mathf.Max(speed, 0.0001f);
+		}
+
 		// Back to the entry state, with every parameter cleared.
 		public void Rebind()
 		{
 			m_Bools.Clear();
 			m_Floats.Clear();
 			m_Ints.Clear();
+			m_FloatsById.Clear();
+			m_IntsById.Clear();
 			m_Triggers.Clear();
 			m_State = "";
 			m_StateStart = Time.time;

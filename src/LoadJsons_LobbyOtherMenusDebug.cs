@@ -1,0 +1,6 @@
+/// <summary>
+/// デバッグメニュー一覧. Master table read from Json/LoadJsons_LobbyOtherMenusDebug.txt.
+/// </summary>
+public class LoadJsons_LobbyOtherMenusDebug : ILoadJsonUserDefault<LobbyOtherMenusDebug>
+{
+}

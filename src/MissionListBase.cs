@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Mission list of one tab: one row per mission of the loaded mission list, built from the grid's
+/// first child. Rows are ordered by mission id, ascending or (after ReverseOrder) descending; the
+/// sort layer ("sort") only confirms or cancels. Rewards are received one by one or all at once,
+/// and the list is built again afterwards.
+/// </summary>
+public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : MissionScrollItem
+{
+	static MissionListBase<T> instance = null;
+
+	UIGrid _Grid;
+	GameObject _ItemOrigin;
+	GameObject _SortLayer;
+	List<T> _Items = new List<T>();
+	bool _IsDescending;
+	bool _IsReceiving;
+
+	public static MissionListBase<T> GetInstance()
+	{
+		return instance;
+	}
+
+	public void ShowSortLayer()
+	{
+		if (_SortLayer != null)
+		{
+			_SortLayer.SetActive(true);
+		}
+	}
+
+	public void SortOrder()
+	{
+		SortCancel();
+		Reposition();
+	}
+
+	public void SortCancel()
+	{
+		if (_SortLayer != null)
+		{
+			_SortLayer.SetActive(false);
+		}
+	}
+
+	public void ReverseOrder()
+	{
+		_IsDescending = !_IsDescending;
+		Reposition();
+	}
+
+	/// <summary>
+	/// Receives the rewards of every cleared mission in one request.
+	/// </summary>
+	public void GetAllItem()
+	{
+		var cleared = _Items.Select(c => c.Item).Where(c => c.data != null && c.data.status == MissionDetailData.MissionStatus.Cleared).ToList();
+		Receipt(cleared);
+	}
+
+	public void ExecGetItem(MissionItemList missionItemData)
+	{
+		if (missionItemData.data == null || missionItemData.data.status != MissionDetailData.MissionStatus.Cleared)
+		{
+			return;
+		}
+		Receipt(new List<MissionItemList> { missionItemData });
+	}
+
+	/// <summary>
+	/// Ids are joined with "*" and reward names with newlines, in the same order.
+	/// </summary>
+	void Receipt(List<MissionItemList> list)
+	{
+		if (_IsReceiving || list.Count == 0)
+		{
+			return;
+		}
+		_IsReceiving = true;
+		LoadJsons_ReceiptMissionReward receipt = gameObject.AddComponent<LoadJsons_ReceiptMissionReward>();
+		receipt.mission_detail_id = string.Join("*", list.Select(c => int.Parse(c.data.index).ToString()).ToArray());
+		receipt.reward_name = string.Join("\n", list.Select(c => c.detail.reward).ToArray());
+		receipt.onFinish = (api, reward) => {
+			_IsReceiving = false;
+			Build();
+		};
+		receipt.onDataStatus = (status) => {
+			_IsReceiving = false;
+		};
+	}
+
+	/// <summary>
+	/// Builds one row for each mission of the loaded list that has a master row.
+	/// </summary>
+	void Build()
+	{
+		foreach (var item in _Items)
+		{
+			item.gameObject.RemoveSelfImmediate();
+		}
+		_Items.Clear();
+
+		var loader = ILoadJsonUserNlib<JsonData_MissionList, MissionDetailData>.GetInstance();
+		if (loader == null || _ItemOrigin == null)
+		{
+			return;
+		}
+		foreach (MissionDetailData data in loader.GetAll().Values)
+		{
+			MissionDetail detail = MissionDetailGetter.GetMissionDetail(data.index);
+			if (detail == null)
+			{
+				continue;
+			}
+			GameObject row = FactoryPrefab.Create(_ItemOrigin, _Grid.gameObject);
+			row.SetActive(true);
+			T item = row.AddComponent<T>();
+			item.SetMissionItem(new MissionItemList { detail = detail, data = data }, this);
+			_Items.Add(item);
+		}
+		Reposition();
+	}
+
+	void Reposition()
+	{
+		var ordered = _IsDescending
+			? _Items.OrderByDescending(c => int.Parse(c.Item.data.index)).ToList()
+			: _Items.OrderBy(c => int.Parse(c.Item.data.index)).ToList();
+		// The grid lays the rows out by name, so each row is named after its place.
+		for (int i = 0; i < ordered.Count; i++)
+		{
+			ordered[i].gameObject.name = i.ToString("0000");
+		}
+		if (_Grid != null)
+		{
+			_Grid.sorting = UIGrid.Sorting.Alphabetic;
+			_Grid.Reposition();
+		}
+	}
+
+	protected virtual void Awake()
+	{
+		instance = this;
+		_Grid = GetComponentInChildren<UIGrid>(true);
+		if (_Grid != null && _Grid.transform.childCount > 0)
+		{
+			_ItemOrigin = _Grid.transform.GetChild(0).gameObject;
+			_ItemOrigin.SetActive(false);
+		}
+		_SortLayer = gameObject.FindDeep("sort", true);
+		SortCancel();
+	}
+
+	protected virtual void OnEnable()
+	{
+		Build();
+	}
+
+	protected virtual void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+}
