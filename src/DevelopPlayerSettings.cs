@@ -65,16 +65,16 @@ public class DevelopPlayerSettings : MonoBehaviour
     , MotionTag.HOWL
     };
 
-    public WelComeLoginBonusSetting welcomeLoginBonusSetting;
-    public BlurSetting cameraBlurSetting;
-    public ModelLodSetting modelLodSetting;
-    public BattleViewerSetting battleViewerSetting;
-    public BattleCameraSetting battleCameraSetting;
+    public WelComeLoginBonusSetting welcomeLoginBonusSetting = new WelComeLoginBonusSetting();
+    public BlurSetting cameraBlurSetting = new BlurSetting();
+    public ModelLodSetting modelLodSetting = new ModelLodSetting();
+    public BattleViewerSetting battleViewerSetting = new BattleViewerSetting();
+    public BattleCameraSetting battleCameraSetting = new BattleCameraSetting();
     public List<BattleCameraSwitchSetting> battleCameraSwitchSettings;
-    public AudioClilpSettingDefine audioClilpSettingDefine;
-    public InspectorOtherSettings othersettings;
-    public TipsSetting tipsSetting;
-    public LobbyBaseUIPanelFader lobbyBaseUIPanelFader;
+    public AudioClilpSettingDefine audioClilpSettingDefine = new AudioClilpSettingDefine();
+    public InspectorOtherSettings othersettings = new InspectorOtherSettings();
+    public TipsSetting tipsSetting = new TipsSetting();
+    public LobbyBaseUIPanelFader lobbyBaseUIPanelFader = new LobbyBaseUIPanelFader();
     public string backupid;
 
     public void Init()

@@ -122,6 +122,18 @@ namespace UnityEngine
 			return done();
 		}
 
+		// What the engine sends when the app goes to the background (true) and comes back (false):
+		// OnApplicationPause(paused) on every active behaviour.
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (Object.IsNull(mb) || !mb.m_GameObject.activeInHierarchy) continue;
+				foreach (MethodInfo m in FindMethods(mb.GetType(), "OnApplicationPause"))
+					if (m.GetParameters().Length == 1) { Invoke(mb, m, new object[] { paused }); break; }
+			}
+		}
+
 		// What SceneManager.LoadScene(name) runs after it has cleared the scene's objects.
 		public static void RegisterScene(string name, Action build)
 		{

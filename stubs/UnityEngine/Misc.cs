@@ -31,13 +31,23 @@ namespace UnityEngine
 
 	public delegate void AndroidJavaRunnable();
 
-	// No Java VM here: calls do nothing and return the default value.
+	// No Java VM here: calls do nothing and return the default value, except that android.os.StatFs
+	// answers for the disk that holds its path (in blocks of 4096 bytes).
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		readonly string m_ClassName;
+		readonly object[] m_Args;
+
+		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; m_Args = args; }
 
 		public void Call(string methodName, params object[] args) { }
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args)
+		{
+			if (m_ClassName == "android.os.StatFs" && methodName == "getBlockSize") return (ReturnType)(object)4096;
+			if (m_ClassName == "android.os.StatFs" && methodName == "getAvailableBlocks")
+				return (ReturnType)(object)(int)Math.Min(new System.IO.DriveInfo((string)m_Args[0]).AvailableFreeSpace / 4096, int.MaxValue);
+			return default(ReturnType);
+		}
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
 		public void Dispose() { }

@@ -1,0 +1,73 @@
+// The boot scene as the engine would load it from the project's scene file: the boot object with
+// OnBoot and the objects that OnBoot's fields name, with the values that the code and its comments give.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public static class BootScene
+	{
+		public const string Name = "Boot";
+
+		/// <summary>
+		/// Root of the api server; this machine unless the command line or GAME_API_ROOT names another.
+		/// </summary>
+		public static string ApiRoot = "http://127.0.0.1:8080/";
+
+		/// <summary>
+		/// Builds the scene's objects inactive, sets their fields, then wakes them, as a loaded scene is.
+		/// </summary>
+		public static OnBoot Build()
+		{
+			var root = new GameObject("OnBoot");
+			root.SetActive(false);
+
+			// OnBoot.hierarchyInit and GrowthPushStart activate these two, so they are saved inactive.
+			var loadersetting = Child(root, "LoaderSetting", false).AddComponent<LoaderSetting>();
+			var growthpush = Child(root, "GrowthPushManager", false).AddComponent<GrowthPushManager>();
+
+			// Index 1 is read on every platform (info_graphicPerform: 0 WebPlayer, 1 Android, 2 iPhone).
+			loadersetting.graphicPerformanceSettings = new GraphicPerformanceSetting[] {
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.WebPlayer },
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.Android },
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.iPhone },
+			};
+			// One resolution for each graphic quality (Low, Middle, High, God).
+			loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> {
+				new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(),
+			};
+
+			var urltarget = Child(root, "UrlTarget", true).AddComponent<UrlTarget>();
+			urltarget.ApiRoot = ApiRoot;
+
+			var onboot = root.AddComponent<OnBoot>();
+			onboot.loadersetting = loadersetting;
+			onboot.urltarget = urltarget;
+			onboot.developPlayerSettings = Child(root, "DevelopPlayerSettings", true).AddComponent<DevelopPlayerSettings>();
+			// One switch setting for each BattleCameraModeTypes value (Player).
+			onboot.developPlayerSettings.battleCameraSwitchSettings = new List<BattleCameraSwitchSetting> { new BattleCameraSwitchSetting() };
+			onboot.growthpush = growthpush;
+			// AndAppStart attaches AndAppManager here and activates it only when AndApp is used.
+			onboot.andAppObject = Child(root, "AndApp", false);
+			// ThreadActionManager runs the loaders' jobs on this object, which lives from the start.
+			onboot.ApplicationThreadObject = Child(root, "ApplicationThreadObject", true);
+
+			// The logo prefabs under Resources: one root prefab, and a layout for each of its three copies.
+			onboot.ApplicationAwakePrefabPath = "ApplicationAwakePrefab";
+			onboot.ApplicationAwakePrefabLayoutPath = "ApplicationAwakePrefabLayout";
+			onboot.ApplicationAwakeCompanyLayoutPath = "ApplicationAwakeCompanyLayout";
+			onboot.ApplicationAwakeLogoMask = "ApplicationAwakeLogoMask";
+
+			root.SetActive(true);
+			return onboot;
+		}
+
+		static GameObject Child(GameObject parent, string name, bool active)
+		{
+			var go = new GameObject(name);
+			go.SetActive(active);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+	}
+}

@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Boot and title: the boot scene as the host loads it, through OnBoot, BackGroundFrame and
+	/// LLState_BootFrame.
+	/// </summary>
+	public class BootTests : EngineTest
+	{
+		public BootTests()
+		{
+			// What OnBoot.Reboot clears before it loads the scene again, so that each test boots
+			// without the last one's loaders.
+			ABundleHundler.caching_root_remove();
+			AssetBundleDLFromXML.Reset();
+			LoaderAttatch.Reset();
+		}
+
+		static BackGroundFrame Frame { get { return LocationEntityBase<BackGroundFrame>.getInstance(); } }
+
+		static void LoadBootScene(string apiRoot)
+		{
+			Host.BootScene.ApiRoot = apiRoot;
+			EngineLoop.RegisterScene(Host.BootScene.Name, () => Host.BootScene.Build());
+			SceneManager.LoadScene(Host.BootScene.Name);
+		}
+
+		[Fact]
+		public void BootSceneLoadsBackGroundFrameThenTheBootFrameStateAndAsksForTheEndpoint()
+		{
+			using (var server = new LocalServer())
+			{
+				LoadBootScene(server.Root);
+
+				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_BootFrame && LocationEntityBase<BootFrame>.getInstance() != null));
+				Assert.Same(OnBoot.instance.loadersetting, LoaderSetting.instance);
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetApiEndpoint")));
+			}
+		}
+
+		[Fact]
+		public void EndpointErrorLeadsFromTheBootFrameToTheNetworkErrorDialog()
+		{
+			using (var server = new LocalServer())
+			{
+				LoadBootScene(server.Root);
+
+				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_LoginError));
+				Assert.Equal(LLState_LoginError.Viewtype.NETWORKERROR, ((LLState_LoginError)Frame.state).view_type);
+			}
+		}
+
+		[Fact]
+		public void OnBootWithoutItsSettingsObjectsDoesNotBoot()
+		{
+			var root = new GameObject("OnBoot");
+			root.SetActive(false);
+			root.AddComponent<OnBoot>();
+			root.SetActive(true);
+
+			EngineLoop.Run(2f);
+
+			Assert.Null(OnBoot.instance);
+			Assert.Null(Frame);
+		}
+
+		[Fact]
+		public void RebootLoadsTheBootSceneAgain()
+		{
+			using (var server = new LocalServer())
+			{
+				LoadBootScene(server.Root);
+				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_BootFrame));
+				var first = OnBoot.instance;
+
+				first.Reboot();
+
+				Assert.True(RunUntil(() => OnBoot.instance != null && OnBoot.instance != first && Frame != null && Frame.state is LLState_BootFrame));
+			}
+		}
+	}
+}
