@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The background location's save: settings read back on the next boot from a file that hides
+	/// them, a broken file, and the encryptions underneath.
+	/// </summary>
+	public class SaveDataTests : EngineTest
+	{
+		const string Target = "SaveDataTests";
+
+		/// <summary>
+		/// The host's boot scene with saves kept under target and the servers on server, started up
+		/// to the background location (OnBoot.Start), after the statics of an earlier boot are cleared
+		/// as OnBoot.Reboot clears them. set changes the settings before anything reads them.
+		/// </summary>
+		internal static void Boot(string target, LocalServer server, Action<LoaderSetting> set = null)
+		{
+			LocationEntityBase<BackGroundFrame>.ClearLocation();
+			Singleton<QueboxCollection>.ClearInstance();
+			ABundleHundler.caching_root_remove();
+			AssetBundleDLFromXML.Reset();
+			LoaderAttatch.Reset();
+			Host.BootScene.ApiRoot = server.Root;
+			var boot = Host.BootScene.Build();
+			boot.urltarget.CurrentName = target;
+			boot.urltarget.S3 = server.Root;
+			if (set != null) set(boot.loadersetting);
+			EngineLoop.Step();
+		}
+
+		/// <summary>
+		/// Removes what earlier runs saved under target.
+		/// </summary>
+		internal static void ClearSaves(string target)
+		{
+			var dir = Path.Combine(Application.persistentDataPath, target);
+			if (Directory.Exists(dir)) Directory.Delete(dir, true);
+		}
+
+		static SaveGame NextRunSave()
+		{
+			return new SaveGame("BackGroundFrame", LoaderSetting.instance.SAVEGAME_VERSION);
+		}
+
+		static string SettingsFile()
+		{
+			var save = BackGroundFrame.getSaveInstance();
+			return Path.Combine(Application.persistentDataPath, save.directory,
+				LoaderSetting_Method.getHash(save.save_key_name) + "." + LoaderSetting_Method.getHash(typeof(Savedata_OtherSettings).ToString()) + ".xml");
+		}
+
+		static void StoreNickName(LocalServer server)
+		{
+			ClearSaves(Target);
+			Boot(Target, server);
+			BackGroundFrame.data_other_settings.NickName = "Pilot Alice";
+			BackGroundFrame.data_other_settings.bgm_volume = 0.25f;
+			BackGroundFrame.SaveOtherSettings();
+			EngineLoop.Run(1f);
+		}
+
+		[Fact]
+		public void SettingsComeBackOnTheNextBootFromAFileThatHidesThem()
+		{
+			using (var server = new LocalServer())
+			{
+				StoreNickName(server);
+				Assert.DoesNotContain("Pilot Alice", File.ReadAllText(SettingsFile()));
+				// A new save version starts from a fresh directory.
+				Assert.Null(new SaveGame("BackGroundFrame", "next version").Read<Savedata_OtherSettings>());
+
+				EngineLoop.Reset();
+				Boot(Target, server);
+				Assert.Equal("Pilot Alice", BackGroundFrame.data_other_settings.NickName);
+				Assert.Equal(0.25f, BackGroundFrame.data_other_settings.bgm_volume);
+			}
+		}
+
+		[Theory]
+		[InlineData("")]
+		[InlineData("not a save")]
+		[InlineData("<EncryptBrinenex><enc_key>BackGroundFrame</enc_key><data>AAAA</data></EncryptBrinenex>")]
+		public void ABrokenSettingsFileGivesTheDefaultsAndIsWrittenAgain(string text)
+		{
+			using (var server = new LocalServer())
+			{
+				StoreNickName(server);
+				File.WriteAllText(SettingsFile(), text);
+
+				EngineLoop.Reset();
+				Boot(Target, server);
+				Assert.Equal(string.Empty, BackGroundFrame.data_other_settings.NickName);
+				Assert.Equal(1f, BackGroundFrame.data_other_settings.bgm_volume);
+				EngineLoop.Run(1f);
+				Assert.NotNull(NextRunSave().Read<Savedata_OtherSettings>());
+			}
+		}
+
+		[Theory]
+		[InlineData(40)]
+		[InlineData(300)]
+		public void BrinenexHidesAtMostTheFirstHundredBytes(int length)
+		{
+			var plain = Encoding.UTF8.GetBytes(new string('s', length));
+			var data = BRINENEX_Encryption.Encryption((byte[])plain.Clone(), "BackGroundFrame");
+			int hidden = Math.Min(length, 100);
+			Assert.NotEqual(plain.Take(hidden), data.Take(hidden));
+			Assert.Equal(plain.Skip(hidden), data.Skip(hidden));
+			Assert.Equal(plain, BRINENEX_Encryption.Decryption(data, "BackGroundFrame"));
+		}
+
+		[Fact]
+		public void StringEncryptionOpensOnlyWithItsKeyName()
+		{
+			var hidden = StringEncryption.encode("UserID", "user-0042");
+			Assert.DoesNotContain("user-0042", hidden);
+			Assert.Equal("user-0042", StringEncryption.decode("UserID", hidden));
+			Assert.NotEqual("user-0042", StringEncryption.decode("NickName", hidden));
+			Assert.Equal(string.Empty, StringEncryption.encode("UserID", null));
+		}
+	}
+}
