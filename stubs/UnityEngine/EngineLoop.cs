@@ -71,6 +71,7 @@ namespace UnityEngine
 
 				RunStarts();
 				RunFixedUpdates();
+				Physics.StepTriggers();
 				RunCallbacks("Update");
 				RunInvokes();
 				RunCoroutines(Phase.Update);

@@ -1,5 +1,7 @@
 // Stand-in for the game engine (UnityEngine): physics with no simulation; colliders and bodies hold their
-// settings and every cast hits nothing.
+// settings, every cast hits nothing, and trigger colliders report overlaps (OnTriggerEnter/OnTriggerExit).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum QueryTriggerInteraction
@@ -88,6 +90,61 @@ namespace UnityEngine
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
 		{
 			return new RaycastHit[0];
+		}
+
+		static List<KeyValuePair<Collider, Collider>> s_Contacts = new List<KeyValuePair<Collider, Collider>>();
+
+		// Run by the frame loop after the fixed updates: pairs of enabled colliders where one is a trigger and
+		// one has a Rigidbody (on it or a parent) touch when their bounding spheres overlap; a new touch sends
+		// OnTriggerEnter(other) to both objects, an ended one OnTriggerExit(other).
+		internal static void StepTriggers()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (Object o in EngineLoop.FindObjects(typeof(Collider), false))
+				if (((Collider)o).enabled) all.Add((Collider)o);
+			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					if (!a.isTrigger && !b.isTrigger) continue;
+					if (a.gameObject == b.gameObject) continue;
+					if (a.GetComponentInParent<Rigidbody>() == null && b.GetComponentInParent<Rigidbody>() == null) continue;
+					Vector3 ca, cb;
+					float ra, rb;
+					if (!Sphere(a, out ca, out ra) || !Sphere(b, out cb, out rb)) continue;
+					if ((ca - cb).magnitude <= ra + rb) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+				}
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				if (!s_Contacts.Contains(pair)) Notify(pair, "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> pair in s_Contacts)
+				if (!now.Contains(pair)) Notify(pair, "OnTriggerExit");
+			s_Contacts = now;
+		}
+
+		static void Notify(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			if (Object.IsNull(pair.Key) || Object.IsNull(pair.Value)) return;
+			EngineLoop.SendMessageTo(pair.Key.gameObject, message, pair.Value);
+			if (Object.IsNull(pair.Key) || Object.IsNull(pair.Value)) return;
+			EngineLoop.SendMessageTo(pair.Value.gameObject, message, pair.Key);
+		}
+
+		// World centre and radius of a sphere around the collider (a capsule by its longer half-extent).
+		static bool Sphere(Collider c, out Vector3 center, out float radius)
+		{
+			Vector3 s = c.transform.lossyScale;
+			float scale = Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			center = c.transform.position;
+			radius = 0f;
+			SphereCollider sphere = c as SphereCollider;
+			CapsuleCollider capsule = c as CapsuleCollider;
+			BoxCollider box = c as BoxCollider;
+			if (sphere != null) { center = c.transform.TransformPoint(sphere.center); radius = sphere.radius * scale; }
+			else if (capsule != null) { center = c.transform.TransformPoint(capsule.center); radius = Mathf.Max(capsule.radius, capsule.height * 0.5f) * scale; }
+			else if (box != null) { center = c.transform.TransformPoint(box.center); radius = box.size.magnitude * 0.5f * scale; }
+			else return false;
+			return true;
 		}
 	}
 

@@ -1,0 +1,376 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class BattleTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			BattleStage.End();
+			base.Dispose();
+		}
+
+		const string Result = "[{\"result\":7,\"team\":1,\"telmerioRepublic\":[1],\"telmerioEmpire\":[2],\"battleEndDate\":{\"date\":\"2020-01-01 00:00:00\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}}]";
+
+		/// <summary>
+		/// A friend match started as the friend room starts it runs its clock out: the score manager
+		/// names the team with fewer lost bases the winner, the host sends EndBattle, and the result
+		/// and score the server gives end on the result screen.
+		/// </summary>
+		[Fact]
+		public void FriendMatch_TimeUp_ReportsEndBattleAndShowsResult()
+		{
+			using (var server = new LocalServer())
+			{
+				server.Reply("EndBattle", LocalServer.Ok("[]"));
+				server.Reply("GetBattleResult", LocalServer.Ok(Result));
+				server.Reply("GetBattleScore", LocalServer.Ok("[{\"myData\":{\"kill\":2}}]"));
+				BattleStage.StartFriendMatch(server);
+				// The start reply's time limit; the battle goes on from BattleMain, as BattleStart leaves it.
+				BattleConfig.Instance.AdaptationResponse(new BattleMemberList { timeLimit = 61, teamStatusList = new List<TeamStatusInfo>(), equipSpDamage = new List<EquipSpDamage>() });
+				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+				BattleScoreManager.Instance.CountUpDestroyedBase(ChrDefine.UnitTeam.Empire);
+
+				EngineLoop.Run(62f);
+				Assert.Equal(BattleProcessStep.BattleFinish, BattleProcessController.Instance.Step);
+				// The completion banner's animation ends.
+				BattleUIManager.Instance.UnRegisterUI(UnityEngine.Object.FindObjectOfType<UIViewByComplete>());
+				Assert.True(RunUntil(() => BattleProcessController.Instance.Step == BattleProcessStep.BattleResult));
+
+				var sent = BattleStage.Decrypt(server.Requests.Single(r => r.Api == "EndBattle"));
+				Assert.Equal((int)LoadJsons_EndBattle.FinishReason.TimeUp, (int)sent["result_type"]);
+				Assert.Equal((int)ChrDefine.UnitTeam.Republic, (int)sent["winner_team_num"]);
+				Assert.Equal("A:0,B:0", (string)sent["kill"]);
+				Assert.Equal("R1", server.Requests.Single(r => r.Api == "GetBattleScore").Form["room_id"]);
+				Assert.Equal(2, ResultController.Instance.BattleScore.myData.kill);
+				EngineLoop.Step();
+				Assert.Equal(UIViewByClear.BattleResult.Win, UnityEngine.Object.FindObjectOfType<UIViewByClear>().Result);
+			}
+		}
+
+		/// <summary>
+		/// When every enemy player leaves the room during the battle, the battle settles at once as a
+		/// disconnection and the host reports it.
+		/// </summary>
+		[Fact]
+		public void EnemyLeaves_SettlesByDisconnection()
+		{
+			using (var server = new LocalServer())
+			{
+				server.Reply("EndBattle", LocalServer.Ok("[]"));
+				BattleStage.StartFriendMatch(server);
+				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+
+				PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.otherPlayers[0]);
+				EngineLoop.Run(0.5f);
+				Assert.Equal(BattleProcessStep.BattleFinish, BattleProcessController.Instance.Step);
+				BattleUIManager.Instance.UnRegisterUI(UnityEngine.Object.FindObjectOfType<UIViewByComplete>());
+
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EndBattle")));
+				var sent = BattleStage.Decrypt(server.Requests.Single(r => r.Api == "EndBattle"));
+				Assert.Equal((int)LoadJsons_EndBattle.FinishReason.DisConnection, (int)sent["result_type"]);
+				Assert.Equal((int)ChrDefine.UnitTeam.Republic, (int)sent["winner_team_num"]);
+			}
+		}
+
+		/// <summary>
+		/// At time up the team that lost fewer bases wins; with equal bases the victory points decide,
+		/// and equal points make a draw. A disconnection counts as the own team's loss.
+		/// </summary>
+		[Theory]
+		[InlineData(1, 0, 0, 0, LoadJsons_EndBattle.FinishReason.TimeUp, ChrDefine.UnitTeam.Empire, LoadJsons_EndBattle.FinishReason.TimeUp)]
+		[InlineData(0, 2, 5, 0, LoadJsons_EndBattle.FinishReason.TimeUp, ChrDefine.UnitTeam.Republic, LoadJsons_EndBattle.FinishReason.TimeUp)]
+		[InlineData(1, 1, 1, 2, LoadJsons_EndBattle.FinishReason.TimeUp, ChrDefine.UnitTeam.Empire, LoadJsons_EndBattle.FinishReason.TimeUp)]
+		[InlineData(1, 1, 2, 2, LoadJsons_EndBattle.FinishReason.TimeUp, ChrDefine.UnitTeam.None, LoadJsons_EndBattle.FinishReason.Draw)]
+		[InlineData(0, 1, 3, 0, LoadJsons_EndBattle.FinishReason.DisConnection, ChrDefine.UnitTeam.Republic, LoadJsons_EndBattle.FinishReason.DisConnection)]
+		public void FinishReason_DecidesWinner(int republicBasesLost, int empireBasesLost, int soldiersByRepublic, int soldiersByEmpire,
+			LoadJsons_EndBattle.FinishReason reason, ChrDefine.UnitTeam winner, LoadJsons_EndBattle.FinishReason finish)
+		{
+			BattleStage.StartOffline();
+			var score = BattleScoreManager.Instance;
+			for (int i = 0; i < republicBasesLost; i++) score.CountUpDestroyedBase(ChrDefine.UnitTeam.Republic);
+			for (int i = 0; i < empireBasesLost; i++) score.CountUpDestroyedBase(ChrDefine.UnitTeam.Empire);
+			for (int i = 0; i < soldiersByRepublic; i++) score.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Republic);
+			for (int i = 0; i < soldiersByEmpire; i++) score.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Empire);
+
+			score.FinishReason = reason;
+			// Once finished, a lost base no longer counts.
+			score.CountUpDestroyedBase(ChrDefine.UnitTeam.Republic);
+
+			Assert.Equal(winner, score.WinnerTeam);
+			Assert.Equal(finish, score.FinishReason);
+			Assert.Equal(republicBasesLost, score.DestroyedRepublicBase);
+			Assert.Equal(soldiersByRepublic * 3, BattleSystemManager.Instance.ScoreRepublic);
+		}
+
+		/// <summary>
+		/// A destroyed player gives the other team the share of the points that the own battle strength
+		/// has of all members' strength, times the member count; without strengths the full points.
+		/// Co-op battles give none.
+		/// </summary>
+		[Theory]
+		[InlineData(100, 300, false, 50)]
+		[InlineData(0, 0, false, 100)]
+		[InlineData(100, 300, true, 0)]
+		public void DestroyedPlayer_GivesPointsByStrengthShare(int ownStrength, int otherStrength, bool coop, int points)
+		{
+			var bsm = BattleStage.StartFriendMatch(null);
+			bsm.IsCoopBattle = coop;
+			BattleStage.Table(new BattleDefineData { index = "0" });
+			bsm.MemberDatabase.SetMemberDataList(new List<BattleMemberData> {
+				new BattleMemberData { gameuserId = PhotonNetwork.player.name, spec = ownStrength },
+				new BattleMemberData { gameuserId = "B", spec = otherStrength } });
+
+			BattleScoreManager.Instance.CountUpDestroyedPlayer(ChrDefine.UnitTeam.Empire);
+
+			Assert.Equal(points, BattleScoreManager.Instance.GetVictoryPoint(ChrDefine.UnitTeam.Empire));
+			Assert.Equal(1, BattleScoreManager.Instance.GetDestroyedCount(ChrDefine.UnitTeam.Empire));
+		}
+	}
+
+	/// <summary>
+	/// Combat: a weapon made by the weapon manager fires a bullet that flies to the enemy, and the
+	/// hit takes the enemy's HP; the killing hit marks it dead and earns the shooter a medal.
+	/// </summary>
+	public class BattleCombatTests : EngineTest
+	{
+		[Fact]
+		public void Bullet_HitsEnemy_TakesHpAndKills()
+		{
+			var weapon = Weapon(2);
+			var shooter = ObjectPlayer.Instance.PlayableChar;
+			var enemy = ObjectPlayer.Instance.GetHostilePlayers()[0];
+			enemy.transform.position = new Vector3(0f, 0f, 10f);
+
+			weapon.Exec(enemy);
+			Assert.True(RunUntil(() => enemy.HitPoint < 100, 2f));
+			Assert.Equal(40, enemy.HitPoint);
+			Assert.False(enemy.IsDeath);
+
+			weapon.Exec(enemy);
+			Assert.True(RunUntil(() => enemy.IsDeath, 2f));
+			Assert.Equal(BattleDefine.ZOIDSMEDAL_CRUSH_TELMERIO, BattleScoreManager.Instance.Medal);
+			Assert.Equal(100, shooter.ScoreCtrl.GiveDamage);
+		}
+
+		/// <summary>
+		/// A shot flies through characters of its own team and ends when its life time is over.
+		/// </summary>
+		[Fact]
+		public void Bullet_PassesAllies_AndEndsAtItsLifeTime()
+		{
+			var weapon = Weapon(3);
+			var ally = BattleStage.Player(2, ChrDefine.UnitTeam.Republic, "C", false);
+			ally.transform.position = new Vector3(0f, 0f, 10f);
+			ObjectPlayer.Instance.GetHostilePlayers()[0].transform.position = new Vector3(20f, 0f, 0f);
+
+			weapon.Exec();
+			var bullet = UnityEngine.Object.FindObjectOfType<BulletBase>();
+			EngineLoop.Run(1.9f);
+			Assert.True(bullet.gameObject.activeSelf);
+			EngineLoop.Run(0.2f);
+
+			Assert.Equal(100, ally.HitPoint);
+			Assert.False(bullet.gameObject.activeSelf);
+		}
+
+		/// <summary>
+		/// An offline battle whose playable unit carries a straight, single-hit gun made by the weapon
+		/// manager (60 against units, 2 s of flight).
+		/// </summary>
+		static WeaponBase Weapon(int players)
+		{
+			BattleStage.StartOffline(players);
+			BattleStage.Table(new BallisticSetting { index = "1", Kind = BallisticKind.Straight });
+			BattleStage.Table(new HitTriggerSetting { index = "1", Kind = HitTriggerKind.Single });
+			var status = new WeaponStatus { index = "10", Kind = WeaponKind.Bullet, Ballistic = "1", HitTrigger = "1", EffectName = "0001",
+				AttackTelmerio = 60, subC = 1, Speed = 30, LifeTime = 2, MagazineCount = 5, BulletCount = 5, Collider = new Vector3(0.5f, 1f, 2f) };
+			return WeaponManager.Instance.CreateWeapon(ObjectPlayer.Instance.PlayableChar, status);
+		}
+	}
+
+	/// <summary>
+	/// What a battle finds around it in the game: the boot object with the server address, the
+	/// quest screen, the battle field and HUD objects of its prefabs, and master tables.
+	/// </summary>
+	static class BattleStage
+	{
+		/// <summary>
+		/// Undoes what a battle test leaves in the stand-ins' static state: the Photon connection
+		/// and the session key.
+		/// </summary>
+		public static void End()
+		{
+			PhotonNetwork.Disconnect();
+			EngineLoop.RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.Disconnected || PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated, 1f);
+			Account.Param.session_key = null;
+			BackGroundFrame.GoToTrainingMenu = false;
+		}
+
+		public static void Boot(LocalServer server)
+		{
+			var go = new GameObject("OnBoot");
+			go.SetActive(false);
+			var boot = go.AddComponent<OnBoot>();
+			boot.loadersetting = go.AddComponent<LoaderSetting>();
+			boot.loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> { new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting() };
+			boot.ApplicationThreadObject = new GameObject("ApplicationThreadObject");
+			boot.urltarget = go.AddComponent<UrlTarget>();
+			if (server != null) boot.urltarget.ApiRoot = server.Root;
+			boot.urltarget.Init();
+			OnBoot.instance = boot;
+			LocationEntityBase<BackGroundFrame>.LoadLocation(() => { });
+		}
+
+		/// <summary>
+		/// An offline battle as the lobby's offline start makes it, with the field, HUD and two players.
+		/// </summary>
+		public static BattleSystemManager StartOffline(int players = 2)
+		{
+			Boot(null);
+			BattleSystemManager.CreateInstance(true);
+			BattleSystemManager.Instance.IsOnlineBattle = false;
+			BattleSystemManager.Instance.Initialize();
+			Field();
+			Table(new BattleDefineData { index = "0" });
+			ObjectPlayer.Instance.Initialize(players);
+			Player(0, ChrDefine.UnitTeam.Republic, "A", true);
+			Player(1, ChrDefine.UnitTeam.Empire, "B", false);
+			return BattleSystemManager.Instance;
+		}
+
+		/// <summary>
+		/// A friend match as the friend room starts it, hosted in its Photon room with two players,
+		/// as the matching room and the quest loading leave it.
+		/// </summary>
+		public static BattleSystemManager StartFriendMatch(LocalServer server)
+		{
+			End();
+			Boot(server);
+			Account.Param.session_key = "key";
+			BattleSystemManager.CreateInstance(true);
+			var bsm = BattleSystemManager.Instance;
+			bsm.IsFriendMatch = true;
+			bsm.Initialize();
+			BattleConfig.Instance.RuleId = 11;
+			MatchingRoomController.Instance.RoomInfo = new BattleRoomInfo(LitJson.JsonMapper.ToObject(
+				"{\"roomId\":\"R1\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":1,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":1,\"password\":\"\"}"), true);
+			var sync = new GameObject("PhotonSyncObject");
+			sync.SetActive(false);
+			sync.AddComponent<PhotonView>().ObservedComponents.Add(sync.AddComponent<PhotonSyncObject2>());
+			PhotonNetwork.PrefabCache["PhotonSyncObject"] = sync;
+			PhotonController.Instance.Initialize(2);
+			EngineLoop.RunUntil(() => PhotonController.ConnectState == PhotonController.PhotonConnectState.ConnectedToServer, 5f);
+			PhotonController.Instance.CreateRoom(Guid.NewGuid().ToString(), 2);
+			EngineLoop.RunUntil(() => PhotonController.IsHost, 5f);
+			PhotonNetwork.AddRemotePlayer("B");
+			EngineLoop.Step();
+			bsm.MemberDatabase.Initialize(2);
+			bsm.MemberDatabase.SetMemberDataList(new List<BattleMemberData> {
+				new BattleMemberData { gameuserId = PhotonNetwork.player.name, nickname = "A", team = 1 },
+				new BattleMemberData { gameuserId = "B", nickname = "B", team = 2 } });
+			Field();
+			ObjectPlayer.Instance.Initialize(2);
+			Player(0, ChrDefine.UnitTeam.Republic, "A", true);
+			Player(1, ChrDefine.UnitTeam.Empire, "B", false);
+			return bsm;
+		}
+
+		public static ILoadJsonUserDefault<T> Table<T>(params T[] rows) where T : class
+		{
+			var table = ILoadJsonUserDefault<T>.GetInstance() ?? new GameObject(typeof(T).Name).AddComponent<ILoadJsonUserDefault<T>>();
+			table.AddData(rows.ToDictionary(r => ((ISetting)(object)r).index));
+			table.setLoaded();
+			return table;
+		}
+
+		/// <summary>
+		/// The quest screen, the field with its camera and build points, and the HUD parts the battle
+		/// reads; the master tables the characters read.
+		/// </summary>
+		public static void Field()
+		{
+			var menu = LocationEntityBase<QuestMainMenu>.getInstance() ?? LocationEntityBase<QuestMainMenu>.LoadLocation(() => { });
+			new GameObject("UILayer").transform.parent = menu.transform;
+			Table<AttackSetting>();
+			Table<MotionSetting>();
+			Table<CharacterRollSetting>();
+			Table<ParticleSetting>();
+			Table<LargeTelmerioInfo>();
+			Table(new[] { "republic_cam", "empire_cam", "result_win", "result_lose" }.Select(o => new CameraStack { index = o, data = new List<CameraSetting>() }).ToArray());
+			new GameObject("CameraController").AddComponent<CameraController>();
+			var camera = new GameObject("BattleCamera");
+			camera.transform.parent = new GameObject("CameraRoot").transform;
+			camera.AddComponent<CameraEntity_Default>();
+			new GameObject("Field").AddComponent<FieldInterface>()._MapName = "SD_TEST";
+			new GameObject("BuildPoint").AddComponent<BuildPointController>();
+			new GameObject("BulletBox");
+			new GameObject("BattleField").AddComponent<BattleFieldController>();
+			new GameObject(PrefabPath.battle_panel).AddComponent<UIPanel>();
+			new GameObject("BattleObject").AddComponent<BattleObjectController>();
+			new GameObject("Result").AddComponent<ResultController>();
+			new GameObject("Warning").AddComponent<UIViewByWarning>();
+			var info = new GameObject("Information");
+			info.AddComponent<Animator>();
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = info.transform;
+			info.AddComponent<UIViewByInformation>();
+			new GameObject("BaseCount").AddComponent<BreakBaseCountController>();
+			var board = new GameObject("TelmerioCount");
+			foreach (var side in new[] { "player", "enemy" })
+			{
+				var part = new GameObject(side);
+				part.transform.parent = board.transform;
+				new GameObject("deco_big_icon").transform.parent = part.transform;
+				new GameObject("Label_num").AddComponent<UILabel>().transform.parent = part.transform;
+			}
+			board.AddComponent<BreakTelmerioCountController>();
+		}
+
+		/// <summary>
+		/// A player as the character loader builds it from its deck row, registered with ObjectPlayer
+		/// and counted for reconnects as the battle setting step does.
+		/// </summary>
+		public static PlayerCore Player(int index, ChrDefine.UnitTeam team, string nick, bool self)
+		{
+			var go = new GameObject(nick);
+			go.transform.parent = (GameObject.Find("PlayerBox") ?? new GameObject("PlayerBox")).transform;
+			var core = go.AddComponent<PlayerCore>();
+			core.IsPlayer = self;
+			core.Initialize();
+			core.OwnTeam = team;
+			var setting = new CharacterSetting { model_id = "TEST_01", hp_max = 100, telmerio_rate = 1, down_resistance = 100, main_roll_lv = 1, equipIds = new string[0], unique_id = (uint)index };
+			if (PhotonController.IsOnline)
+			{
+				setting.MemberData = new BattleMemberData { gameuserId = nick, team = (int)team, hitPoint = 100, parts = new List<BattleMemberPartsData>() };
+			}
+			core.ParameterSetting(setting);
+			core.NickName = nick;
+			var body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			var collider = go.AddComponent<CapsuleCollider>();
+			collider.center = new Vector3(0f, 0.5f, 0f);
+			collider.radius = 0.8f;
+			collider.height = 2f;
+			ObjectPlayer.Instance.AddPlayer(index, core);
+			core.ScoreCtrl = go.AddComponent<ScoreController>();
+			BattleSystemManager.Instance.UserReconnectCounter[nick] = 0;
+			if (self) BreakTelmerioCountController.Instance.CreateBaseUIObject();
+			return core;
+		}
+
+		/// <summary>
+		/// The fields of an EndBattle request, decrypted with the session key as the server does.
+		/// </summary>
+		public static LitJson.JsonData Decrypt(LocalServer.Request request)
+		{
+			var data = Convert.FromBase64String(request.Form["enc_data"]);
+			PackUtility.cryptDataFromKey(false, data, 0, data.Length, Account.Param.session_key, true);
+			return LitJson.JsonMapper.ToObject(Encoding.UTF8.GetString(data));
+		}
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class CoopBattleTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			BattleStage.End();
+			base.Dispose();
+		}
+
+		/// <summary>
+		/// A co-op battle on the "defeat the generals" rule, started as the stage's difficulty button
+		/// starts it: the co-op manager opens one slot per enemy general point, and the battle is won
+		/// only after every enemy general has arrived and none is left standing.
+		/// </summary>
+		[Fact]
+		public void GeneralRule_WinsOnceEveryArrivedEnemyGeneralFalls()
+		{
+			var bsm = StartCoop(BattleConfig.JudgementType.DestoryOfGeneralUnit);
+			foreach (var point in new[] { "2,0,0,General", "2,1,0,General", "1,0,0,General" })
+				new GameObject("BuildPoint").AddComponent<BuildPoint>().SendMessage("SetParam", new VALVORIASendMessageTelegram { Parameter = point });
+			BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+			EngineLoop.Run(0.2f);
+
+			var first = General(ChrDefine.UnitTeam.Empire);
+			first.SetChrFlag(BattleDefine.CHR_FLAG_DEATH);
+			EngineLoop.Run(0.2f);
+			// One of two enemy generals has come and fallen: not yet won.
+			Assert.Equal(BattleProcessStep.BattleMain, BattleProcessController.Instance.Step);
+
+			var second = General(ChrDefine.UnitTeam.Empire);
+			EngineLoop.Run(0.2f);
+			Assert.Equal(BattleProcessStep.BattleMain, BattleProcessController.Instance.Step);
+			second.SetChrFlag(BattleDefine.CHR_FLAG_DEATH);
+			EngineLoop.Run(0.2f);
+
+			Assert.Equal(BattleProcessStep.BattleFinish, BattleProcessController.Instance.Step);
+			Assert.Equal(LoadJsons_EndBattle.FinishReason.GeneralUnitDestory, BattleScoreManager.Instance.FinishReason);
+			Assert.Equal(ChrDefine.UnitTeam.Republic, BattleScoreManager.Instance.WinnerTeam);
+			Assert.Equal(new[] { first, second }, CoopModeManager.Instance.GetAllGeneralCore().Where(g => g != null).ToArray());
+		}
+
+		/// <summary>
+		/// In co-op, time up and a disconnection are both the enemy's win, and destroyed soldiers give
+		/// no victory points.
+		/// </summary>
+		[Theory]
+		[InlineData(LoadJsons_EndBattle.FinishReason.TimeUp)]
+		[InlineData(LoadJsons_EndBattle.FinishReason.DisConnection)]
+		public void CoopFinish_IsTheEnemysWin(LoadJsons_EndBattle.FinishReason reason)
+		{
+			StartCoop(BattleConfig.JudgementType.DestoryOfGeneralUnit);
+			BattleScoreManager.Instance.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Republic);
+			BattleScoreManager.Instance.CountUpDestroyedBase(ChrDefine.UnitTeam.Empire);
+
+			BattleScoreManager.Instance.FinishReason = reason;
+
+			Assert.Equal(ChrDefine.UnitTeam.Empire, BattleScoreManager.Instance.WinnerTeam);
+			Assert.Equal(0, BattleScoreManager.Instance.GetVictoryPoint(ChrDefine.UnitTeam.Republic));
+		}
+
+		/// <summary>
+		/// The co-op start of the stage's difficulty button (online co-op battle), with the battle's
+		/// rule from the start reply, the field, HUD and the two players the loading leaves.
+		/// </summary>
+		static BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
+		{
+			BattleStage.Boot(null);
+			BattleSystemManager.CreateInstance(true);
+			var bsm = BattleSystemManager.Instance;
+			bsm.IsOnlineBattle = true;
+			bsm.IsCoopBattle = true;
+			bsm.Initialize();
+			BattleStage.Field();
+			BattleConfig.Instance.AdaptationResponse(new BattleMemberList { judgementType = (int)rule, isCoop = true, teamStatusList = new List<TeamStatusInfo> { new TeamStatusInfo { team = 1 }, new TeamStatusInfo { team = 2 } }, equipSpDamage = new List<EquipSpDamage>() });
+			BattleStage.Table(new BattleDefineData { index = "0" });
+			ObjectPlayer.Instance.Initialize(2);
+			BattleStage.Player(0, ChrDefine.UnitTeam.Republic, "A", true);
+			BattleStage.Player(1, ChrDefine.UnitTeam.Republic, "B", false);
+			return bsm;
+		}
+
+		/// <summary>
+		/// A general as its unit spawns it, registering with the co-op manager.
+		/// </summary>
+		static GeneralCore General(ChrDefine.UnitTeam team)
+		{
+			var core = new GameObject("General").AddComponent<GeneralCore>();
+			core.OwnTeam = team;
+			CoopModeManager.Instance.AddGeneralCore(core);
+			return core;
+		}
+	}
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class TrainingBattleTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			BattleStage.End();
+			base.Dispose();
+		}
+
+		/// <summary>
+		/// The training stage chosen from the server's stage list and started from the training info
+		/// screen: an offline tutorial battle of that stage's units, which hands the quest state the
+		/// stage's quest with those units as the deck.
+		/// </summary>
+		[Fact]
+		public void TrainingStart_SetsUpTutorialBattleAndEntersItsQuest()
+		{
+			using (var server = new LocalServer())
+			{
+				var bsm = StartTraining(server);
+
+				Assert.True(RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance().state is LLState_Quest, 3f));
+				var quest = ((LLState_Quest)LocationEntityBase<BackGroundFrame>.getInstance().state).questtelegram;
+				Assert.Equal(5, quest.questid);
+				Assert.Equal(new[] { 101, 102 }, quest.freeDeck);
+				Assert.True(bsm.IsTutorialBattle && !bsm.IsOnlineBattle && bsm.SkipMapView);
+				Assert.Equal(2, bsm.MemberDatabase.BattleMemberCount);
+				Assert.Equal(new[] { "1", "2" }, TutorialSystemManager.Instance.TutorialTrnMonsterUseWeaponSetIDs);
+				Assert.Equal(BattleProcessStep.TransitionQuest, BattleProcessController.Instance.Step);
+			}
+		}
+
+		/// <summary>
+		/// The training's last script row reports the end (EndTraining with the stage id and status 1);
+		/// the first row of the reply becomes a won result, and a reply without rows leaves none.
+		/// </summary>
+		[Theory]
+		[InlineData("[{\"addExp\":30,\"level\":2}]", 30)]
+		[InlineData("[]", -1)]
+		public void TrainingEnd_ReportsEndTraining(string rows, int exp)
+		{
+			using (var server = new LocalServer())
+			{
+				server.Reply("EndTraining", LocalServer.Ok(rows));
+				StartTraining(server);
+				BattleStage.Field();
+				ObjectPlayer.Instance.Initialize(2);
+				BattleStage.Player(0, ChrDefine.UnitTeam.Republic, "A", true);
+				BattleStage.Player(1, ChrDefine.UnitTeam.Empire, "B", false);
+				BattleStage.Table(new TutorialSetting { index = "5_1", order = "CALLAPI_END_TUTORIAL" });
+
+				TutorialSystemManager.Instance.StartTutorial(5);
+
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EndTraining")));
+				var sent = server.Requests.Single(r => r.Api == "EndTraining").Form;
+				Assert.Equal("5", sent["training_id"]);
+				Assert.Equal("1", sent["end_status"]);
+				EngineLoop.Run(0.5f, true);
+				var result = ResultController.Instance.BattleResult;
+				Assert.Equal(exp, result == null ? -1 : result.addExp);
+				Assert.True(result == null || result.result == (int)BattlestatusDefine.Result.Victory);
+				Assert.True(BackGroundFrame.GoToTrainingMenu);
+			}
+		}
+
+		/// <summary>
+		/// The lobby state of a chosen training stage: the stage list from the server, the stage's
+		/// quest setting, the stage picked in the training config, then the start button.
+		/// </summary>
+		static BattleSystemManager StartTraining(LocalServer server)
+		{
+			server.Reply("GetTrainingStageList", LocalServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
+			BattleStage.Boot(server);
+			var list = new GameObject("StageList").AddComponent<LoadJsons_GetTrainingStageList>();
+			EngineLoop.RunUntil(() => list.isLoaded(), 5f, true);
+			BattleStage.Table(new TutorialQuestSetting { index = "5", usezoidsIDs = "101,102", useweaponsetIDs = "1,2", use_republic_general = "g1", use_empire_general = "g2", repairkit_cnt = 1, skip_mapview = "true" });
+			var config = new GameObject("TrainingConfig").AddComponent(typeof(OnBoot).Assembly.GetType("Lobby_TrainingBattleConfig"));
+			config.SendMessage("SelecteTrainingStage", "0");
+			new GameObject("TrainingInfo").AddComponent<APEvent_Lobby_BattleTrainingInfo>().SendMessage("Event_Select_BattleStart");
+			return BattleSystemManager.Instance;
+		}
+	}
+}
