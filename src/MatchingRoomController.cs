@@ -79,11 +79,10 @@ public class MatchingRoomController : SingletonByMonoBehaviour<MatchingRoomContr
 
         public void SetData(int index, BattleMemberData data)
         {
-            PhotonPlayer photonPlayer = PhotonController.Instance.GetPlayer(Account.Param.gameuser_id);
             _TeamId        = data.team;
             _UniqueId      = index;
             _NickName      = data.nickname;
-            _GameuserId    = photonPlayer.name;
+            _GameuserId    = data.gameuserId;
             _InventoryId   = data.mstId;
             _SkinId        = data.skinId;
             _SubPilotId    = data.subPilotId;

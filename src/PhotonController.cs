@@ -975,6 +975,7 @@ public class PhotonController : Photon.MonoBehaviour
                 // Set to Retry first so that JoinRoom's Joined/Joining guard does not block the
                 // new attempt.
                 _ConnectState = PhotonConnectState.Retry;
+                MaxRetryInCount -= 1;
                 JoinRoom(_RoomName);
             }
             else

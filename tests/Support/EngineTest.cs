@@ -5,13 +5,27 @@ namespace Tests
 {
 	/// <summary>
 	/// Base of every test that runs the program's objects: each test starts and ends on an empty
-	/// scene with the engine clock at zero.
+	/// scene with the engine clock at zero, and without the loaders of an earlier boot.
 	/// </summary>
 	public abstract class EngineTest : IDisposable
 	{
 		protected EngineTest()
 		{
+			ResetEngine();
+		}
+
+		/// <summary>
+		/// An empty scene, and what OnBoot.Reboot clears before it loads the scene again, so that
+		/// each boot starts without the last one's loaders; also the click frames of earlier tests
+		/// (the clock starts again at frame 0).
+		/// </summary>
+		public static void ResetEngine()
+		{
 			EngineLoop.Reset();
+			ABundleHundler.caching_root_remove();
+			AssetBundleDLFromXML.Reset();
+			LoaderAttatch.Reset();
+			UIEventTrigger.lastExecute.Clear();
 		}
 
 		public virtual void Dispose()
