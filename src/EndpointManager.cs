@@ -18,6 +18,15 @@ public class EndpointManager : LocationDefault<EndpointManager>
 	{
 	}
 
+	/// <summary>
+	/// Each ask starts from the configured root, since the reply moves or extends the api address.
+	/// </summary>
+	public override void AutoComponentPreAction()
+	{
+		LoaderSetting_Method.urltarget_instance.Init();
+		base.AutoComponentPreAction();
+	}
+
 	protected override ILoadStreamUserCollection<EndpointManager> getLSUserCollectionClass()
 	{
 		return new LSUser_EndpointManager<EndpointManager>() { gameObject = gameObject };

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Creates a new account after the agreement: the create-account request runs on the background
-/// frame, and once the server has made the account the login is checked again with it.
+/// frame, and once the server has made the account the login is checked again with it, as after
+/// the title tap.
 /// </summary>
 public class LLState_CreateAccount : LLState_Base<CreateAccount>
 {
@@ -25,6 +26,9 @@ public class LLState_CreateAccount : LLState_Base<CreateAccount>
 	public static void OnConnected(LoadJsons_CreateAccount loader)
 	{
 		isFixCreate = false;
-		BackGroundFrame.next_state = new LLState_LoginCheck();
+		// The new account is kept (saved) for the login check that follows, which is the title
+		// tap's own, so a new account gets the tutorial steps too.
+		Account.Activate(Account.createTmp);
+		APEvent_BootFrame.Event_The_Touch_Screen_Static();
 	}
 }

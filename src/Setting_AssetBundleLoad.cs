@@ -31,7 +31,7 @@ public class Setting_AssetBundleLoad
 	public LoaderSetting.AssetBundleDownloadTiming ASSETBUNDLE_DOWNLOAD_TIMING = LoaderSetting.AssetBundleDownloadTiming.LoginAtReady;
 	public bool isLoginAtReady = true;
 	public bool USE_HASH_OF_FILEPATH = true;
-	public bool USE_BACKGROUNDLOAD_ONBOOT = false;
+	public bool USE_BACKGROUNDLOAD_ONBOOT = true;
 	public bool USING_ONETIME_CACHECLEAR = false;
 	public float ClearWwwAssetCacheTime = 60f;
 	public int AssetBundleOnErrorRetry = 3;

@@ -37,22 +37,31 @@ public class VSequence : LocationDefault<VSequence>
 	}
 
 	/// <summary>
-	/// The sequence file of the event, as the state names it.
+	/// The state that plays this location: the frame's state, or one added to it.
 	/// </summary>
-	public override string AutoComponentName()
+	static LLState_VSequence sequenceState()
 	{
-		LLState_VSequence s = getStateInstance<LLState_VSequence>();
-		return s != null ? s.getEventFileName() : null;
+		var frame = LocationEntityBase<BackGroundFrame>.getInstance();
+		return frame.getStateInstance<LLState_VSequence>() ?? frame.getAdditionStateInstance<LLState_VSequence>();
 	}
 
 	/// <summary>
-	/// Waits until the state is linked to this location (after LoadLocation returns), then runs the
-	/// state's preAction once, so the event id, the flags and OnMissingConfig are in place before
-	/// the sequence file and the message table are read.
+	/// The event name the state gives (VSequence_10203); the loader makes the sequence file's
+	/// name of it (Adv_VSequence_10203, the name the state checks in the package).
+	/// </summary>
+	public override string AutoComponentName()
+	{
+		LLState_VSequence s = sequenceState();
+		return s != null ? s.eventname() : null;
+	}
+
+	/// <summary>
+	/// Runs the state's preAction once, so the event id, the flags and OnMissingConfig are in place
+	/// before the sequence file and the message table are read.
 	/// </summary>
 	public override bool AutoComponentPreActionFinished()
 	{
-		LLState_VSequence s = getStateInstance<LLState_VSequence>();
+		LLState_VSequence s = sequenceState();
 		if (s == null)
 		{
 			return false;

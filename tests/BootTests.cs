@@ -11,15 +11,6 @@ namespace Tests
 	/// </summary>
 	public class BootTests : EngineTest
 	{
-		public BootTests()
-		{
-			// What OnBoot.Reboot clears before it loads the scene again, so that each test boots
-			// without the last one's loaders.
-			ABundleHundler.caching_root_remove();
-			AssetBundleDLFromXML.Reset();
-			LoaderAttatch.Reset();
-		}
-
 		static BackGroundFrame Frame { get { return LocationEntityBase<BackGroundFrame>.getInstance(); } }
 
 		static void LoadBootScene(string apiRoot)

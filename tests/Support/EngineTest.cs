@@ -26,6 +26,8 @@ namespace Tests
 			AssetBundleDLFromXML.Reset();
 			LoaderAttatch.Reset();
 			UIEventTrigger.lastExecute.Clear();
+			// The message tables of the last run's locations (ClearLocation removes them one by one).
+			Singleton<Messages>.ClearInstance();
 		}
 
 		public virtual void Dispose()
