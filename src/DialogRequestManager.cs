@@ -70,6 +70,11 @@ public class DialogRequestManager : MonoBehaviour
 	public static void Add(Request request)
 	{
 		var manager = getInstance();
+		// A dialog without buttons (waiting) is shown only until the next one is asked for.
+		if (manager.current != null && manager.current.type == Request.RequestType.waiting)
+		{
+			manager.current.closed = true;
+		}
 		manager.requests.Add(request);
 		if (manager.running == null)
 		{

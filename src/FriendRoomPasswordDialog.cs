@@ -134,12 +134,12 @@ public class FriendRoomPasswordDialog : MonoBehaviour
 		else if (args.Parameter == "Cancel")
 		{
 			_CancelButton = args.gameObject;
-			LPDNGUI.AddEventTrigger(args.gameObject, this, "InternalCall_SelectDecisionCallback");
+			LPDNGUI.AddEventTrigger(args.gameObject, this, "InternalCall_SelectCancelCallback");
 		}
 		else if (args.Parameter == "Decision")
 		{
 			_DecisionButton = args.gameObject;
-			LPDNGUI.AddEventTrigger(args.gameObject, this, "InternalCall_SelectCancelCallback");
+			LPDNGUI.AddEventTrigger(args.gameObject, this, "InternalCall_SelectDecisionCallback");
 		}
 
 		// Once all three parts are attached, the panel is made visible and the dialog is hidden

@@ -108,6 +108,7 @@ public class LLState_Lobby_Battle : LLState_Lobby_Base<Lobby_Battle>{
 				if (s.GetType() == t){
 					Debug.Log("changeLobbyState  ...{0}, {1}", s.GetType(), t);
 					currentLobbyState = t;					
+					s.SetConstructor(true);
 					BackGroundFrame.additive_state = s;
 					s.callActive();
 					//実行

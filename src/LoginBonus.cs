@@ -2,10 +2,17 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Daily login bonus screen. The sheet comes from the GetLoginBonus request once it has loaded.
+/// Daily login bonus screen. The location loads the sheet (LoadJsons_GetLoginBonus) with itself.
 /// </summary>
 public class LoginBonus : LocationDefault<LoginBonus>
 {
+	protected override ILoadStreamUserCollection<LoginBonus> getLSUserCollectionClass()
+	{
+		return collection ?? (collection = new LSUser_LoginBonus<LoginBonus>() { gameObject = gameObject });
+	}
+
+	ILoadStreamUserCollection<LoginBonus> collection;
+
 	public LoginBonusSheet GetSheet()
 	{
 		var loader = ILoadJsonUserNlib<JsonData_GetLoginBonus, LoginBonusSheet>.GetInstance();
@@ -24,5 +31,16 @@ public class LoginBonus : LocationDefault<LoginBonus>
 			return true;
 		}
 		return !(profile.NormalNextLoginBonusDate != default(DateTime) && (profile.NowDateTime - profile.NormalNextLoginBonusDate).TotalSeconds > 0);
+	}
+}
+
+public class LSUser_LoginBonus<T> : ILoadStreamUserCollection<T>
+{
+	public override Type[] List()
+	{
+		return new Type[]
+		{
+			typeof(LoadJsons_GetLoginBonus),
+		};
 	}
 }

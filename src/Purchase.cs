@@ -22,16 +22,19 @@ public class Purchase : LocationDefault<Purchase>
 		notification = target;
 	}
 
+	/// <summary>
+	/// The payment runs from the screen's start, so that its resume check is over before the
+	/// first purchase and a purchase left unfinished is taken up.
+	/// </summary>
+	public override void AutoComponentPostAction()
+	{
+		gameObject.AddComponent<PaymentControll>().messageTransform = transform;
+		base.AutoComponentPostAction();
+	}
+
 	public void StartPayment(MstPaymentProduct.Data data)
 	{
-		PaymentControll payment = gameObject.GetComponent<PaymentControll>();
-		if (payment == null)
-		{
-			payment = gameObject.AddComponent<PaymentControll>();
-			payment.messageTransform = transform;
-		}
-
-		payment.StartPayment(data, (status, result) =>
+		gameObject.GetComponent<PaymentControll>().StartPayment(data, (status, result) =>
 		{
 			if (result == null)
 			{

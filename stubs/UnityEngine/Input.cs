@@ -1,4 +1,4 @@
-// Stand-in for the game engine (UnityEngine): Input with no keyboard, mouse, pad or touch screen (nothing is ever pressed).
+// Stand-in for the game engine (UnityEngine): Input with no keyboard, mouse, pad or touch screen (nothing is pressed but what a test presses).
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -77,16 +77,28 @@ namespace UnityEngine
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool anyKeyDown { get { return false; } }
+		public static bool anyKeyDown { get { return Time.frameCount == s_PressedFrame; } }
+
+		static KeyCode s_PressedKey;
+		static int s_PressedFrame = -1;
+
+		// A key pressed by a test: down during the next frame only.
+		public static void PressKey(KeyCode key)
+		{
+			s_PressedKey = key;
+			s_PressedFrame = Time.frameCount + 1;
+		}
+
+		static bool Pressed(KeyCode key) { return key == s_PressedKey && Time.frameCount == s_PressedFrame; }
 
 		public static Touch GetTouch(int index)
 		{
 			throw new UnityException("Index out of bounds.");
 		}
 
-		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { return Pressed(key); }
 		public static bool GetKey(string name) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return Pressed(key); }
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKeyUp(string name) { return false; }

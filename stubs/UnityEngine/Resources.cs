@@ -1,7 +1,8 @@
 // Stand-in for the game engine (UnityEngine): Resources, TextAsset, AssetBundle and Caching.
 // Resources.Load reads text and bytes files from a "Resources" folder beside the running program; the engine's
-// other assets (prefabs, textures ...) are not there, so loading them gives null. An asset bundle here is a zip
-// archive whose entries are its text assets (named by file name without extension); other bytes are no bundle.
+// other assets (prefabs, textures ...) are not there, so loading them gives null, except a prefab that a test has put
+// in Resources.Prefabs. An asset bundle here is a zip archive whose entries are its text assets, or its audio clips
+// for .wav, .ogg and .mp3 entries (named by file name without extension); other bytes are no bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,9 +54,15 @@ namespace UnityEngine
 			return Load(path, typeof(T)) as T;
 		}
 
-		// A text or bytes file found with one of the engine's text extensions, as a TextAsset; otherwise null.
+		// The prefabs a test has put in place, by path (the engine's own prefabs are not here).
+		public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
+
+		// A prefab put in Prefabs, or a text or bytes file found with one of the engine's text extensions, as a
+		// TextAsset; otherwise null.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			Object prefab;
+			if (path != null && Prefabs.TryGetValue(path, out prefab) && !Object.IsNull(prefab) && systemTypeInstance.IsInstanceOfType(prefab)) return prefab;
 			if (string.IsNullOrEmpty(path) || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			string basePath = Path.Combine(Folder, path.Replace('\\', '/'));
 			foreach (string ext in s_TextExtensions)
@@ -91,11 +98,15 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		readonly List<TextAsset> m_Assets = new List<TextAsset>();
+		readonly List<Object> m_Assets = new List<Object>();
+
+		// Entries with these extensions are the bundle's audio clips.
+		static readonly string[] s_AudioExtensions = { ".wav", ".ogg", ".mp3" };
 
 		AssetBundle() { }
 
-		// The zip entries become text assets; anything that is not a zip archive is no bundle (null).
+		// The zip entries become text assets, or audio clips by their extension; anything that is not a zip
+		// archive is no bundle (null).
 		internal static AssetBundle FromBytes(byte[] binary)
 		{
 			if (binary == null || binary.Length < 4 || binary[0] != 'P' || binary[1] != 'K' || binary[2] != 3 || binary[3] != 4)
@@ -110,7 +121,11 @@ namespace UnityEngine
 						if (entry.FullName.EndsWith("/")) continue;
 						MemoryStream data = new MemoryStream();
 						using (Stream s = entry.Open()) s.CopyTo(data);
-						bundle.m_Assets.Add(new TextAsset(data.ToArray()) { name = Path.GetFileNameWithoutExtension(entry.Name) });
+						string assetName = Path.GetFileNameWithoutExtension(entry.Name);
+						if (Array.IndexOf(s_AudioExtensions, Path.GetExtension(entry.Name).ToLowerInvariant()) >= 0)
+							bundle.m_Assets.Add(new AudioClip { name = assetName });
+						else
+							bundle.m_Assets.Add(new TextAsset(data.ToArray()) { name = assetName });
 					}
 				}
 				return bundle;
@@ -142,10 +157,10 @@ namespace UnityEngine
 
 		Object Find(string name, Type type)
 		{
-			if (IsNull(this) || name == null || !type.IsAssignableFrom(typeof(TextAsset))) return null;
+			if (IsNull(this) || name == null) return null;
 			string key = Path.GetFileNameWithoutExtension(name);
-			foreach (TextAsset a in m_Assets)
-				if (string.Equals(a.name, key, StringComparison.OrdinalIgnoreCase)) return a;
+			foreach (Object a in m_Assets)
+				if (type.IsInstanceOfType(a) && string.Equals(a.name, key, StringComparison.OrdinalIgnoreCase)) return a;
 			return null;
 		}
 
@@ -171,7 +186,7 @@ namespace UnityEngine
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects)
-				foreach (TextAsset a in m_Assets) a.m_Destroyed = true;
+				foreach (Object a in m_Assets) a.m_Destroyed = true;
 			m_Destroyed = true;
 		}
 	}

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Gacha: the gacha tab's menu (GachaTopMenu) reads the list, its buy buttons check the balance
+	/// and GachaExecutor sends the draw (LoadJsons_GachaMain), whose result opens
+	/// LLState_Lobby_GachaResult and its GachaResult screen.
+	/// </summary>
+	public class GachaTests : EngineTest
+	{
+		// One enclosure (7) with a single draw (cost 30), a ten draw (cost 300) and a paid-only draw (cost 30).
+		const string List = "[{\"gachaId\":11,\"type\":1,\"cost\":30,\"groupId\":1,\"dischargeNumber\":1,\"enclosureId\":7,\"containerType\":2},"
+			+ "{\"gachaId\":12,\"type\":1,\"cost\":300,\"groupId\":2,\"dischargeNumber\":10,\"enclosureId\":7,\"containerType\":2},"
+			+ "{\"gachaId\":13,\"type\":1,\"cost\":30,\"groupId\":3,\"dischargeNumber\":1,\"enclosureId\":7,\"containerType\":2}]";
+
+		public GachaTests()
+		{
+			OneTimeMaskManager.ClearMask();
+		}
+
+		internal static GameObject Child(GameObject parent, string path)
+		{
+			foreach (var name in path.Split('/'))
+			{
+				var t = parent.transform.Find(name);
+				if (t == null) { t = new GameObject(name).transform; t.parent = parent.transform; }
+				parent = t.gameObject;
+			}
+			return parent;
+		}
+
+		/// <summary>
+		/// Into the lobby with the given balance, with the lobby's parts (LobbyParts) and the screen
+		/// mask and character manager that its prefab also holds.
+		/// </summary>
+		internal static void Lobby(LocalServer server, System.Type tab, int totalPaidPoint, int paidPoint, Dictionary<string, string> replies)
+		{
+			replies["GetUserData"] = LobbyParts.Profile(",\"totalPaidPoint\":" + totalPaidPoint + ",\"paidPoint\":" + paidPoint + ",\"rarePoint\":" + totalPaidPoint);
+			Assert.True(GameFlow.LoginToLobby(server, tab, replies));
+			LobbyParts.Build();
+			new GameObject("LobbyCharacterManager").AddComponent<LobbyCharacterManager>();
+			new GameObject("OneTimeMaskManager").AddComponent<OneTimeMaskManager>();
+			var mask = new GameObject("OneTimeMask");
+			mask.AddComponent<UISprite>();
+			mask.SetActive(false);
+			Resources.Prefabs["Prefabs/Parts/System/Screen/OneTimeMask"] = mask;
+		}
+
+		/// <summary>
+		/// The gacha tab's menu with its list and the main panel's three buy buttons, shown once the list is read.
+		/// </summary>
+		static GameObject Menu(LocalServer server, int totalPaidPoint, int paidPoint, string drawReply)
+		{
+			Lobby(server, typeof(LLState_Lobby_Gasha), totalPaidPoint, paidPoint, new Dictionary<string, string> {
+				{ "GetGachaList", LocalServer.Ok(List) }, { "GachaMain", drawReply } });
+			var root = Child(LocationEntityBase<Lobby_Gasha>.getInstance().gameObject, "UI_layout_lottery");
+			root.AddComponent<Animator>();
+			Child(root, "detail/window/base/image").AddComponent<UISprite>();
+			foreach (var button in new[] { "btn_1/btn_1pack", "btn_10/btn_10pack", "btn_comp/btn_compensation" })
+				Child(root, "detail/" + button + "/Label").AddComponent<UILabel>();
+			foreach (var label in new[] { "btn_1/1point_base/num", "btn_10/10point_base/num", "btn_comp/compensation_base/num", "btn_comp/compensation_have/num" })
+				Child(root, "detail/" + label).AddComponent<UILabel>();
+			var scroll = Child(root, "list/window/scroll_view");
+			scroll.AddComponent<UIPanel>();
+			scroll.AddComponent<UIScrollView>();
+			Child(scroll, "button_01").AddComponent<UISprite>();
+			Child(scroll, "grid").AddComponent<UIGrid>();
+			Child(root, "list/window/Label").AddComponent<UILabel>();
+			root.AddComponent<GachaTopMenu>();
+			Assert.True(RunUntil(() => Child(root, "detail/btn_10/10point_base/num").GetComponent<UILabel>().text == "300"));
+			return root;
+		}
+
+		static void Press(GameObject menu, string button)
+		{
+			UICamera.Notify(Child(menu, "detail/" + button), "OnClick", null);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+		}
+
+		static string[] Draws(LocalServer server)
+		{
+			return server.Requests.Where(r => r.Api == "GachaMain").Select(r => r.Form["gacha_type"] + "/" + r.Form["container_num"]).ToArray();
+		}
+
+		[Fact]
+		public void ADrawIsSentAfterTheConfirmAndItsResultOpensTheResultScreen()
+		{
+			using (var server = new LocalServer())
+			{
+				var menu = Menu(server, 300, 0, LocalServer.Ok("[{\"pointResult\":{\"rarePoint\":5,\"exPoint\":2}}]"));
+				Press(menu, "btn_10/btn_10pack");
+				Assert.Empty(Draws(server));
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>() != null));
+				Assert.Equal(new[] { "1/12" }, Draws(server));
+				var state = GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>();
+				Assert.Equal(12, state.GachaSetting.gachaId);
+				Assert.Equal(5, state.GachaResult.pointResult.rarePoint);
+
+				// The result screen (its prefab) lists the prizes: metal and EX points in its detail's header.
+				Assert.True(RunUntil(() => LocationEntityBase<Lobby_GachaResult>.getInstance() && LocationEntityBase<Lobby_GachaResult>.getInstance().isProgressFinish));
+				var screen = Child(LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject, "result");
+				var result = screen.AddComponent<GachaResult>();
+				var detail = Child(screen, "detail");
+				Child(detail, "popup_window/scroll_view/item_00");
+				foreach (var label in new[] { "Label_title", "metal/Label_metal", "ex/Label_ex" })
+					Child(detail, "popup_window/" + label).AddComponent<UILabel>();
+				detail.AddComponent<Animator>();
+				detail.AddComponent<LotteryResultDetail>();
+				for (int i = 0; i < 6; i++)
+				{
+					var container = Child(screen, "container" + i + "_" + i);
+					container.AddComponent<Animator>();
+					result.SendMessage("Attach_GachaPrefab_0" + i, new VALVORIASendMessageTelegram { gameObject = container });
+				}
+				Assert.True(RunUntil(() => Child(detail, "popup_window/metal/Label_metal").GetComponent<UILabel>().text == "5"));
+				Assert.Equal("2", Child(detail, "popup_window/ex/Label_ex").GetComponent<UILabel>().text);
+			}
+		}
+
+		/// <summary>
+		/// A reply with a data status (here: the gacha closed) shows its warning, opens no result
+		/// and reads the list again.
+		/// </summary>
+		[Fact]
+		public void ADrawAnsweredWithADataStatusShowsTheWarningAndReloadsTheList()
+		{
+			using (var server = new LocalServer())
+			{
+				var menu = Menu(server, 100, 0, LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.gacha_closed));
+				Press(menu, "btn_1/btn_1pack");
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => server.Requests.Count(r => r.Api == "GetGachaList") == 2 && GameFlow.DialogShown));
+				Assert.Equal(new[] { "1/11" }, Draws(server));
+				EngineLoop.Run(1f, true);
+				Assert.Null(GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>());
+			}
+		}
+
+		/// <summary>
+		/// The single and ten draws are paid from all points, the paid-only draw from the paid
+		/// points alone: below the cost the shortage dialog sends no draw and offers the purchase screen.
+		/// </summary>
+		[Theory]
+		[InlineData("btn_1/btn_1pack", 29, 29)]
+		[InlineData("btn_comp/btn_compensation", 1000, 29)]
+		public void ABalanceBelowTheCostSendsNoDrawAndOffersThePurchaseScreen(string button, int totalPaidPoint, int paidPoint)
+		{
+			using (var server = new LocalServer())
+			{
+				var menu = Menu(server, totalPaidPoint, paidPoint, LocalServer.Ok("[{}]"));
+				Press(menu, button);
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Purchase>() != null));
+				Assert.Empty(Draws(server));
+			}
+		}
+	}
+}

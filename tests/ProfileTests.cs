@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The other menu's profile screens in the lobby: the name change (APEvent_Lobby_OtherNameModify,
+	/// LoadJsons_ChangeNickName), the titles (OtherDegreeTop), the item list (VALVORIAOtherItem) and
+	/// the stamp slots (Lobby_OtherStampSetting, StampManager).
+	/// </summary>
+	public class ProfileTests : EngineTest
+	{
+		readonly LocalServer server = new LocalServer();
+
+		public override void Dispose()
+		{
+			Messages.Remove("Lobby_Other");
+			server.Dispose();
+			base.Dispose();
+		}
+
+		/// <summary>
+		/// A table that the program reads from its loader of T, with the test's rows.
+		/// </summary>
+		internal static void Table<T>(string json) where T : class
+		{
+			var table = new GameObject(typeof(T).Name).AddComponent<ILoadJsonUserDefault<T>>();
+			table.AddJsonData(json);
+			table.setLoaded();
+		}
+
+		/// <summary>
+		/// The icon manager that the frame's prefab holds (icons are blank here).
+		/// </summary>
+		static void Icons()
+		{
+			LobbyParts.Parts(GameFlow.Frame.gameObject, "icons:IconResManager");
+		}
+
+		/// <summary>
+		/// The other menu's messages, from this test's own file: the name check's texts (title,
+		/// confirm, yes, no, then the unchanged, close, too long and empty notices) and the
+		/// server's answers by status.
+		/// </summary>
+		void OtherMessages()
+		{
+			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
+			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_ProfileTests.xml"),
+				"<root><text index='APEvent_Lobby_OtherNameModify.Event_Name_Modify'>Name,{0} to {1}?,Yes,No,Same,Close,Long,Empty</text>"
+				+ "<text index='APEvent_Lobby_OtherNameModify.DispResult'>Result,Done,OK,e121004,e121001,e121005,e121002,e121003,Error</text></root>");
+			Messages.Remove("Lobby_Other");
+			Messages.setTable("Lobby_Other", new Message_ja("ProfileTests"));
+			Assert.True(RunUntil(() => Messages.isLoaded("Lobby_Other")));
+		}
+
+		/// <summary>
+		/// The name screen's field, filled with the name the player has.
+		/// </summary>
+		UIInput NameField()
+		{
+			var screen = SettingsTests.Screen<Lobby_OtherNameModify>(server, typeof(LLState_Lobby_OtherNameModify));
+			OtherMessages();
+			// The background frame's large dialog, whose text encoding the name dialogs switch too:
+			// its text looked up while it is built, then closed.
+			var large = LobbyParts.Parts(GameFlow.Frame.gameObject, "LargeDialog:LargeDialogController", "LargeDialog/dialog_message_text:UILabel").GetComponent<LargeDialogController>();
+			LargeDialogController.instance = large;
+			Assert.NotNull(large.label);
+			large.gameObject.SetActive(false);
+			var field = LobbyParts.Parts(screen, "field_name:UIInput,APEvent_Lobby_OtherNameModify").GetComponent<UIInput>();
+			EngineLoop.Step();
+			Assert.Equal("Pilot", field.value);
+			return field;
+		}
+
+		static string Shown { get { return DialogController.instance.label.text; } }
+
+		[Theory]
+		[InlineData(0, "Done", "Ace")]
+		[InlineData(121001, "e121001", "Pilot")]
+		public void ANewNameGoesToTheServerAndOnlyAnAcceptedOneIsKept(int status, string shown, string kept)
+		{
+			server.Reply("ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Ace\"}]", status));
+			var field = NameField();
+			field.value = " Ace ";
+			field.SendMessage("Event_Name_Modify");
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			Assert.Contains("Pilot to Ace?", Shown);
+
+			DialogController.ActionOfYes();
+			Assert.True(RunUntil(() => GameFlow.DialogShown && Shown.Contains(shown)));
+			Assert.Equal("Ace", server.Requests.Single(r => r.Api == "ChangeNickName").Form["nickname"]);
+			DialogController.ActionOfSubmit();
+			Assert.Equal(kept, ParameterUserProfile.OwnerProfile.nickname);
+			Assert.Equal(status == 0, BackGroundFrame.getSaveInstance().Read<Savedata_OtherSettings>().NickName == "Ace");
+		}
+
+		[Theory]
+		[InlineData("Pilot", "Same")]
+		[InlineData("ABCDEFGHIJ", "Long")]
+		[InlineData("  ", "Empty")]
+		public void ANameThatIsUnchangedTooLongOrEmptyIsRefusedWithoutARequest(string name, string shown)
+		{
+			var field = NameField();
+			field.value = name;
+			field.SendMessage("Event_Name_Modify");
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			Assert.Equal(shown, Shown);
+
+			DialogController.ActionOfSubmit();
+			EngineLoop.Run(1f, true);
+			Assert.DoesNotContain(server.Requests, r => r.Api == "ChangeNickName");
+			Assert.Equal("Pilot", ParameterUserProfile.OwnerProfile.nickname);
+		}
+
+		/// <summary>
+		/// The title screen with the titles owned (rows of userTitleList) that the master knows
+		/// (1 and 3): its icons of the title in use and of the one chosen, its grid and its row.
+		/// </summary>
+		OtherDegreeTop TitleScreen(string owned)
+		{
+			var screen = SettingsTests.Screen<Lobby_OtherDegree>(server, typeof(LLState_Lobby_OtherDegree));
+			Table<MstTitle>("[{\"index\":\"1\",\"discription\":\"First\",\"img\":\"t1\"},{\"index\":\"3\",\"discription\":\"Third\",\"img\":\"t3\"}]");
+			Table<userTitleList>(owned);
+			Icons();
+			var top = LobbyParts.Parts(screen, "top:OtherDegreeTop", "top/now/icon:UISprite", "top/select/icon:UISprite", "top/grid:UIGrid",
+				"top/row:APEvent_Lobby_OtherMissionListStory", "top/row/icon:UISprite", "top/row/Label:UILabel").GetComponent<OtherDegreeTop>();
+			foreach (var part in new[] { "NowDegree:now", "SelectDegree:select", "Grid:grid", "OrginalList:row" })
+				SettingsTests.Attach(top, "Attach_" + part.Split(':')[0], top.transform.Find(part.Split(':')[1]).gameObject);
+			return top;
+		}
+
+		[Fact]
+		public void TheTitlesOwnedAreListedAndATouchChoosesOne()
+		{
+			var top = TitleScreen("[{\"index\":\"0\",\"mstId\":1},{\"index\":\"1\",\"mstId\":2},{\"index\":\"2\",\"mstId\":3}]");
+			var grid = top.transform.Find("grid");
+			Assert.True(RunUntil(() => grid.childCount == 2));
+			Assert.Equal("Third", grid.Find("3/Label").GetComponent<UILabel>().text);
+
+			grid.Find("3").SendMessage("Event_DegreeList_Touch");
+			Assert.Equal(3, top.m_Select_ID);
+			Assert.Equal("t3", top.transform.Find("select/icon").GetComponent<UISprite>().spriteName);
+			Assert.Equal(0, top.m_Now_ID);
+		}
+
+		[Fact]
+		public void NoTitleShowsANoticeThatLeadsBackToTheOtherMenu()
+		{
+			TitleScreen("[]");
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_OtherDegree>() == null));
+		}
+
+		/// <summary>
+		/// The item list as the screen's prefab loader fills it (VALVORIAOtherItem on the row
+		/// template), from the items of the user data (the profile's, put in the item table).
+		/// </summary>
+		GameObject ItemList(string items)
+		{
+			var screen = SettingsTests.Screen<Lobby_OtherItem>(server, typeof(LLState_Lobby_OtherItem), new Dictionary<string, string> {
+				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"userItemList\":" + items + ",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
+				{ "GetAllUserDataList", LocalServer.Ok("[{\"item\":" + items + "}]") } });
+			Table<MstItem>("[{\"index\":\"10\",\"name\":\"Potion\",\"caption\":\"Heals\"},{\"index\":\"11\",\"name\":\"Ticket\",\"caption\":\"Opens\"}]");
+			var row = LobbyParts.Parts(screen, "list/grid/item", "list/grid/item/Label_num:UILabel", "list/grid/item/item_name:UILabel", "list/grid/item/explain:UILabel", "list/grid:UIGrid", "list:UIScrollView");
+			new VALVORIAOtherItem { newpref = row, parent_transform = screen.transform }.PostAction();
+			return row.transform.parent.gameObject;
+		}
+
+		[Fact]
+		public void TheItemsOfTheUserDataAreListedWithTheirCounts()
+		{
+			var grid = ItemList("[{\"index\":\"0\",\"mstId\":10,\"category\":1,\"num\":3},{\"index\":\"1\",\"mstId\":11,\"category\":30,\"num\":1}]");
+			Assert.True(RunUntil(() => grid.transform.Find("item_11") != null));
+			Assert.Equal("3", grid.transform.Find("item_10/Label_num").GetComponent<UILabel>().text);
+			Assert.Equal("Potion", grid.transform.Find("item_10/item_name").GetComponent<UILabel>().text);
+			Assert.Equal("Opens", grid.transform.Find("item_11/explain").GetComponent<UILabel>().text);
+			Assert.False(grid.transform.Find("item").gameObject.activeSelf);
+			Assert.False(GameFlow.DialogShown);
+		}
+
+		/// <summary>
+		/// Items of category 30 alone make no list: a notice leads back to the other menu.
+		/// </summary>
+		[Fact]
+		public void WithoutItemsToListANoticeLeadsBackToTheOtherMenu()
+		{
+			ItemList("[{\"index\":\"0\",\"mstId\":11,\"category\":30,\"num\":1}]");
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_OtherItem>() == null));
+		}
+
+		/// <summary>
+		/// The stamp slots start from the profile's stamp setting; a stamp chosen from those owned
+		/// (StampManager: owned ones that the master knows) fills the first empty slot, or the one
+		/// tapped, swapping with the slot that had it.
+		/// </summary>
+		[Fact]
+		public void AStampChosenFillsAnEmptyOrTheTappedSlot()
+		{
+			var screen = SettingsTests.Screen<Lobby_OtherStampSetting>(server, typeof(LLState_Lobby_OtherStampSetting), new Dictionary<string, string> {
+				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
+			Table<MstStamp>("[{\"index\":\"1\",\"img\":\"s1\"},{\"index\":\"2\",\"img\":\"s2\"},{\"index\":\"3\",\"img\":\"s3\"}]");
+			Table<TrnStamp>("[{\"index\":\"0\",\"mstId\":2},{\"index\":\"1\",\"mstId\":3},{\"index\":\"2\",\"mstId\":9}]");
+			Icons();
+			var setting = LocationEntityBase<Lobby_OtherStampSetting>.getInstance();
+			var slots = LobbyParts.Parts(screen, "slots", "slots/0/icon:UISprite", "slots/1/icon:UISprite", "slots/2/icon:UISprite", "slots/3/icon:UISprite");
+			setting.AttachSelectStampList(slots);
+			Assert.True(RunUntil(() => setting.StampIds.Length == 2));
+			Assert.Equal(new[] { "1", "3" }, setting.StampIds);
+
+			var owned = LobbyParts.Parts(screen, "stamps:StampManager").GetComponent<StampManager>().JoinOfHaving().ToArray();
+			Assert.Equal(new[] { "2", "3" }, owned.Select(s => s.mst.index));
+			// The list's cards of the owned stamps.
+			foreach (var stamp in owned) LobbyParts.Parts(screen, "card" + stamp.mst.index + ":UICardControllStamp").GetComponent<UICardControllStamp>().StampJoin = stamp;
+			UICamera.Notify(screen.transform.Find("card2").gameObject, "OnClick", null);
+			Assert.Equal(new[] { "1", "3", "2" }, setting.StampIds);
+
+			// One tap a frame.
+			EngineLoop.Step();
+			UICamera.Notify(slots.transform.Find("0").gameObject, "OnClick", null);
+			EngineLoop.Step();
+			UICamera.Notify(screen.transform.Find("card3").gameObject, "OnClick", null);
+			Assert.Equal(new[] { "3", "1", "2" }, setting.StampIds);
+			Assert.True(setting.IsChanged);
+		}
+	}
+}

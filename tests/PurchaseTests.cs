@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Purchases: the purchase screen (LLState_Purchase) starts a payment of a product (Purchase,
+	/// PaymentControll, InAppPurchaseManager) in the billing stand-in, which answers unpaid unless
+	/// the test sets a receipt (PaymentPlugin.NextPurchaseReceipt); a paid receipt goes to the
+	/// server (LoadJsons_PaymentGoogle) and its reply is applied.
+	/// </summary>
+	public class PurchaseTests : EngineTest
+	{
+		/// <summary>
+		/// The store of a new device: no purchase open.
+		/// </summary>
+		public PurchaseTests()
+		{
+			while (PaymentPlugin.GetTransactionCount() > 0) PaymentPlugin.FinishTransaction(PaymentPlugin.GetReceiptListAtIndex_TransactionId(0));
+			PaymentPlugin.ClearPurchaseLastCancel();
+		}
+
+		static readonly MstPaymentProduct.Data Product = new MstPaymentProduct.Data { product_id = "points_120", name = "120 points", item_quantity = 120, price = 120 };
+
+		/// <summary>
+		/// The purchase screen's messages, from this test's own file: each dialog's title names it.
+		/// </summary>
+		static void Messages()
+		{
+			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
+			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_PurchaseTests.xml"), "<root>"
+				+ "<text index='Purchase.StartPayment'>Paying,wait</text>"
+				+ "<text index='Purchase.Cancel'>Cancel,x,OK</text>"
+				+ "<text index='Purchase.Failed'>Failed,x,OK</text>"
+				+ "<text index='Purchase.Bought'>Bought,{0},OK</text>"
+				+ "<text index='Purchase.BoughtBonus'>Bonus,{0} {1},OK</text></root>");
+			global::Messages.Remove("Purchase");
+			global::Messages.setTable("Purchase", new Message_ja("PurchaseTests"));
+			Assert.True(RunUntil(() => global::Messages.isLoaded("Purchase")));
+		}
+
+		static string Shown { get { return DialogController.instance.head_label.text; } }
+
+		/// <summary>
+		/// Into the lobby with the purchase screen open and its messages.
+		/// </summary>
+		static void Screen(LocalServer server, Func<LocalServer.Request, string> payment)
+		{
+			GachaTests.Lobby(server, typeof(LLState_Purchase), 0, 0, new Dictionary<string, string>());
+			server.Reply("PaymentGoogle", payment);
+			Messages();
+			EngineLoop.Run(1f, true);
+		}
+
+		static LocalServer.Request[] Payments(LocalServer server)
+		{
+			return server.Requests.Where(r => r.Api == "PaymentGoogle").ToArray();
+		}
+
+		/// <summary>
+		/// The receipts as sent: deflated, encrypted with the session key and in base64.
+		/// </summary>
+		static string Receipts(LocalServer.Request request)
+		{
+			var data = Convert.FromBase64String(request.Form["receipt_data"]);
+			PackUtility.cryptDataFromKey(false, data, 0, data.Length, Account.Param.session_key, true);
+			using (var inflate = new StreamReader(new DeflateStream(new MemoryStream(data), CompressionMode.Decompress)))
+				return inflate.ReadToEnd();
+		}
+
+		[Fact]
+		public void AnUnpaidPurchaseSendsNoReceiptAndGrantsNothing()
+		{
+			using (var server = new LocalServer())
+			{
+				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120}]"));
+				int users = server.Requests.Count(r => r.Api == "GetUserData");
+				LocationEntityBase<Purchase>.getInstance().StartPayment(Product);
+				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
+				EngineLoop.Run(1f, true);
+				Assert.Empty(Payments(server));
+				Assert.Equal(users, server.Requests.Count(r => r.Api == "GetUserData"));
+				Assert.Equal(0, PaymentPlugin.GetTransactionCount());
+			}
+		}
+
+		/// <summary>
+		/// A paid purchase (the test's receipt) sends its receipt; the server's answer for it
+		/// decides: processed, the store's transaction is finished, refused, it stays open for a
+		/// later try; the profile is read again either way.
+		/// </summary>
+		[Theory]
+		[InlineData("", "Bought", 0)]
+		[InlineData("receipt_invalid", "Failed", 1)]
+		public void APaidPurchaseSendsItsReceiptAndTheServersAnswerIsApplied(string info, string shown, int open)
+		{
+			using (var server = new LocalServer())
+			{
+				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
+					+ "\",\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\",\"addPaidPoint\":120}]}]"));
+				server.Reply("GetUserData", LobbyParts.Profile(",\"paidPoint\":120,\"periodPaymentPrice\":120"));
+				PaymentPlugin.NextPurchaseReceipt = "receipt-1";
+				LocationEntityBase<Purchase>.getInstance().StartPayment(Product);
+				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == shown));
+				var payment = Payments(server).Single();
+				Assert.Contains("\"receipt\":\"receipt-1\"", Receipts(payment));
+				Assert.Equal(open, PaymentPlugin.GetTransactionCount());
+				Assert.True(RunUntil(() => ParameterUserProfile.OwnerProfile.paidPoint == 120 && Purchase.PeriodPaymentPrice == 120));
+			}
+		}
+
+		/// <summary>
+		/// The age confirm's birthday (AgeInputController, as its OK button checks it): three
+		/// numbers forming a real date from 1900 to today.
+		/// </summary>
+		[Theory]
+		[InlineData("2000", "2", "29", true)]
+		[InlineData("1900", "2", "29", false)]
+		[InlineData("1899", "12", "31", false)]
+		[InlineData("2000", "13", "1", false)]
+		[InlineData("2000", "x", "1", false)]
+		[InlineData("", "1", "1", false)]
+		public void TheBirthdayMustBeARealPastDate(string year, string month, string day, bool valid)
+		{
+			var popup = new GameObject("popup_age_input");
+			var fields = new[] { year, month, day }.Zip(new[] { "field_year", "field_month", "field_day" },
+				(value, name) => GachaTests.Child(popup, "popup_window/field_birthday/" + name).AddComponent<UIInput>()).ToArray();
+			var warning = GachaTests.Child(popup, "popup_window/Label_warning");
+			warning.SetActive(false);
+			var input = popup.AddComponent<AgeInputController>();
+			fields[0].value = year;
+			fields[1].value = month;
+			fields[2].value = day;
+			DateTime birthday;
+			Assert.Equal(valid, input.CheckBirthday(out birthday));
+			Assert.Equal(!valid, warning.activeSelf);
+			Assert.Equal(valid ? year : "", fields[0].value);
+		}
+	}
+}
