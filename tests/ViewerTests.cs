@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The viewers (gacha, battle, asset bundle and story viewers, and the sound player) are opened
+	/// from the title's debug menu, and the lobby's debug menu from a debug row of the other menu.
+	/// Both stay behind the program's debug level (LoaderSetting.Debug_LoadPrefab_Level), which is 0
+	/// in a player built without the development flag, as this one is: the title's debug switch does
+	/// not raise it, the title's debug menu does not open, and no row or prefab item above level 0
+	/// is built.
+	/// </summary>
+	public class ViewerTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			Screens.Cleanup();
+			base.Dispose();
+		}
+
+		[Fact]
+		public void TheTitlesDebugSwitchLeavesTheDebugLevelAtZeroAndItsDebugMenuClosed()
+		{
+			using (var server = new LocalServer())
+			{
+				GameFlow.NewDevice();
+				Assert.True(GameFlow.BootToTitle(server));
+				// The switch, with the label it writes its state to.
+				var button = new GameObject("debugmode");
+				Screens.Child(button, "Label").AddComponent<UILabel>();
+				button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_BootFrame")).SendMessage("Event_Select_Debugmode_Swtich");
+				Assert.Equal(0, LoaderSetting.instance.Debug_LoadPrefab_Level);
+
+				GameFlow.TitleButton("Event_Select_TitleDebugMenu");
+				EngineLoop.Run(2f, true);
+				Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+				Assert.True(GameFlow.TitleToLobby());
+			}
+		}
+
+		/// <summary>
+		/// The other menu's rows from its menu table: the debug menu's row (debug level 1) and a
+		/// PC-only row are left out; so is a debug item of the screen's prefab.
+		/// </summary>
+		[Fact]
+		public void TheOtherMenuBuildsNoDebugRowsOrItems()
+		{
+			using (var server = new LocalServer())
+			{
+				Screens.Json("LobbyOtherMenus", "[{\"index\":\"1\",\"name\":\"catalog\",\"label\":\"図鑑\",\"button_message\":\"Event_Select_Catalog\"}," +
+					"{\"index\":\"2\",\"name\":\"debug\",\"label\":\"デバッグ\",\"button_message\":\"Event_DebugMenu\",\"debug\":1}," +
+					"{\"index\":\"3\",\"name\":\"pc\",\"label\":\"PC\",\"button_message\":\"Event_Select_Help\",\"pc_only\":true}," +
+					"{\"index\":\"4\",\"name\":\"help\",\"label\":\"ヘルプ\",\"button_message\":\"Event_Select_Help\"}]");
+				Assert.True(Screens.Other(server, null, "<item name=\"debugitem\" Debug=\"1\" UIButtonMessage=\"Event_DebugMenu\"/>",
+					"<content index=\"menu\"><elements><item find=\"Lobby_Other/menu\" decorat=\"VALVORIAOtherMenu\"/></elements></content>"));
+				Assert.Null(Screens.Find("Lobby_Other/debugitem"));
+
+				var menu = Screens.Menu(LocationEntityBase<Lobby_Other>.getInstance().gameObject, "menu");
+				LoaderAttatch.CreateAutoComponentObjectFromIndex(LocationEntityBase<Lobby_Other>.getInstance().gameObject, "menu");
+				Assert.True(RunUntil(() => LocationEntityBase<Lobby_Other>.getInstance().menus.Count > 0));
+				Assert.Equal(new[] { "catalog", "help" }, menu.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+				Assert.Equal("図鑑", Screens.Find("Lobby_Other/menu/catalog").GetComponentInChildren<UILabel>().text);
+			}
+		}
+	}
+}
