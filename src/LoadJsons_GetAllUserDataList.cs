@@ -41,5 +41,7 @@ public class LoadJsons_GetAllUserDataList : ILoadJsonUserNlib<JsonData_AllUserDa
 			part.Value.GetMethod("AddJsonData", new Type[] { typeof(JsonData), typeof(string) }).Invoke(loader, new object[] { val, part.Key });
 			loader.setLoaded(true);
 		}
+		// The owned units are joined with their masters again from the rows just read.
+		MonsterManager.ResetHavingCache();
 	}
 }

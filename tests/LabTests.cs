@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The lab (LLState_Lobby_Lab and its screens): a unit's level up (LabTelmerioStreng,
+	/// LoadJsons_TuneUpInventoryLevel), a part sold (LabPartsDetail, LabEquipParts,
+	/// LoadJsons_SellEquipment), a part levelled up (LabPartsLevelUp,
+	/// LoadJsons_TuneUpEquipmentLevel) and equipped (LoadJsons_EquipInventoryParts), with the
+	/// limits the screens check. The screens' prefab parts are built by the test.
+	/// </summary>
+	public class LabTests : EngineTest
+	{
+		/// <summary>
+		/// The owner's unit 100 (master 5) at level, its own maximum 20.
+		/// </summary>
+		static string Unit(int level)
+		{
+			return LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":" + level + ",\"LevelMax\":20}]}]");
+		}
+
+		/// <summary>
+		/// Into the lab's level up screen as the player of level 10 (levels up to 15) with
+		/// rarePoint, showing unit 100 at level; the unit's levels cost 100 rare points a level.
+		/// </summary>
+		static LabTelmerioStreng LevelUpScreen(LocalServer server, int level, int rarePoint, Dictionary<string, string> replies = null)
+		{
+			replies = replies ?? new Dictionary<string, string>();
+			replies["GetUserData"] = LobbyParts.Profile(",\"level\":10,\"rarePoint\":" + rarePoint);
+			replies["GetAllUserDataList"] = Unit(level);
+			Parts.Lobby(server, typeof(LLState_Lobby_LabTelmerioLevelUp), replies);
+			LobbyParts.Character();
+			ILoadJsonUserDefault<MstMonster>.GetInstance().Get("5").level_max = 20;
+			for (int lv = 1; lv <= 20; lv++)
+				ILoadJsonUserDefault<MstBuildUp>.GetInstance().Add("0_" + lv, new MstBuildUp { index = "0_" + lv, exp = lv * 100 });
+			ILoadJsonUserDefault<MstPlayerLevel>.GetInstance().Add("10", new MstPlayerLevel { index = "10", maxLevelCap = 15 });
+
+			var root = LobbyParts.Parts(LocationEntityBase<Lobby_LabTelmerioLevelUp>.getInstance().gameObject, "LabTelmerioStreng");
+			LobbyParts.Parts(root, "level_up/point_base/num:UILabel", "detail_window/btn_level_up:UIButton", "detail_window/attribute_icon:UILabel",
+				"detail_window/attribute_icon/icon:UISprite", "detail_window/zoid_name:UILabel", "detail_window/Lv./num:UILabel", "detail_window/type_name:UILabel",
+				"detail_window/cost/num:UILabel", "detail_window/HP/num:UILabel", "detail_window/EN/num:UILabel", "detail_window/attack/num:UILabel",
+				"detail_window/defense/num:UILabel", "detail_window/moving_speed/num:UILabel", "detail_window/search/num:UILabel");
+			var screen = root.AddComponent<LabTelmerioStreng>();
+			var effect = new GameObject("levelup_effect");
+			effect.AddComponent<Animator>();
+			screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = effect, Parameter = "TelmerioLevelUpEffect" });
+			// The unit the lobby shows, as the screen takes it on opening.
+			screen.JoinData = SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar.JoinData;
+			return screen;
+		}
+
+		static UIButton Button(Component screen, string path)
+		{
+			return screen.transform.Find(path).GetComponent<UIButton>();
+		}
+
+		static string[] Calls(LocalServer server, string after)
+		{
+			return server.Requests.Select(r => r.Api).SkipWhile(a => a != after).ToArray();
+		}
+
+		[Fact]
+		public void LevellingUpSendsTheLevelsToAddAndReadsTheUnitsAndTheProfileAgain()
+		{
+			using (var server = new LocalServer())
+			{
+				var screen = LevelUpScreen(server, 1, 500, new Dictionary<string, string> { { "TuneUpInventoryLevel", LocalServer.Ok("[]") } });
+				screen.Level = 3;
+				Assert.Equal("200", screen.transform.Find("level_up/point_base/num").GetComponent<UILabel>().text);
+				server.Reply("GetAllUserDataList", Unit(3));
+
+				UICamera.Notify(Button(screen, "detail_window/btn_level_up").gameObject, "OnClick", null);
+				Assert.True(RunUntil(() => Calls(server, "TuneUpInventoryLevel").Contains("GetAllUserDataList") && Calls(server, "TuneUpInventoryLevel").Contains("GetUserData")));
+				var request = server.Requests.Single(r => r.Api == "TuneUpInventoryLevel");
+				Assert.Equal(new[] { "100", "2" }, new[] { request.Form["user_inventory_id"], request.Form["add_level"] });
+				Assert.True(RunUntil(() => MonsterManager.JoinOfHaving().Single().trn.level == 3));
+			}
+		}
+
+		/// <summary>
+		/// The level up button takes a level above the unit's, below its maximum, that the rare
+		/// points pay for (the cost of 1 to 3 is 200).
+		/// </summary>
+		[Theory]
+		[InlineData(1, 3, 200, true)]
+		[InlineData(1, 3, 199, false)]
+		[InlineData(1, 1, 500, false)]
+		[InlineData(20, 21, 500, false)]
+		public void TheLevelUpButtonTakesOnlyALevelThatCanBeReachedAndPaidFor(int level, int target, int rarePoint, bool enabled)
+		{
+			using (var server = new LocalServer())
+			{
+				var screen = LevelUpScreen(server, level, rarePoint);
+				screen.Level = target;
+				Assert.Equal(enabled, Button(screen, "detail_window/btn_level_up").isEnabled);
+				UICamera.Notify(Button(screen, "detail_window/btn_level_up").gameObject, "OnClick", null);
+				EngineLoop.Run(1f, true);
+				Assert.Equal(enabled, server.Requests.Any(r => r.Api == "TuneUpInventoryLevel"));
+			}
+		}
+
+		/// <summary>
+		/// Into the lab's parts screen (LLState_Lobby_LabEquip, as the lab's button of handler opens
+		/// it) owning part 7 at level of max 10, with the parts screen's detail, level up panel and
+		/// level up effect; the detail shows the part as when it is tapped in the catalog.
+		/// </summary>
+		static LabEquipParts PartsScreen(LocalServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale")
+		{
+			replies["GetAllUserDataList"] = LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
+				+ "\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":" + level + ",\"LevelMax\":10}]}]");
+			Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
+			LobbyParts.Character();
+			LobbyParts.Send("APEvent_Lobby_Lab", handler);
+			Assert.True(RunUntil(() => LocationEntityBase<Lobby_LabEquip>.getInstance() && LLState_Lobby.isProgressFinishAll()));
+			ILoadJsonUserDefault<WeaponStatus>.GetInstance().Add("7", new WeaponStatus { index = "7", Name = "Cannon" });
+
+			var screen = LobbyParts.Parts(LocationEntityBase<Lobby_LabEquip>.getInstance().gameObject, "LabEquipParts").AddComponent<LabEquipParts>();
+			foreach (var part in new[] { "PartsDetail", "PartsLevelUp" })
+			{
+				var go = LobbyParts.Parts(screen.gameObject, part);
+				LobbyParts.Parts(go, "detail_window/parts_name:UILabel", "detail_window/Lv_num:UILabel", "detail_window/EX_num:UILabel",
+					"detail_window/set_up_icon:UISprite", "detail_window/rarity_icon:UISprite", "detail_window/btn_set:UIButton",
+					"detail_window/btn_levelup:UIButton", "detail_window/btn_ex:UIButton", "detail_window/btn_sell:UIButton");
+				for (int i = 1; i <= 5; i++)
+					LobbyParts.Parts(go, "detail_window/text_0" + i + ":UILabel", "detail_window/text_0" + i + "/num:UILabel", "detail_window/text_0" + i + "/num_up:UILabel");
+				if (part == "PartsDetail") go.AddComponent<LabPartsDetail>(); else go.AddComponent<LabPartsLevelUp>();
+				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = go, Parameter = part });
+			}
+			var effect = new GameObject("levelup_effect");
+			effect.AddComponent<Animator>();
+			screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = effect, Parameter = "LevelUpEffect" });
+			screen.ShowPartsDetail(EquipManager.JoinOfHaving().Single());
+			return screen;
+		}
+
+		static void Click(Component screen, string path)
+		{
+			UICamera.Notify(screen.transform.Find(path).gameObject, "OnClick", null);
+		}
+
+		/// <summary>
+		/// A part sold after its confirmation: the sale is shown and the parts and the profile are
+		/// read again. An equipped part is refused with its own message, and nothing is read again.
+		/// </summary>
+		[Theory]
+		[InlineData(0, true)]
+		[InlineData(200010, false)]
+		public void SellingAPartAfterItsConfirmationSendsItsIdAndReadsThePartsAgain(int status, bool sold)
+		{
+			using (var server = new LocalServer())
+			{
+				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "SellEquipment", LocalServer.Ok(status == 0 ? "[{\"point\":120}]" : "[]", status) } });
+				Click(screen, "PartsDetail/detail_window/btn_sell");
+				Assert.True(RunUntil(() => GameFlow.DialogShown));
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "SellEquipment") && GameFlow.DialogShown));
+				Assert.Equal("7", server.Requests.Single(r => r.Api == "SellEquipment").Form["equip_ids"]);
+				EngineLoop.Run(1f, true);
+				Assert.Equal(sold, Calls(server, "SellEquipment").Contains("GetAllUserDataList"));
+			}
+		}
+
+		[Fact]
+		public void LevellingUpAPartSendsItAndReadsThePartsAgain()
+		{
+			using (var server = new LocalServer())
+			{
+				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "TuneUpEquipmentLevel", LocalServer.Ok("[]") } });
+				server.Reply("GetAllUserDataList", LocalServer.Ok("[{\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":2,\"LevelMax\":10}]}]"));
+				// The level up panel, as the detail's level up button shows it.
+				var panel = screen.transform.Find("PartsLevelUp").GetComponent<LabPartsLevelUp>();
+				panel.gameObject.SetActive(true);
+				panel.CurrentEquip = EquipManager.JoinOfHaving().Single();
+				Click(panel, "detail_window/btn_levelup");
+				Assert.True(RunUntil(() => Calls(server, "TuneUpEquipmentLevel").Contains("GetAllUserDataList") && Calls(server, "TuneUpEquipmentLevel").Contains("GetUserData")));
+				var request = server.Requests.Single(r => r.Api == "TuneUpEquipmentLevel");
+				Assert.Equal(new[] { "7", "1" }, new[] { request.Form["equip_id"], request.Form["add_level"] });
+				Assert.True(RunUntil(() => EquipManager.JoinOfHaving().Single().trn.level == 2));
+			}
+		}
+
+		/// <summary>
+		/// In the parts upgrade screen the detail's level up button takes a part below its maximum.
+		/// </summary>
+		[Theory]
+		[InlineData(9, true)]
+		[InlineData(10, false)]
+		public void OnlyAPartBelowItsMaximumCanBeLevelledUp(int level, bool enabled)
+		{
+			using (var server = new LocalServer())
+			{
+				var screen = PartsScreen(server, level, new Dictionary<string, string>(), "Event_Select_PartsUpgrade");
+				var detail = screen.transform.Find("PartsDetail").GetComponent<LabPartsDetail>();
+				// The button the upgrade screen gives the detail when its list is set up.
+				detail.ButtonKind = LabPartsDetail.DetailButtonKind.LevelUp;
+				detail.Reload();
+				Assert.Equal(enabled, detail.transform.Find("detail_window/btn_levelup").GetComponent<UIButton>().isEnabled);
+			}
+		}
+
+		/// <summary>
+		/// A part put in a slot of the shown unit, as the parts screen hands it to the lobby's
+		/// character manager: the unit's slot takes it and the server is told the unit, the slot
+		/// (counted from 1) and the part.
+		/// </summary>
+		[Fact]
+		public void EquippingAPartSendsTheUnitItsSlotAndThePart()
+		{
+			using (var server = new LocalServer())
+			{
+				Parts.Lobby(server, typeof(LLState_Lobby_Lab), new Dictionary<string, string> { { "GetAllUserDataList", Unit(1) }, { "EquipInventoryParts", LocalServer.Ok("[]") } });
+				LobbyParts.Character();
+				var manager = SingletonByMonoBehaviour<LobbyCharacterManager>.Instance;
+				manager.ShowChar.gameObject.AddComponent<LobbyCharacterLoader>();
+				manager.EquipmentParts(1, 7);
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EquipInventoryParts")));
+				var request = server.Requests.Single(r => r.Api == "EquipInventoryParts");
+				Assert.Equal(new[] { "100", "2", "7" }, new[] { request.Form["user_inventory_id"], request.Form["sub_parts_number"], request.Form["equip_id"] });
+				Assert.Equal(7, MonsterManager.JoinOfHaving().Single().trn.subPartsId_2);
+			}
+		}
+	}
+}

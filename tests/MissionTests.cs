@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The mission list (LLState_Lobby_MissionList, MissionList, MissionListItem): the list read
+	/// with LoadJsons_GetMissionList, a reward received with LoadJsons_ReceiptMissionReward and the
+	/// clear states. The screen's prefab parts and the mission master file are the test's own.
+	/// </summary>
+	public class MissionTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			LobbyParts.Cleanup();
+			base.Dispose();
+		}
+
+		static string Mission(int id, int status)
+		{
+			return "{\"index\":\"" + id + "\",\"name\":\"m" + id + "\",\"status\":" + status + ",\"clearCount\":" + (status == 0 ? 1 : 3)
+				+ ",\"needClearCount\":3,\"present\":\"null\"}";
+		}
+
+		/// <summary>
+		/// Into the lobby and the mission list, whose screen is built and started; the owner's
+		/// missions are 1 (not cleared), 2 (cleared) and 3 (received), all normal ones of day 1.
+		/// </summary>
+		static MissionList Open(LocalServer server, Dictionary<string, string> replies)
+		{
+			LobbyParts.File("Json/LoadJsons_MissionDetail.txt", "[" + string.Join(",", new[] { 1, 2, 3 }.Select(id =>
+				"{\"index\":\"" + id + "\",\"content\":\"Mission " + id + "\",\"reward\":\"Reward " + id + "\",\"mission_type\":0,\"day\":1}")) + "]");
+			replies["GetMissionDetailInfo"] = LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "]");
+			Parts.Lobby(server, typeof(LLState_Lobby_MissionList), replies);
+			var location = LocationEntityBase<Lobby_MissionList>.getInstance().gameObject;
+			// The mission master, which the list reads.
+			location.AddComponent<LoadJsons_MissionDetail>();
+
+			var root = LobbyParts.Parts(location, "MissionList");
+			LobbyParts.Parts(root, "scroll_view:UIPanel,UIScrollView", "scroll_view/grid:UIGrid");
+			foreach (var template in new[] { "btn_01", "btn_02", "btn_03" })
+				LobbyParts.Parts(root, template + ":UIButton", template + "/new:UISprite", template + "/btn_release:UIButton", template + "/btn_detail:UIButton",
+					template + "/mission_name:UILabel", template + "/remuneration:UILabel", template + "/situation:UILabel", template + "/limit:UISprite", template + "/limit/Label:UILabel");
+			var list = root.AddComponent<MissionList>();
+			list.listGrid = root.GetComponentInChildren<UIGrid>();
+			list.listPanel = root.GetComponentInChildren<UIPanel>();
+			typeof(MissionList).GetField("scrollview", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(list, root.GetComponentInChildren<UIScrollView>());
+			// Nothing in src/ takes the list out of its waiting step (ListWait), where it starts; in
+			// ListView it reads the list on the request of the screen's state (requestList).
+			list.missionListStep = MissionList.MissionListStep.ListView;
+			Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView && Rows(list).Length == 3));
+			// The cleared mission is announced once; the notice's button keeps it from the next one.
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => !DialogController.instance.gameObject.activeSelf));
+			return list;
+		}
+
+		static MissionListItem[] Rows(MissionList list)
+		{
+			return list.GetComponentsInChildren<MissionListItem>();
+		}
+
+		static MissionListItem Row(MissionList list, string name)
+		{
+			return Rows(list).Single(r => r.Label_mission_name.text == name);
+		}
+
+		static string[] Calls(LocalServer server, string after)
+		{
+			return server.Requests.Select(r => r.Api).SkipWhile(a => a != after).ToArray();
+		}
+
+		[Fact]
+		public void TheListShowsTheMissionsClearedFirstAndOffersTheRewardOfTheClearedOneOnly()
+		{
+			using (var server = new LocalServer())
+			{
+				var list = Open(server, new Dictionary<string, string>());
+				Assert.Equal("1", server.Requests.Single(r => r.Api == "GetMissionDetailInfo").Form["mission_info_id"]);
+				Assert.Equal(new[] { "Mission 2", "Mission 1" }, Rows(list).Take(2).Select(r => r.Label_mission_name.text));
+				Assert.DoesNotContain("Mission 3", Rows(list).Select(r => r.Label_mission_name.text));
+				Assert.Equal("1/3", Row(list, "Mission 1").Label_situation.text);
+				Assert.Equal(new[] { true, false }, Rows(list).Take(2).Select(r => r.btn_release.activeSelf));
+				Assert.Equal(new[] { false, true }, Rows(list).Take(2).Select(r => r.btn_detail.activeSelf));
+			}
+		}
+
+		[Fact]
+		public void ReceivingARewardSendsTheMissionAndReadsTheProfileAndTheListAgain()
+		{
+			using (var server = new LocalServer())
+			{
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]") } });
+				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
+				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
+				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetUserData")));
+				DialogController.ActionOfSubmit();
+				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo")));
+			}
+		}
+
+		/// <summary>
+		/// A reward already received or not there: a dialog says so, and the list is shown again as
+		/// it was, without reading it again.
+		/// </summary>
+		[Theory]
+		[InlineData(280003)]
+		[InlineData(280004)]
+		public void ARefusedRewardLeavesTheListAsItWas(int status)
+		{
+			using (var server = new LocalServer())
+			{
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]", status) } });
+				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
+				DialogController.ActionOfSubmit();
+				Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView));
+				EngineLoop.Run(1f, true);
+				Assert.DoesNotContain("GetMissionDetailInfo", Calls(server, "GetMissionPrize"));
+			}
+		}
+	}
+}
