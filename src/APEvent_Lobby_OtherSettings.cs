@@ -215,6 +215,29 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
     }
 
     /// <summary>
+    /// Slider変更時に発動. The sound manager has no voice volume, so the voice setting is only
+    /// kept in the save.
+    /// </summary>
+    void Event_Slider_Change_VOICE()
+    {
+        settings.voice_volume = m_slider_list[name].value;
+
+        if (m_slider_list[name].value <= 0)
+        {
+            m_toggle_list["btn_voice"].value = false;
+            settings.on_voice = false;
+        }
+        else if (!m_toggle_list["btn_voice"].value)
+        {
+            m_toggle_list["btn_voice"].value = true;
+            settings.on_voice = true;
+        }
+
+        // 保存する
+        SaveSetting_Save();
+    }
+
+    /// <summary>
     /// Shared by the BGM and SE toggles, chosen by GameObject name. Turning one on restores the
     /// volume from DevelopPlayerSettings rather than the level used before muting. Turning it off
     /// sets 0.

@@ -26,8 +26,8 @@ public class LLState_Lobby : LLState_Base<Lobby> {
 	/// </summary>
 	public static System.Type awakestate;
 	/// <summary>
-	/// True when Execute started with no awakestate; the wait before lifting the mask depends on
-	/// it.
+	/// True when Execute started with no awakestate, or once Lobby has opened it; the wait before
+	/// lifting the mask depends on it.
 	/// </summary>
 	public bool awakestate_addaction_finished;
 
@@ -284,8 +284,9 @@ public class LLState_Lobby : LLState_Base<Lobby> {
                         break;
                 }
 
-				// The mask waits on this predicate. If awakestate was set at Execute, it holds at
-				// once. Otherwise it needs no awakestate and the lobby character shown.
+				// The mask stays while this holds: with an awakestate at Execute, until Lobby has
+				// handed it on (awakestate_addaction_finished); otherwise while there is no
+				// awakestate and the lobby character is shown.
 				LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent<Timer>().setTaskName("callbackmask").WaitForCallback(
 					()=>{
 					var b = awakestate == null

@@ -28,4 +28,18 @@ public class LoadJsons_EvolveInventory : ILoadJsonUserNlib<JsonData, EvolveInven
 		data_status = status;
 		base.OnDataStatus(status);
 	}
+
+	/// <summary>
+	/// An evolution replaces the unit and spends its materials, so both are read again; the
+	/// screens wait for both reloads (isFinishReload).
+	/// </summary>
+	public override void OnLoad()
+	{
+		if (data_status == 0)
+		{
+			MonsterManager.Reload();
+			OwnerProfileManager.Reload(OwnerProfileManager.reloadtype.ownerprofile_noachive);
+		}
+		base.OnLoad();
+	}
 }

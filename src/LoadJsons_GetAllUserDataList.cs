@@ -20,6 +20,8 @@ public class LoadJsons_GetAllUserDataList : ILoadJsonUserNlib<JsonData_AllUserDa
 		{ "subPilot", typeof(ILoadJsonUserDefault<SubPilotUserData>) },
 		{ "largeInventory", typeof(ILoadJsonUserDefault<LargeTelmerioUserData>) },
 		{ "skin", typeof(ILoadJsonUserDefault<TelmerioSkinUserData>) },
+		{ "stamp", typeof(LoadJsons_TrnStamp) },
+		{ "itemBox", typeof(ILoadJsonUserDefault<ItemBoxData>) },
 	};
 
 	public override string getMyApiName() { return ApiTarget.Name.GetAllUserDataList.ToString(); }

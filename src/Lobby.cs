@@ -48,6 +48,23 @@ public class Lobby : LocationDefault<Lobby>
 		get { return isProgressFinish && LLState_Lobby.isProgressFinishAll(); }
 	}
 
+	/// <summary>
+	/// Opens the screen that LLState_Lobby was built with (awakestate) once the lobby has loaded,
+	/// as a screen is opened from inside the lobby; the lobby's mask waits for
+	/// awakestate_addaction_finished.
+	/// </summary>
+	void Update()
+	{
+		var lobby = state as LLState_Lobby;
+		if (LLState_Lobby.awakestate != null && lobby != null && isLobbyLoadEnd)
+		{
+			var awake = LLState_Lobby.awakestate;
+			LLState_Lobby.awakestate = null;
+			APEvent_Lobby_ChildBase.changeState(awake, true);
+			lobby.awakestate_addaction_finished = true;
+		}
+	}
+
 	private List<AudioSource> stoppedSounds = new List<AudioSource>();
 
 	/// <summary>

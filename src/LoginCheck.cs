@@ -17,6 +17,8 @@ public class LSUser_LoginCheck<T> : ILoadStreamUserCollection<T>
 		return new System.Type[]
 		{
 			typeof(LoadJsons_LoginCheckparams),
+			// The tutorial's first story, which the login check plays (LLState_VSequence).
+			typeof(LoadJsons_MstTutorial),
 		};
 	}
 }

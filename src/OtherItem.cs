@@ -203,7 +203,7 @@ public class OtherItem : ScrollViewItemBase {
 	{
 		if(mstItemData.category == "2")
 		{
-			// The mask is cleared with the same key in ChangeGachaResult.
+			// The mask is cleared with the same key in ChangeGachaResult or Event_Warning.
 			ScreenMaskController.setActive(true, maskKey);
 			LoadJsons_GachaMain lm = this.gameObject.ReAddingComponent<LoadJsons_GachaMain>();
 			lm.gacha_type = 3;
@@ -279,6 +279,7 @@ public class OtherItem : ScrollViewItemBase {
 	
 	private void Event_Warning(LoadJsons_GachaMain.DataStatus status)
 	{
+		ScreenMaskController.setActive(false, maskKey);
 		LoadJsons_GachaMain.WarningMessage(status);
 	}
 	

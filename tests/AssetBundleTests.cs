@@ -57,7 +57,7 @@ namespace Tests
 		static void Fresh()
 		{
 			SaveDataTests.ClearSaves(Target);
-			File.Delete(CacheFile);
+			if (File.Exists(CacheFile)) File.Delete(CacheFile);
 			SaveGameList<ABSettingFormat, ABSettingSaveJsonData>.cache = null;
 		}
 
@@ -93,6 +93,26 @@ namespace Tests
 
 				EngineLoop.Reset();
 				Assert.Equal("hello tips", BootAndLoad(server, ABundleHundler.downloadType.locaCache));
+				Assert.Single(server.Requests);
+			}
+		}
+
+		/// <summary>
+		/// A package that is not one-time is kept in the engine's cache and taken from there too.
+		/// </summary>
+		[Fact]
+		public void ACachedPackageIsTakenFromTheEnginesCacheOnTheNextBoot()
+		{
+			using (var server = new LocalServer())
+			{
+				Fresh();
+				Caching.CleanCache();
+				WriteList(Item(1).Replace("onetime='true'", "onetime='false'").Replace("readtype='Memory'", "readtype='WWW'"));
+				server.Reply(Bundle + ".unity3d", Package("cached tips"));
+				Assert.Equal("cached tips", BootAndLoad(server, ABundleHundler.downloadType.download));
+
+				EngineLoop.Reset();
+				Assert.Equal("cached tips", BootAndLoad(server, ABundleHundler.downloadType.locaCache));
 				Assert.Single(server.Requests);
 			}
 		}

@@ -9,11 +9,19 @@ namespace Tests
 	/// The lab (LLState_Lobby_Lab and its screens): a unit's level up (LabTelmerioStreng,
 	/// LoadJsons_TuneUpInventoryLevel), a part sold (LabPartsDetail, LabEquipParts,
 	/// LoadJsons_SellEquipment), a part levelled up (LabPartsLevelUp,
-	/// LoadJsons_TuneUpEquipmentLevel) and equipped (LoadJsons_EquipInventoryParts), with the
-	/// limits the screens check. The screens' prefab parts are built by the test.
+	/// LoadJsons_TuneUpEquipmentLevel) and equipped (LoadJsons_EquipInventoryParts), a unit
+	/// evolved or given its attachment (LabTelmerioEvolutionList, LabTelmerioAttachmentList,
+	/// LoadJsons_EvolveInventory), with the limits the screens check. The screens' prefab parts
+	/// are built by the test.
 	/// </summary>
 	public class LabTests : EngineTest
 	{
+		public override void Dispose()
+		{
+			LobbyParts.Cleanup();
+			base.Dispose();
+		}
+
 		/// <summary>
 		/// The owner's unit 100 (master 5) at level, its own maximum 20.
 		/// </summary>
@@ -220,6 +228,119 @@ namespace Tests
 				var request = server.Requests.Single(r => r.Api == "EquipInventoryParts");
 				Assert.Equal(new[] { "100", "2", "7" }, new[] { request.Form["user_inventory_id"], request.Form["sub_parts_number"], request.Form["equip_id"] });
 				Assert.Equal(7, MonsterManager.JoinOfHaving().Single().trn.subPartsId_2);
+			}
+		}
+
+		/// <summary>
+		/// Into the lab's upgrade screen (kind "Evolution") or attachment screen showing unit 100
+		/// (master 5), owning `owned` of material 30 and rarePoint; its one entry turns the unit into
+		/// master 6 for 2 of material 30 and 100 rare points. The screen's prefab parts are handed to
+		/// it as the loader hands them (Attach with the part's name).
+		/// </summary>
+		static Transform EvolveScreen(LocalServer server, string kind, int owned, int rarePoint, Dictionary<string, string> replies)
+		{
+			LobbyParts.Messages("Lobby_Lab", "Lobby_LabTelmerioUpgrade.TelmerioUpgradeConfirm", "Evolve,Sure?,Yes,No",
+				"Lobby_LabTelmerioAttachment.TelmerioAttachmentConfirm", "Attach,Sure?,Yes,No");
+			replies["GetUserData"] = LobbyParts.Profile(",\"rarePoint\":" + rarePoint);
+			replies["GetAllUserDataList"] = LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
+				+ "\"evolutionMaterial\":[{\"index\":\"1\",\"mstId\":30,\"num\":" + owned + "}]}]");
+			Parts.Lobby(server, kind == "Evolution" ? typeof(LLState_Lobby_LabTelmerioUpgrade) : typeof(LLState_Lobby_LabTelmerioAttachment), replies);
+			LobbyParts.Character();
+			new GameObject("IconResManager").AddComponent<IconResManager>();
+			ILoadJsonUserDefault<MstInventoryEvolution>.GetInstance().Add("5", new MstInventoryEvolution { index = "5", evolved_inventory_id_1 = "6" });
+			ILoadJsonUserDefault<MstInventoryAttachment>.GetInstance().Add("5", new MstInventoryAttachment { index = "5", attachment_inventory_id_1 = "6" });
+			ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().Add("5_6", new MstInventoryEvolutionMaterial { index = "5_6", org_inventory_id = "5",
+				evolved_inventory_id = "6", evolution_material_id_1 = "30", evolution_material_count_1 = 2, price = 100 });
+			var evolved = ILoadJsonUserDefault<MstMonster>.GetInstance().Get("6");
+			evolved.name = evolved.type_name = "Evolved";
+			ILoadJsonUserDefault<MstEvolutionMaterial>.GetInstance().Add("30", new MstEvolutionMaterial { index = "30", name = "Core" });
+
+			var location = kind == "Evolution" ? LocationEntityBase<Lobby_LabTelmerioUpgrade>.getInstance().gameObject : LocationEntityBase<Lobby_LabTelmerioAttachment>.getInstance().gameObject;
+			var screen = LobbyParts.Parts(location, "Lab" + kind);
+			var parts = new Dictionary<string, GameObject>();
+			parts[kind + "List"] = LobbyParts.Parts(screen, kind + "List", kind + "List/Table/button_01:UIEventTrigger", kind + "List/Table/button_01/zoid_name:UILabel",
+				kind + "List/Table/button_01/type_name:UILabel", kind + "List/Table/button_01/icon:UISprite");
+			var window = kind + "/popup_window/";
+			var icon = window + "select_base/select_base_00/UI_parts_evo_icon/UI_parts_evo_icon/";
+			parts[kind] = LobbyParts.Parts(screen, kind, window + "point_base/num:UILabel", window + "btn_ok:UIButton", window + "base/Label_up", window + "base/Label_warning:UILabel",
+				window + "select_base:UIGrid", icon + "parts_base/parts_name:UILabel", icon + "num:UILabel", icon + "icon:UISprite");
+			foreach (var side in new[] { "before/", "after/" })
+				LobbyParts.Parts(screen, new[] { "zoid_name", "Lv./num", "type_name", "attribute_icon", "cost/num", "HP/num", "EN/num", "attack/num", "defense/num", "moving_speed/num", "search/num" }
+					.Select(label => window + side + label + ":UILabel").Concat(new[] { window + side + "attribute_icon/icon:UISprite" }).ToArray());
+			parts[kind + "Effect"] = LobbyParts.Parts(screen, "effect:Animator");
+			parts[kind + "Effect3D"] = LobbyParts.Parts(screen, "effect3d:Animator");
+			parts["TelmerioList"] = LobbyParts.Parts(screen, "TelmerioList", "TelmerioList/btn_zoid_catalog", "TelmerioList/btn_zoid_color", "TelmerioList/zoid_window");
+			parts["TelmerioCatalog"] = LobbyParts.Parts(screen, "catalog", "catalog/catalog_window/collection_area:UIWidget", "catalog/catalog_window/bar_area:UIWidget",
+				"catalog/catalog_window/btn_sort:UIButton", "catalog/catalog_window/btn_hoisting:UIButton", "catalog/catalog_window/btn_hoisting/label:UILabel");
+			parts["ListView"] = CatalogTests.ListView(LobbyParts.Parts(screen, "list_view", "list_view/DragRoot/Offset/size_grid/UI_parts_item_icon:UIWidget",
+				"list_view/DragRoot/Offset/size_grid/UI_parts_item_icon/icon:UISprite"), "UI_parts_zoid_icon");
+			parts["TelmerioSort"] = LobbyParts.Parts(screen, new[] { "sort", "sort/panel:UIPanel", "sort/btn_right:UIButton", "sort/btn_left:UIButton" }
+				.Concat(Enumerable.Range(1, 4).Select(i => "sort/popup_window/filter/filter_btn_0" + i))
+				.Concat(Enumerable.Range(1, 9).Select(i => "sort/popup_window/sort/filter_btn_0" + i)).ToArray());
+
+			if (kind == "Evolution") screen.AddComponent<LabTelmerioEvolutionList>(); else screen.AddComponent<LabTelmerioAttachmentList>();
+			foreach (var part in parts)
+				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part.Value, Parameter = part.Key });
+			Assert.True(RunUntil(() => parts[kind + "List"].transform.Find("Table/button_01/type_name").GetComponent<UILabel>().text == "Evolved"));
+			// The entry's button, as the player taps it.
+			UICamera.Notify(parts[kind + "List"].transform.Find("Table/button_01").gameObject, "OnClick", null);
+			EngineLoop.Step();
+			return parts[kind].transform;
+		}
+
+		/// <summary>
+		/// The lab's upgrade (evolution) or attachment confirmed sends the unit and the master it
+		/// becomes; done, the screen's dialog closes and the units and the profile are read again.
+		/// An error status is shown with its code, the dialog stays and nothing is read again.
+		/// </summary>
+		[Theory]
+		[InlineData("Evolution", 0)]
+		[InlineData("Evolution", 100005)]
+		[InlineData("Attachment", 0)]
+		[InlineData("Attachment", 100005)]
+		public void AnEvolutionConfirmedSendsTheUnitAndWhatItBecomes(string kind, int status)
+		{
+			using (var server = new LocalServer())
+			{
+				var dialog = EvolveScreen(server, kind, 2, 100, new Dictionary<string, string> { { "EvolveInventory", LocalServer.Ok("[]", status) } });
+				Click(dialog, "popup_window/btn_ok");
+				Assert.True(RunUntil(() => GameFlow.DialogShown));
+				// The confirming button: the first of the upgrade's dialog, the second of the attachment's.
+				if (kind == "Evolution") DialogController.ActionOfYes(); else DialogController.ActionOfNo();
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EvolveInventory")));
+				var request = server.Requests.Single(r => r.Api == "EvolveInventory");
+				Assert.Equal(new[] { "100", "6" }, new[] { request.Form["base_user_inventory_id"], request.Form["evolved_inventory_id"] });
+				if (status == 0)
+					Assert.True(RunUntil(() => !dialog.gameObject.activeSelf && Calls(server, "EvolveInventory").Contains("GetAllUserDataList") && Calls(server, "EvolveInventory").Contains("GetUserData")));
+				else
+				{
+					Assert.True(RunUntil(() => GameFlow.DialogShown && DialogController.instance.label.text.Contains("100005")));
+					EngineLoop.Run(1f, true);
+					Assert.Equal(new[] { "EvolveInventory" }, Calls(server, "EvolveInventory"));
+					Assert.True(dialog.gameObject.activeSelf);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The dialog's button takes only an entry whose materials are owned in number (2 of
+		/// material 30) and whose rare points (100) are paid for; else a warning shows in its place.
+		/// </summary>
+		[Theory]
+		[InlineData("Evolution", 2, 100, true)]
+		[InlineData("Evolution", 1, 100, false)]
+		[InlineData("Evolution", 2, 99, false)]
+		[InlineData("Attachment", 0, 100, false)]
+		[InlineData("Attachment", 2, 99, false)]
+		public void TheEvolveButtonTakesOnlyWhatTheMaterialsAndPointsPayFor(string kind, int owned, int rarePoint, bool enabled)
+		{
+			using (var server = new LocalServer())
+			{
+				var dialog = EvolveScreen(server, kind, owned, rarePoint, new Dictionary<string, string>());
+				// The material's icon, after the unit's own in the attachment's.
+				Assert.Equal(owned + "/2", dialog.Find("popup_window/select_base").GetComponentsInChildren<UILabel>().Last(l => l.name == "num").text);
+				Assert.Equal(enabled, dialog.Find("popup_window/btn_ok").GetComponent<UIButton>().isEnabled);
+				Assert.Equal(!enabled, dialog.Find("popup_window/base/Label_warning").gameObject.activeSelf);
 			}
 		}
 	}

@@ -393,7 +393,8 @@ namespace Tests
 			int calls = 0;
 			server.Reply("GetRoomId", r => calls++ == 0 ? LocalServer.Ok(LeagueRoom, status) : LocalServer.Ok(LeagueRoom));
 			MatchingSelect().StartLeagueRankMath();
-			if (searches == 2) Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+			// The program waits out its second between searches on the wall clock.
+			if (searches == 2) Assert.True(RunUntil(() => PhotonNetwork.inRoom, 30f));
 			else Assert.True(RunUntil(() => !BattleSystemManager.HasInstance()));
 			Assert.Equal(searches, calls);
 		}

@@ -9,7 +9,7 @@ namespace Tests
 	/// <summary>
 	/// The other menu's profile screens in the lobby: the name change (APEvent_Lobby_OtherNameModify,
 	/// LoadJsons_ChangeNickName), the titles (OtherDegreeTop), the item list (VALVORIAOtherItem) and
-	/// the stamp slots (Lobby_OtherStampSetting, StampManager).
+	/// the stamp slots (Lobby_OtherStampSetting, StampManager) and the tickets (Lobby_OtherTicket, OtherItem).
 	/// </summary>
 	public class ProfileTests : EngineTest
 	{
@@ -43,14 +43,14 @@ namespace Tests
 		/// <summary>
 		/// The other menu's messages, from this test's own file: the name check's texts (title,
 		/// confirm, yes, no, then the unchanged, close, too long and empty notices) and the
-		/// server's answers by status.
+		/// server's answers by status; then the test's own texts.
 		/// </summary>
-		void OtherMessages()
+		void OtherMessages(string more = "")
 		{
 			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
 			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_ProfileTests.xml"),
 				"<root><text index='APEvent_Lobby_OtherNameModify.Event_Name_Modify'>Name,{0} to {1}?,Yes,No,Same,Close,Long,Empty</text>"
-				+ "<text index='APEvent_Lobby_OtherNameModify.DispResult'>Result,Done,OK,e121004,e121001,e121005,e121002,e121003,Error</text></root>");
+				+ "<text index='APEvent_Lobby_OtherNameModify.DispResult'>Result,Done,OK,e121004,e121001,e121005,e121002,e121003,Error</text>" + more + "</root>");
 			Messages.Remove("Lobby_Other");
 			Messages.setTable("Lobby_Other", new Message_ja("ProfileTests"));
 			Assert.True(RunUntil(() => Messages.isLoaded("Lobby_Other")));
@@ -227,6 +227,86 @@ namespace Tests
 			UICamera.Notify(screen.transform.Find("card3").gameObject, "OnClick", null);
 			Assert.Equal(new[] { "3", "1", "2" }, setting.StampIds);
 			Assert.True(setting.IsChanged);
+		}
+
+		/// <summary>
+		/// The list that the ticket screen's prefab holds (no class of the program fills it): it
+		/// counts its reloads.
+		/// </summary>
+		class TicketList : IOtherListView
+		{
+			public int Reloads;
+			public void ExecUseItem(ItemBoxData item) { }
+			public void Reload() { Reloads++; }
+		}
+
+		/// <summary>
+		/// The ticket list, opened by the other menu's button, with a row of ticket 11 (category 2:
+		/// its use draws gacha 21) as the list makes it; the draw answered with drawReply.
+		/// </summary>
+		void Ticket(string drawReply, TicketList list)
+		{
+			// Masks and the result's way back that earlier tests may have left.
+			OneTimeMaskManager.ClearMask();
+			ScreenMaskController.Clear();
+			APEvent_Lobby_GachaResult._BeckState = null;
+			GachaTests.Lobby(server, typeof(LLState_Lobby_Other), 0, 0, new Dictionary<string, string> { { "GachaMain", drawReply },
+				{ "GetGachaList", LocalServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") } });
+			// The gacha settings, as the gacha tab loads them (the draw's result reads them).
+			var settings = LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent<LoadJsons_Gachasetting>();
+			Assert.True(RunUntil(() => settings.isLoaded()));
+			OtherMessages("<text index='APEvent_Lobby_Other.Event_Select_UseItem'>Use|Use {0}?|Yes|No</text><text index='APEvent_Lobby_Other.UseItem_Complete1'>Open,{0} days,OK</text>");
+			LobbyParts.Send("APEvent_Lobby_Other", "Event_Select_Ticket");
+			Assert.True(RunUntil(() => Screens.Active(typeof(LLState_Lobby_OtherTicket))));
+			Table<MstItem>("[{\"index\":\"11\",\"name\":\"Ticket\",\"category\":\"2\"}]");
+			var use = LobbyParts.Parts(LocationEntityBase<Lobby_OtherTicket>.getInstance().gameObject, "row/btn_use:UIButton", "row:OtherItem");
+			var row = use.transform.parent.GetComponent<OtherItem>();
+			row.ListView = list;
+			row.SetItemBoxData(new ItemBoxData { mstId = 11, category = 2, num = 1 });
+			UICamera.Notify(use, "OnClick", null);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			Assert.Contains("Use Ticket?", Shown);
+			DialogController.ActionOfYes();
+		}
+
+		/// <summary>
+		/// A ticket used (yes to its dialog) draws gacha type 3 of the ticket; a period in the result
+		/// is told first. The result screen leads back to the tickets, whose list is read again.
+		/// </summary>
+		[Theory]
+		[InlineData("", false)]
+		[InlineData("172800", true)]
+		public void ATicketUsedDrawsItsGachaWhoseResultLeadsBackToTheTickets(string otherParam, bool notice)
+		{
+			var list = new TicketList();
+			Ticket(LocalServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"), list);
+			if (notice)
+			{
+				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "2 days"));
+				DialogController.ActionOfSubmit();
+			}
+			Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>() != null));
+			Assert.Equal("3/11", string.Join(",", server.Requests.Where(r => r.Api == "GachaMain").Select(r => r.Form["gacha_type"] + "/" + r.Form["container_num"])));
+			var state = GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>();
+			Assert.Equal(5, state.GachaResult.pointResult.rarePoint);
+			Assert.Equal(21, state.GachaSetting.gachaId);
+			Assert.Equal(typeof(LLState_Lobby_OtherTicket), APEvent_Lobby_GachaResult._BeckState);
+			Assert.Equal(1, list.Reloads);
+		}
+
+		/// <summary>
+		/// A draw answered with a data status (inventory full) shows its warning, opens no result and
+		/// frees the screen for the next tap.
+		/// </summary>
+		[Fact]
+		public void ATicketAnsweredWithADataStatusShowsTheWarningAndFreesTheScreen()
+		{
+			Ticket(LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over), new TicketList());
+			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GachaMain") && GameFlow.DialogShown));
+			DialogController.ActionOfYes();
+			EngineLoop.Run(1f, true);
+			Assert.Null(GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>());
+			Assert.False(ScreenMaskController.getInstance().gameObject.activeSelf);
 		}
 	}
 }

@@ -90,6 +90,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The resume of an open purchase (the boot's resume dialog: LLState_LoginWorkFlow with the
+		/// purchase screen) goes into the lobby, which opens the purchase screen once it has loaded.
+		/// </summary>
+		[Fact]
+		public void AResumedPurchaseOpensThePurchaseScreenInTheNewLobby()
+		{
+			using (var server = new LocalServer())
+			{
+				GachaTests.Lobby(server, null, 0, 0, new Dictionary<string, string>());
+				var old = LocationEntityBase<Lobby>.getInstance();
+				BackGroundFrame.next_state = new LLState_LoginWorkFlow(typeof(LLState_Purchase));
+				Assert.True(RunUntil(() => LocationEntityBase<Lobby>.getInstance() && LocationEntityBase<Lobby>.getInstance() != old));
+				LobbyParts.Build();
+				Assert.True(RunUntil(() => GameFlow.InLobby && !ScreenMaskController.getInstance().gameObject.activeSelf
+					&& GameFlow.Frame.getAdditionStateInstance(typeof(LLState_Purchase)) != null && GameFlow.Frame.getAdditionStateInstance(typeof(LLState_Purchase)).isActive()));
+			}
+		}
+
+		/// <summary>
 		/// A paid purchase (the test's receipt) sends its receipt; the server's answer for it
 		/// decides: processed, the store's transaction is finished, refused, it stays open for a
 		/// later try; the profile is read again either way.

@@ -103,6 +103,24 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// A save that holds a date (the issued takeover ID's expiry) comes back on the next run.
+		/// </summary>
+		[Fact]
+		public void AnIssuedIdComesBackWithItsExpiry()
+		{
+			using (var server = new LocalServer())
+			{
+				ClearSaves(Target);
+				Boot(Target, server);
+				BackGroundFrame.getSaveInstance().Store(new Savedata_OtherIdIssued { code = "ID-1", expiration = new MyDateTime { date = "2030-01-02 03:04:05" } });
+				EngineLoop.Run(1f);
+				var issued = NextRunSave().Read<Savedata_OtherIdIssued>();
+				Assert.Equal("ID-1", issued.code);
+				Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5), issued.expiration.datetime);
+			}
+		}
+
 		[Theory]
 		[InlineData(40)]
 		[InlineData(300)]

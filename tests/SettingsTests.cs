@@ -73,6 +73,22 @@ namespace Tests
 			Assert.Equal(volume, SystemBase<AudioManager2>.Instance.GetCustomVolume(AudioManager2.eOptionKind.BGM));
 		}
 
+		/// <summary>
+		/// The voice slider's volume is saved; zero switches the voice off.
+		/// </summary>
+		[Fact]
+		public void TheVoiceSliderIsSavedAndZeroSwitchesTheVoiceOff()
+		{
+			Screen<Lobby_OtherSettings>(server, typeof(LLState_Lobby_OtherSettings));
+			var toggle = Control<UIToggle>("btn_voice");
+			var slider = Control<UISlider>("Slider_voice");
+
+			slider.value = 0f;
+			Assert.False(toggle.value);
+			Assert.Equal(0f, Saved.voice_volume);
+			Assert.False(Saved.on_voice);
+		}
+
 		[Fact]
 		public void ThePushSwitchSetsThePushTagAndIsSaved()
 		{

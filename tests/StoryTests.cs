@@ -117,6 +117,36 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The first login plays the tutorial's first story (the tutorial master) before the lobby.
+		/// </summary>
+		[Fact]
+		public void TheFirstLoginPlaysTheTutorialsFirstStoryBeforeTheLobby()
+		{
+			WriteSequence("10300", "Guide,Welcome");
+			File(Path.Combine("Json", "LoadJsons_MstTutorial.txt"), "[{\"index\":\"10300\"}]");
+			try
+			{
+				using (var server = new LocalServer())
+				{
+					GameFlow.NewDevice();
+					Assert.True(GameFlow.BootToTitle(server));
+					GameFlow.TapTitle();
+					Assert.True(RunUntil(() => GameFlow.AgreementShown));
+					BackGroundFramePrefab.Agree();
+					Assert.True(RunUntil(() => GameFlow.DialogShown));
+					DialogController.ActionOfYes();
+					Assert.True(RunUntil(() => Find("message") != null && Find("message").GetComponent<UILabel>().text == "Welcome", 20f));
+					UICamera.Notify(Find("touch"), "OnClick", null);
+					Assert.True(RunUntil(() => GameFlow.InLobby, 20f));
+				}
+			}
+			finally
+			{
+				System.IO.File.Delete(Path.Combine(Application.streamingAssetsPath, "Json", "LoadJsons_MstTutorial.txt"));
+			}
+		}
+
+		/// <summary>
 		/// The skip button during the text, or a sequence whose file is missing
 		/// (VSequence.OnMissingConfig): the sequence ends there and the row gets its end.
 		/// </summary>

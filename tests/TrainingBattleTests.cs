@@ -61,11 +61,13 @@ namespace Tests
 				var sent = server.Requests.Single(r => r.Api == "EndTraining").Form;
 				Assert.Equal("5", sent["training_id"]);
 				Assert.Equal("1", sent["end_status"]);
-				EngineLoop.Run(0.5f, true);
+				Assert.True(BackGroundFrame.GoToTrainingMenu);
+				var endTraining = TutorialSystemManager.Instance.GetComponent<LoadJsons_EndTraining>();
+				Assert.True(RunUntil(() => endTraining.isLoaded()));
+				EngineLoop.Run(0.5f);
 				var result = ResultController.Instance.BattleResult;
 				Assert.Equal(exp, result == null ? -1 : result.addExp);
 				Assert.True(result == null || result.result == (int)BattlestatusDefine.Result.Victory);
-				Assert.True(BackGroundFrame.GoToTrainingMenu);
 			}
 		}
 

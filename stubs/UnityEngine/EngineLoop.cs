@@ -17,6 +17,10 @@ namespace UnityEngine
 		// slack when comparing the clock with a due time
 		const double Epsilon = 1E-05;
 
+		// realtime runs may go up to this many times faster than the wall clock, but 1x while
+		// a WWW request is in flight (a test run sets it; 1 keeps the host in real time)
+		public static float TimeWarp = 1f;
+
 		class InvokeEntry
 		{
 			public MonoBehaviour owner;
@@ -100,10 +104,11 @@ namespace UnityEngine
 		{
 			int frames = (int)Math.Ceiling(seconds / FrameTime - 0.0001);
 			Stopwatch clock = Stopwatch.StartNew();
+			double due = 0;
 			for (int i = 1; i <= frames && !Application.s_QuitRequested; i++)
 			{
 				Step();
-				if (realtime) WaitForWallClock(clock, i);
+				if (realtime) WaitForWallClock(clock, ref due);
 			}
 		}
 
@@ -113,12 +118,13 @@ namespace UnityEngine
 		{
 			int frames = (int)Math.Ceiling(maxSeconds / FrameTime - 0.0001);
 			Stopwatch clock = Stopwatch.StartNew();
+			double due = 0;
 			for (int i = 1; i <= frames; i++)
 			{
 				if (done()) return true;
 				if (Application.s_QuitRequested) return done();
 				Step();
-				if (realtime) WaitForWallClock(clock, i);
+				if (realtime) WaitForWallClock(clock, ref due);
 			}
 			return done();
 		}
@@ -163,10 +169,15 @@ namespace UnityEngine
 			Time.Reset();
 		}
 
-		static void WaitForWallClock(Stopwatch clock, int frames)
+		// Waits until the frame is due on the wall clock; a late frame is not made up by faster ones.
+		static void WaitForWallClock(Stopwatch clock, ref double due)
 		{
-			double ahead = frames * (double)FrameTime - clock.Elapsed.TotalSeconds;
+			float wall = FrameTime / (WWW.s_Pending > 0 ? 1f : TimeWarp);
+			due += wall;
+			Time.s_RealtimeAhead += FrameTime - wall;
+			double ahead = due - clock.Elapsed.TotalSeconds;
 			if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			else due -= ahead;
 		}
 
 		// Objects ------------------------------------------------------------------------------

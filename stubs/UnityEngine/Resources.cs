@@ -196,7 +196,9 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, byte[]> s_Cache = new Dictionary<string, byte[]>();
 
-		static string Key(string url, int version) { return version + "\n" + url; }
+		// As in the engine, a cached bundle is known by its file name and version only; the
+		// domain and path of the url (http:// or file://) are ignored.
+		static string Key(string url, int version) { return version + "\n" + System.IO.Path.GetFileName(url); }
 
 		public static bool ready { get { return true; } }
 

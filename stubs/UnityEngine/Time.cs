@@ -15,6 +15,8 @@ namespace UnityEngine
 		internal static float s_DeltaTime;
 		internal static float s_UnscaledDeltaTime;
 		internal static int s_FrameCount;
+		// what the time warp of realtime runs has added to the wall clock
+		internal static double s_RealtimeAhead;
 
 		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
@@ -22,7 +24,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get { return s_FrameCount; } }
-		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+		public static float realtimeSinceStartup { get { return (float)(s_Clock.Elapsed.TotalSeconds + s_RealtimeAhead); } }
 
 		public static float timeScale
 		{

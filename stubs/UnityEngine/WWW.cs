@@ -56,6 +56,9 @@ namespace UnityEngine
 	{
 		static readonly HttpClient s_Client = new HttpClient();
 
+		// requests still in flight (EngineLoop keeps realtime runs at 1x while there are any)
+		internal static int s_Pending;
+
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];
@@ -76,6 +79,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			m_CacheVersion = cacheVersion;
+			Interlocked.Increment(ref s_Pending);
 			Task.Run(() => Fetch(url, postData, headers));
 		}
 
@@ -152,7 +156,12 @@ namespace UnityEngine
 				Uri uri = new Uri(url);
 				if (uri.IsFile)
 				{
-					if (File.Exists(uri.LocalPath)) m_Bytes = File.ReadAllBytes(uri.LocalPath);
+					if (File.Exists(uri.LocalPath))
+					{
+						m_Bytes = File.ReadAllBytes(uri.LocalPath);
+						// A local file loaded through the cache is kept in it too, as a download is.
+						if (m_CacheVersion.HasValue) Caching.Put(url, m_CacheVersion.Value, m_Bytes);
+					}
 					else m_Error = "Couldn't open file " + uri.LocalPath;
 					return;
 				}
@@ -189,6 +198,7 @@ namespace UnityEngine
 			finally
 			{
 				m_Done = true;
+				Interlocked.Decrement(ref s_Pending);
 			}
 		}
 	}

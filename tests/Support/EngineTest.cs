@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Tests
@@ -9,6 +10,15 @@ namespace Tests
 	/// </summary>
 	public abstract class EngineTest : IDisposable
 	{
+		/// <summary>
+		/// Realtime runs go up to ten times faster than the wall clock while no request is in flight,
+		/// so that the program's own waits (fades, logos, dialogs) do not take their full time.
+		/// </summary>
+		static EngineTest()
+		{
+			EngineLoop.TimeWarp = 10f;
+		}
+
 		protected EngineTest()
 		{
 			ResetEngine();
@@ -28,6 +38,13 @@ namespace Tests
 			UIEventTrigger.lastExecute.Clear();
 			// The message tables of the last run's locations (ClearLocation removes them one by one).
 			Singleton<Messages>.ClearInstance();
+			// A lobby move that the last test left under way (its coroutine is gone with the scene).
+			typeof(APEvent_Lobby_ChildBase).GetField("mStateNext", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			APEvent_Lobby_ChildBase.nextWait = false;
+			// What the last battle left for the lobby's next visit.
+			BackGroundFrame.GoToContainerRoom = BackGroundFrame.IsGetNewContainer = false;
+			BackGroundFrame.IndexGetNewContainerPlace = -1;
+			BackGroundFrame.IsTutorialBattle = BackGroundFrame.GoToTrainingMenu = BackGroundFrame.ComeFromVsOrCoop = false;
 		}
 
 		public virtual void Dispose()
