@@ -38,6 +38,9 @@ namespace Tests
 			UIEventTrigger.lastExecute.Clear();
 			// The message tables of the last run's locations (ClearLocation removes them one by one).
 			Singleton<Messages>.ClearInstance();
+			// The location changes of the last run (a new one to the same state closes the old one).
+			((System.Collections.IList)typeof(LocationEntityBase<BackGroundFrame>).GetField("Changelocation_Enumerator_Collection",
+				BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			// A lobby move that the last test left under way (its coroutine is gone with the scene).
 			typeof(APEvent_Lobby_ChildBase).GetField("mStateNext", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			APEvent_Lobby_ChildBase.nextWait = false;

@@ -64,7 +64,13 @@ namespace Tests
 		public static void NewDevice()
 		{
 			var dir = System.IO.Path.Combine(Application.persistentDataPath, Target);
-			if (System.IO.Directory.Exists(dir)) System.IO.Directory.Delete(dir, true);
+			// A save of the last run may still be written on its thread: delete until none is left.
+			for (int tries = 0; System.IO.Directory.Exists(dir); tries++)
+			{
+				try { System.IO.Directory.Delete(dir, true); }
+				catch (System.IO.IOException) when (tries < 50) { }
+				System.Threading.Thread.Sleep(20);
+			}
 			NewProcess();
 		}
 
