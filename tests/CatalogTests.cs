@@ -84,26 +84,26 @@ namespace Tests
 		{
 			// The lobby's character manager (an object of the lobby scene), which the screen asks to hide the character.
 			SingletonByMonoBehaviour<LobbyCharacterManager>.CreateInstance();
-			var screen = Screens.Child(LocationEntityBase<Lobby_OtherCatalog>.getInstance().gameObject, "chara_catalog");
+			var screen = LobbyParts.Child(LocationEntityBase<Lobby_OtherCatalog>.getInstance().gameObject, "chara_catalog");
 			screen.AddComponent<OtherCatalog_Caracter>();
 			screen.AddComponent<OtherCatalog_CaracterSelect>();
 			var parts = new Dictionary<string, GameObject>();
 
-			var select = parts["TelmerioSelect"] = Screens.Child(screen, "select");
-			Screens.Child(select, "arrow").AddComponent<UIWidget>();
-			Screens.Child(select, "main_btn").AddComponent<UIPopupList>();
-			Screens.Child(select, "main_btn/popolist_btn");
-			parts["TelmerioDetail"] = DetailWindow(Screens.Child(screen, "detail"));
-			var catalog = parts["TelmerioCatalog"] = Screens.Child(screen, "catalog");
+			var select = parts["TelmerioSelect"] = LobbyParts.Child(screen, "select");
+			LobbyParts.Child(select, "arrow").AddComponent<UIWidget>();
+			LobbyParts.Child(select, "main_btn").AddComponent<UIPopupList>();
+			LobbyParts.Child(select, "main_btn/popolist_btn");
+			parts["TelmerioDetail"] = DetailWindow(LobbyParts.Child(screen, "detail"));
+			var catalog = parts["TelmerioCatalog"] = LobbyParts.Child(screen, "catalog");
 			catalog.AddComponent<UIPanel>();
-			foreach (var area in new[] { "collection_area", "bar_area" }) Screens.Child(catalog, area).AddComponent<UIWidget>();
-			Screens.Child(catalog, "chara_detail_window");
-			foreach (var button in new[] { "catalog_window/btn_sort", "catalog_window/btn_hoisting" }) Screens.Child(catalog, button);
-			parts["prefabTelmerioCatalogDetail"] = DetailWindow(Screens.Child(screen, "catalog_detail"));
-			parts["prefabTelmerioCatalogSort"] = Screens.Child(screen, "sort");
+			foreach (var area in new[] { "collection_area", "bar_area" }) LobbyParts.Child(catalog, area).AddComponent<UIWidget>();
+			LobbyParts.Child(catalog, "chara_detail_window");
+			foreach (var button in new[] { "catalog_window/btn_sort", "catalog_window/btn_hoisting" }) LobbyParts.Child(catalog, button);
+			parts["prefabTelmerioCatalogDetail"] = DetailWindow(LobbyParts.Child(screen, "catalog_detail"));
+			parts["prefabTelmerioCatalogSort"] = LobbyParts.Child(screen, "sort");
 			parts["prefabTelmerioCatalogSort"].AddComponent<UIPanel>();
-			parts["prefabTelmerioIcon"] = Screens.Child(screen, "icon");
-			parts["prefabListView"] = ListView(Screens.Child(screen, "list_view"), "UI_parts_item_icon");
+			parts["prefabTelmerioIcon"] = LobbyParts.Child(screen, "icon");
+			parts["prefabListView"] = ListView(LobbyParts.Child(screen, "list_view"), "UI_parts_item_icon");
 
 			foreach (var part in parts)
 				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part.Value, Parameter = part.Key });
@@ -112,9 +112,9 @@ namespace Tests
 
 		static GameObject DetailWindow(GameObject parent)
 		{
-			var window = Screens.Child(parent, "detail_window");
+			var window = LobbyParts.Child(parent, "detail_window");
 			foreach (var label in new[] { "chara_name", "chara_name_english", "class/text", "age/num", "sex/text", "chara_description" })
-				Screens.Child(window, label).AddComponent<UILabel>();
+				LobbyParts.Child(window, label).AddComponent<UILabel>();
 			return parent;
 		}
 
@@ -124,24 +124,24 @@ namespace Tests
 		/// </summary>
 		public static GameObject ListView(GameObject view, string card)
 		{
-			var drag = Screens.Child(view, "DragRoot");
-			var grid = Screens.Child(drag, "Offset/size_grid");
+			var drag = LobbyParts.Child(view, "DragRoot");
+			var grid = LobbyParts.Child(drag, "Offset/size_grid");
 			drag.transform.Find("Offset").gameObject.AddComponent<UIPanel>();
 			grid.AddComponent<UIGrid>();
-			Screens.Child(grid, card).AddComponent<UIWidget>();
-			var dragCamera = Screens.Child(drag, "DragCamera");
+			LobbyParts.Child(grid, card).AddComponent<UIWidget>();
+			var dragCamera = LobbyParts.Child(drag, "DragCamera");
 			dragCamera.AddComponent<Camera>();
 			dragCamera.AddComponent<UICamera>();
 			dragCamera.AddComponent<UIDraggableCamera>().rootForBounds = grid.transform;
-			Screens.Child(drag, "Offset/remove_btn").AddComponent<UIButton>();
-			var viewRoot = Screens.Child(view, "ViewRoot");
-			Screens.Child(viewRoot, "viewport").AddComponent<UIPanel>();
-			var viewCamera = Screens.Child(viewRoot, "ViewCamera");
+			LobbyParts.Child(drag, "Offset/remove_btn").AddComponent<UIButton>();
+			var viewRoot = LobbyParts.Child(view, "ViewRoot");
+			LobbyParts.Child(viewRoot, "viewport").AddComponent<UIPanel>();
+			var viewCamera = LobbyParts.Child(viewRoot, "ViewCamera");
 			viewCamera.AddComponent<Camera>();
 			viewCamera.AddComponent<UIDragCamera>();
-			Screens.Child(viewRoot, "viewport/Scroll Bar").AddComponent<UIScrollBar>();
-			foreach (var bar in new[] { "Background", "Foreground" }) Screens.Child(viewRoot, "viewport/Scroll Bar/" + bar).AddComponent<UISprite>();
-			var area = Screens.Child(viewRoot, "area");
+			LobbyParts.Child(viewRoot, "viewport/Scroll Bar").AddComponent<UIScrollBar>();
+			foreach (var bar in new[] { "Background", "Foreground" }) LobbyParts.Child(viewRoot, "viewport/Scroll Bar/" + bar).AddComponent<UISprite>();
+			var area = LobbyParts.Child(viewRoot, "area");
 			area.AddComponent<UIWidget>();
 			area.AddComponent<BoxCollider>();
 			return view;

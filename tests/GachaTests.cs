@@ -22,17 +22,6 @@ namespace Tests
 			OneTimeMaskManager.ClearMask();
 		}
 
-		internal static GameObject Child(GameObject parent, string path)
-		{
-			foreach (var name in path.Split('/'))
-			{
-				var t = parent.transform.Find(name);
-				if (t == null) { t = new GameObject(name).transform; t.parent = parent.transform; }
-				parent = t.gameObject;
-			}
-			return parent;
-		}
-
 		/// <summary>
 		/// Into the lobby with the given balance, with the lobby's parts (LobbyParts) and the screen
 		/// mask and character manager that its prefab also holds.
@@ -57,27 +46,27 @@ namespace Tests
 		{
 			Lobby(server, typeof(LLState_Lobby_Gasha), totalPaidPoint, paidPoint, new Dictionary<string, string> {
 				{ "GetGachaList", LocalServer.Ok(List) }, { "GachaMain", drawReply } });
-			var root = Child(LocationEntityBase<Lobby_Gasha>.getInstance().gameObject, "UI_layout_lottery");
+			var root = LobbyParts.Child(LocationEntityBase<Lobby_Gasha>.getInstance().gameObject, "UI_layout_lottery");
 			root.AddComponent<Animator>();
-			Child(root, "detail/window/base/image").AddComponent<UISprite>();
+			LobbyParts.Child(root, "detail/window/base/image").AddComponent<UISprite>();
 			foreach (var button in new[] { "btn_1/btn_1pack", "btn_10/btn_10pack", "btn_comp/btn_compensation" })
-				Child(root, "detail/" + button + "/Label").AddComponent<UILabel>();
+				LobbyParts.Child(root, "detail/" + button + "/Label").AddComponent<UILabel>();
 			foreach (var label in new[] { "btn_1/1point_base/num", "btn_10/10point_base/num", "btn_comp/compensation_base/num", "btn_comp/compensation_have/num" })
-				Child(root, "detail/" + label).AddComponent<UILabel>();
-			var scroll = Child(root, "list/window/scroll_view");
+				LobbyParts.Child(root, "detail/" + label).AddComponent<UILabel>();
+			var scroll = LobbyParts.Child(root, "list/window/scroll_view");
 			scroll.AddComponent<UIPanel>();
 			scroll.AddComponent<UIScrollView>();
-			Child(scroll, "button_01").AddComponent<UISprite>();
-			Child(scroll, "grid").AddComponent<UIGrid>();
-			Child(root, "list/window/Label").AddComponent<UILabel>();
+			LobbyParts.Child(scroll, "button_01").AddComponent<UISprite>();
+			LobbyParts.Child(scroll, "grid").AddComponent<UIGrid>();
+			LobbyParts.Child(root, "list/window/Label").AddComponent<UILabel>();
 			root.AddComponent<GachaTopMenu>();
-			Assert.True(RunUntil(() => Child(root, "detail/btn_10/10point_base/num").GetComponent<UILabel>().text == "300"));
+			Assert.True(RunUntil(() => LobbyParts.Child(root, "detail/btn_10/10point_base/num").GetComponent<UILabel>().text == "300"));
 			return root;
 		}
 
 		static void Press(GameObject menu, string button)
 		{
-			UICamera.Notify(Child(menu, "detail/" + button), "OnClick", null);
+			UICamera.Notify(LobbyParts.Child(menu, "detail/" + button), "OnClick", null);
 			Assert.True(RunUntil(() => GameFlow.DialogShown));
 		}
 
@@ -103,22 +92,22 @@ namespace Tests
 
 				// The result screen (its prefab) lists the prizes: metal and EX points in its detail's header.
 				Assert.True(RunUntil(() => LocationEntityBase<Lobby_GachaResult>.getInstance() && LocationEntityBase<Lobby_GachaResult>.getInstance().isProgressFinish));
-				var screen = Child(LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject, "result");
+				var screen = LobbyParts.Child(LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject, "result");
 				var result = screen.AddComponent<GachaResult>();
-				var detail = Child(screen, "detail");
-				Child(detail, "popup_window/scroll_view/item_00");
+				var detail = LobbyParts.Child(screen, "detail");
+				LobbyParts.Child(detail, "popup_window/scroll_view/item_00");
 				foreach (var label in new[] { "Label_title", "metal/Label_metal", "ex/Label_ex" })
-					Child(detail, "popup_window/" + label).AddComponent<UILabel>();
+					LobbyParts.Child(detail, "popup_window/" + label).AddComponent<UILabel>();
 				detail.AddComponent<Animator>();
 				detail.AddComponent<LotteryResultDetail>();
 				for (int i = 0; i < 6; i++)
 				{
-					var container = Child(screen, "container" + i + "_" + i);
+					var container = LobbyParts.Child(screen, "container" + i + "_" + i);
 					container.AddComponent<Animator>();
 					result.SendMessage("Attach_GachaPrefab_0" + i, new VALVORIASendMessageTelegram { gameObject = container });
 				}
-				Assert.True(RunUntil(() => Child(detail, "popup_window/metal/Label_metal").GetComponent<UILabel>().text == "5"));
-				Assert.Equal("2", Child(detail, "popup_window/ex/Label_ex").GetComponent<UILabel>().text);
+				Assert.True(RunUntil(() => LobbyParts.Child(detail, "popup_window/metal/Label_metal").GetComponent<UILabel>().text == "5"));
+				Assert.Equal("2", LobbyParts.Child(detail, "popup_window/ex/Label_ex").GetComponent<UILabel>().text);
 			}
 		}
 

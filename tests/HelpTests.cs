@@ -239,34 +239,16 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The child at path under parent (each part made when missing).
-		/// </summary>
-		public static GameObject Child(GameObject parent, string path)
-		{
-			foreach (string name in path.Split('/'))
-			{
-				Transform found = parent.transform.Find(name);
-				if (found == null)
-				{
-					found = new GameObject(name).transform;
-					found.SetParent(parent.transform, false);
-				}
-				parent = found.gameObject;
-			}
-			return parent;
-		}
-
-		/// <summary>
 		/// A menu of the prefab under parent: the grid and its scroll view, and the two row
 		/// templates (item_00, and item_01 with a notice count) with their labels.
 		/// </summary>
 		public static GameObject Menu(GameObject parent, string name)
 		{
-			var menu = Child(parent, name);
+			var menu = LobbyParts.Child(parent, name);
 			menu.AddComponent<UIGrid>();
 			menu.AddComponent<UIScrollView>();
 			foreach (var label in new[] { "item_00/Label", "item_01/Label", "item_01/notice/Label" })
-				Child(menu, label).AddComponent<UILabel>();
+				LobbyParts.Child(menu, label).AddComponent<UILabel>();
 			return menu;
 		}
 

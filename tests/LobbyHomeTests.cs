@@ -13,6 +13,24 @@ namespace Tests
 	public static class LobbyParts
 	{
 		/// <summary>
+		/// The child at path under parent (each part made when missing).
+		/// </summary>
+		public static GameObject Child(GameObject parent, string path)
+		{
+			foreach (string name in path.Split('/'))
+			{
+				Transform found = parent.transform.Find(name);
+				if (found == null)
+				{
+					found = new GameObject(name).transform;
+					found.SetParent(parent.transform, false);
+				}
+				parent = found.gameObject;
+			}
+			return parent;
+		}
+
+		/// <summary>
 		/// Under parent, each path ("a/b/c", parts reused), giving its last object the components
 		/// named after ':' (e.g. "btn_ok:UIButton,UILabel"); returns the first path's object.
 		/// </summary>
@@ -22,17 +40,7 @@ namespace Tests
 			foreach (var path in paths)
 			{
 				var split = path.Split(':');
-				var go = parent;
-				foreach (string name in split[0].Split('/'))
-				{
-					Transform found = go.transform.Find(name);
-					if (found == null)
-					{
-						found = new GameObject(name).transform;
-						found.SetParent(go.transform, false);
-					}
-					go = found.gameObject;
-				}
+				var go = Child(parent, split[0]);
 				if (split.Length > 1)
 					foreach (var type in split[1].Split(','))
 						go.AddComponent(typeof(UILabel).Assembly.GetType(type) ?? typeof(Camera).Assembly.GetType("UnityEngine." + type) ?? typeof(Lobby).Assembly.GetType(type));

@@ -42,8 +42,8 @@ namespace Tests
 			new GameObject("audio").AddComponent<AudioManager2>();
 			Account.Param.gameuser_id = Me;
 			ParameterUserProfile.OwnerProfile = new UserProfile { nickname = "Me", battleContainer = new BattleContainerData() };
-			Table<MstMonster>("[{\"index\":\"5\",\"model_id\":\"m005\"}]");
-			Table<TrnMonster>("[{\"index\":\"1\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}]");
+			ProfileTests.Table<MstMonster>("[{\"index\":\"5\",\"model_id\":\"m005\"}]");
+			ProfileTests.Table<TrnMonster>("[{\"index\":\"1\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}]");
 			MonsterManager.ResetHavingCache();
 			var chara = new GameObject("chara").AddComponent<LobbyCharacterController>();
 			chara.Initilize(100);
@@ -51,9 +51,9 @@ namespace Tests
 			var lobbyChars = new GameObject("lobbychars").AddComponent<LobbyCharacterManager>();
 			typeof(LobbyCharacterManager).GetField("_ShowCharacter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lobbyChars, chara);
 
-			Json("MatchingRoomSetting", "[{\"index\":\"1\",\"stampIds\":\"\",\"matchingTimeout\":60,\"showStampTime\":3,\"matchedWaitTime\":1,\"RTT\":1000}]");
-			Json("FieldInfo", "[{\"index\":\"0\",\"Name\":\"Field\",\"Image\":\"field\"}]");
-			Json("ModelPlacement", "[]");
+			Screens.Json("MatchingRoomSetting", "[{\"index\":\"1\",\"stampIds\":\"\",\"matchingTimeout\":60,\"showStampTime\":3,\"matchedWaitTime\":1,\"RTT\":1000}]");
+			Screens.Json("FieldInfo", "[{\"index\":\"0\",\"Name\":\"Field\",\"Image\":\"field\"}]");
+			Screens.Json("ModelPlacement", "[]");
 
 			var template = new GameObject("syncobject");
 			template.SetActive(false);
@@ -75,57 +75,28 @@ namespace Tests
 			base.Dispose();
 		}
 
-		static void Table<T>(string json) where T : class
-		{
-			var table = new GameObject(typeof(T).Name).AddComponent<ILoadJsonUserDefault<T>>();
-			table.AddJsonData(json);
-			table.setLoaded();
-		}
-
-		static void Json(string name, string json)
-		{
-			string dir = Path.Combine(Application.streamingAssetsPath, "Json");
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "LoadJsons_" + name + ".txt"), json);
-		}
-
-		static GameObject Child(GameObject parent, string path)
-		{
-			foreach (string name in path.Split('/'))
-			{
-				Transform found = parent.transform.Find(name);
-				if (found == null)
-				{
-					found = new GameObject(name).transform;
-					found.SetParent(parent.transform, false);
-				}
-				parent = found.gameObject;
-			}
-			return parent;
-		}
-
 		// The lobby's matching select screen with its friend room list and matching dialog (the
 		// prefab's parts that FriendMatch and MatchingDialog read).
 		static Lobby_BattleMatchingSelect MatchingSelect()
 		{
 			LocationEntityBase<Lobby>.LoadLocation(null);
 			var select = LocationEntityBase<Lobby_BattleMatchingSelect>.LoadLocation(null);
-			var dialog = Child(select.gameObject, "matching_dialog");
+			var dialog = LobbyParts.Child(select.gameObject, "matching_dialog");
 			foreach (string label in new[] { "member_number", "countcounting", "Label" })
-				Child(dialog, label).AddComponent<UILabel>();
-			Child(dialog, "btn_cancel").AddComponent<UIButton>();
+				LobbyParts.Child(dialog, label).AddComponent<UILabel>();
+			LobbyParts.Child(dialog, "btn_cancel").AddComponent<UIButton>();
 			dialog.AddComponent<MatchingDialog>();
-			var list = Child(select.gameObject, "friendmatch");
+			var list = LobbyParts.Child(select.gameObject, "friendmatch");
 			list.AddComponent<FriendMatch>();
-			var item = Child(list, "popup_window/scroll_view/friend_list");
+			var item = LobbyParts.Child(list, "popup_window/scroll_view/friend_list");
 			foreach (string label in new[] { "Label_name", "Label_point" })
-				Child(item, label).AddComponent<UILabel>();
+				LobbyParts.Child(item, label).AddComponent<UILabel>();
 			foreach (string sprite in new[] { "icon", "emblem", "member_01", "member_02", "member_03", "member_04" })
-				Child(item, sprite).AddComponent<UISprite>();
-			Child(item, "btn_room/lock");
-			Child(item, "btn_player");
-			Child(list, "popup_window/scroll_view/Grid");
-			Child(list, "popup_window/announce");
+				LobbyParts.Child(item, sprite).AddComponent<UISprite>();
+			LobbyParts.Child(item, "btn_room/lock");
+			LobbyParts.Child(item, "btn_player");
+			LobbyParts.Child(list, "popup_window/scroll_view/Grid");
+			LobbyParts.Child(list, "popup_window/announce");
 			EngineLoop.Run(0.2f);
 			return select;
 		}
@@ -133,21 +104,21 @@ namespace Tests
 		// The matching room prefab: stage, background, announce, stamps and eight player windows.
 		static MatchingRoom MatchingRoomPrefab(GameObject location)
 		{
-			var root = Child(location, "MatchingRoom");
-			Child(root, "stage/Label_stage").AddComponent<UILabel>();
-			Child(root, "stage/btn_stamp").AddComponent<UIButton>();
-			Child(root, "stage/state/btn_OK");
-			Child(root, "stage/state/btn_back");
-			Child(root, "stamp_window/UI_layout_stamp_icon");
-			Child(root, "stamp_window/Grid");
-			Child(root, "bg");
-			Child(root, "announce").AddComponent<Animator>();
-			Child(root, "announce/Label_announce").AddComponent<UILabel>();
+			var root = LobbyParts.Child(location, "MatchingRoom");
+			LobbyParts.Child(root, "stage/Label_stage").AddComponent<UILabel>();
+			LobbyParts.Child(root, "stage/btn_stamp").AddComponent<UIButton>();
+			LobbyParts.Child(root, "stage/state/btn_OK");
+			LobbyParts.Child(root, "stage/state/btn_back");
+			LobbyParts.Child(root, "stamp_window/UI_layout_stamp_icon");
+			LobbyParts.Child(root, "stamp_window/Grid");
+			LobbyParts.Child(root, "bg");
+			LobbyParts.Child(root, "announce").AddComponent<Animator>();
+			LobbyParts.Child(root, "announce/Label_announce").AddComponent<UILabel>();
 			for (int i = 1; i <= 8; i++)
 			{
-				Child(root, "player/" + i).AddComponent<Animator>().Play(WindowAnimation.Hidden);
-				Child(root, "player/" + i).AddComponent<WindowAnimation>();
-				Child(root, "Character/Model/" + i);
+				LobbyParts.Child(root, "player/" + i).AddComponent<Animator>().Play(WindowAnimation.Hidden);
+				LobbyParts.Child(root, "player/" + i).AddComponent<WindowAnimation>();
+				LobbyParts.Child(root, "Character/Model/" + i);
 			}
 			return root.AddComponent<MatchingRoom>();
 		}
@@ -314,7 +285,7 @@ namespace Tests
 		[Fact]
 		public void ALostConnectionInBattleRejoinsTheRoom()
 		{
-			Table<RetrySettingInfo>("[{\"index\":\"1\",\"retryMax\":3,\"retryInMax\":5}]");
+			ProfileTests.Table<RetrySettingInfo>("[{\"index\":\"1\",\"retryMax\":3,\"retryInMax\":5}]");
 			PhotonView hostView;
 			EnterFriendRoom(out hostView);
 			// The battle goes on (paused) when the connection drops.
@@ -360,7 +331,7 @@ namespace Tests
 		[Fact]
 		public void ALeagueMatchFillsItsRoomAndStartsTheBattleWithTheServersMembers()
 		{
-			Table<LargeTelmerioInfo>("[]");
+			ProfileTests.Table<LargeTelmerioInfo>("[]");
 			server.Reply("GetRoomId", LocalServer.Ok(LeagueRoom));
 			server.Reply("StartBattle", LocalServer.Ok(StartBattle));
 			MatchingSelect().StartLeagueRankMath();
@@ -404,7 +375,7 @@ namespace Tests
 		[InlineData(true)]
 		public void ARivalLeavingBeforeTheBattleStartsEndsTheMatching(bool synced)
 		{
-			Table<LargeTelmerioInfo>("[]");
+			ProfileTests.Table<LargeTelmerioInfo>("[]");
 			server.Reply("GetRoomId", LocalServer.Ok(LeagueRoom));
 			server.Reply("StartBattle", LocalServer.Ok(StartBattle));
 			MatchingSelect().StartLeagueRankMath();

@@ -148,8 +148,8 @@ namespace Tests
 		{
 			var popup = new GameObject("popup_age_input");
 			var fields = new[] { year, month, day }.Zip(new[] { "field_year", "field_month", "field_day" },
-				(value, name) => GachaTests.Child(popup, "popup_window/field_birthday/" + name).AddComponent<UIInput>()).ToArray();
-			var warning = GachaTests.Child(popup, "popup_window/Label_warning");
+				(value, name) => LobbyParts.Child(popup, "popup_window/field_birthday/" + name).AddComponent<UIInput>()).ToArray();
+			var warning = LobbyParts.Child(popup, "popup_window/Label_warning");
 			warning.SetActive(false);
 			var input = popup.AddComponent<AgeInputController>();
 			fields[0].value = year;

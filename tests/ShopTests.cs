@@ -58,7 +58,7 @@ namespace Tests
 			ILoadJsonUserDefault<MstMonster>.GetInstance().Add("101", new MstMonster { index = "101" });
 			Messages();
 			var location = LocationEntityBase<Lobby_ShopTelmerio>.getInstance().gameObject;
-			var layout = GachaTests.Child(location, "UI_layout_shop_zoid");
+			var layout = LobbyParts.Child(location, "UI_layout_shop_zoid");
 			layout.AddComponent<ShopTelmerioLayout>();
 			Assert.True(RunUntil(() => location.GetComponent<LoadJsons_GetShopItemList>() && location.GetComponent<LoadJsons_GetShopItemList>().isLoaded()));
 			layout.SendMessage("ZoidBuyOnButtonClick");
@@ -137,8 +137,8 @@ namespace Tests
 		public void AShopItemWithNoneLeftOfItsLimitCannotBeBought(int limitCount, int remainingCount, bool buyable, string label)
 		{
 			var row = new GameObject("item_00");
-			GachaTests.Child(row, "btn_buy/Label").AddComponent<UILabel>();
-			GachaTests.Child(row, "btn_buy").AddComponent<UIButton>();
+			LobbyParts.Child(row, "btn_buy/Label").AddComponent<UILabel>();
+			LobbyParts.Child(row, "btn_buy").AddComponent<UIButton>();
 			row.AddComponent<ShopItem>().SetShopItemList(new ShopItemData { category = 3, name = "Ticket", price = 10, limitCount = limitCount, remainingCount = remainingCount });
 			Assert.Equal(buyable, row.transform.Find("btn_buy").GetComponent<UIButton>().isEnabled);
 			Assert.Equal(label, row.transform.Find("btn_buy/Label").GetComponent<UILabel>().text);

@@ -29,7 +29,7 @@ namespace Tests
 				Assert.True(GameFlow.BootToTitle(server));
 				// The switch, with the label it writes its state to.
 				var button = new GameObject("debugmode");
-				Screens.Child(button, "Label").AddComponent<UILabel>();
+				LobbyParts.Child(button, "Label").AddComponent<UILabel>();
 				button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_BootFrame")).SendMessage("Event_Select_Debugmode_Swtich");
 				Assert.Equal(0, LoaderSetting.instance.Debug_LoadPrefab_Level);
 
