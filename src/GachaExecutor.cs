@@ -51,6 +51,9 @@ public class GachaExecutor : MonoBehaviour
 			return;
 		}
 		_GachaResultValue = val;
+		// The points spent and the drawn parts come from the server, as after a shop purchase.
+		OwnerProfileManager.Reload(OwnerProfileManager.reloadtype.ownerprofile_noachive);
+		MonsterManager.Reload(false);
 
 		// The state change runs from the mask callback. It is looked up by the method name string,
 		// so renaming TransitionGachaResult breaks it.

@@ -89,6 +89,9 @@ namespace Tests
 				var state = GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_GachaResult>();
 				Assert.Equal(12, state.GachaSetting.gachaId);
 				Assert.Equal(5, state.GachaResult.pointResult.rarePoint);
+				// The balance and the drawn parts are read again.
+				var after = server.Requests.Select(r => r.Api).SkipWhile(a => a != "GachaMain");
+				Assert.True(RunUntil(() => after.Contains("GetUserData") && after.Contains("GetAllUserDataList")));
 
 				// The result screen (its prefab) lists the prizes: metal and EX points in its detail's header.
 				Assert.True(RunUntil(() => LocationEntityBase<Lobby_GachaResult>.getInstance() && LocationEntityBase<Lobby_GachaResult>.getInstance().isProgressFinish));
