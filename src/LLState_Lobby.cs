@@ -62,7 +62,7 @@ public class LLState_Lobby : LLState_Base<Lobby> {
         {typeof(LLState_Lobby_ShopItem), new SetSubstate{type=typeof(LLState_Lobby_Shop), visible=true}},
         {typeof(LLState_Lobby_ShopPoint), new SetSubstate{type=typeof(LLState_Lobby_Shop), visible=true}},
         {typeof(LLState_Lobby_ShopTelmerio), new SetSubstate{type=typeof(LLState_Lobby_Shop), visible=true}},
-        {typeof(PurchaseSelectProduct), new SetSubstate{type=typeof(LLState_Lobby_Shop), visible=true}},
+        {typeof(Lobby_ShopCoin), new SetSubstate{type=typeof(LLState_Lobby_Shop), visible=true}},
 
         { typeof(LLState_Lobby_BattleEventInfo), new SetSubstate { type=typeof(LLState_Lobby_Battle), visible=true}},
         { typeof(LLState_Lobby_BattleTrainingSelect), new SetSubstate { type=typeof(LLState_Lobby_Battle), visible=true}},

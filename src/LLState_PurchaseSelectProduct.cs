@@ -1,4 +1,4 @@
-public class LLState_PurchaseSelectProduct : LLState_PurchaseChild<PurchaseSelectProduct>
+public class LLState_PurchaseSelectProduct : LLState_PurchaseChild<Lobby_ShopCoin>
 {
 	/// <summary>
 	/// No extra state; all purchase-child behaviour comes from the base class.

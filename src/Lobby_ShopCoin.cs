@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Lobby_ShopCoin : LocationDefault<Lobby_ShopCoin>, IPurchaseNotification
@@ -15,11 +17,14 @@ public class Lobby_ShopCoin : LocationDefault<Lobby_ShopCoin>, IPurchaseNotifica
 	public Action OnCallActive = ()=>{};
 
 	public Action OnCallNonActive = ()=>{};
+
+	private List<GameObject> productRows = new List<GameObject>();
 	
 	private void OnEnable()
 	{
 		// Re-registers with Purchase on every enable.
 		AutoComponentPostAction();
+		StartCoroutine(ShowProducts());
 		OnCallActive();
 		OnCallActive = () => {};
 	}
@@ -47,6 +52,41 @@ public class Lobby_ShopCoin : LocationDefault<Lobby_ShopCoin>, IPurchaseNotifica
 		base.AutoComponentPostAction();
 	}
 	
+	/// <summary>
+	/// The product list, read each time the page is shown. Once it is read and the prefab has set
+	/// the hidden row template (originbannerline) and the box of rows (bannerbox), each product gets
+	/// a copy of the template: its "name" label shows the product and its button starts the payment.
+	/// </summary>
+	private IEnumerator ShowProducts()
+	{
+		var loader = gameObject.ReAddingComponent<LoadJsons_GetPaymentProductList>();
+		while (!loader.isLoaded() || originbannerline == null || bannerbox == null)
+		{
+			yield return null;
+		}
+		originbannerline.SetActive(false);
+		productRows.ForEach(Destroy);
+		productRows.Clear();
+		foreach (MstPaymentProduct.Data product in MstPaymentProductDataGetter.GetAll().Values)
+		{
+			MstPaymentProduct.Data data = product;
+			GameObject row = FactoryPrefab.Create(originbannerline, bannerbox.transform, "product:" + data.product_id);
+			row.SetActive(true);
+			UILabel label = row.FindComponent<UILabel>("name");
+			if (label != null)
+			{
+				label.text = data.name;
+			}
+			EventDelegate.Add(row.GetComponentInChildren<UIButton>().onClick, () => OnStartPayment(data));
+			productRows.Add(row);
+		}
+		UIGrid grid = bannerbox.GetComponent<UIGrid>();
+		if (grid != null)
+		{
+			grid.Reposition();
+		}
+	}
+
 	private void OnStartPayment(MstPaymentProduct.Data data)
 	{
 		Purchase p = LocationEntityBase<Purchase>.getInstance();

@@ -1,6 +1,6 @@
 /// <summary>
 /// 課金マスタデータ.
 /// </summary>
-public class MstPaymentProductDataGetter : ISettingGetter<MstPaymentProduct>{
+public class MstPaymentProductDataGetter : ISettingGetter<MstPaymentProduct.Data>{
 
 }

@@ -25,8 +25,6 @@ namespace Tests
 			PaymentPlugin.ClearPurchaseLastCancel();
 		}
 
-		static readonly MstPaymentProduct.Data Product = new MstPaymentProduct.Data { product_id = "points_120", name = "120 points", item_quantity = 120, price = 120 };
-
 		/// <summary>
 		/// The purchase screen's messages, from this test's own file: each dialog's title names it.
 		/// </summary>
@@ -47,14 +45,26 @@ namespace Tests
 		static string Shown { get { return DialogController.instance.head_label.text; } }
 
 		/// <summary>
-		/// Into the lobby with the purchase screen open and its messages.
+		/// Into the lobby's shop and its coin page (the purchase screen's product list,
+		/// Lobby_ShopCoin), with the messages and the page's prefab parts (the row template and
+		/// the box of rows); the rows of the product list are shown and the first one's button
+		/// (product points_120) is returned.
 		/// </summary>
-		static void Screen(LocalServer server, Func<LocalServer.Request, string> payment)
+		static GameObject Screen(LocalServer server, Func<LocalServer.Request, string> payment)
 		{
-			GachaTests.Lobby(server, typeof(LLState_Purchase), 0, 0, new Dictionary<string, string>());
+			GachaTests.Lobby(server, typeof(LLState_Lobby_Shop), 0, 0, new Dictionary<string, string> { { "GetPaymentProductList", LocalServer.Ok(
+				"[{\"product_id\":\"points_120\",\"name\":\"120 points\",\"item_quantity\":120,\"price\":120},{\"product_id\":\"points_500\",\"name\":\"500 points\",\"item_quantity\":500,\"price\":480}]") } });
 			server.Reply("PaymentGoogle", payment);
 			Messages();
+			LobbyParts.Send("APEvent_Lobby_Shop", "Shop_Select_Coin");
+			Assert.True(RunUntil(() => LocationEntityBase<Lobby_ShopCoin>.getInstance()));
+			var page = LocationEntityBase<Lobby_ShopCoin>.getInstance();
+			page.bannerbox = LobbyParts.Parts(page.gameObject, "scroll_view/grid:UIGrid");
+			page.originbannerline = LobbyParts.Parts(page.gameObject, "scroll_view/product", "scroll_view/product/name:UILabel", "scroll_view/product/btn_buy:UIButton");
+			Assert.True(RunUntil(() => page.bannerbox.transform.childCount == 2));
+			Assert.Equal(new[] { "120 points", "500 points" }, page.bannerbox.GetComponentsInChildren<UILabel>().Select(l => l.text));
 			EngineLoop.Run(1f, true);
+			return page.bannerbox.transform.GetChild(0).Find("btn_buy").gameObject;
 		}
 
 		static LocalServer.Request[] Payments(LocalServer server)
@@ -78,9 +88,9 @@ namespace Tests
 		{
 			using (var server = new LocalServer())
 			{
-				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120}]"));
+				var buy = Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120}]"));
 				int users = server.Requests.Count(r => r.Api == "GetUserData");
-				LocationEntityBase<Purchase>.getInstance().StartPayment(Product);
+				UICamera.Notify(buy, "OnClick", null);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
 				EngineLoop.Run(1f, true);
 				Assert.Empty(Payments(server));
@@ -120,11 +130,11 @@ namespace Tests
 		{
 			using (var server = new LocalServer())
 			{
-				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
+				var buy = Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
 					+ "\",\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\",\"addPaidPoint\":120}]}]"));
 				server.Reply("GetUserData", LobbyParts.Profile(",\"paidPoint\":120,\"periodPaymentPrice\":120"));
 				PaymentPlugin.NextPurchaseReceipt = "receipt-1";
-				LocationEntityBase<Purchase>.getInstance().StartPayment(Product);
+				UICamera.Notify(buy, "OnClick", null);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == shown));
 				var payment = Payments(server).Single();
 				Assert.Contains("\"receipt\":\"receipt-1\"", Receipts(payment));
