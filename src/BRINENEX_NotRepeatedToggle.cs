@@ -33,14 +33,13 @@ public class BRINENEX_NotRepeatedToggle : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The collider is left as it is: the component is turned off with its button
+	/// (MatchingRoom's DisableRaedyButton, DisableLeaveButton), and turning the button on again
+	/// turns its collider on.
+	/// </summary>
 	void OnDisable()
 	{
-		// A guard cut short leaves the button usable.
 		StopAllCoroutines();
-		Collider collider = GetComponent<Collider>();
-		if (collider != null)
-		{
-			collider.enabled = true;
-		}
 	}
 }

@@ -107,8 +107,7 @@ namespace Tests
 			var root = LobbyParts.Child(location, "MatchingRoom");
 			LobbyParts.Child(root, "stage/Label_stage").AddComponent<UILabel>();
 			LobbyParts.Child(root, "stage/btn_stamp").AddComponent<UIButton>();
-			LobbyParts.Child(root, "stage/state/btn_OK");
-			LobbyParts.Child(root, "stage/state/btn_back");
+			LobbyParts.Parts(root, "stage/state/btn_OK:UIButton,BoxCollider", "stage/state/btn_back:UIButton,BoxCollider");
 			LobbyParts.Child(root, "stamp_window/UI_layout_stamp_icon");
 			LobbyParts.Child(root, "stamp_window/Grid");
 			LobbyParts.Child(root, "bg");
@@ -201,6 +200,9 @@ namespace Tests
 			UICamera.Notify(room.gameObject.FindGameObject("stage/state/btn_OK"), "OnClick", null);
 			hostView.RpcFrom(hostView.owner, "OnSendSyncDataOnRPC", PhotonSyncDataType.MatchingRoomSync, "1|0|1|0|True");
 			Assert.True(RunUntil(() => room.Announce.IsShow));
+			// Ready and Leave are off while the room changes.
+			EngineLoop.Step();
+			Assert.All(new[] { "btn_OK", "btn_back" }, button => Assert.False(room.gameObject.FindComponent<UIButton>("stage/state/" + button).isEnabled));
 
 			// The host got the battle room from the server; the rivals wait there.
 			var battle = PhotonNetwork.HostRemoteRoom(room1 + "battle", new RoomOptions { MaxPlayers = 4 }, "host", "e1", "e2");
