@@ -46,7 +46,7 @@ public class DialogRequestManager : MonoBehaviour
 	List<Request> requests = new List<Request>();
 	Request current = null;
 	Action callback = null;
-	Coroutine running = null;
+	bool running = false;
 
 	public static DialogRequestManager getInstance()
 	{
@@ -76,9 +76,12 @@ public class DialogRequestManager : MonoBehaviour
 			manager.current.closed = true;
 		}
 		manager.requests.Add(request);
-		if (manager.running == null)
+		// Marked before the start: the first request's dialog may ask for another (its sound's load
+		// can fail) while StartCoroutine is still running it, and that one only joins the queue.
+		if (!manager.running)
 		{
-			manager.running = manager.StartCoroutine(manager.Run());
+			manager.running = true;
+			manager.StartCoroutine(manager.Run());
 		}
 	}
 
@@ -145,7 +148,7 @@ public class DialogRequestManager : MonoBehaviour
 			return;
 		}
 		instance.StopAllCoroutines();
-		instance.running = null;
+		instance.running = false;
 		instance.requests.Clear();
 		instance.current = null;
 		instance.callback = null;
@@ -199,7 +202,7 @@ public class DialogRequestManager : MonoBehaviour
 			}
 			current = null;
 		}
-		running = null;
+		running = false;
 	}
 
 	static bool IsShowing(Request.RequestType type)
