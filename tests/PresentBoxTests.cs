@@ -137,22 +137,8 @@ namespace Tests
 	static class Parts
 	{
 		/// <summary>
-		/// The sound packages as a released asset list names them, read as the list's items are;
-		/// the local list names only UI_Preload, and a sound from a package it does not name asks
-		/// to restart the game. The packages themselves are missing here, so sounds stay silent.
-		/// </summary>
-		public static void SoundPackages()
-		{
-			var list = new System.Xml.XmlDocument();
-			list.LoadXml("<content>" + string.Concat(new[] { LoaderSetting.sound_asset_se, LoaderSetting.sound_asset_bgm, LoaderSetting.sound_asset_voice, "SE_Default" }
-				.Select(name => "<item value=\"" + name + "\" version=\"1\" CRC_WebPlayer=\"0\" CONTENTS_CRC_WebPlayer=\"0\" CRC_Android=\"0\" "
-				+ "CONTENTS_CRC_Android=\"0\" CRC_iPhone=\"0\" CONTENTS_CRC_iPhone=\"0\" />")) + "</content>");
-			AssetBundleDLFromXML.setAssets(list.DocumentElement.ChildNodes.Cast<System.Xml.XmlElement>().Select(item => new ABundleHundler().Set(item, "Default")).ToList());
-		}
-
-		/// <summary>
 		/// Into the lobby with the replies given (the owner's profile of LobbyParts.Profile unless
-		/// they give one), on screen lobbyState, with the lobby's parts and sounds.
+		/// they give one), on screen lobbyState, with the lobby's parts.
 		/// </summary>
 		public static void Lobby(LocalServer server, System.Type lobbyState, Dictionary<string, string> replies = null)
 		{
@@ -160,7 +146,6 @@ namespace Tests
 			if (!replies.ContainsKey("GetUserData")) replies["GetUserData"] = LobbyParts.Profile();
 			Assert.True(GameFlow.LoginToLobby(server, lobbyState, replies));
 			LobbyParts.Build();
-			SoundPackages();
 		}
 	}
 }
