@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Queue of dialog requests: the dialogs are shown one at a time, in the order they were asked
 /// for. The request in front runs its coroutine, which shows the dialog and waits while it is
-/// open. A request is closed by a button press (Selected) or by removing it; the next one is shown
-/// only once the closing dialog has played out, after the close callback has run.
+/// open. A request is closed by removing it, which the actions of its dialog's buttons do; the next
+/// one is shown only once the closing dialog has played out, after the close callback has run.
 /// </summary>
 public class DialogRequestManager : MonoBehaviour
 {
@@ -111,15 +111,12 @@ public class DialogRequestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A button of the dialog shown was pressed: that request is closed.
+	/// A button of the dialog shown was pressed, after its action ran. The request is left as it is:
+	/// the action closes it itself (setActive(false)), at once or once its work is done, as the
+	/// friend list's rows do after their call, and a dialog asked for meanwhile waits behind it.
 	/// </summary>
 	public static void Selected()
 	{
-		var manager = getInstance();
-		if (manager.current != null)
-		{
-			manager.current.closed = true;
-		}
 	}
 
 	public static bool Containts(int hash)

@@ -152,7 +152,10 @@ namespace Tests
 			var call = server.Requests.Single(r => r.Api == api);
 			Assert.Equal(Ids[name], call.Form["target_gameuser_id"]);
 			Assert.Equal(consent, call.Form.ContainsKey("consent") ? call.Form["consent"] : "");
-			if (error != null) Assert.Equal(error, Shown);
+			if (error == null) return;
+			EngineLoop.Run(1f);
+			Assert.True(GameFlow.DialogShown);
+			Assert.Equal(error, Shown);
 		}
 
 		/// <summary>
