@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -57,6 +58,23 @@ namespace Tests
 
 			Assert.Null(OnBoot.instance);
 			Assert.Null(Frame);
+		}
+
+		/// <summary>
+		/// A tap on the title once the list no longer names the package of its sounds: the dialog
+		/// that asks for a restart opens, though its own sound asks for the same package.
+		/// </summary>
+		[Fact]
+		public void ATapWhoseSoundsPackageIsNotListedOpensTheRestartDialog()
+		{
+			using (var server = new LocalServer())
+			{
+				Assert.True(GameFlow.BootToTitle(server));
+				typeof(AssetBundleDLFromXML).GetMethod("removeAsset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "UI_Preload" });
+				GameFlow.TapTitle();
+
+				Assert.True(RunUntil(() => GameFlow.DialogShown));
+			}
 		}
 
 		[Fact]
