@@ -147,6 +147,20 @@ public static class Account
 		GetTutorialClear = false;
 	}
 
+	/// <summary>
+	/// Makes this device another account's (a takeover or an ID connect): its id, without the
+	/// password, session and tutorial steps of the last one; its next login gives the rest.
+	/// </summary>
+	public static void TakeOver(string gameuser_id)
+	{
+		load();
+		param.gameuser_id = gameuser_id;
+		param.password = null;
+		data.tutorial_steps.Clear();
+		clearSession();
+		store();
+	}
+
 	public static void SaveOwnerProfile(UserProfile profile)
 	{
 		if (profile == null)

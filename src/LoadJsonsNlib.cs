@@ -32,6 +32,9 @@ public class LoadJsonsNlib : ILoadStreamingAssets
 			}
 			else
 			{
+				// Kept before onerror, so that a loader whose OnError skips the base is done too
+				// (isLoaded) and leaves the request queue.
+				info.From.error = message;
 				onerror(message);
 				recover(info.From.response_container.result);
 			}

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -26,34 +27,51 @@ namespace Tests
 
 		static Takeover Screen { get { return LocationEntityBase<Takeover>.getInstance(); } }
 
-		void OpenTakeover()
+		static string Shown { get { return DialogController.instance.label.text; } }
+
+		UIInput uid, code;
+		GameObject decide;
+
+		/// <summary>
+		/// A screen of the title opened by its button, with its messages from this test's file (the
+		/// result: title, done, the button, then the refusals), the two fields of its prefab under
+		/// its handler, and its decide button.
+		/// </summary>
+		void Open<T>(string button, string handler) where T : LocationEntityBase<T>
 		{
-			GameFlow.TitleButton("Event_The_Touch_AccountTransfer");
-			Assert.True(RunUntil(() => Screen != null && Screen.isEnd_Loaded));
+			GameFlow.TitleButton(button);
+			Assert.True(RunUntil(() => LocationEntityBase<T>.getInstance() != null && LocationEntityBase<T>.getInstance().isEnd_Loaded));
+			var screen = LocationEntityBase<T>.getInstance().gameObject;
+			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
+			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_TakeoverTests.xml"),
+				"<root><text index='" + handler + ".DispResult'>Takeover,Done,OK,Refused,Expired,Error</text></root>");
+			Messages.Remove(typeof(T).Name);
+			Messages.setTable(typeof(T).Name, new Message_ja("TakeoverTests"));
+			Assert.True(RunUntil(() => Messages.isLoaded(typeof(T).Name)));
+			uid = LobbyParts.Parts(screen, "field_uid:UIInput," + handler).GetComponent<UIInput>();
+			code = LobbyParts.Parts(screen, "field_code:UIInput," + handler).GetComponent<UIInput>();
+			decide = LobbyParts.Parts(screen, "btn_decide:" + handler);
+			EngineLoop.Step();
 		}
 
 		/// <summary>
-		/// Runs a code loader on the takeover screen and gives whether it reported success.
+		/// The id and code typed, the decide button pressed (its handler method sent): the result
+		/// shown.
 		/// </summary>
-		bool? Send<T>(System.Action<T> set, System.Action<T, System.Action, System.Action> report) where T : Component
+		string Decide(string id, string password, string method)
 		{
-			var loader = Screen.gameObject.AddComponent<T>();
-			set(loader);
-			bool? result = null;
-			report(loader, () => result = true, () => result = false);
-			RunUntil(() => result != null);
-			return result;
-		}
-
-		bool? Check(string uid, string code)
-		{
-			return Send<LoadJsons_TakeoverCheck>(c => { c.uid = uid; c.code = code; }, (c, ok, error) => { c.OnSucceedDelegete = ok; c.OnErrorDelegete = error; });
+			uid.value = id;
+			code.value = password;
+			decide.SendMessage(method);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			return Shown;
 		}
 
 		[Fact]
 		public void TheTitlesTransferButtonOpensTheTakeoverScreenAndBackClosesIt()
 		{
-			OpenTakeover();
+			GameFlow.TitleButton("Event_The_Touch_AccountTransfer");
+			Assert.True(RunUntil(() => Screen != null && Screen.isEnd_Loaded));
 			Assert.NotNull(GameFlow.Frame.getAdditionStateInstance<LLState_Takeover>());
 
 			GameFlow.Frame.state.OnBackButton();
@@ -62,53 +80,81 @@ namespace Tests
 			Assert.False(GameFlow.DialogShown);
 		}
 
+		/// <summary>
+		/// The right id and code (typed with spaces) are checked, the takeover ended with this
+		/// device, and back at the title the next tap logs in as the account taken over.
+		/// </summary>
 		[Fact]
-		public void ARightCodeIsCheckedThenTheTakeoverEndedWithThisDevice()
+		public void ARightCodeEndsTheTakeoverAndTheNextTapLogsInAsThatAccount()
 		{
 			server.Reply("CheckTakeover", LocalServer.Ok("[{}]"));
 			server.Reply("EndTakeover", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]"));
-			OpenTakeover();
+			server.Reply("Login", LocalServer.Ok("[{\"gameuser_id\":\"300003\",\"session_id\":\"" + GameFlow.Session + "\"}]"));
+			Open<Takeover>("Event_The_Touch_AccountTransfer", "APEvent_Takeover");
 
-			Assert.True(Check(" 12345 ", "6789 "));
-			var check = server.Requests.Last(r => r.Api == "CheckTakeover");
-			Assert.Equal("12345", check.Form["uid"]);
-			Assert.Equal("6789", check.Form["code"]);
-			Assert.Equal(DevelopPlayerSettings.instance.backupid, check.Form["backup_id"]);
+			Assert.Equal("Done", Decide(" 12345 ", "6789 ", "Event_Takeover_Decide"));
+			foreach (var api in new[] { "CheckTakeover", "EndTakeover" })
+			{
+				var form = server.Requests.Last(r => r.Api == api).Form;
+				Assert.Equal("12345", form["uid"]);
+				Assert.Equal("6789", form["code"]);
+				Assert.Equal(DevelopPlayerSettings.instance.backupid, form["backup_id"]);
+			}
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => Screen == null && GameFlow.TitleReady));
 
-			Assert.True(Send<LoadJsons_TakeoverEnd>(c => { c.uid = "12345"; c.code = "6789"; }, (c, ok, error) => { c.OnSucceedDelegete = ok; c.OnErrorDelegete = error; }));
-			Assert.Equal(DevelopPlayerSettings.instance.backupid, server.Requests.Last(r => r.Api == "EndTakeover").Form["backup_id"]);
+			Assert.True(GameFlow.TitleToLobby());
+			Assert.Equal("300003", server.Requests.Last(r => r.Api == "Login").Form["gameuser_id"]);
+			Assert.DoesNotContain(server.Requests, r => r.Api == "CreateAccount");
 		}
 
 		/// <summary>
-		/// A wrong or expired code: an error reply, or a good reply whose status refuses it.
+		/// A wrong or expired code (an error reply, or a reply whose status refuses it) gets its
+		/// message and ends nothing; the right code typed next then goes through.
 		/// </summary>
 		[Theory]
-		[InlineData(1001, 0)]
-		[InlineData(0, 300002)]
-		[InlineData(0, 300001)]
-		public void AWrongCodeIsReportedAsAnError(int resultCode, int dataStatus)
+		[InlineData(1001, 0, "Error")]
+		[InlineData(0, 300002, "Expired")]
+		[InlineData(0, 300001, "Refused")]
+		public void AWrongCodeIsRefusedWithItsMessageAndTheRightOneThenGoesThrough(int resultCode, int dataStatus, string shown)
 		{
-			server.Reply("CheckTakeover", resultCode != 0 ? LocalServer.Error(resultCode, "wrong code") : LocalServer.Ok("[{}]", dataStatus));
-			OpenTakeover();
+			server.Reply("CheckTakeover", r => r.Form["code"] == "6789" ? LocalServer.Ok("[{}]")
+				: resultCode != 0 ? LocalServer.Error(resultCode, "wrong code") : LocalServer.Ok("[{}]", dataStatus));
+			server.Reply("EndTakeover", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]"));
+			Open<Takeover>("Event_The_Touch_AccountTransfer", "APEvent_Takeover");
 
-			Assert.False(Check("12345", "0000"));
+			Assert.Equal(shown, Decide("12345", "0000", "Event_Takeover_Decide"));
 			Assert.DoesNotContain(server.Requests, r => r.Api == "EndTakeover");
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => !DialogController.IsActiveDialog));
+			Assert.NotNull(Screen);
+
+			Assert.Equal("Done", Decide("12345", "6789", "Event_Takeover_Decide"));
+			Assert.Equal("6789", server.Requests.Last(r => r.Api == "EndTakeover").Form["code"]);
+			Assert.Equal("300003", Account.Param.gameuser_id);
 		}
 
+		/// <summary>
+		/// The ID connect screen of the title: the number and code (trimmed) are sent, and only a
+		/// code that the server finds makes this device the account linked.
+		/// </summary>
 		[Theory]
-		[InlineData(0, true)]
-		[InlineData(2100019, false)]
-		[InlineData(2100021, false)]
-		public void AConnectCodeLinksOnlyWhenTheServerFindsIt(int dataStatus, bool linked)
+		[InlineData(0, "Done")]
+		[InlineData(2100019, "Refused")]
+		[InlineData(2100021, "Expired")]
+		public void AConnectCodeLinksOnlyWhenTheServerFindsIt(int dataStatus, string shown)
 		{
 			server.Reply("ConnectStartToApp", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]", dataStatus));
-			OpenTakeover();
+			Open<AndAppConnect>("Event_The_Touch_AndAppConnect", "APEvent_AndAppConnect");
 
-			Assert.Equal(linked, Send<LoadJsons_ConnectCodeEnd>(c => { c.uid = " 12345"; c.code = "ab12 "; }, (c, ok, error) => { c.OnSucceedDelegete = ok; c.OnErrorDelegete = error; }));
+			Assert.Equal(shown, Decide(" 12345", "ab12 ", "Event_AndAppConnect_Decide"));
 			var request = server.Requests.Last(r => r.Api == "ConnectStartToApp");
 			Assert.Equal("12345", request.Form["user_uid"]);
 			Assert.Equal("ab12", request.Form["code"]);
 			Assert.Equal("0", request.Form["is_check"]);
+			DialogController.ActionOfSubmit();
+			Assert.True(RunUntil(() => (LocationEntityBase<AndAppConnect>.getInstance() == null) == (dataStatus == 0)));
+			Assert.Equal(dataStatus == 0, Account.Param.gameuser_id == "300003");
 		}
 	}
 }
