@@ -111,7 +111,8 @@ internal class APEvent_BootFrame : AttachPrefabEvent_Base
 
         var login = new LLState_LoginCheck(LLState_LoginCheck.ProcessMode.None);
         // The first matching account flag decides the tutorial path: name change, then skip
-        // prompt, then battle tutorial. If none is set, nothing is added after the login check.
+        // prompt, then battle tutorial. If none is set (the home steps), the login goes on into the
+        // lobby as any other.
         login.step_tutorial = delegate
         {
             if (Account.IsNameModify)
@@ -148,6 +149,10 @@ internal class APEvent_BootFrame : AttachPrefabEvent_Base
                     BackGroundFrame.additive_state = new LLState_AssetBundleWaiting(eta, null, true, true);
                 };
                 LLState_LoginCheck.execute_locationAction(apply);
+            }
+            else
+            {
+                login.execute_action();
             }
         };
         BackGroundFrame.next_state = login;

@@ -132,8 +132,13 @@ class APEvent_Lobby_OtherNameModify : APEvent_Lobby_ChildBase
                             if ( result == 0 )
                             {
                                 ChangeNickName c = LoadJsons_ChangeNickName.getChangeNickNameResult();
-                                ParameterUserProfile.OwnerProfile.nickname = c.nickname;
-                                ParameterUserProfile.UploadNameView();
+                                // The name entry of the first login has no profile loaded yet;
+                                // the login that follows it reads the new name.
+                                if (ParameterUserProfile.OwnerProfile != null)
+                                {
+                                    ParameterUserProfile.OwnerProfile.nickname = c.nickname;
+                                    ParameterUserProfile.UploadNameView();
+                                }
                                 if (okAction != null)
                                 {
                                     okAction(c.nickname);
@@ -145,7 +150,7 @@ class APEvent_Lobby_OtherNameModify : APEvent_Lobby_ChildBase
                                 // With no saved settings, only the in-memory profile is updated.
                                 if (userInfo != null)
                                 {
-                                    userInfo.NickName = ParameterUserProfile.OwnerProfile.nickname;
+                                    userInfo.NickName = c.nickname;
                                     save.Store(userInfo);
                                 }
                             }

@@ -822,7 +822,7 @@ public class APEvent_PlayerGuide : AttachPrefabEvent_Base
 
 	public static bool IsHomeTutorial()
 	{
-		return Account.IsEndBattleTutorial_2;
+		return Account.IsHomeTutorial;
 	}
 
 	//--------------------------------------------

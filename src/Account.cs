@@ -220,19 +220,24 @@ public static class Account
 	/// <summary>
 	/// Battle 1 is over and the tutorial not finished: the home steps and battle 2.
 	/// </summary>
-	public static bool IsEndBattleTutorial_2 { get { return IsTutorial && isDone(TutorialStep.EndBattleTutorial_1) && !isDone(TutorialStep.FinishTutorial); } }
+	public static bool IsHomeTutorial { get { return IsTutorial && isDone(TutorialStep.EndBattleTutorial_1) && !isDone(TutorialStep.FinishTutorial); } }
 
-	public static bool IsBattleContainer { get { return IsEndBattleTutorial_2 && !isDone(TutorialStep.BattleContainerOpen); } }
+	/// <summary>
+	/// The home steps are done: battle 2 is the one to do.
+	/// </summary>
+	public static bool IsEndBattleTutorial_2 { get { return IsHomeTutorial && isDone(TutorialStep.LabTelmerioPartsSet); } }
 
-	public static bool IsBattleContainerUnLock { get { return IsEndBattleTutorial_2 && isDone(TutorialStep.BattleContainerOpen) && !isDone(TutorialStep.BattleContainerUnLock); } }
+	public static bool IsBattleContainer { get { return IsHomeTutorial && !isDone(TutorialStep.BattleContainerOpen); } }
 
-	public static bool IsLabTelmerioLevelup { get { return IsEndBattleTutorial_2 && isDone(TutorialStep.BattleContainerUnLock) && !isDone(TutorialStep.LabTelmerioLevelup); } }
+	public static bool IsBattleContainerUnLock { get { return IsHomeTutorial && isDone(TutorialStep.BattleContainerOpen) && !isDone(TutorialStep.BattleContainerUnLock); } }
 
-	public static bool IsLabTelmerioPartsSet { get { return IsEndBattleTutorial_2 && isDone(TutorialStep.LabTelmerioLevelup) && !isDone(TutorialStep.LabTelmerioPartsSet); } }
+	public static bool IsLabTelmerioLevelup { get { return IsHomeTutorial && isDone(TutorialStep.BattleContainerUnLock) && !isDone(TutorialStep.LabTelmerioLevelup); } }
+
+	public static bool IsLabTelmerioPartsSet { get { return IsHomeTutorial && isDone(TutorialStep.LabTelmerioLevelup) && !isDone(TutorialStep.LabTelmerioPartsSet); } }
 
 	/// <summary>
 	/// The lab steps are done: battle 2 is set up next.
 	/// </summary>
-	public static bool IsBattleSetting { get { return IsEndBattleTutorial_2 && isDone(TutorialStep.LabTelmerioPartsSet); } }
+	public static bool IsBattleSetting { get { return IsEndBattleTutorial_2; } }
 	#endregion
 }

@@ -24,6 +24,7 @@ namespace Tests
 			return new Dictionary<string, string> {
 				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
 				{ "EndTutorial", LocalServer.Ok("[]") },
+				{ "ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Tester\"}]") },
 			};
 		}
 
@@ -34,12 +35,17 @@ namespace Tests
 
 		/// <summary>
 		/// From the title of a new device to the start prompt: the terms, the account made, the
-		/// name screen (closed as its state closes), then the prompt.
+		/// name screen, where the name typed is sent and, once accepted, closes the screen; then
+		/// the prompt.
 		/// </summary>
 		static void NewAccountToPrompt(LocalServer server)
 		{
 			GameFlow.NewDevice();
 			Assert.True(GameFlow.BootToTitle(server, TutorialLogin()));
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.streamingAssetsPath, "Message"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "Message", "Message_TutorialTests.xml"),
+				"<root><text index='APEvent_NameModify.DispResult'>Name,Done,OK,Long,Empty,e121005,e121002,e121003,Error</text></root>");
+			Messages.setTable("NameModify", new Message_ja("TutorialTests"));
 			GameFlow.TapTitle();
 			Assert.True(EngineLoop.RunUntil(() => GameFlow.AgreementShown, 20f, true));
 			BackGroundFramePrefab.Agree();
@@ -49,7 +55,20 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_NameModify>() != null, 20f, true));
 			Assert.True(Account.IsTutorial && Account.IsNameModify);
 			EngineLoop.Run(1f, true);
-			LocationEntityBase<NameModify>.getInstance().state.callNonActive();
+			// The background frame's large dialog, whose text encoding the name's result switches too.
+			LargeDialogController.instance = LobbyParts.Parts(GameFlow.Frame.gameObject, "LargeDialog:LargeDialogController", "LargeDialog/dialog_message_text:UILabel").GetComponent<LargeDialogController>();
+			Assert.NotNull(LargeDialogController.instance.label);
+			LargeDialogController.instance.gameObject.SetActive(false);
+			var screen = LocationEntityBase<NameModify>.getInstance().gameObject;
+			var field = LobbyParts.Parts(screen, "field_name:UIInput,APEvent_NameModify").GetComponent<UIInput>();
+			var decide = LobbyParts.Parts(screen, "btn_decide:APEvent_NameModify");
+			EngineLoop.Step();
+			field.value = " Tester ";
+			decide.SendMessage("Event_Name_Decide");
+			Assert.True(EngineLoop.RunUntil(() => GameFlow.DialogShown, 20f, true));
+			Assert.Equal("Done", DialogController.instance.label.text);
+			Assert.Equal("Tester", Form(server, "ChangeNickName")["nickname"]);
+			DialogController.ActionOfSubmit();
 			Assert.True(EngineLoop.RunUntil(() => GameFlow.DialogShown && DialogController.instance.head_label.text == "確認", 20f, true));
 		}
 
@@ -87,14 +106,18 @@ namespace Tests
 			}
 		}
 
+		const string HomeSteps = "EndBattleTutorial_1,BattleContainerOpen,BattleContainerUnLock,LabTelmerioLevelup,LabTelmerioPartsSet";
+
 		/// <summary>
 		/// The next start of a device whose account is in the tutorial goes on from the recorded
-		/// step: battle 1 (quest 99) until it is over, then battle 2 (quest 100).
+		/// step: battle 1 (quest 99) until it is over, then the home steps in the lobby (no battle),
+		/// then battle 2 (quest 100).
 		/// </summary>
 		[Theory]
-		[InlineData(false, 99)]
-		[InlineData(true, 100)]
-		public void TheNextStartGoesOnFromTheRecordedStep(bool battle1Over, int quest)
+		[InlineData("", 99)]
+		[InlineData("EndBattleTutorial_1,BattleContainerOpen", 0)]
+		[InlineData(HomeSteps, 100)]
+		public void TheNextStartGoesOnFromTheRecordedStep(string steps, int quest)
 		{
 			using (var server = new LocalServer())
 			{
@@ -103,7 +126,15 @@ namespace Tests
 				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
 				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
 				Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
-				if (battle1Over) Account.AddTutorialStep(Account.TutorialStep.EndBattleTutorial_1);
+				foreach (var step in steps.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)) Account.AddTutorialStep(step);
+				if (quest == 0)
+				{
+					GameFlow.TapTitle();
+					Assert.True(RunUntil(() => GameFlow.InLobby, 30f));
+					Assert.Null(BattleSystemManager.Instance);
+					Assert.True(APEvent_PlayerGuide.IsHomeTutorial());
+					return;
+				}
 				GameFlow.TapTitle();
 				Assert.True(RunUntil(() => BattleSystemManager.Instance != null && BattleSystemManager.Instance.TutorialQuestID == quest, 20f));
 				Assert.True(BattleSystemManager.Instance.IsTutorialBattle);
@@ -132,7 +163,7 @@ namespace Tests
 				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, session_id = GameFlow.Session, tutorial = true });
 				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
 				Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
-				if (quest == 100) Account.AddTutorialStep(Account.TutorialStep.EndBattleTutorial_1);
+				if (quest == 100) foreach (var step in HomeSteps.Split(',')) Account.AddTutorialStep(step);
 				BattleStage.Table(new TutorialQuestSetting { index = quest.ToString(), usezoidsIDs = "101", useweaponsetIDs = "1", skip_mapview = "true" });
 				BattleSystemManager.CreateInstance(true);
 				BattleSystemManager.Instance.IsTutorialBattle = true;
@@ -151,7 +182,7 @@ namespace Tests
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EndTraining")));
 				Assert.Equal(initGame, Form(server, "EndTutorial")["init_game"]);
 				Assert.Equal("0", Form(server, "EndTutorial")["skip_flag"]);
-				Assert.Equal(quest == 99, Account.IsTutorial && Account.IsEndBattleTutorial_2 && Account.IsBattleContainer);
+				Assert.Equal(quest == 99, APEvent_PlayerGuide.IsHomeTutorial() && Account.IsBattleContainer && !Account.IsEndBattleTutorial_2);
 				Assert.Equal(quest == 100, !Account.IsTutorial && Account.GetTutorialClear);
 			}
 		}
