@@ -156,5 +156,29 @@ namespace Tests
 			Assert.True(RunUntil(() => (LocationEntityBase<AndAppConnect>.getInstance() == null) == (dataStatus == 0)));
 			Assert.Equal(dataStatus == 0, Account.Param.gameuser_id == "300003");
 		}
+
+		/// <summary>
+		/// The other menu's issue screen: its issue button has a takeover id issued (StartTakeover),
+		/// kept in the save, and the issued screen opens to show it.
+		/// </summary>
+		[Fact]
+		public void TheIssueButtonOfTheOtherMenuIssuesATakeoverIdAndTheIssuedScreenShowsIt()
+		{
+			const string Date = "{\"date\":\"2030-01-02 03:04:05\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}";
+			var screen = SettingsTests.Screen<Lobby_OtherIdUnissued>(server, typeof(LLState_Lobby_OtherIdUnissued), new System.Collections.Generic.Dictionary<string, string> {
+				{ "StartTakeover", LocalServer.Ok("[{\"uid\":\"12345\",\"code\":\"6789\",\"expiration\":" + Date + "}]") } });
+			// The other menu's handler, which reads the saved id.
+			LobbyParts.Parts(LocationEntityBase<Lobby_Other>.getInstance().gameObject, "menu:APEvent_Lobby_Other");
+			EngineLoop.Step();
+
+			LobbyParts.Parts(screen, "btn_issue:APEvent_Lobby_OtherIdUnissued").SendMessage("Event_Select_Issue");
+			Assert.True(RunUntil(() => {
+				var issued = GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_OtherIdIssued>();
+				return issued != null && issued.isActive() && GameFlow.InLobby;
+			}));
+			var saved = BackGroundFrame.getSaveInstance().Read<Savedata_OtherIdIssued>();
+			Assert.Equal("12345", saved.uid);
+			Assert.Equal("6789", saved.code);
+		}
 	}
 }
