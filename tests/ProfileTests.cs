@@ -230,43 +230,48 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The list that the ticket screen's prefab holds (no class of the program fills it): it
-		/// counts its reloads.
+		/// The ticket list, opened by the other menu's button, its list part handed on by the loader,
+		/// with the item box of the user data: ticket 11 (category 2: its use draws gacha 21) or an
+		/// item of another category; the draw answered with drawReply. Its row is used (yes to the
+		/// dialog) with an empty item box to read next. Returns the list's grid.
 		/// </summary>
-		class TicketList : IOtherListView
-		{
-			public int Reloads;
-			public void ExecUseItem(ItemBoxData item) { }
-			public void Reload() { Reloads++; }
-		}
-
-		/// <summary>
-		/// The ticket list, opened by the other menu's button, with a row of ticket 11 (category 2:
-		/// its use draws gacha 21) as the list makes it; the draw answered with drawReply.
-		/// </summary>
-		void Ticket(string drawReply, TicketList list)
+		GameObject Ticket(string drawReply, string category = "2")
 		{
 			// Masks and the result's way back that earlier tests may have left.
 			OneTimeMaskManager.ClearMask();
 			ScreenMaskController.Clear();
 			APEvent_Lobby_GachaResult._BeckState = null;
 			GachaTests.Lobby(server, typeof(LLState_Lobby_Other), 0, 0, new Dictionary<string, string> { { "GachaMain", drawReply },
-				{ "GetGachaList", LocalServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") } });
+				{ "GetAllUserDataList", LocalServer.Ok("[{\"itemBox\":[{\"index\":\"0\",\"mstId\":11,\"category\":" + category + ",\"num\":1},{\"index\":\"1\",\"mstId\":12,\"category\":2,\"num\":0}]}]") },
+				{ "GetGachaList", LocalServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") }, { "UseEffectItem", LocalServer.Ok("[]") } });
 			// The gacha settings, as the gacha tab loads them (the draw's result reads them).
 			var settings = LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent<LoadJsons_Gachasetting>();
 			Assert.True(RunUntil(() => settings.isLoaded()));
 			OtherMessages("<text index='APEvent_Lobby_Other.Event_Select_UseItem'>Use|Use {0}?|Yes|No</text><text index='APEvent_Lobby_Other.UseItem_Complete1'>Open,{0} days,OK</text>");
 			LobbyParts.Send("APEvent_Lobby_Other", "Event_Select_Ticket");
 			Assert.True(RunUntil(() => Screens.Active(typeof(LLState_Lobby_OtherTicket))));
-			Table<MstItem>("[{\"index\":\"11\",\"name\":\"Ticket\",\"category\":\"2\"}]");
-			var use = LobbyParts.Parts(LocationEntityBase<Lobby_OtherTicket>.getInstance().gameObject, "row/btn_use:UIButton", "row:OtherItem");
-			var row = use.transform.parent.GetComponent<OtherItem>();
-			row.ListView = list;
-			row.SetItemBoxData(new ItemBoxData { mstId = 11, category = 2, num = 1 });
-			UICamera.Notify(use, "OnClick", null);
+			Table<MstItem>("[{\"index\":\"11\",\"name\":\"Ticket\",\"category\":\"" + category + "\"},{\"index\":\"12\",\"name\":\"Other\"}]");
+			var screen = LocationEntityBase<Lobby_OtherTicket>.getInstance();
+			var list = LobbyParts.Parts(screen.gameObject, "list:UIScrollView", "list/grid:UIGrid", "list/grid/row/btn_use:UIButton", "list/grid/row/parts_name:UILabel");
+			screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = list });
+			var grid = list.transform.Find("grid");
+			var rows = Rows(grid);
+			Assert.Equal(new[] { "Ticket" }, rows.Select(r => r.transform.Find("parts_name").GetComponent<UILabel>().text));
+			Assert.Same(screen.GetComponentInChildren<OtherListUIGridTicket>(), rows[0].ListView);
+			server.Reply("GetAllUserDataList", LocalServer.Ok("[{\"itemBox\":[]}]"));
+			UICamera.Notify(rows[0].transform.Find("btn_use").gameObject, "OnClick", null);
 			Assert.True(RunUntil(() => GameFlow.DialogShown));
 			Assert.Contains("Use Ticket?", Shown);
 			DialogController.ActionOfYes();
+			return grid.gameObject;
+		}
+
+		/// <summary>
+		/// The rows shown in the list's grid.
+		/// </summary>
+		static OtherItem[] Rows(Transform grid)
+		{
+			return grid.GetComponentsInChildren<OtherItem>().Where(r => r.gameObject.activeSelf).ToArray();
 		}
 
 		/// <summary>
@@ -278,8 +283,7 @@ namespace Tests
 		[InlineData("172800", true)]
 		public void ATicketUsedDrawsItsGachaWhoseResultLeadsBackToTheTickets(string otherParam, bool notice)
 		{
-			var list = new TicketList();
-			Ticket(LocalServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"), list);
+			var grid = Ticket(LocalServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"));
 			if (notice)
 			{
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "2 days"));
@@ -291,7 +295,20 @@ namespace Tests
 			Assert.Equal(5, state.GachaResult.pointResult.rarePoint);
 			Assert.Equal(21, state.GachaSetting.gachaId);
 			Assert.Equal(typeof(LLState_Lobby_OtherTicket), APEvent_Lobby_GachaResult._BeckState);
-			Assert.Equal(1, list.Reloads);
+			// The item box, read again after the draw, holds no ticket now.
+			Assert.True(RunUntil(() => Rows(grid.transform).Length == 0));
+		}
+
+		/// <summary>
+		/// An item that opens no gacha is used with UseEffectItem, and the list is read again.
+		/// </summary>
+		[Fact]
+		public void AnItemOfAnotherKindIsUsedAndTheListReadAgain()
+		{
+			var grid = Ticket("", "10");
+			Assert.True(RunUntil(() => Rows(grid.transform).Length == 0));
+			Assert.Equal("11", server.Requests.Single(r => r.Api == "UseEffectItem").Form["item_id"]);
+			Assert.DoesNotContain(server.Requests, r => r.Api == "GachaMain");
 		}
 
 		/// <summary>
@@ -301,7 +318,7 @@ namespace Tests
 		[Fact]
 		public void ATicketAnsweredWithADataStatusShowsTheWarningAndFreesTheScreen()
 		{
-			Ticket(LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over), new TicketList());
+			Ticket(LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over));
 			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GachaMain") && GameFlow.DialogShown));
 			DialogController.ActionOfYes();
 			EngineLoop.Run(1f, true);
