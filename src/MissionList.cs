@@ -405,6 +405,7 @@ public class MissionList : UIControllBase, IPanelVertexLimitet
 					}
 					break;
 				case MissionDetailData.MissionStatus.Received:
+					items[index].panelVertex.systemWidgetEnabled = false;
 					break;
 				}
 			}
@@ -542,8 +543,8 @@ public class MissionList : UIControllBase, IPanelVertexLimitet
 				UtilityUI.SetMstPilotPartsIcon(transformPlarts.GetComponent<UISprite>(), pilotKind, 1);
 			}
 		}
-		// Starts idle, and nothing is fetched until the public step is changed elsewhere.
-		missionListStep = MissionListStep.ListWait;
+		// Starts in the list step, where the screen's state asks for the list (requestList).
+		missionListStep = MissionListStep.ListView;
 
 	}
 
@@ -610,8 +611,8 @@ public class MissionList : UIControllBase, IPanelVertexLimitet
 							state.requestList = false;
 						}
 					}
-					// Set only here, so SetMissionType does nothing until the list has been shown
-					// once with a BackGroundFrame present.
+					// Set only here, so SetMissionType does nothing until the list step has run once
+					// with a BackGroundFrame present.
 					IsInitListFinished = true;
 				}
 	            break;

@@ -48,10 +48,8 @@ namespace Tests
 			list.listPanel = root.GetComponentInChildren<UIPanel>();
 			typeof(MissionList).GetField("scrollview", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 				.SetValue(list, root.GetComponentInChildren<UIScrollView>());
-			// Nothing in src/ takes the list out of its waiting step (ListWait), where it starts; in
-			// ListView it reads the list on the request of the screen's state (requestList).
-			list.missionListStep = MissionList.MissionListStep.ListView;
-			Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView && Rows(list).Length == 3));
+			// The received mission (3) has no row shown.
+			Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView && Rows(list).Length == 2));
 			// The cleared mission is announced once; the notice's button keeps it from the next one.
 			Assert.True(RunUntil(() => GameFlow.DialogShown));
 			DialogController.ActionOfSubmit();
@@ -99,8 +97,12 @@ namespace Tests
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
 				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
 				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetUserData")));
+				server.Reply("GetMissionDetailInfo", LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 2) + "," + Mission(3, 2) + "]"));
 				DialogController.ActionOfSubmit();
 				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo")));
+				// The received one leaves the list; no row keeps an earlier mission.
+				Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView));
+				Assert.Equal(new[] { "Mission 1" }, Rows(list).Select(r => r.Label_mission_name.text));
 			}
 		}
 
