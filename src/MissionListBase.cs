@@ -3,10 +3,11 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Mission list of one tab: one row per mission of the loaded mission list, built from the grid's
-/// first child. Rows are ordered by mission id, ascending or (after ReverseOrder) descending; the
-/// sort layer ("sort") only confirms or cancels. Rewards are received one by one or all at once,
-/// and the list is built again afterwards.
+/// Mission list of one tab: the list is read when the tab is shown, and one row is built per
+/// mission of the tab's type (missionType: normal takes type 0, any other the positive types), from
+/// the grid's first child. Rows are ordered by mission id, ascending or (after ReverseOrder)
+/// descending; the sort layer ("sort") only confirms or cancels. Rewards are received one by one or
+/// all at once, and the list is read again afterwards. The tab shown last is the instance.
 /// </summary>
 public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : MissionScrollItem
 {
@@ -18,6 +19,9 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 	List<T> _Items = new List<T>();
 	bool _IsDescending;
 	bool _IsReceiving;
+	LoadJsons_GetMissionList _Loader;
+
+	public MissionDetail.MissionType missionType;
 
 	public static MissionListBase<T> GetInstance()
 	{
@@ -85,17 +89,27 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 		receipt.reward_name = string.Join("\n", list.Select(c => c.detail.reward).ToArray());
 		receipt.onFinish = (api, reward) => {
 			_IsReceiving = false;
-			Build();
+			Load();
 		};
 		receipt.onDataStatus = (status) => {
 			_IsReceiving = false;
 		};
 	}
 
+	void Load()
+	{
+		if (_Loader != null)
+		{
+			Destroy(_Loader);
+		}
+		_Loader = gameObject.AddComponent<LoadJsons_GetMissionList>();
+		_Loader.onFinish = Build;
+	}
+
 	/// <summary>
-	/// Builds one row for each mission of the loaded list that has a master row.
+	/// Builds one row for each mission of the list that has a master row of the tab's type.
 	/// </summary>
-	void Build()
+	void Build(Dictionary<string, MissionDetailData> list)
 	{
 		foreach (var item in _Items)
 		{
@@ -103,15 +117,14 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 		}
 		_Items.Clear();
 
-		var loader = ILoadJsonUserNlib<JsonData_MissionList, MissionDetailData>.GetInstance();
-		if (loader == null || _ItemOrigin == null)
+		if (_ItemOrigin == null)
 		{
 			return;
 		}
-		foreach (MissionDetailData data in loader.GetAll().Values)
+		foreach (MissionDetailData data in list.Values)
 		{
 			MissionDetail detail = MissionDetailGetter.GetMissionDetail(data.index);
-			if (detail == null)
+			if (detail == null || (missionType == MissionDetail.MissionType.normal ? detail.mission_type != 0 : detail.mission_type <= 0))
 			{
 				continue;
 			}
@@ -143,7 +156,6 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 
 	protected virtual void Awake()
 	{
-		instance = this;
 		_Grid = GetComponentInChildren<UIGrid>(true);
 		if (_Grid != null && _Grid.transform.childCount > 0)
 		{
@@ -156,7 +168,8 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 
 	protected virtual void OnEnable()
 	{
-		Build();
+		instance = this;
+		Load();
 	}
 
 	protected virtual void OnDestroy()

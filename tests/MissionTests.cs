@@ -26,13 +26,14 @@ namespace Tests
 
 		/// <summary>
 		/// Into the lobby and the mission list, whose screen is built and started; the owner's
-		/// missions are 1 (not cleared), 2 (cleared) and 3 (received), all normal ones of day 1.
+		/// missions are 1 (not cleared), 2 (cleared) and 3 (received), all normal ones of day 1, and 4
+		/// (not cleared), a limited one.
 		/// </summary>
 		static MissionList Open(LocalServer server, Dictionary<string, string> replies)
 		{
-			LobbyParts.File("Json/LoadJsons_MissionDetail.txt", "[" + string.Join(",", new[] { 1, 2, 3 }.Select(id =>
-				"{\"index\":\"" + id + "\",\"content\":\"Mission " + id + "\",\"reward\":\"Reward " + id + "\",\"mission_type\":0,\"day\":1}")) + "]");
-			replies["GetMissionDetailInfo"] = LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "]");
+			LobbyParts.File("Json/LoadJsons_MissionDetail.txt", "[" + string.Join(",", new[] { 1, 2, 3, 4 }.Select(id =>
+				"{\"index\":\"" + id + "\",\"content\":\"Mission " + id + "\",\"reward\":\"Reward " + id + "\",\"mission_type\":" + (id / 4) + ",\"day\":1}")) + "]");
+			replies["GetMissionDetailInfo"] = LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "," + Mission(4, 0) + "]");
 			Parts.Lobby(server, typeof(LLState_Lobby_MissionList), replies);
 			var location = LocationEntityBase<Lobby_MissionList>.getInstance().gameObject;
 			// The mission master, which the list reads.
@@ -124,6 +125,50 @@ namespace Tests
 				Assert.True(RunUntil(() => list.missionListStep == MissionList.MissionListStep.ListView));
 				EngineLoop.Run(1f, true);
 				Assert.DoesNotContain("GetMissionDetailInfo", Calls(server, "GetMissionPrize"));
+			}
+		}
+
+		/// <summary>
+		/// A tab of the mission list, opened by its button, its list part handed on by the loader
+		/// once it has rows.
+		/// </summary>
+		static GameObject Tab<T>(string tab) where T : class
+		{
+			LobbyParts.Send("APEvent_Lobby_MissionList", "MissionList_Select_" + tab);
+			Component page = null;
+			Assert.True(RunUntil(() => (page = LocationEntityBase<T>.getInstance() as Component) != null));
+			var part = LobbyParts.Parts(page.gameObject, "list", "list/grid:UIGrid", "list/grid/row/Label_mission_name:UILabel", "list/grid/row/btn_release:UIButton");
+			page.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part });
+			Assert.True(RunUntil(() => TabRows(part).Length > 0));
+			return part;
+		}
+
+		static string[] TabRows(GameObject part)
+		{
+			return part.GetComponentsInChildren<MissionScrollItem>().OrderBy(r => r.name).Select(r => r.Item.detail.content).ToArray();
+		}
+
+		/// <summary>
+		/// The normal and limited tabs list their own missions when opened; the buttons of the tab
+		/// shown act on its list: the order is reversed, and every cleared reward is received, after
+		/// which the list is read again.
+		/// </summary>
+		[Fact]
+		public void TheTabsListTheirMissionsAndTheirButtonsActOnTheList()
+		{
+			using (var server = new LocalServer())
+			{
+				Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]") } });
+				Assert.Equal(new[] { "Mission 4" }, TabRows(Tab<Lobby_MissionListSpecial>("Special")));
+
+				var part = Tab<Lobby_MissionListNormal>("Normal");
+				Assert.Equal(new[] { "Mission 1", "Mission 2", "Mission 3" }, TabRows(part));
+				LobbyParts.Send("APEvent_Lobby_MissionListNormal", "OnOrder");
+				Assert.Equal(new[] { "Mission 3", "Mission 2", "Mission 1" }, TabRows(part));
+
+				LobbyParts.Send("APEvent_Lobby_MissionListNormal", "OnGetAllItem");
+				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo")));
+				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
 			}
 		}
 	}
