@@ -25,8 +25,15 @@ class APEvent_Lobby_OtherMissionListStory : APEvent_Lobby_ChildBase
         return typeof(LLState_Lobby_Other);
     }
 
+    /// <summary>
+    /// Sends the chosen title; once the server takes it, it is the one in use.
+    /// </summary>
     void Event_DegreeSetting()
     {
+        OtherDegreeTop top = OtherDegreeTop.Instance;
+        LoadJsons_ChangeUserTitle change = gameObject.AddComponent<LoadJsons_ChangeUserTitle>();
+        change.title_id = top.m_Select_ID;
+        change.onFinish = () => { top.ChangeTitle(change.title_id); };
     }
     void Event_DegreeList_Touch()
     {

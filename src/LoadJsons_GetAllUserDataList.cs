@@ -22,6 +22,7 @@ public class LoadJsons_GetAllUserDataList : ILoadJsonUserNlib<JsonData_AllUserDa
 		{ "skin", typeof(ILoadJsonUserDefault<TelmerioSkinUserData>) },
 		{ "stamp", typeof(LoadJsons_TrnStamp) },
 		{ "itemBox", typeof(ILoadJsonUserDefault<ItemBoxData>) },
+		{ "title", typeof(ILoadJsonUserDefault<userTitleList>) },
 	};
 
 	public override string getMyApiName() { return ApiTarget.Name.GetAllUserDataList.ToString(); }

@@ -202,6 +202,21 @@ public class Lobby_OtherStampSetting : Lobby_Basic<Lobby_OtherStampSetting>
 		}
 	}
 
+	/// <summary>
+	/// Leaving the screen with the slots changed sends them, gaps closed (the loader lives on the
+	/// background frame, which stays); the profile takes them once the server does.
+	/// </summary>
+	void OnDisable()
+	{
+		if (!_IsChanged)
+		{
+			return;
+		}
+		_IsChanged = false;
+		var send = LocationEntityBase<BackGroundFrame>.getInstance().gameObject.AddComponent<LoadJsons_SetStampSetting>();
+		send.stamp_setting = string.Join(",", StampIds);
+	}
+
 	public void SetActiveOnList(bool active)
 	{
 		if(_ListController == null)

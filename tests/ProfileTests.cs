@@ -116,25 +116,33 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The title screen with the titles owned (rows of userTitleList) that the master knows
-		/// (1 and 3): its icons of the title in use and of the one chosen, its grid and its row.
+		/// The title screen with the titles owned (the title rows of the user data) that the master
+		/// knows (1 and 3): its icons of the title in use and of the one chosen, its grid, its row
+		/// and its decide button.
 		/// </summary>
 		OtherDegreeTop TitleScreen(string owned)
 		{
-			var screen = SettingsTests.Screen<Lobby_OtherDegree>(server, typeof(LLState_Lobby_OtherDegree));
+			var screen = SettingsTests.Screen<Lobby_OtherDegree>(server, typeof(LLState_Lobby_OtherDegree), new Dictionary<string, string> {
+				{ "GetAllUserDataList", LocalServer.Ok("[{\"title\":" + owned + "}]") } });
 			Table<MstTitle>("[{\"index\":\"1\",\"discription\":\"First\",\"img\":\"t1\"},{\"index\":\"3\",\"discription\":\"Third\",\"img\":\"t3\"}]");
-			Table<userTitleList>(owned);
 			Icons();
 			var top = LobbyParts.Parts(screen, "top:OtherDegreeTop", "top/now/icon:UISprite", "top/select/icon:UISprite", "top/grid:UIGrid",
-				"top/row:APEvent_Lobby_OtherMissionListStory", "top/row/icon:UISprite", "top/row/Label:UILabel").GetComponent<OtherDegreeTop>();
+				"top/row:APEvent_Lobby_OtherMissionListStory", "top/row/icon:UISprite", "top/row/Label:UILabel", "top/decide:APEvent_Lobby_OtherMissionListStory").GetComponent<OtherDegreeTop>();
 			foreach (var part in new[] { "NowDegree:now", "SelectDegree:select", "Grid:grid", "OrginalList:row" })
 				SettingsTests.Attach(top, "Attach_" + part.Split(':')[0], top.transform.Find(part.Split(':')[1]).gameObject);
 			return top;
 		}
 
-		[Fact]
-		public void TheTitlesOwnedAreListedAndATouchChoosesOne()
+		/// <summary>
+		/// The owned titles are listed, a touch chooses one, and the decide sends it: the title in
+		/// use changes only once the server takes it.
+		/// </summary>
+		[Theory]
+		[InlineData(0, 3)]
+		[InlineData(1, 0)]
+		public void TheTitlesOwnedAreListedAndTheOneChosenIsUsedOnceTheServerTakesIt(int status, int used)
 		{
+			server.Reply("ChangeUserTitle", LocalServer.Ok("[]", status));
 			var top = TitleScreen("[{\"index\":\"0\",\"mstId\":1},{\"index\":\"1\",\"mstId\":2},{\"index\":\"2\",\"mstId\":3}]");
 			var grid = top.transform.Find("grid");
 			Assert.True(RunUntil(() => grid.childCount == 2));
@@ -144,6 +152,13 @@ namespace Tests
 			Assert.Equal(3, top.m_Select_ID);
 			Assert.Equal("t3", top.transform.Find("select/icon").GetComponent<UISprite>().spriteName);
 			Assert.Equal(0, top.m_Now_ID);
+
+			top.transform.Find("decide").SendMessage("Event_DegreeSetting");
+			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "ChangeUserTitle")));
+			EngineLoop.Run(1f, true);
+			Assert.Equal("3", server.Requests.Single(r => r.Api == "ChangeUserTitle").Form["title_id"]);
+			Assert.Equal(used, top.m_Now_ID);
+			Assert.Equal(used, ParameterUserProfile.OwnerProfile.titleId);
 		}
 
 		[Fact]
@@ -197,10 +212,10 @@ namespace Tests
 		/// <summary>
 		/// The stamp slots start from the profile's stamp setting; a stamp chosen from those owned
 		/// (StampManager: owned ones that the master knows) fills the first empty slot, or the one
-		/// tapped, swapping with the slot that had it.
+		/// tapped, swapping with the slot that had it; the slots are sent when the screen is left.
 		/// </summary>
 		[Fact]
-		public void AStampChosenFillsAnEmptyOrTheTappedSlot()
+		public void AStampChosenFillsAnEmptyOrTheTappedSlotAndTheSlotsAreSentOnLeaving()
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherStampSetting>(server, typeof(LLState_Lobby_OtherStampSetting), new Dictionary<string, string> {
 				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
@@ -226,7 +241,12 @@ namespace Tests
 			EngineLoop.Step();
 			UICamera.Notify(screen.transform.Find("card3").gameObject, "OnClick", null);
 			Assert.Equal(new[] { "3", "1", "2" }, setting.StampIds);
-			Assert.True(setting.IsChanged);
+
+			// Leaving the screen sends the slots, which the profile takes once the server does.
+			server.Reply("SetStampSetting", LocalServer.Ok("[]"));
+			GameFlow.Frame.getAdditionStateInstance(typeof(LLState_Lobby_OtherStampSetting)).OnBackButton();
+			Assert.True(RunUntil(() => ParameterUserProfile.OwnerProfile.stampSetting == "3,1,2"));
+			Assert.Equal("3,1,2", server.Requests.Single(r => r.Api == "SetStampSetting").Form["stamp_setting"]);
 		}
 
 		/// <summary>
