@@ -13,6 +13,23 @@ public class LoginBonus : LocationDefault<LoginBonus>
 
 	ILoadStreamUserCollection<LoginBonus> collection;
 
+	bool bonusCalled;
+
+	/// <summary>
+	/// Once the sheet has set today's stamp and both prefabs are attached, today's bonus is
+	/// stamped and its window opened (a read-only day is only shown), once. The pilot is the
+	/// president of the other menu.
+	/// </summary>
+	void Update()
+	{
+		var controller = SystemBase<LoginBonusController>.Instance;
+		if (!bonusCalled && controller != null && controller.CheckReady())
+		{
+			bonusCalled = true;
+			controller.CallBonus(GetReadOnlyFlg(), "11");
+		}
+	}
+
 	public LoginBonusSheet GetSheet()
 	{
 		var loader = ILoadJsonUserNlib<JsonData_GetLoginBonus, LoginBonusSheet>.GetInstance();

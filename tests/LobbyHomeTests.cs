@@ -426,12 +426,13 @@ namespace Tests
 		/// <summary>
 		/// The login bonus of the other menu shows the server's sheet: a stamp for each day, the
 		/// past days stamped, and today's day stamped only once its bonus has been received (its
-		/// next date not yet come).
+		/// next date not yet come). A bonus due is stamped and its window shows the next day's
+		/// prize, finished when closed; a received one is finished at once, with no window.
 		/// </summary>
 		[Theory]
 		[InlineData("2030-01-01 00:00:00", false)]
 		[InlineData("2030-01-03 00:00:00", true)]
-		public void TheLoginBonusShowsTheSheetsDaysWithThePastOnesAndAReceivedTodayStamped(string next, bool received)
+		public void TheLoginBonusShowsTheSheetsDaysAndStampsTodaysBonusWithItsWindowWhenDue(string next, bool received)
 		{
 			LobbyParts.Lobby(server, new Dictionary<string, string> {
 				{ "GetUserData", LobbyParts.Profile(Now + ",\"normalNextLoginBonusDate\":{\"date\":\"" + next + "\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}") },
@@ -451,6 +452,16 @@ namespace Tests
 			var sheet = LobbyParts.Parts(location.gameObject, "sheet:UIPanel,LoginBonusController", "sheet/window_gold/grid:UIGrid", "sheet/window_gold/grid/item_01:BoxCollider",
 				"sheet/window_gold/grid/item_01/stamp", "sheet/window_gold/grid/item_01/Label:UILabel");
 			sheet.transform.Find("window_gold/grid/item_01/stamp").gameObject.SetActive(false);
+			// The stamp and the reward window that the sheet's prefab attaches.
+			var stamp = new GameObject("stamp_get");
+			LobbyParts.Parts(stamp, "SEObj:AudioSource");
+			var window = new GameObject("window_get");
+			LobbyParts.Parts(window, "item_01:UISprite", "item_01/Label:UILabel", "Label_bonus:UILabel", "Label_next:UILabel", "btn_ok:UIButton", "SEObj:AudioSource");
+			window.AddComponent<BRINENEX_Animator_Controll>();
+			foreach (var prefab in new[] { stamp, window }) prefab.SetActive(false);
+			var controller = sheet.GetComponent<LoginBonusController>();
+			controller.SendMessage("AttachStampPrefab", new VALVORIASendMessageTelegram { gameObject = stamp });
+			controller.SendMessage("AttachGetPrefab", new VALVORIASendMessageTelegram { gameObject = window });
 			new VALVORIALoginBonus { newpref = sheet, parent_transform = location.transform }.PostAction();
 			var grid = sheet.transform.Find("window_gold/grid");
 			Assert.True(RunUntil(() => grid.Find("bonus_3") != null));
@@ -458,6 +469,14 @@ namespace Tests
 			Assert.Equal("Medal31 ×2", grid.Find("bonus_2/Label").GetComponent<UILabel>().text);
 			Assert.Equal(new[] { true, received, false }, new[] { "bonus_1", "bonus_2", "bonus_3" }.Select(d => grid.Find(d + "/stamp").gameObject.activeSelf).ToArray());
 			Assert.False(grid.Find("item_01").gameObject.activeSelf);
+
+			Assert.True(RunUntil(() => controller.get_bonus_end || location.transform.Find("window_get") != null, 3f));
+			Assert.Equal(received, controller.get_bonus_end);
+			if (received) return;
+			Assert.NotNull(grid.Find("bonus_2/stamp_get"));
+			Assert.Equal("Medal32 ×1", location.transform.Find("window_get/Label_bonus").GetComponent<UILabel>().text);
+			UICamera.Notify(location.transform.Find("window_get/btn_ok").gameObject, "OnClick", null);
+			Assert.True(controller.get_bonus_end);
 		}
 
 		static bool Shown(Type type)
