@@ -37,6 +37,10 @@ namespace Host
 				new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(),
 			};
 
+			// The debug level on, as the title's debug switch turns it on (999) with the log, which starts
+			// shown; a player built without the development flag reads 0 (LoaderSetting.Debug_LoadPrefab_Level).
+			loadersetting.Debug_LoadPrefab_Level = 999;
+
 			var urltarget = Child(root, "UrlTarget", true).AddComponent<UrlTarget>();
 			urltarget.ApiRoot = ApiRoot;
 

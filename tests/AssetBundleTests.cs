@@ -65,7 +65,7 @@ namespace Tests
 		/// Boots with the test's list and packages from the server, and returns how the preload
 		/// package came and the text it holds.
 		/// </summary>
-		static string BootAndLoad(LocalServer server, ABundleHundler.downloadType how, string bundleVersion = null)
+		static string BootAndLoad(GameServer server, ABundleHundler.downloadType how, string bundleVersion = null)
 		{
 			SaveDataTests.Boot(Target, server, ls => {
 				ls.bundleVersion = bundleVersion;
@@ -83,7 +83,7 @@ namespace Tests
 		[Fact]
 		public void PreloadIsDownloadedOnceAndTakenFromTheCacheOnTheNextBoot()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Fresh();
 				WriteList(Item(1));
@@ -103,7 +103,7 @@ namespace Tests
 		[Fact]
 		public void ACachedPackageIsTakenFromTheEnginesCacheOnTheNextBoot()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Fresh();
 				Caching.CleanCache();
@@ -123,7 +123,7 @@ namespace Tests
 		[InlineData(1, null, true, "v2")]
 		public void NextBootKeepsTheCachedPreloadUntilANewAppVersionOrAfterAnErrorReply(int version, string bundleVersion, bool errorFirst, string tips)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Fresh();
 				WriteList(Item(1));

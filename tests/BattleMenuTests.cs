@@ -12,7 +12,7 @@ namespace Tests
 	/// </summary>
 	public class BattleMenuTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -141,7 +141,7 @@ namespace Tests
 		/// </summary>
 		GameObject StageSelect(IDictionary<string, string> replies = null)
 		{
-			var all = new Dictionary<string, string> { { "GetCoopStageList", LocalServer.Ok(Stages) } };
+			var all = new Dictionary<string, string> { { "GetCoopStageList", GameServer.Ok(Stages) } };
 			if (replies != null) foreach (var r in replies) all[r.Key] = r.Value;
 			LobbyParts.Lobby(server, all);
 			// The battle tab opened as the lobby opens it (the footer's button would also ask for
@@ -231,7 +231,7 @@ namespace Tests
 			EventInfo(new Dictionary<string, string> {
 				{ "GetUserData", LobbyParts.Profile(",\"gameuserId\":\"" + GameFlow.UserId + "\"") },
 			});
-			server.Reply("GetRankingList", req => LocalServer.Ok(req.Form["mode"] == "0" ? top : Near));
+			server.Reply("GetRankingList", req => GameServer.Ok(req.Form["mode"] == "0" ? top : Near));
 			LobbyParts.Send("APEvent_Lobby_BattleEventInfo", "Event_Select_Ranking");
 			Reach<LLState_Lobby_BattleShowRanking>();
 			var paths = new List<string> { "Ranking", "Ranking/scroll_view:UIScrollView", "Ranking/scroll_view/grid:UIGrid", "Ranking/scroll_view/bar:UIScrollBar", "Ranking/label_title:UILabel",
@@ -279,7 +279,7 @@ namespace Tests
 		public void ARankingStillBeingCountedIsSaidAndLeadsBackToTheEventInfo()
 		{
 			LobbyParts.Messages("Lobby", "RankingEvent.Aggregating", "Ranking,Counting,OK");
-			RankingScreen(LocalServer.Ok("[]", 2000002));
+			RankingScreen(GameServer.Ok("[]", 2000002));
 			Assert.True(RunUntil(() => GameFlow.DialogShown && DialogController.instance.label.text == "Counting"));
 			DialogController.ActionOfSubmit();
 			Reach<LLState_Lobby_BattleEventInfo>();
@@ -294,7 +294,7 @@ namespace Tests
 		public void TheRankingRewardListsThePlayersRewardsAndItsAllTabEveryReward()
 		{
 			LLState_Lobby_BattleSetting.rankingBattle = false;
-			EventInfo(new Dictionary<string, string> { { "GetEventRewardInfo", LocalServer.Ok("[{"
+			EventInfo(new Dictionary<string, string> { { "GetEventRewardInfo", GameServer.Ok("[{"
 				+ "\"userRewardDataList\":[{\"conditions\":\"1st\",\"cleared\":true,\"category\":4,\"itemId\":31,\"count\":3}],"
 				+ "\"rankingRewardDataList\":[],"
 				+ "\"totalRewardDataList\":[{\"conditions\":\"1st\",\"cleared\":true,\"category\":4,\"itemId\":31,\"count\":3},{\"conditions\":\"10th\",\"cleared\":false,\"category\":4,\"itemId\":32,\"count\":1}]}]") } });

@@ -25,11 +25,11 @@ namespace Tests
 		[Fact]
 		public void FriendMatch_TimeUp_ReportsEndBattleAndShowsResult()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				server.Reply("EndBattle", LocalServer.Ok("[]"));
-				server.Reply("GetBattleResult", LocalServer.Ok(Result));
-				server.Reply("GetBattleScore", LocalServer.Ok("[{\"myData\":{\"kill\":2}}]"));
+				server.Reply("EndBattle", GameServer.Ok("[]"));
+				server.Reply("GetBattleResult", GameServer.Ok(Result));
+				server.Reply("GetBattleScore", GameServer.Ok("[{\"myData\":{\"kill\":2}}]"));
 				BattleStage.StartFriendMatch(server);
 				// The start reply's time limit; the battle goes on from BattleMain, as BattleStart leaves it.
 				BattleConfig.Instance.AdaptationResponse(new BattleMemberList { timeLimit = 61, teamStatusList = new List<TeamStatusInfo>(), equipSpDamage = new List<EquipSpDamage>() });
@@ -60,9 +60,9 @@ namespace Tests
 		[Fact]
 		public void EnemyLeaves_SettlesByDisconnection()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				server.Reply("EndBattle", LocalServer.Ok("[]"));
+				server.Reply("EndBattle", GameServer.Ok("[]"));
 				BattleStage.StartFriendMatch(server);
 				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
 
@@ -212,7 +212,7 @@ namespace Tests
 			BackGroundFrame.GoToTrainingMenu = false;
 		}
 
-		public static void Boot(LocalServer server)
+		public static void Boot(GameServer server)
 		{
 			var go = new GameObject("OnBoot");
 			go.SetActive(false);
@@ -248,7 +248,7 @@ namespace Tests
 		/// A friend match as the friend room starts it, hosted in its Photon room with two players,
 		/// as the matching room and the quest loading leave it.
 		/// </summary>
-		public static BattleSystemManager StartFriendMatch(LocalServer server)
+		public static BattleSystemManager StartFriendMatch(GameServer server)
 		{
 			End();
 			Boot(server);
@@ -366,7 +366,7 @@ namespace Tests
 		/// <summary>
 		/// The fields of an EndBattle request, decrypted with the session key as the server does.
 		/// </summary>
-		public static LitJson.JsonData Decrypt(LocalServer.Request request)
+		public static LitJson.JsonData Decrypt(GameServer.Request request)
 		{
 			var data = Convert.FromBase64String(request.Form["enc_data"]);
 			PackUtility.cryptDataFromKey(false, data, 0, data.Length, Account.Param.session_key, true);

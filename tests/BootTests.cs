@@ -23,7 +23,7 @@ namespace Tests
 		[Fact]
 		public void BootSceneLoadsBackGroundFrameThenTheBootFrameStateAndAsksForTheEndpoint()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				LoadBootScene(server.Root);
 
@@ -36,13 +36,13 @@ namespace Tests
 		[Fact]
 		public void EndpointErrorLeadsFromTheBootFrameToTheNetworkErrorDialog()
 		{
-			using (var server = new LocalServer())
-			{
-				LoadBootScene(server.Root);
+			// No server at the api address.
+			var dead = new GameServer();
+			dead.Dispose();
+			LoadBootScene(dead.Root);
 
-				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_LoginError));
-				Assert.Equal(LLState_LoginError.Viewtype.NETWORKERROR, ((LLState_LoginError)Frame.state).view_type);
-			}
+			Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_LoginError));
+			Assert.Equal(LLState_LoginError.Viewtype.NETWORKERROR, ((LLState_LoginError)Frame.state).view_type);
 		}
 
 		[Fact]
@@ -62,7 +62,7 @@ namespace Tests
 		[Fact]
 		public void RebootLoadsTheBootSceneAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				LoadBootScene(server.Root);
 				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_BootFrame));

@@ -21,7 +21,7 @@ namespace Tests
 		[Fact]
 		public void TheCatalogRowOpensTheCatalogAndBackReturnsToTheOtherMenu()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(Screens.Other(server));
 				Screens.Click("Lobby_Other/catalog");
@@ -45,11 +45,11 @@ namespace Tests
 		[Fact]
 		public void TheCharacterCatalogListsTheOwnedSubPilotsAndShowsTheChosenOne()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Screens.Json("MstSubPilot", Pilots);
 				Assert.True(Screens.Other(server, new Dictionary<string, string> {
-					{ "GetAllUserDataList", LocalServer.Ok("[{\"subPilot\":[{\"index\":\"11\",\"mstId\":3},{\"index\":\"12\",\"mstId\":1},{\"index\":\"13\",\"mstId\":9}]}]") } }));
+					{ "GetAllUserDataList", GameServer.Ok("[{\"subPilot\":[{\"index\":\"11\",\"mstId\":3},{\"index\":\"12\",\"mstId\":1},{\"index\":\"13\",\"mstId\":9}]}]") } }));
 				Screens.Click("Lobby_Other/catalog");
 				Assert.True(RunUntil(() => Screens.Active(typeof(LLState_Lobby_OtherCatalog))));
 

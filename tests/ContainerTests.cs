@@ -19,7 +19,7 @@ namespace Tests
 		/// </summary>
 		static string Profile(int paid = 100, int target = 0, int remaining = 0)
 		{
-			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"achieveStates\":[\".PGuide_BattleContainer\",\".PGuide_BattleContainer2\"],\"totalPaidPoint\":" + paid
+			return GameServer.Ok("[{\"nickname\":\"Pilot\",\"achieveStates\":[\".PGuide_BattleContainer\",\".PGuide_BattleContainer2\"],\"totalPaidPoint\":" + paid
 				+ ",\"battleContainer\":{\"maxBattleContainerStockNum\":4,\"battleContainer_1\":501,\"battleContainer_2\":502,\"unlockTargetNum\":" + target
 				+ ",\"unlockRemainingTime\":" + remaining + ",\"unlockCostMin\":10,\"unlockShortenTimeMin\":600}}]");
 		}
@@ -41,10 +41,10 @@ namespace Tests
 		/// <summary>
 		/// Into the lobby and the container tab, whose screen is built and shown.
 		/// </summary>
-		static Container Open(LocalServer server, string profile, Dictionary<string, string> replies = null)
+		static Container Open(GameServer server, string profile, Dictionary<string, string> replies = null)
 		{
 			replies = replies ?? new Dictionary<string, string>();
-			replies["GetGachaList"] = LocalServer.Ok(Gachas);
+			replies["GetGachaList"] = GameServer.Ok(Gachas);
 			replies["GetUserData"] = profile;
 			Parts.Lobby(server, typeof(LLState_Lobby_Container), replies);
 			new GameObject("LobbyCharacterManager").AddComponent<LobbyCharacterManager>();
@@ -90,7 +90,7 @@ namespace Tests
 			return dialog;
 		}
 
-		static LocalServer.Request Last(LocalServer server, string api)
+		static GameServer.Request Last(GameServer server, string api)
 		{
 			return server.Requests.Last(r => r.Api == api);
 		}
@@ -98,9 +98,9 @@ namespace Tests
 		[Fact]
 		public void TheUnlockButtonSetsTheTimerOfTheTappedContainerAndItsCountdownShows()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var container = Open(server, Profile(), new Dictionary<string, string> { { "SetContainerUnlockTimer", LocalServer.Ok(Timer) } });
+				var container = Open(server, Profile(), new Dictionary<string, string> { { "SetContainerUnlockTimer", GameServer.Ok(Timer) } });
 				var dialog = Slot1(container);
 				Assert.Equal("アンロックまで 1:00:00", Text(dialog, "popup_window/container_area/label_time"));
 				// An hour at 10 points a 10 minutes.
@@ -125,7 +125,7 @@ namespace Tests
 		[InlineData(2, 0, true)]
 		public void OnlyOneContainerUnlocksAtATime(int target, int remaining, bool offered)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var dialog = Slot1(Open(server, Profile(100, target, remaining)));
 				Assert.Equal(offered, dialog.transform.Find("popup_window/btn_unlock").GetComponent<UIButton>().isEnabled);
@@ -135,11 +135,11 @@ namespace Tests
 		[Fact]
 		public void OpeningAtOnceAfterTheConfirmationUnlocksTheContainerDrawsItAndShowsItsResult()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var container = Open(server, Profile(), new Dictionary<string, string> {
-					{ "UnlockBattleContainer", LocalServer.Ok(Timer.Replace("\"unlock_target_num\":1,\"unlock_remaining_time\":3600", "\"unlock_target_num\":0,\"unlock_remaining_time\":0")) },
-					{ "GachaMain", LocalServer.Ok("[{\"pointResult\":{\"rarePoint\":15}}]") },
+					{ "UnlockBattleContainer", GameServer.Ok(Timer.Replace("\"unlock_target_num\":1,\"unlock_remaining_time\":3600", "\"unlock_target_num\":0,\"unlock_remaining_time\":0")) },
+					{ "GachaMain", GameServer.Ok("[{\"pointResult\":{\"rarePoint\":15}}]") },
 				});
 				Click(Slot1(container), "popup_window/btn_open");
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
@@ -158,7 +158,7 @@ namespace Tests
 		[Fact]
 		public void WithTooFewPaidPointsOpeningAtOnceOffersTheShopInstead()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var container = Open(server, Profile(59));
 				Click(Slot1(container), "popup_window/btn_open");
@@ -179,9 +179,9 @@ namespace Tests
 		[InlineData(1400003)]
 		public void ARefusedTimerShowsTheErrorAndGoesBackToTheTitle(int status)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var container = Open(server, Profile(), new Dictionary<string, string> { { "SetContainerUnlockTimer", LocalServer.Ok("[]", status) } });
+				var container = Open(server, Profile(), new Dictionary<string, string> { { "SetContainerUnlockTimer", GameServer.Ok("[]", status) } });
 				Click(Slot1(container), "popup_window/btn_unlock");
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				Assert.Equal(0, ParameterUserProfile.OwnerProfile.battleContainer.unlockTargetNum);

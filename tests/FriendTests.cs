@@ -14,7 +14,7 @@ namespace Tests
 	/// </summary>
 	public class FriendTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -47,7 +47,7 @@ namespace Tests
 		/// </summary>
 		FriendMenu Menu()
 		{
-			server.Reply("GetFriendList", LocalServer.Ok(Friends));
+			server.Reply("GetFriendList", GameServer.Ok(Friends));
 			var screen = SettingsTests.Screen<Lobby_FriendMenu>(server, typeof(LLState_Lobby_FriendMenu));
 			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
 			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_FriendTests.xml"),
@@ -115,7 +115,7 @@ namespace Tests
 		[InlineData("", 0, "NoInput")]
 		public void ASearchByIdListsTheUserFoundOrSaysWhyNot(string uid, int status, string shown)
 		{
-			server.Reply("SearchUserFromUid", LocalServer.Ok("[{\"searchUserList\":[" + User(uid, "Eve", 0, 0) + "]}]", status));
+			server.Reply("SearchUserFromUid", GameServer.Ok("[{\"searchUserList\":[" + User(uid, "Eve", 0, 0) + "]}]", status));
 			var menu = Menu();
 			Show(menu, 2);
 			menu.transform.Find("popup_window/search/field").GetComponent<UIInput>().value = uid;
@@ -140,7 +140,7 @@ namespace Tests
 		[InlineData(3, "Bob", "btn_approval", "ReplyRequestFriend", "1", 150009, "NoRequest")]
 		public void ARowsButtonConfirmedSendsItsCallForThatUser(int toggle, string name, string button, string api, string consent, int status, string error)
 		{
-			server.Reply(api, LocalServer.Ok("[]", status));
+			server.Reply(api, GameServer.Ok("[]", status));
 			var menu = Menu();
 			if (toggle > 1) Show(menu, toggle);
 			int lists = Calls("GetFriendList");
@@ -163,7 +163,7 @@ namespace Tests
 		FriendRoomPasswordDialog RoomScreen()
 		{
 			var screen = SettingsTests.Screen<Lobby_BattleMatchingSelect>(server, typeof(LLState_Lobby_BattleMatchingSelect), new Dictionary<string, string> {
-				{ "GetAllUserDataList", LocalServer.Ok("[{\"inventory\":[{\"index\":\"1\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}]}]") } });
+				{ "GetAllUserDataList", GameServer.Ok("[{\"inventory\":[{\"index\":\"1\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}]}]") } });
 			ProfileTests.Table<MstMonster>("[{\"index\":\"5\",\"model_id\":\"m005\"}]");
 			var chara = new GameObject("chara").AddComponent<LobbyCharacterController>();
 			chara.Initilize(100);
@@ -195,7 +195,7 @@ namespace Tests
 		[InlineData(" 0042 ", "0042")]
 		public void ARoomIsMadeOnlyWithDigitsAsItsPassword(string typed, string sent)
 		{
-			server.Reply("CreateFriendRoom", LocalServer.Ok("[{\"roomId\":\"room1\",\"roomUserMaxCount\":4,\"battleUserData\":{\"useInventoryId\":100,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":2,\"password\":\"0042\"}]"));
+			server.Reply("CreateFriendRoom", GameServer.Ok("[{\"roomId\":\"room1\",\"roomUserMaxCount\":4,\"battleUserData\":{\"useInventoryId\":100,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":2,\"password\":\"0042\"}]"));
 			var dialog = RoomScreen();
 			LobbyParts.Send("APEvent_Lobby_BattleMatchingSelect", "EventSelectCreateRoom");
 			EngineLoop.Step();
@@ -224,8 +224,8 @@ namespace Tests
 		[Fact]
 		public void ARoomWithAPasswordAsksForItAndARefusalReadsTheListAgain()
 		{
-			server.Reply("GetFriendRoomList", LocalServer.Ok("[{\"friendRoomList\":[{\"roomId\":\"room1\",\"teamId\":1,\"maxUsers\":2,\"joinUsers\":1,\"needPassword\":1,\"userData\":{\"nickname\":\"Host\"}}]}]"));
-			server.Reply("EnterFriendRoom", LocalServer.Ok("[]", 800023));
+			server.Reply("GetFriendRoomList", GameServer.Ok("[{\"friendRoomList\":[{\"roomId\":\"room1\",\"teamId\":1,\"maxUsers\":2,\"joinUsers\":1,\"needPassword\":1,\"userData\":{\"nickname\":\"Host\"}}]}]"));
+			server.Reply("EnterFriendRoom", GameServer.Ok("[]", 800023));
 			var dialog = RoomScreen();
 			var item = "friendmatch/popup_window/scroll_view/friend_list/";
 			var list = LobbyParts.Parts(LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().gameObject, "friendmatch:FriendMatch",

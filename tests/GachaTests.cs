@@ -26,7 +26,7 @@ namespace Tests
 		/// Into the lobby with the given balance, with the lobby's parts (LobbyParts) and the screen
 		/// mask and character manager that its prefab also holds.
 		/// </summary>
-		internal static void Lobby(LocalServer server, System.Type tab, int totalPaidPoint, int paidPoint, Dictionary<string, string> replies)
+		internal static void Lobby(GameServer server, System.Type tab, int totalPaidPoint, int paidPoint, Dictionary<string, string> replies)
 		{
 			replies["GetUserData"] = LobbyParts.Profile(",\"totalPaidPoint\":" + totalPaidPoint + ",\"paidPoint\":" + paidPoint + ",\"rarePoint\":" + totalPaidPoint);
 			Assert.True(GameFlow.LoginToLobby(server, tab, replies));
@@ -42,10 +42,10 @@ namespace Tests
 		/// <summary>
 		/// The gacha tab's menu with its list and the main panel's three buy buttons, shown once the list is read.
 		/// </summary>
-		static GameObject Menu(LocalServer server, int totalPaidPoint, int paidPoint, string drawReply)
+		static GameObject Menu(GameServer server, int totalPaidPoint, int paidPoint, string drawReply)
 		{
 			Lobby(server, typeof(LLState_Lobby_Gasha), totalPaidPoint, paidPoint, new Dictionary<string, string> {
-				{ "GetGachaList", LocalServer.Ok(List) }, { "GachaMain", drawReply } });
+				{ "GetGachaList", GameServer.Ok(List) }, { "GachaMain", drawReply } });
 			var root = LobbyParts.Child(LocationEntityBase<Lobby_Gasha>.getInstance().gameObject, "UI_layout_lottery");
 			root.AddComponent<Animator>();
 			LobbyParts.Child(root, "detail/window/base/image").AddComponent<UISprite>();
@@ -70,7 +70,7 @@ namespace Tests
 			Assert.True(RunUntil(() => GameFlow.DialogShown));
 		}
 
-		static string[] Draws(LocalServer server)
+		static string[] Draws(GameServer server)
 		{
 			return server.Requests.Where(r => r.Api == "GachaMain").Select(r => r.Form["gacha_type"] + "/" + r.Form["container_num"]).ToArray();
 		}
@@ -78,9 +78,9 @@ namespace Tests
 		[Fact]
 		public void ADrawIsSentAfterTheConfirmAndItsResultOpensTheResultScreen()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var menu = Menu(server, 300, 0, LocalServer.Ok("[{\"pointResult\":{\"rarePoint\":5,\"exPoint\":2}}]"));
+				var menu = Menu(server, 300, 0, GameServer.Ok("[{\"pointResult\":{\"rarePoint\":5,\"exPoint\":2}}]"));
 				Press(menu, "btn_10/btn_10pack");
 				Assert.Empty(Draws(server));
 				DialogController.ActionOfYes();
@@ -118,9 +118,9 @@ namespace Tests
 		[Fact]
 		public void ADrawAnsweredWithADataStatusShowsTheWarningAndReloadsTheList()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var menu = Menu(server, 100, 0, LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.gacha_closed));
+				var menu = Menu(server, 100, 0, GameServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.gacha_closed));
 				Press(menu, "btn_1/btn_1pack");
 				DialogController.ActionOfYes();
 				Assert.True(RunUntil(() => server.Requests.Count(r => r.Api == "GetGachaList") == 2 && GameFlow.DialogShown));
@@ -139,9 +139,9 @@ namespace Tests
 		[InlineData("btn_comp/btn_compensation", 1000, 29)]
 		public void ABalanceBelowTheCostSendsNoDrawAndOffersThePurchaseScreen(string button, int totalPaidPoint, int paidPoint)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var menu = Menu(server, totalPaidPoint, paidPoint, LocalServer.Ok("[{}]"));
+				var menu = Menu(server, totalPaidPoint, paidPoint, GameServer.Ok("[{}]"));
 				Press(menu, button);
 				DialogController.ActionOfYes();
 				Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_Purchase>() != null));

@@ -38,7 +38,7 @@ namespace Tests
 		[Fact]
 		public void TheInquirySendsAMailToTheAddressOfItsMessageWithThePlayersIdAndName()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Inquiry();
 				SocialMail.Sent.Clear();
@@ -61,7 +61,7 @@ namespace Tests
 		[InlineData(false)]
 		public void TheInquiryPageOpensOnlyWithSavedSettingsAndTheIdCopyShowsTheId(bool saved)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Inquiry();
 				Assert.True(Screens.Other(server));
@@ -90,7 +90,7 @@ namespace Tests
 		[Fact]
 		public void TheHelpAndTheFaqOpenOverTheirScreensAndCloseRemovesThem()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Inquiry();
 				Screens.Config("Lobby_OtherHelp", "<item name=\"close\" UIButtonMessage=\"Event_Select_Close\"/>");
@@ -119,7 +119,7 @@ namespace Tests
 		[Fact]
 		public void TheHintsListTheNamedSettingsAndOpenTheirPages()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Screens.Json("LobbyOtherHint", "[{\"index\":\"common\",\"scroll_on_count\":1}," +
 					"{\"index\":\"1\",\"name\":\"hint_a\",\"url\":\"http://127.0.0.1:8080/hint/a\"},{\"index\":\"2\"}," +
@@ -144,7 +144,7 @@ namespace Tests
 		[InlineData("news", "http://127.0.0.1:8080/news.html")]
 		public void AWebPageButtonOpensItsPageAndCloseRemovesIt(string button, string url)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Screens.WebPage();
 				Assert.True(Screens.Other(server));
@@ -164,7 +164,7 @@ namespace Tests
 		[Fact]
 		public void APageLinkToALobbyScreenOpensItAndClosesThePage()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Screens.WebPage();
 				Assert.True(Screens.Other(server));
@@ -227,7 +227,7 @@ namespace Tests
 		/// Into the lobby's other tab, whose menu has a button for each entry the tests press, the
 		/// player's profile with user id 12345.
 		/// </summary>
-		public static bool Other(LocalServer server, IDictionary<string, string> replies = null, string items = "", string more = "")
+		public static bool Other(GameServer server, IDictionary<string, string> replies = null, string items = "", string more = "")
 		{
 			foreach (var button in new[] { "Catalog", "Inquiry", "Help", "Hint", "Copyright" })
 				items += "<item name=\"" + button.ToLower() + "\" UIButtonMessage=\"Event_Select_" + button + "\"/>";

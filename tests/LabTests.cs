@@ -27,14 +27,14 @@ namespace Tests
 		/// </summary>
 		static string Unit(int level)
 		{
-			return LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":" + level + ",\"LevelMax\":20}]}]");
+			return GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":" + level + ",\"LevelMax\":20}]}]");
 		}
 
 		/// <summary>
 		/// Into the lab's level up screen as the player of level 10 (levels up to 15) with
 		/// rarePoint, showing unit 100 at level; the unit's levels cost 100 rare points a level.
 		/// </summary>
-		static LabTelmerioStreng LevelUpScreen(LocalServer server, int level, int rarePoint, Dictionary<string, string> replies = null)
+		static LabTelmerioStreng LevelUpScreen(GameServer server, int level, int rarePoint, Dictionary<string, string> replies = null)
 		{
 			replies = replies ?? new Dictionary<string, string>();
 			replies["GetUserData"] = LobbyParts.Profile(",\"level\":10,\"rarePoint\":" + rarePoint);
@@ -65,7 +65,7 @@ namespace Tests
 			return screen.transform.Find(path).GetComponent<UIButton>();
 		}
 
-		static string[] Calls(LocalServer server, string after)
+		static string[] Calls(GameServer server, string after)
 		{
 			return server.Requests.Select(r => r.Api).SkipWhile(a => a != after).ToArray();
 		}
@@ -73,9 +73,9 @@ namespace Tests
 		[Fact]
 		public void LevellingUpSendsTheLevelsToAddAndReadsTheUnitsAndTheProfileAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var screen = LevelUpScreen(server, 1, 500, new Dictionary<string, string> { { "TuneUpInventoryLevel", LocalServer.Ok("[]") } });
+				var screen = LevelUpScreen(server, 1, 500, new Dictionary<string, string> { { "TuneUpInventoryLevel", GameServer.Ok("[]") } });
 				screen.Level = 3;
 				Assert.Equal("200", screen.transform.Find("level_up/point_base/num").GetComponent<UILabel>().text);
 				server.Reply("GetAllUserDataList", Unit(3));
@@ -99,7 +99,7 @@ namespace Tests
 		[InlineData(20, 21, 500, false)]
 		public void TheLevelUpButtonTakesOnlyALevelThatCanBeReachedAndPaidFor(int level, int target, int rarePoint, bool enabled)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var screen = LevelUpScreen(server, level, rarePoint);
 				screen.Level = target;
@@ -115,9 +115,9 @@ namespace Tests
 		/// it) owning part 7 at level of max 10, with the parts screen's detail, level up panel and
 		/// level up effect; the detail shows the part as when it is tapped in the catalog.
 		/// </summary>
-		static LabEquipParts PartsScreen(LocalServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale")
+		static LabEquipParts PartsScreen(GameServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale")
 		{
-			replies["GetAllUserDataList"] = LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
+			replies["GetAllUserDataList"] = GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
 				+ "\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":" + level + ",\"LevelMax\":10}]}]");
 			Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
 			LobbyParts.Character();
@@ -158,9 +158,9 @@ namespace Tests
 		[InlineData(200010, false)]
 		public void SellingAPartAfterItsConfirmationSendsItsIdAndReadsThePartsAgain(int status, bool sold)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "SellEquipment", LocalServer.Ok(status == 0 ? "[{\"point\":120}]" : "[]", status) } });
+				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "SellEquipment", GameServer.Ok(status == 0 ? "[{\"point\":120}]" : "[]", status) } });
 				Click(screen, "PartsDetail/detail_window/btn_sell");
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				DialogController.ActionOfYes();
@@ -174,10 +174,10 @@ namespace Tests
 		[Fact]
 		public void LevellingUpAPartSendsItAndReadsThePartsAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "TuneUpEquipmentLevel", LocalServer.Ok("[]") } });
-				server.Reply("GetAllUserDataList", LocalServer.Ok("[{\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":2,\"LevelMax\":10}]}]"));
+				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "TuneUpEquipmentLevel", GameServer.Ok("[]") } });
+				server.Reply("GetAllUserDataList", GameServer.Ok("[{\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":2,\"LevelMax\":10}]}]"));
 				// The level up panel, as the detail's level up button shows it.
 				var panel = screen.transform.Find("PartsLevelUp").GetComponent<LabPartsLevelUp>();
 				panel.gameObject.SetActive(true);
@@ -198,7 +198,7 @@ namespace Tests
 		[InlineData(10, false)]
 		public void OnlyAPartBelowItsMaximumCanBeLevelledUp(int level, bool enabled)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var screen = PartsScreen(server, level, new Dictionary<string, string>(), "Event_Select_PartsUpgrade");
 				var detail = screen.transform.Find("PartsDetail").GetComponent<LabPartsDetail>();
@@ -217,9 +217,9 @@ namespace Tests
 		[Fact]
 		public void EquippingAPartSendsTheUnitItsSlotAndThePart()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Parts.Lobby(server, typeof(LLState_Lobby_Lab), new Dictionary<string, string> { { "GetAllUserDataList", Unit(1) }, { "EquipInventoryParts", LocalServer.Ok("[]") } });
+				Parts.Lobby(server, typeof(LLState_Lobby_Lab), new Dictionary<string, string> { { "GetAllUserDataList", Unit(1) }, { "EquipInventoryParts", GameServer.Ok("[]") } });
 				LobbyParts.Character();
 				var manager = SingletonByMonoBehaviour<LobbyCharacterManager>.Instance;
 				manager.ShowChar.gameObject.AddComponent<LobbyCharacterLoader>();
@@ -237,12 +237,12 @@ namespace Tests
 		/// master 6 for 2 of material 30 and 100 rare points. The screen's prefab parts are handed to
 		/// it as the loader hands them (Attach with the part's name).
 		/// </summary>
-		static Transform EvolveScreen(LocalServer server, string kind, int owned, int rarePoint, Dictionary<string, string> replies)
+		static Transform EvolveScreen(GameServer server, string kind, int owned, int rarePoint, Dictionary<string, string> replies)
 		{
 			LobbyParts.Messages("Lobby_Lab", "Lobby_LabTelmerioUpgrade.TelmerioUpgradeConfirm", "Evolve,Sure?,Yes,No",
 				"Lobby_LabTelmerioAttachment.TelmerioAttachmentConfirm", "Attach,Sure?,Yes,No");
 			replies["GetUserData"] = LobbyParts.Profile(",\"rarePoint\":" + rarePoint);
-			replies["GetAllUserDataList"] = LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
+			replies["GetAllUserDataList"] = GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
 				+ "\"evolutionMaterial\":[{\"index\":\"1\",\"mstId\":30,\"num\":" + owned + "}]}]");
 			Parts.Lobby(server, kind == "Evolution" ? typeof(LLState_Lobby_LabTelmerioUpgrade) : typeof(LLState_Lobby_LabTelmerioAttachment), replies);
 			LobbyParts.Character();
@@ -300,9 +300,9 @@ namespace Tests
 		[InlineData("Attachment", 100005)]
 		public void AnEvolutionConfirmedSendsTheUnitAndWhatItBecomes(string kind, int status)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var dialog = EvolveScreen(server, kind, 2, 100, new Dictionary<string, string> { { "EvolveInventory", LocalServer.Ok("[]", status) } });
+				var dialog = EvolveScreen(server, kind, 2, 100, new Dictionary<string, string> { { "EvolveInventory", GameServer.Ok("[]", status) } });
 				Click(dialog, "popup_window/btn_ok");
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				// The confirming button: the first of the upgrade's dialog, the second of the attachment's.
@@ -334,7 +334,7 @@ namespace Tests
 		[InlineData("Attachment", 2, 99, false)]
 		public void TheEvolveButtonTakesOnlyWhatTheMaterialsAndPointsPayFor(string kind, int owned, int rarePoint, bool enabled)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var dialog = EvolveScreen(server, kind, owned, rarePoint, new Dictionary<string, string>());
 				// The material's icon, after the unit's own in the attachment's.

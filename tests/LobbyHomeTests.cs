@@ -64,7 +64,7 @@ namespace Tests
 		public static string Profile(string fields = "")
 		{
 			var guides = new[] { "Gacha", "Mission", "HomeMune", "Home_tutorial_End", "BattleContainer", "BattleSetting", "Battle", "Lab", "Home" };
-			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"battleContainer\":{\"unlockRemainingTime\":0},\"achieveStates\":["
+			return GameServer.Ok("[{\"nickname\":\"Pilot\",\"battleContainer\":{\"unlockRemainingTime\":0},\"achieveStates\":["
 				+ string.Join(",", guides.Select(g => "\".PGuide_" + g + "\"")) + "]" + fields + "}]");
 		}
 
@@ -72,7 +72,7 @@ namespace Tests
 		/// Logs in to the lobby (GameFlow) with the profile of Profile() and builds the lobby's
 		/// parts.
 		/// </summary>
-		public static void Lobby(LocalServer server, IDictionary<string, string> replies = null)
+		public static void Lobby(GameServer server, IDictionary<string, string> replies = null)
 		{
 			var all = new Dictionary<string, string> { { "GetUserData", Profile() } };
 			if (replies != null) foreach (var r in replies) all[r.Key] = r.Value;
@@ -104,7 +104,7 @@ namespace Tests
 		/// <summary>
 		/// The reply to GetAllUserDataList: the owner's units 100 and 101 (masters 5 and 6).
 		/// </summary>
-		public static readonly string Units = LocalServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1},{\"index\":\"101\",\"mstId\":6,\"userInventoryId\":101,\"level\":1}]}]");
+		public static readonly string Units = GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1},{\"index\":\"101\",\"mstId\":6,\"userInventoryId\":101,\"level\":1}]}]");
 
 		/// <summary>
 		/// The lobby's character manager showing unit 100 (of Units) as its loaded model would,
@@ -190,7 +190,7 @@ namespace Tests
 	/// </summary>
 	public class LobbyHomeTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -273,7 +273,7 @@ namespace Tests
 		/// The banners of the server: two home banners (the event whose stage has rule 21, and
 		/// the information page) and the battle tab's footer event.
 		/// </summary>
-		static readonly string Banners = LocalServer.Ok("["
+		static readonly string Banners = GameServer.Ok("["
 			+ "{\"Category\":\"Home\",\"Index\":\"1\",\"Image\":\"ev21\",\"Bundle\":\"Banner\",\"Atlas\":\"banner\",\"State\":\"{\\\"state\\\":\\\"LLState_Lobby_BattleEventInfo\\\",\\\"matchingId\\\":\\\"21\\\"}\"},"
 			+ "{\"Category\":\"Home\",\"Index\":\"2\",\"Image\":\"info\",\"Bundle\":\"Banner\",\"Atlas\":\"banner\",\"State\":\"LLState_WebPageBanner\"},"
 			+ "{\"Category\":\"FooterEvent\",\"SubCategory\":\"LLState_Lobby_Battle\",\"Image\":\"ev_battle\"}]");
@@ -299,7 +299,7 @@ namespace Tests
 		{
 			LobbyParts.Lobby(server, new Dictionary<string, string> {
 				{ "GetBannerInfoData", Banners },
-				{ "GetCoopStageList", LocalServer.Ok("[{\"stageName\":\"Desert\",\"ruleIdEasy\":11,\"ruleIdHard\":12},{\"stageName\":\"Festival\",\"ruleIdEasy\":21,\"ruleIdHard\":22,\"isEvent\":true,\"eventSubdueData\":{\"eventId\":9}}]") },
+				{ "GetCoopStageList", GameServer.Ok("[{\"stageName\":\"Desert\",\"ruleIdEasy\":11,\"ruleIdHard\":12},{\"stageName\":\"Festival\",\"ruleIdEasy\":21,\"ruleIdHard\":22,\"isEvent\":true,\"eventSubdueData\":{\"eventId\":9}}]") },
 			});
 			var wrap = BannerLine();
 			Assert.True(RunUntil(() => wrap.Find("banner") == null && wrap.childCount == 2));
@@ -409,7 +409,7 @@ namespace Tests
 		public void TheFooterAsksForFriendMatchesEveryIntervalUntilLeftAlone()
 		{
 			LobbyParts.File("Json/LoadJsons_FriendMatchInfoSetting.txt", "[{\"index\":\"0\",\"RequestInterval\":1,\"StopRequestTime\":3}]");
-			LobbyParts.Lobby(server, new Dictionary<string, string> { { "CheckFriendMatch", LocalServer.Ok("[{\"friendMatch\":true}]") } });
+			LobbyParts.Lobby(server, new Dictionary<string, string> { { "CheckFriendMatch", GameServer.Ok("[{\"friendMatch\":true}]") } });
 			Func<int> asked = () => server.Requests.Count(r => r.Api == "CheckFriendMatch");
 			var notice = LobbyFooterController.Instance.transform.Find("null_L/footer_button_01/notice").gameObject;
 			notice.SetActive(false);
@@ -435,7 +435,7 @@ namespace Tests
 		{
 			LobbyParts.Lobby(server, new Dictionary<string, string> {
 				{ "GetUserData", LobbyParts.Profile(Now + ",\"normalNextLoginBonusDate\":{\"date\":\"" + next + "\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}") },
-				{ "GetLoginBonus", LocalServer.Ok("[{\"bonusName\":\"Daily\",\"now_stamp_number\":2,\"next_stamp_number\":3,\"bonus_prize_list\":["
+				{ "GetLoginBonus", GameServer.Ok("[{\"bonusName\":\"Daily\",\"now_stamp_number\":2,\"next_stamp_number\":3,\"bonus_prize_list\":["
 					+ "{\"stamp\":1,\"category\":4,\"itemId\":31,\"count\":1},{\"stamp\":2,\"category\":4,\"itemId\":31,\"count\":2},{\"stamp\":3,\"category\":4,\"itemId\":32,\"count\":1}]}]") },
 			});
 			foreach (var id in new[] { 31, 32 })

@@ -18,7 +18,7 @@ namespace Tests
 		/// Boots with the background messages read from this test's own message file, then adds
 		/// LocalPush as the background prefab holds it.
 		/// </summary>
-		static void BootWithLocalPush(LocalServer server)
+		static void BootWithLocalPush(GameServer server)
 		{
 			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
 			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_LocalPushTests.xml"),
@@ -51,7 +51,7 @@ namespace Tests
 		[Fact]
 		public void BoxReminderIsScheduledInTheBackgroundAndCancelledOnReturn()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				BootWithLocalPush(server);
 				// As the container unlock reply sets them.
@@ -67,7 +67,7 @@ namespace Tests
 		[Fact]
 		public void SettingsSwitchSchedulesAndCancelsTheReminder()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				BootWithLocalPush(server);
 				LocalPush.nextOpenedTime = DateTime.Now.AddHours(1);
@@ -90,7 +90,7 @@ namespace Tests
 		[InlineData(true, true, -60, false)]
 		public void QuitSchedulesTheReminderOnlyWhenOnUnlockedAndAhead(bool on, bool unlocked, int minutes, bool scheduled)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				BootWithLocalPush(server);
 				SwitchLocalPush(on);

@@ -16,12 +16,12 @@ namespace Tests
 			GameFlow.NewDevice();
 		}
 
-		static string[] Calls(LocalServer server, params string[] apis)
+		static string[] Calls(GameServer server, params string[] apis)
 		{
 			return server.Requests.Select(r => r.Api).Where(apis.Contains).ToArray();
 		}
 
-		static LocalServer.Request Last(LocalServer server, string api)
+		static GameServer.Request Last(GameServer server, string api)
 		{
 			return server.Requests.Last(r => r.Api == api);
 		}
@@ -29,7 +29,7 @@ namespace Tests
 		[Fact]
 		public void TheFirstLoginCreatesTheAccountKeepsItAndTheNextStartLogsInWithIt()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.LoginToLobby(server));
 				// Asked once, then made after the dialog's yes (skip=1); the login sends the new account.
@@ -41,7 +41,7 @@ namespace Tests
 			}
 
 			GameFlow.NewProcess();
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.BootToTitle(server) && GameFlow.TitleToLobby());
 				Assert.Equal(new[] { "Login" }, Calls(server, "CreateAccount", "Login"));
@@ -59,10 +59,10 @@ namespace Tests
 		[InlineData("need_fix")]
 		public void TheCreatedAccountIsTakenAsRepliedWhenTheDialogIsDeclinedOrTheReplyNeedsFixing(string info)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.BootToTitle(server, new Dictionary<string, string> {
-					{ "CreateAccount", LocalServer.Ok("[{\"gameuser_id\":\"200002\",\"password\":\"pw2\",\"result_info\":\"" + info + "\"}]") },
+					{ "CreateAccount", GameServer.Ok("[{\"gameuser_id\":\"200002\",\"password\":\"pw2\",\"result_info\":\"" + info + "\"}]") },
 				});
 				GameFlow.TapTitle();
 				Assert.True(RunUntil(() => GameFlow.AgreementShown));
@@ -89,13 +89,13 @@ namespace Tests
 		[InlineData(true)]
 		public void AFailedLoginShowsTheLoginErrorWhoseButtonLeadsBackToTheTitleForAnotherTry(bool refused)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var dead = new LocalServer();
+				var dead = new GameServer();
 				dead.Dispose();
 				GameFlow.BootToTitle(server, new Dictionary<string, string> {
-					{ "Login", LocalServer.Error(1001, "login failed") },
-					{ "GetApiEndpoint", LocalServer.Ok("[{\"api_endpoint\":\"" + (refused ? dead.Root : server.Root) + "\"}]") },
+					{ "Login", GameServer.Error(1001, "login failed") },
+					{ "GetApiEndpoint", GameServer.Ok("[{\"api_endpoint\":\"" + (refused ? dead.Root : server.Root) + "\"}]") },
 				});
 				GameFlow.TapTitle();
 				Assert.True(RunUntil(() => GameFlow.AgreementShown));
@@ -110,7 +110,8 @@ namespace Tests
 				Assert.Equal(LLState_LoginError.Viewtype.LOGINERROR, ((LLState_LoginError)GameFlow.Frame.state).view_type);
 				Assert.Contains("ログインエラー", DialogController.instance.head_label.text);
 
-				GameFlow.Serve(server);
+				server.Remove("Login");
+				server.Remove("GetApiEndpoint");
 				DialogController.ActionOfSubmit();
 				Assert.True(GameFlow.TitleToLobby());
 			}

@@ -16,7 +16,7 @@ namespace Tests
 	public class MatchingTests : EngineTest
 	{
 		const string Me = "me";
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 		// Rooms held for other clients outlive a test in the Photon stand-in, so each test names its own.
 		readonly string room1 = "room" + Guid.NewGuid().ToString("N");
 		readonly string league1 = "league" + Guid.NewGuid().ToString("N");
@@ -127,7 +127,7 @@ namespace Tests
 		// server answers the entry with enterReply.
 		Lobby_BattleMatchingSelect OpenFriendRoomList(string enterReply)
 		{
-			server.Reply("GetFriendRoomList", LocalServer.Ok("[{\"friendRoomList\":[{\"roomId\":\"" + room1 + "\",\"teamId\":1,\"maxUsers\":2,\"joinUsers\":1,\"needPassword\":0,\"userData\":{\"nickname\":\"Host\"}}]}]"));
+			server.Reply("GetFriendRoomList", GameServer.Ok("[{\"friendRoomList\":[{\"roomId\":\"" + room1 + "\",\"teamId\":1,\"maxUsers\":2,\"joinUsers\":1,\"needPassword\":0,\"userData\":{\"nickname\":\"Host\"}}]}]"));
 			server.Reply("EnterFriendRoom", enterReply);
 			var select = MatchingSelect();
 			select.StartFriendMatch();
@@ -139,7 +139,7 @@ namespace Tests
 		// The entry succeeds and leads to the matching room.
 		MatchingRoom OpenFriendRoom()
 		{
-			OpenFriendRoomList(LocalServer.Ok("[{\"roomId\":\"" + room1 + "\",\"roomUserMaxCount\":4,\"battleUserData\":{\"useInventoryId\":100,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":2,\"password\":\"\"}]"));
+			OpenFriendRoomList(GameServer.Ok("[{\"roomId\":\"" + room1 + "\",\"roomUserMaxCount\":4,\"battleUserData\":{\"useInventoryId\":100,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":2,\"password\":\"\"}]"));
 			Assert.True(RunUntil(() => LocationEntityBase<MatchingRoomLocation>.getInstance() != null));
 			return MatchingRoomPrefab(LocationEntityBase<MatchingRoomLocation>.getInstance().gameObject);
 		}
@@ -259,7 +259,7 @@ namespace Tests
 		[Fact]
 		public void AFriendRoomTheServerNoLongerHasReloadsTheList()
 		{
-			var list = OpenFriendRoomList(LocalServer.Ok("[]", 800022)).GetComponentInChildren<FriendMatch>();
+			var list = OpenFriendRoomList(GameServer.Ok("[]", 800022)).GetComponentInChildren<FriendMatch>();
 			Assert.True(RunUntil(() => server.Requests.Count(r => r.Api == "GetFriendRoomList") == 2 && list.Step == FriendMatch.ProcessStep.ListView));
 			Assert.Single(list.GetComponentsInChildren<FriendMatchRoomInfo>());
 			Assert.False(BattleSystemManager.HasInstance());
@@ -270,7 +270,7 @@ namespace Tests
 		{
 			PhotonView hostView;
 			EnterFriendRoom(out hostView);
-			server.Reply("PhotonDisconnectLog", LocalServer.Ok("[]"));
+			server.Reply("PhotonDisconnectLog", GameServer.Ok("[]"));
 
 			PhotonNetwork.LoseConnection(DisconnectCause.DisconnectByServerTimeout);
 			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "PhotonDisconnectLog")));
@@ -304,7 +304,7 @@ namespace Tests
 		{
 			PhotonView hostView;
 			EnterFriendRoom(out hostView);
-			server.Reply("PhotonDisconnectLog", LocalServer.Ok("[]"));
+			server.Reply("PhotonDisconnectLog", GameServer.Ok("[]"));
 			BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattlePause);
 
 			// The room closes meanwhile: every rejoin fails.
@@ -332,8 +332,8 @@ namespace Tests
 		public void ALeagueMatchFillsItsRoomAndStartsTheBattleWithTheServersMembers()
 		{
 			ProfileTests.Table<LargeTelmerioInfo>("[]");
-			server.Reply("GetRoomId", LocalServer.Ok(LeagueRoom));
-			server.Reply("StartBattle", LocalServer.Ok(StartBattle));
+			server.Reply("GetRoomId", GameServer.Ok(LeagueRoom));
+			server.Reply("StartBattle", GameServer.Ok(StartBattle));
 			MatchingSelect().StartLeagueRankMath();
 			Assert.True(RunUntil(() => PhotonNetwork.inRoom));
 			Assert.Equal(league1, PhotonNetwork.room.name);
@@ -362,7 +362,7 @@ namespace Tests
 		public void TheRoomSearchAsksAgainWhileNoRoomIsFoundAndEndsOnAnError(int status, int searches)
 		{
 			int calls = 0;
-			server.Reply("GetRoomId", r => calls++ == 0 ? LocalServer.Ok(LeagueRoom, status) : LocalServer.Ok(LeagueRoom));
+			server.Reply("GetRoomId", r => calls++ == 0 ? GameServer.Ok(LeagueRoom, status) : GameServer.Ok(LeagueRoom));
 			MatchingSelect().StartLeagueRankMath();
 			// The program waits out its second between searches on the wall clock.
 			if (searches == 2) Assert.True(RunUntil(() => PhotonNetwork.inRoom, 30f));
@@ -376,8 +376,8 @@ namespace Tests
 		public void ARivalLeavingBeforeTheBattleStartsEndsTheMatching(bool synced)
 		{
 			ProfileTests.Table<LargeTelmerioInfo>("[]");
-			server.Reply("GetRoomId", LocalServer.Ok(LeagueRoom));
-			server.Reply("StartBattle", LocalServer.Ok(StartBattle));
+			server.Reply("GetRoomId", GameServer.Ok(LeagueRoom));
+			server.Reply("StartBattle", GameServer.Ok(StartBattle));
 			MatchingSelect().StartLeagueRankMath();
 			Assert.True(RunUntil(() => PhotonNetwork.inRoom));
 			var rival = PhotonNetwork.AddRemotePlayer("rival");
@@ -398,7 +398,7 @@ namespace Tests
 		[Fact]
 		public void CancellingTheMatchingDialogLeavesTheRoomAndEndsTheBattle()
 		{
-			server.Reply("GetRoomId", LocalServer.Ok(LeagueRoom));
+			server.Reply("GetRoomId", GameServer.Ok(LeagueRoom));
 			var select = MatchingSelect();
 			select.StartLeagueRankMath();
 			Assert.True(RunUntil(() => PhotonNetwork.inRoom));

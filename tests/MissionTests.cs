@@ -28,11 +28,11 @@ namespace Tests
 		/// Into the lobby and the mission list, whose screen is built and started; the owner's
 		/// missions are 1 (not cleared), 2 (cleared) and 3 (received), all normal ones of day 1.
 		/// </summary>
-		static MissionList Open(LocalServer server, Dictionary<string, string> replies)
+		static MissionList Open(GameServer server, Dictionary<string, string> replies)
 		{
 			LobbyParts.File("Json/LoadJsons_MissionDetail.txt", "[" + string.Join(",", new[] { 1, 2, 3 }.Select(id =>
 				"{\"index\":\"" + id + "\",\"content\":\"Mission " + id + "\",\"reward\":\"Reward " + id + "\",\"mission_type\":0,\"day\":1}")) + "]");
-			replies["GetMissionDetailInfo"] = LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "]");
+			replies["GetMissionDetailInfo"] = GameServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "]");
 			Parts.Lobby(server, typeof(LLState_Lobby_MissionList), replies);
 			var location = LocationEntityBase<Lobby_MissionList>.getInstance().gameObject;
 			// The mission master, which the list reads.
@@ -69,7 +69,7 @@ namespace Tests
 			return Rows(list).Single(r => r.Label_mission_name.text == name);
 		}
 
-		static string[] Calls(LocalServer server, string after)
+		static string[] Calls(GameServer server, string after)
 		{
 			return server.Requests.Select(r => r.Api).SkipWhile(a => a != after).ToArray();
 		}
@@ -77,7 +77,7 @@ namespace Tests
 		[Fact]
 		public void TheListShowsTheMissionsClearedFirstAndOffersTheRewardOfTheClearedOneOnly()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var list = Open(server, new Dictionary<string, string>());
 				Assert.Equal("1", server.Requests.Single(r => r.Api == "GetMissionDetailInfo").Form["mission_info_id"]);
@@ -92,9 +92,9 @@ namespace Tests
 		[Fact]
 		public void ReceivingARewardSendsTheMissionAndReadsTheProfileAndTheListAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]") } });
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]") } });
 				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
 				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
@@ -113,9 +113,9 @@ namespace Tests
 		[InlineData(280004)]
 		public void ARefusedRewardLeavesTheListAsItWas(int status)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]", status) } });
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]", status) } });
 				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
 				DialogController.ActionOfSubmit();

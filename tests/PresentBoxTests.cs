@@ -26,14 +26,14 @@ namespace Tests
 
 		static string Box(params int[] ids)
 		{
-			return LocalServer.Ok("[" + string.Join(",", ids.Select(Present)) + "]");
+			return GameServer.Ok("[" + string.Join(",", ids.Select(Present)) + "]");
 		}
 
 		/// <summary>
 		/// Into the lobby and the present box, whose screen is built and shown; the box holds
 		/// presents 11 and 12 until a receipt, then what is left of them.
 		/// </summary>
-		static PresentBox Open(LocalServer server, string receipt)
+		static PresentBox Open(GameServer server, string receipt)
 		{
 			var left = new List<int> { 11, 12 };
 			Parts.Lobby(server, typeof(LLState_Lobby_PresentBox));
@@ -68,7 +68,7 @@ namespace Tests
 			UICamera.Notify(row.transform.Find(button).gameObject, "OnClick", null);
 		}
 
-		static string[] Calls(LocalServer server)
+		static string[] Calls(GameServer server)
 		{
 			return server.Requests.Select(r => r.Api).SkipWhile(a => a != "GetPresent").ToArray();
 		}
@@ -76,9 +76,9 @@ namespace Tests
 		[Fact]
 		public void OpeningTheBoxListsItsPresentsAndReceivingOneSendsItsIdThenReadsTheBoxAndTheProfileAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var box = Open(server, LocalServer.Ok("[11]"));
+				var box = Open(server, GameServer.Ok("[11]"));
 				Assert.Equal("0", server.Requests.Single(r => r.Api == "GetPresentBoxData").Form["received"]);
 				Assert.Equal("Potion", Rows(box)[0].transform.Find("present_name").GetComponent<UILabel>().text);
 
@@ -96,9 +96,9 @@ namespace Tests
 		[Fact]
 		public void ReceivingAllSendsEveryListedPresentInOneCall()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var box = Open(server, LocalServer.Ok("[11,12]"));
+				var box = Open(server, GameServer.Ok("[11,12]"));
 				UICamera.Notify(box.transform.Find("btn_package").gameObject, "OnClick", null);
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				Assert.Equal("11*12", server.Requests.Single(r => r.Api == "GetPresent").Form["present_ids"]);
@@ -118,9 +118,9 @@ namespace Tests
 		[InlineData(140003, false)]
 		public void AReceiptThatIsRefusedLeavesThePresentAndReadsTheBoxAgain(int status, bool dialog)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var box = Open(server, LocalServer.Ok("[]", status));
+				var box = Open(server, GameServer.Ok("[]", status));
 				Click(Rows(box)[1], "btn_release");
 				Assert.True(RunUntil(() => Calls(server).Contains("GetPresentBoxData")));
 				Assert.Equal("12", server.Requests.Single(r => r.Api == "GetPresent").Form["present_id"]);
@@ -154,7 +154,7 @@ namespace Tests
 		/// Into the lobby with the replies given (the owner's profile of LobbyParts.Profile unless
 		/// they give one), on screen lobbyState, with the lobby's parts and sounds.
 		/// </summary>
-		public static void Lobby(LocalServer server, System.Type lobbyState, Dictionary<string, string> replies = null)
+		public static void Lobby(GameServer server, System.Type lobbyState, Dictionary<string, string> replies = null)
 		{
 			replies = replies ?? new Dictionary<string, string>();
 			if (!replies.ContainsKey("GetUserData")) replies["GetUserData"] = LobbyParts.Profile();

@@ -13,7 +13,7 @@ namespace Tests
 	/// </summary>
 	public class ProfileTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -82,7 +82,7 @@ namespace Tests
 		[InlineData(121001, "e121001", "Pilot")]
 		public void ANewNameGoesToTheServerAndOnlyAnAcceptedOneIsKept(int status, string shown, string kept)
 		{
-			server.Reply("ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Ace\"}]", status));
+			server.Reply("ChangeNickName", GameServer.Ok("[{\"nickname\":\"Ace\"}]", status));
 			var field = NameField();
 			field.value = " Ace ";
 			field.SendMessage("Event_Name_Modify");
@@ -162,8 +162,8 @@ namespace Tests
 		GameObject ItemList(string items)
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherItem>(server, typeof(LLState_Lobby_OtherItem), new Dictionary<string, string> {
-				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"userItemList\":" + items + ",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
-				{ "GetAllUserDataList", LocalServer.Ok("[{\"item\":" + items + "}]") } });
+				{ "GetUserData", GameServer.Ok("[{\"nickname\":\"Pilot\",\"userItemList\":" + items + ",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
+				{ "GetAllUserDataList", GameServer.Ok("[{\"item\":" + items + "}]") } });
 			Table<MstItem>("[{\"index\":\"10\",\"name\":\"Potion\",\"caption\":\"Heals\"},{\"index\":\"11\",\"name\":\"Ticket\",\"caption\":\"Opens\"}]");
 			var row = LobbyParts.Parts(screen, "list/grid/item", "list/grid/item/Label_num:UILabel", "list/grid/item/item_name:UILabel", "list/grid/item/explain:UILabel", "list/grid:UIGrid", "list:UIScrollView");
 			new VALVORIAOtherItem { newpref = row, parent_transform = screen.transform }.PostAction();
@@ -203,7 +203,7 @@ namespace Tests
 		public void AStampChosenFillsAnEmptyOrTheTappedSlot()
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherStampSetting>(server, typeof(LLState_Lobby_OtherStampSetting), new Dictionary<string, string> {
-				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
+				{ "GetUserData", GameServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
 			Table<MstStamp>("[{\"index\":\"1\",\"img\":\"s1\"},{\"index\":\"2\",\"img\":\"s2\"},{\"index\":\"3\",\"img\":\"s3\"}]");
 			Table<TrnStamp>("[{\"index\":\"0\",\"mstId\":2},{\"index\":\"1\",\"mstId\":3},{\"index\":\"2\",\"mstId\":9}]");
 			Icons();
@@ -251,7 +251,7 @@ namespace Tests
 			ScreenMaskController.Clear();
 			APEvent_Lobby_GachaResult._BeckState = null;
 			GachaTests.Lobby(server, typeof(LLState_Lobby_Other), 0, 0, new Dictionary<string, string> { { "GachaMain", drawReply },
-				{ "GetGachaList", LocalServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") } });
+				{ "GetGachaList", GameServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") } });
 			// The gacha settings, as the gacha tab loads them (the draw's result reads them).
 			var settings = LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent<LoadJsons_Gachasetting>();
 			Assert.True(RunUntil(() => settings.isLoaded()));
@@ -279,7 +279,7 @@ namespace Tests
 		public void ATicketUsedDrawsItsGachaWhoseResultLeadsBackToTheTickets(string otherParam, bool notice)
 		{
 			var list = new TicketList();
-			Ticket(LocalServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"), list);
+			Ticket(GameServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"), list);
 			if (notice)
 			{
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "2 days"));
@@ -301,7 +301,7 @@ namespace Tests
 		[Fact]
 		public void ATicketAnsweredWithADataStatusShowsTheWarningAndFreesTheScreen()
 		{
-			Ticket(LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over), new TicketList());
+			Ticket(GameServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over), new TicketList());
 			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GachaMain") && GameFlow.DialogShown));
 			DialogController.ActionOfYes();
 			EngineLoop.Run(1f, true);

@@ -49,7 +49,7 @@ namespace Tests
 		/// <summary>
 		/// Into the lobby with the purchase screen open and its messages.
 		/// </summary>
-		static void Screen(LocalServer server, Func<LocalServer.Request, string> payment)
+		static void Screen(GameServer server, Func<GameServer.Request, string> payment)
 		{
 			GachaTests.Lobby(server, typeof(LLState_Purchase), 0, 0, new Dictionary<string, string>());
 			server.Reply("PaymentGoogle", payment);
@@ -57,7 +57,7 @@ namespace Tests
 			EngineLoop.Run(1f, true);
 		}
 
-		static LocalServer.Request[] Payments(LocalServer server)
+		static GameServer.Request[] Payments(GameServer server)
 		{
 			return server.Requests.Where(r => r.Api == "PaymentGoogle").ToArray();
 		}
@@ -65,7 +65,7 @@ namespace Tests
 		/// <summary>
 		/// The receipts as sent: deflated, encrypted with the session key and in base64.
 		/// </summary>
-		static string Receipts(LocalServer.Request request)
+		static string Receipts(GameServer.Request request)
 		{
 			var data = Convert.FromBase64String(request.Form["receipt_data"]);
 			PackUtility.cryptDataFromKey(false, data, 0, data.Length, Account.Param.session_key, true);
@@ -76,9 +76,9 @@ namespace Tests
 		[Fact]
 		public void AnUnpaidPurchaseSendsNoReceiptAndGrantsNothing()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120}]"));
+				Screen(server, req => GameServer.Ok("[{\"paidPoint\":120}]"));
 				int users = server.Requests.Count(r => r.Api == "GetUserData");
 				LocationEntityBase<Purchase>.getInstance().StartPayment(Product);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
@@ -96,7 +96,7 @@ namespace Tests
 		[Fact]
 		public void AResumedPurchaseOpensThePurchaseScreenInTheNewLobby()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GachaTests.Lobby(server, null, 0, 0, new Dictionary<string, string>());
 				var old = LocationEntityBase<Lobby>.getInstance();
@@ -118,9 +118,9 @@ namespace Tests
 		[InlineData("receipt_invalid", "Failed", 1)]
 		public void APaidPurchaseSendsItsReceiptAndTheServersAnswerIsApplied(string info, string shown, int open)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
+				Screen(server, req => GameServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
 					+ "\",\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\",\"addPaidPoint\":120}]}]"));
 				server.Reply("GetUserData", LobbyParts.Profile(",\"paidPoint\":120,\"periodPaymentPrice\":120"));
 				PaymentPlugin.NextPurchaseReceipt = "receipt-1";

@@ -20,7 +20,7 @@ namespace Tests
 		/// to the background location (OnBoot.Start), after the statics of an earlier boot are cleared
 		/// as OnBoot.Reboot clears them. set changes the settings before anything reads them.
 		/// </summary>
-		internal static void Boot(string target, LocalServer server, Action<LoaderSetting> set = null)
+		internal static void Boot(string target, GameServer server, Action<LoaderSetting> set = null)
 		{
 			LocationEntityBase<BackGroundFrame>.ClearLocation();
 			Singleton<QueboxCollection>.ClearInstance();
@@ -56,7 +56,7 @@ namespace Tests
 				LoaderSetting_Method.getHash(save.save_key_name) + "." + LoaderSetting_Method.getHash(typeof(Savedata_OtherSettings).ToString()) + ".xml");
 		}
 
-		static void StoreNickName(LocalServer server)
+		static void StoreNickName(GameServer server)
 		{
 			ClearSaves(Target);
 			Boot(Target, server);
@@ -69,7 +69,7 @@ namespace Tests
 		[Fact]
 		public void SettingsComeBackOnTheNextBootFromAFileThatHidesThem()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				StoreNickName(server);
 				Assert.DoesNotContain("Pilot Alice", File.ReadAllText(SettingsFile()));
@@ -89,7 +89,7 @@ namespace Tests
 		[InlineData("<EncryptBrinenex><enc_key>BackGroundFrame</enc_key><data>AAAA</data></EncryptBrinenex>")]
 		public void ABrokenSettingsFileGivesTheDefaultsAndIsWrittenAgain(string text)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				StoreNickName(server);
 				File.WriteAllText(SettingsFile(), text);
@@ -109,7 +109,7 @@ namespace Tests
 		[Fact]
 		public void AnIssuedIdComesBackWithItsExpiry()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				ClearSaves(Target);
 				Boot(Target, server);

@@ -11,7 +11,7 @@ namespace Tests
 	/// </summary>
 	public class SettingsTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -23,7 +23,7 @@ namespace Tests
 		/// The lobby with its parts (LobbyParts), then the screen of state opened; returns the
 		/// screen's location.
 		/// </summary>
-		internal static GameObject Screen<T>(LocalServer server, Type state, IDictionary<string, string> replies = null) where T : class
+		internal static GameObject Screen<T>(GameServer server, Type state, IDictionary<string, string> replies = null) where T : class
 		{
 			LobbyParts.Lobby(server, replies);
 			Assert.True(GameFlow.OpenLobbyScreen(state));

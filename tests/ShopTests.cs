@@ -15,7 +15,7 @@ namespace Tests
 	{
 		static string List(string item)
 		{
-			return LocalServer.Ok("[{\"itemList\":[{\"shopItemId\":5,\"category\":1,\"itemCategory\":1,\"itemId\":101,\"name\":\"Zoid\",\"price\":500,\"isSale\":true,\"costType\":"
+			return GameServer.Ok("[{\"itemList\":[{\"shopItemId\":5,\"category\":1,\"itemCategory\":1,\"itemId\":101,\"name\":\"Zoid\",\"price\":500,\"isSale\":true,\"costType\":"
 				+ item + "}],\"bundleList\":[]}]");
 		}
 
@@ -42,7 +42,7 @@ namespace Tests
 
 		static string Shown { get { return DialogController.instance.head_label.text; } }
 
-		static string[] Buys(LocalServer server)
+		static string[] Buys(GameServer server)
 		{
 			return server.Requests.Where(r => r.Api == "BuyShopItem").Select(r => string.Join("&", r.Form.Where(f => f.Key != "session_id").Select(f => f.Key + "=" + f.Value))).ToArray();
 		}
@@ -51,7 +51,7 @@ namespace Tests
 		/// The Telmerio shop open with the list of one item (101, price 500, its costType and the
 		/// fields after it given) and the points given; the buy button pressed.
 		/// </summary>
-		static GameObject Buy(LocalServer server, int points, string item, string buyReply)
+		static GameObject Buy(GameServer server, int points, string item, string buyReply)
 		{
 			GachaTests.Lobby(server, typeof(LLState_Lobby_ShopTelmerio), points, 0, new Dictionary<string, string> {
 				{ "GetShopItemList", List(item) }, { "BuyShopItem", buyReply } });
@@ -69,9 +69,9 @@ namespace Tests
 		[Fact]
 		public void TheListIsReadAndAConfirmedPurchaseIsSentAndReloadsTheProfile()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Buy(server, 500, "1", LocalServer.Ok("[{\"name\":\"Zoid\"}]"));
+				Buy(server, 500, "1", GameServer.Ok("[{\"name\":\"Zoid\"}]"));
 				Assert.Equal("1", server.Requests.Last(r => r.Api == "GetShopItemList").Form["category_id"]);
 				Assert.Equal("Buy", Shown);
 				Assert.Empty(Buys(server));
@@ -93,9 +93,9 @@ namespace Tests
 		[InlineData("2", 499, "CostShort")]
 		public void APurchaseTheShopRefusesSendsNothing(string item, int points, string shown)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Buy(server, points, item, LocalServer.Ok("[{\"name\":\"Zoid\"}]"));
+				Buy(server, points, item, GameServer.Ok("[{\"name\":\"Zoid\"}]"));
 				Assert.Equal(shown, Shown);
 				DialogController.ActionOfYes();
 				DialogController.ActionOfSubmit();
@@ -114,9 +114,9 @@ namespace Tests
 		[InlineData(271025, "Changed", 2)]
 		public void AStatusOfThePurchaseShowsItsMessage(int status, string shown, int lists)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Buy(server, 500, "1", LocalServer.Ok("[]", status));
+				Buy(server, 500, "1", GameServer.Ok("[]", status));
 				DialogController.ActionOfYes();
 				Assert.True(RunUntil(() => Buys(server).Length == 1 && GameFlow.DialogShown && Shown == shown));
 				DialogController.ActionOfSubmit();

@@ -52,7 +52,7 @@ namespace Tests
 		[InlineData("se_Other.ogg", new string[0])]
 		public void OpeningAWebPagePlaysItsWindowSoundFromTheCommonPackage(string clip, string[] played)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Preload(clip);
 				Screens.WebPage();

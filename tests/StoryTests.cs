@@ -55,7 +55,7 @@ namespace Tests
 		/// <summary>
 		/// A story row of the mission list (scenario 3) in the lobby, clicked.
 		/// </summary>
-		static MissionItemStory ClickStory(LocalServer server, string reply)
+		static MissionItemStory ClickStory(GameServer server, string reply)
 		{
 			File(Path.Combine("Json", "LoadJsons_Scenario.txt"), "[{\"index\":\"3\",\"title\":\"Story 3\"}]");
 			Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> { { "PlayScenario", reply } }));
@@ -67,7 +67,7 @@ namespace Tests
 			return item;
 		}
 
-		static int Plays(LocalServer server)
+		static int Plays(GameServer server)
 		{
 			return server.Requests.Count(r => r.Api == "PlayScenario");
 		}
@@ -76,7 +76,7 @@ namespace Tests
 		/// The sequence has ended: its state and location are gone and the row's end action has
 		/// run, so the row plays again on the next click.
 		/// </summary>
-		static void AssertEnded(LocalServer server, GameObject row)
+		static void AssertEnded(GameServer server, GameObject row)
 		{
 			Assert.True(RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_VSequence>() == null && LocationEntityBase<VSequence>.getInstance() == null));
 			int plays = Plays(server);
@@ -88,9 +88,9 @@ namespace Tests
 		public void AStoryRowPlaysItsSequenceShowsTheTextKeepsTheLogAndReportsTheEnd()
 		{
 			WriteSequence(Sequence, "Guide,Hello {0}");
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var row = ClickStory(server, LocalServer.Ok("[{\"fileName\":\"" + Sequence + "\"}]"));
+				var row = ClickStory(server, GameServer.Ok("[{\"fileName\":\"" + Sequence + "\"}]"));
 				Assert.True(RunUntil(() => Plays(server) == 1));
 				Assert.Equal("3", server.Requests.Last(r => r.Api == "PlayScenario").Form["scenario_id"]);
 
@@ -126,7 +126,7 @@ namespace Tests
 			File(Path.Combine("Json", "LoadJsons_MstTutorial.txt"), "[{\"index\":\"10300\"}]");
 			try
 			{
-				using (var server = new LocalServer())
+				using (var server = new GameServer())
 				{
 					GameFlow.NewDevice();
 					Assert.True(GameFlow.BootToTitle(server));
@@ -156,9 +156,9 @@ namespace Tests
 		public void ASkippedOrMissingSequenceEndsAndReportsTheEnd(bool skip)
 		{
 			if (skip) WriteSequence(Sequence, "Guide,Hello");
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var row = ClickStory(server, LocalServer.Ok("[{\"fileName\":\"" + (skip ? Sequence : "10299") + "\"}]"));
+				var row = ClickStory(server, GameServer.Ok("[{\"fileName\":\"" + (skip ? Sequence : "10299") + "\"}]"));
 				if (skip)
 				{
 					Assert.True(RunUntil(() => Find("message") != null && Find("message").GetComponent<UILabel>().text == "Hello"));
@@ -174,9 +174,9 @@ namespace Tests
 		[Fact]
 		public void ALockedScenarioShowsTheWarningAndPlaysNothing()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				ClickStory(server, LocalServer.Ok("[]", (int)LoadJsons_PlayScenario.DataStatus.scenario_locked));
+				ClickStory(server, GameServer.Ok("[]", (int)LoadJsons_PlayScenario.DataStatus.scenario_locked));
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				Assert.Null(GameFlow.Frame.getAdditionStateInstance<LLState_VSequence>());
 				Assert.Null(LocationEntityBase<VSequence>.getInstance());

@@ -10,7 +10,7 @@ namespace Tests
 	/// </summary>
 	public class TakeoverTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public TakeoverTests()
 		{
@@ -65,8 +65,8 @@ namespace Tests
 		[Fact]
 		public void ARightCodeIsCheckedThenTheTakeoverEndedWithThisDevice()
 		{
-			server.Reply("CheckTakeover", LocalServer.Ok("[{}]"));
-			server.Reply("EndTakeover", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]"));
+			server.Reply("CheckTakeover", GameServer.Ok("[{}]"));
+			server.Reply("EndTakeover", GameServer.Ok("[{\"gameuserId\":\"300003\"}]"));
 			OpenTakeover();
 
 			Assert.True(Check(" 12345 ", "6789 "));
@@ -88,7 +88,7 @@ namespace Tests
 		[InlineData(0, 300001)]
 		public void AWrongCodeIsReportedAsAnError(int resultCode, int dataStatus)
 		{
-			server.Reply("CheckTakeover", resultCode != 0 ? LocalServer.Error(resultCode, "wrong code") : LocalServer.Ok("[{}]", dataStatus));
+			server.Reply("CheckTakeover", resultCode != 0 ? GameServer.Error(resultCode, "wrong code") : GameServer.Ok("[{}]", dataStatus));
 			OpenTakeover();
 
 			Assert.False(Check("12345", "0000"));
@@ -101,7 +101,7 @@ namespace Tests
 		[InlineData(2100021, false)]
 		public void AConnectCodeLinksOnlyWhenTheServerFindsIt(int dataStatus, bool linked)
 		{
-			server.Reply("ConnectStartToApp", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]", dataStatus));
+			server.Reply("ConnectStartToApp", GameServer.Ok("[{\"gameuserId\":\"300003\"}]", dataStatus));
 			OpenTakeover();
 
 			Assert.Equal(linked, Send<LoadJsons_ConnectCodeEnd>(c => { c.uid = " 12345"; c.code = "ab12 "; }, (c, ok, error) => { c.OnSucceedDelegete = ok; c.OnErrorDelegete = error; }));

@@ -21,7 +21,7 @@ namespace Tests
 		[Fact]
 		public void TrainingStart_SetsUpTutorialBattleAndEntersItsQuest()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var bsm = StartTraining(server);
 
@@ -45,9 +45,9 @@ namespace Tests
 		[InlineData("[]", -1)]
 		public void TrainingEnd_ReportsEndTraining(string rows, int exp)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				server.Reply("EndTraining", LocalServer.Ok(rows));
+				server.Reply("EndTraining", GameServer.Ok(rows));
 				StartTraining(server);
 				BattleStage.Field();
 				ObjectPlayer.Instance.Initialize(2);
@@ -75,9 +75,9 @@ namespace Tests
 		/// The lobby state of a chosen training stage: the stage list from the server, the stage's
 		/// quest setting, the stage picked in the training config, then the start button.
 		/// </summary>
-		static BattleSystemManager StartTraining(LocalServer server)
+		static BattleSystemManager StartTraining(GameServer server)
 		{
-			server.Reply("GetTrainingStageList", LocalServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
+			server.Reply("GetTrainingStageList", GameServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
 			BattleStage.Boot(server);
 			var list = new GameObject("StageList").AddComponent<LoadJsons_GetTrainingStageList>();
 			EngineLoop.RunUntil(() => list.isLoaded(), 5f, true);

@@ -22,12 +22,12 @@ namespace Tests
 		static Dictionary<string, string> TutorialLogin()
 		{
 			return new Dictionary<string, string> {
-				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
-				{ "EndTutorial", LocalServer.Ok("[]") },
+				{ "Login", GameServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
+				{ "EndTutorial", GameServer.Ok("[]") },
 			};
 		}
 
-		static Dictionary<string, string> Form(LocalServer server, string api)
+		static Dictionary<string, string> Form(GameServer server, string api)
 		{
 			return server.Requests.Last(r => r.Api == api).Form;
 		}
@@ -36,7 +36,7 @@ namespace Tests
 		/// From the title of a new device to the start prompt: the terms, the account made, the
 		/// name screen (closed as its state closes), then the prompt.
 		/// </summary>
-		static void NewAccountToPrompt(LocalServer server)
+		static void NewAccountToPrompt(GameServer server)
 		{
 			GameFlow.NewDevice();
 			Assert.True(GameFlow.BootToTitle(server, TutorialLogin()));
@@ -63,7 +63,7 @@ namespace Tests
 		[InlineData(false)]
 		public void ANewAccountGetsTheNameScreenThenThePromptThatStartsOrSkipsTheTutorial(bool start)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				NewAccountToPrompt(server);
 				if (start)
@@ -96,7 +96,7 @@ namespace Tests
 		[InlineData(true, 100)]
 		public void TheNextStartGoesOnFromTheRecordedStep(bool battle1Over, int quest)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.NewDevice();
 				Assert.True(GameFlow.BootToTitle(server, TutorialLogin()));
@@ -123,11 +123,11 @@ namespace Tests
 		[InlineData(100, "1")]
 		public void TheEndOfATutorialBattleIsReportedAndRecordedAndTheNextStepFollows(int quest, string initGame)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.NewDevice();
 				var replies = TutorialLogin();
-				replies["EndTraining"] = LocalServer.Ok("[]");
+				replies["EndTraining"] = GameServer.Ok("[]");
 				Assert.True(GameFlow.BootToTitle(server, replies));
 				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, session_id = GameFlow.Session, tutorial = true });
 				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
@@ -166,10 +166,10 @@ namespace Tests
 		[InlineData("   ", false)]
 		public void TheNameScreenSendsAValidNameAndRefusesATooLongOrEmptyOne(string name, bool sent)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> {
-					{ "ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Tester\"}]") } }));
+					{ "ChangeNickName", GameServer.Ok("[{\"nickname\":\"Tester\"}]") } }));
 				var screen = LocationEntityBase<Lobby_TutorialName>.LoadLocation(null);
 				var handler = new GameObject("name");
 				handler.transform.parent = screen.transform;
@@ -223,9 +223,9 @@ namespace Tests
 			WriteGuide();
 			try
 			{
-				using (var server = new LocalServer())
+				using (var server = new GameServer())
 				{
-					Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> { { "SetUserAcieveState", LocalServer.Ok("[]") } }));
+					Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> { { "SetUserAcieveState", GameServer.Ok("[]") } }));
 					bool ended = false;
 					Assert.True(APEvent_PlayerGuide.OnPlayerGuide(Guide, true, () => ended = true));
 					Assert.True(RunUntil(() => APEvent_PlayerGuide.mCurrentObj != null && APEvent_PlayerGuide.mCurrentObj.IsViewOfLabel));

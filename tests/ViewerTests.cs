@@ -23,7 +23,7 @@ namespace Tests
 		[Fact]
 		public void TheTitlesDebugSwitchLeavesTheDebugLevelAtZeroAndItsDebugMenuClosed()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.NewDevice();
 				Assert.True(GameFlow.BootToTitle(server));
@@ -47,7 +47,7 @@ namespace Tests
 		[Fact]
 		public void TheOtherMenuBuildsNoDebugRowsOrItems()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Screens.Json("LobbyOtherMenus", "[{\"index\":\"1\",\"name\":\"catalog\",\"label\":\"図鑑\",\"button_message\":\"Event_Select_Catalog\"}," +
 					"{\"index\":\"2\",\"name\":\"debug\",\"label\":\"デバッグ\",\"button_message\":\"Event_DebugMenu\",\"debug\":1}," +

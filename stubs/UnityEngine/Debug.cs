@@ -7,8 +7,8 @@ namespace UnityEngine
 	{
 		static readonly object s_Lock = new object();
 
-		// a player built without the development flag
-		public static bool isDebugBuild { get { return false; } }
+		// false in a player built without the development flag; the host's --development sets it
+		public static bool isDebugBuild { get; set; }
 
 		static void Write(string kind, object message, Object context, bool error)
 		{

@@ -32,6 +32,9 @@ namespace Tests
 		public static void ResetEngine()
 		{
 			EngineLoop.Reset();
+			// A player without the development flag, its log shown (the title's debug switch hides it).
+			UnityEngine.Debug.isDebugBuild = false;
+			Debug.isLogView = true;
 			ABundleHundler.caching_root_remove();
 			AssetBundleDLFromXML.Reset();
 			LoaderAttatch.Reset();

@@ -9,41 +9,22 @@ namespace Tests
 {
 	/// <summary>
 	/// The program's own way from the boot scene through the title and the login into the lobby,
-	/// against a LocalServer that answers every call on the way with the smallest rows that let the
-	/// code go on (Replies; a test overrides any of them by api name).
+	/// against the GameServer stand-in, whose reply files answer every call on the way with the
+	/// smallest rows that let the code go on (a test overrides any of them by api name).
 	/// </summary>
 	public static class GameFlow
 	{
+		// The account of the server's reply files (CreateAccount.json, Login.json).
 		public const string UserId = "100001";
 		public const string Password = "pw-100001";
 		public const string Session = "session-1";
 
 		/// <summary>
-		/// The default reply of each call the boot and the login make, by api name.
+		/// Serves the test's own replies in place of the server's reply files of the same name.
 		/// </summary>
-		public static Dictionary<string, string> Replies(LocalServer server)
+		public static void Serve(GameServer server, IDictionary<string, string> replies = null)
 		{
-			return new Dictionary<string, string>
-			{
-				{ "GetApiEndpoint", LocalServer.Ok("[{\"api_endpoint\":\"" + server.Root + "\"}]") },
-				{ "CreateAccount", LocalServer.Ok("[{\"gameuser_id\":\"" + UserId + "\",\"password\":\"" + Password + "\"}]") },
-				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + UserId + "\",\"session_id\":\"" + Session + "\"}]") },
-				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
-				{ "GetAllUserDataList", LocalServer.Ok("[{}]") },
-				{ "GetEquipLibraryId", LocalServer.Ok("[]") },
-				{ "GetLibraryId", LocalServer.Ok("[]") },
-				{ "GetReceivableBattleResult", LocalServer.Ok("[{\"battleLogIds\":[]}]") },
-			};
-		}
-
-		/// <summary>
-		/// Serves the defaults, with the test's own replies in place of those of the same name.
-		/// </summary>
-		public static void Serve(LocalServer server, IDictionary<string, string> replies = null)
-		{
-			var all = Replies(server);
-			if (replies != null) foreach (var r in replies) all[r.Key] = r.Value;
-			foreach (var r in all) server.Reply(r.Key, r.Value);
+			if (replies != null) foreach (var r in replies) server.Reply(r.Key, r.Value);
 		}
 
 		public static BackGroundFrame Frame { get { return LocationEntityBase<BackGroundFrame>.getInstance(); } }
@@ -91,7 +72,7 @@ namespace Tests
 		/// <summary>
 		/// Loads the host's boot scene against server and runs it to the title, ready for a tap.
 		/// </summary>
-		public static bool BootToTitle(LocalServer server, IDictionary<string, string> replies = null)
+		public static bool BootToTitle(GameServer server, IDictionary<string, string> replies = null)
 		{
 			Serve(server, replies);
 			Host.BootScene.ApiRoot = server.Root;
@@ -160,7 +141,7 @@ namespace Tests
 		/// From the boot scene of a new device (NewDevice: the engine is reset too) through the
 		/// title and the login into the lobby, as TitleToLobby. Returns false where it stops.
 		/// </summary>
-		public static bool LoginToLobby(LocalServer server, Type lobbyState = null, IDictionary<string, string> replies = null)
+		public static bool LoginToLobby(GameServer server, Type lobbyState = null, IDictionary<string, string> replies = null)
 		{
 			NewDevice();
 			return BootToTitle(server, replies) && TitleToLobby(lobbyState);
