@@ -117,6 +117,17 @@ namespace UnityEngine
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1048576); } }
 		public static int graphicsMemorySize { get { return 0; } }
-		public static string deviceUniqueIdentifier { get { return "n/a"; } }
+		// A hash of the machine's id (that of systemd or D-Bus, else the machine's name), in hex.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string id = Environment.MachineName;
+				foreach (string file in new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" })
+					if (File.Exists(file)) { id = File.ReadAllText(file).Trim(); break; }
+				using (var sha1 = System.Security.Cryptography.SHA1.Create())
+					return BitConverter.ToString(sha1.ComputeHash(System.Text.Encoding.UTF8.GetBytes(id))).Replace("-", "").ToLowerInvariant();
+			}
+		}
 	}
 }
