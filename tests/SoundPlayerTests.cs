@@ -2,65 +2,112 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// The sound player (LLState_SoundPlayer, APEvent_SoundPlayer) is opened from the title's debug
-	/// menu, which stays closed in this build (ViewerTests). What it rests on is the sound manager
-	/// (AudioManager2): a sound that a screen chooses is asked of it by name and package, loaded from
-	/// that package and played on a source of its kind.
+	/// The sound player (LLState_SoundPlayer, APEvent_SoundPlayer) of a development build, opened
+	/// from the title's debug menu: it loads the BGM, SE and voice packages of the asset list and
+	/// plays their clips in turn through the sound manager (AudioManager2).
 	/// </summary>
 	public class SoundPlayerTests : EngineTest
 	{
+		const string List = "SoundPlayerTests";
+
 		public override void Dispose()
 		{
 			Screens.Cleanup();
 			base.Dispose();
 		}
 
-		static byte[] Zip(params string[] entries)
+		/// <summary>
+		/// A package in StreamingAssets holding the clips.
+		/// </summary>
+		static void Package(string name, params string[] clips)
 		{
 			var ms = new MemoryStream();
 			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-				foreach (var entry in entries)
-					using (var s = zip.CreateEntry(entry).Open()) s.WriteByte(0);
-			return ms.ToArray();
+				foreach (var clip in clips)
+					using (var s = zip.CreateEntry(clip + ".ogg").Open()) s.WriteByte(0);
+			Screens.File("AssetBundle/" + name + ".unity3d", ms.ToArray());
 		}
 
 		/// <summary>
-		/// The common package of the preload (UI_Preload, read from StreamingAssets) holding the
-		/// clips.
+		/// The title of a development build whose asset list names the preload and the three sound
+		/// packages, which hold the clips given.
 		/// </summary>
-		static void Preload(params string[] clips)
+		static bool BootToTitle(GameServer server, string[] bgm, string[] se)
 		{
-			Screens.File("AssetBundle/UI_Preload.unity3d", Zip(clips));
-		}
+			var items = "";
+			foreach (var package in new[] { "UI_Preload", "Sound_BGM", "Sound_SE", "Sound_Voice" })
+				items += "<item value='" + package + "' version='1' CRC_WebPlayer='0' CONTENTS_CRC_WebPlayer='0' CRC_Android='0' CONTENTS_CRC_Android='0' CRC_iPhone='0' CONTENTS_CRC_iPhone='0'/>";
+			Screens.File("AssetBundle/AssetBundleList_" + List + ".xml", "<AssetBundleList><content index='Default'>" + items + "</content></AssetBundleList>");
+			Package("Sound_BGM", bgm);
+			Package("Sound_SE", se);
+			Package("Sound_Voice", "vo_Hello");
 
-		static AudioSource[] Playing(string kind)
-		{
-			return SystemBase<AudioManager2>.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.name.StartsWith(kind + "@") && s.clip != null).ToArray();
+			GameFlow.NewDevice();
+			UnityEngine.Debug.isDebugBuild = true;
+			Host.BootScene.ApiRoot = server.Root;
+			EngineLoop.RegisterScene(Host.BootScene.Name, () => {
+				var boot = Host.BootScene.Build();
+				boot.urltarget.CurrentName = GameFlow.Target;
+				boot.loadersetting.Current_AssetBundleList_NameString = List;
+				new GameObject("BackGroundFramePrefab").AddComponent<BackGroundFramePrefab>();
+			});
+			SceneManager.LoadScene(Host.BootScene.Name);
+			return RunUntil(() => GameFlow.TitleReady, 20f);
 		}
 
 		/// <summary>
-		/// The page's window sound, asked for from the common package: played on a sound effect
-		/// source, or nothing played when the package has no such clip.
+		/// A row of the sound player's prefab (BGM or SE): the clip's label, the package and intro
+		/// inputs (empty: the package of the sound's kind) and its next button.
 		/// </summary>
-		[Theory]
-		[InlineData("se_Window.ogg", new[] { "se_Window" })]
-		[InlineData("se_Other.ogg", new string[0])]
-		public void OpeningAWebPagePlaysItsWindowSoundFromTheCommonPackage(string clip, string[] played)
+		static GameObject Row(string name)
+		{
+			var row = LobbyParts.Child(LocationEntityBase<SoundPlayer>.getInstance().gameObject, name);
+			LobbyParts.Child(row, "Label").AddComponent<UILabel>();
+			LobbyParts.Child(row, "AssetBundle").AddComponent<UIInput>();
+			LobbyParts.Child(row, "BGMIntro").AddComponent<UIInput>();
+			LobbyParts.Child(row, "Next").AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_SoundPlayer"));
+			return row;
+		}
+
+		/// <summary>
+		/// The clips on the sound manager's sources of the kind.
+		/// </summary>
+		static string[] Played(string kind)
+		{
+			return SystemBase<AudioManager2>.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.name.StartsWith(kind + "@") && s.clip != null).Select(s => s.clip.name).ToArray();
+		}
+
+		[Fact]
+		public void TheSoundPlayerPlaysTheBgmAndSeOfItsPackagesInTurn()
 		{
 			using (var server = new GameServer())
 			{
-				Preload(clip);
-				Screens.WebPage();
-				Assert.True(Screens.Other(server));
-				Screens.Click("Lobby_Other/copyright");
-				Assert.True(RunUntil(() => Screens.Page != null && Screens.Page.Url != null));
-				EngineLoop.Run(0.5f, true);
-				Assert.Equal(played, Playing("SE").Select(s => s.clip.name));
+				Assert.True(BootToTitle(server, new[] { "M01_title" }, new[] { "se_Decide", "se_Cancel" }));
+				Assert.True(ViewerTests.OpenTitleDebugMenu());
+				// The sound player's button of the debug menu (its prefab).
+				BackGroundFrame.next_state = new LLState_SoundPlayer();
+				Screens.Config("SoundPlayer", "<item name=\"player\" APEvent=\"APEvent_SoundPlayer\" SendMessage=\"Initialize\"/>");
+				Assert.True(RunUntil(() => LocationEntityBase<SoundPlayer>.getInstance() != null && GameFlow.Frame.state is LLState_SoundPlayer));
+				var bgm = Row("BGM");
+				var se = Row("SE");
+				EngineLoop.Run(1f, true);
+
+				bgm.transform.Find("Next").SendMessage("Event_Next");
+				Assert.True(RunUntil(() => Played("BGM").Contains("M01_title")));
+				Assert.Equal("M01_title", bgm.GetComponentInChildren<UILabel>().text);
+
+				se.transform.Find("Next").SendMessage("Event_Next");
+				Assert.True(RunUntil(() => Played("SE").Contains("se_Decide")));
+				Assert.DoesNotContain("se_Cancel", Played("SE"));
+				se.transform.Find("Next").SendMessage("Event_Next");
+				Assert.True(RunUntil(() => Played("SE").Contains("se_Cancel")));
+				Assert.Equal("se_Cancel", se.GetComponentInChildren<UILabel>().text);
 			}
 		}
 	}

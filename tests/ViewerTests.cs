@@ -7,10 +7,11 @@ namespace Tests
 	/// <summary>
 	/// The viewers (gacha, battle, asset bundle and story viewers, and the sound player) are opened
 	/// from the title's debug menu, and the lobby's debug menu from a debug row of the other menu.
-	/// Both stay behind the program's debug level (LoaderSetting.Debug_LoadPrefab_Level), which is 0
-	/// in a player built without the development flag, as this one is: the title's debug switch does
-	/// not raise it, the title's debug menu does not open, and no row or prefab item above level 0
-	/// is built.
+	/// Both stay behind the program's debug level (LoaderSetting.Debug_LoadPrefab_Level): in a
+	/// development build (the host's --development) the boot scene's level is on and the title's
+	/// debug switch turns it off and on; in a player built without the development flag it is 0,
+	/// the switch does not raise it, the title's debug menu does not open, and no row or prefab item
+	/// above level 0 is built.
 	/// </summary>
 	public class ViewerTests : EngineTest
 	{
@@ -20,6 +21,26 @@ namespace Tests
 			base.Dispose();
 		}
 
+		/// <summary>
+		/// The title's debug switch, with the label it writes its state to.
+		/// </summary>
+		internal static void DebugSwitch()
+		{
+			var button = new GameObject("debugmode");
+			LobbyParts.Child(button, "Label").AddComponent<UILabel>();
+			button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_BootFrame")).SendMessage("Event_Select_Debugmode_Swtich");
+		}
+
+		/// <summary>
+		/// The title's debug menu button; true when the debug menu has opened.
+		/// </summary>
+		internal static bool OpenTitleDebugMenu()
+		{
+			GameFlow.TitleButton("Event_Select_TitleDebugMenu");
+			EngineLoop.Run(2f, true);
+			return LocationEntityBase<TitleDebugMenu>.getInstance() != null;
+		}
+
 		[Fact]
 		public void TheTitlesDebugSwitchLeavesTheDebugLevelAtZeroAndItsDebugMenuClosed()
 		{
@@ -27,16 +48,33 @@ namespace Tests
 			{
 				GameFlow.NewDevice();
 				Assert.True(GameFlow.BootToTitle(server));
-				// The switch, with the label it writes its state to.
-				var button = new GameObject("debugmode");
-				LobbyParts.Child(button, "Label").AddComponent<UILabel>();
-				button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_BootFrame")).SendMessage("Event_Select_Debugmode_Swtich");
+				DebugSwitch();
 				Assert.Equal(0, LoaderSetting.instance.Debug_LoadPrefab_Level);
 
-				GameFlow.TitleButton("Event_Select_TitleDebugMenu");
-				EngineLoop.Run(2f, true);
-				Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+				Assert.False(OpenTitleDebugMenu());
 				Assert.True(GameFlow.TitleToLobby());
+			}
+		}
+
+		[Fact]
+		public void InADevelopmentBuildTheTitlesDebugSwitchTurnsTheDebugLevelOffAndOnAndTheDebugMenuOpens()
+		{
+			using (var server = new GameServer())
+			{
+				GameFlow.NewDevice();
+				UnityEngine.Debug.isDebugBuild = true;
+				Assert.True(GameFlow.BootToTitle(server));
+				Assert.Equal(999, LoaderSetting.instance.Debug_LoadPrefab_Level);
+
+				DebugSwitch();
+				Assert.Equal(0, LoaderSetting.instance.Debug_LoadPrefab_Level);
+				Assert.False(Debug.isLogView);
+				Assert.False(OpenTitleDebugMenu());
+
+				DebugSwitch();
+				Assert.Equal(999, LoaderSetting.instance.Debug_LoadPrefab_Level);
+				Assert.True(Debug.isLogView);
+				Assert.True(OpenTitleDebugMenu());
 			}
 		}
 
