@@ -14,7 +14,7 @@ namespace Tests
 	{
 		static string Result(int result, int remainingBase, int leaguePoint, string date)
 		{
-			return LocalServer.Ok("[{\"result\":" + result + ",\"team\":1,\"remainingBase_1\":" + remainingBase + ",\"remainingBase_2\":" + remainingBase
+			return GameServer.Ok("[{\"result\":" + result + ",\"team\":1,\"remainingBase_1\":" + remainingBase + ",\"remainingBase_2\":" + remainingBase
 				+ ",\"leaguePointDiff\":" + leaguePoint + ",\"telmerioRepublic\":[1],\"telmerioEmpire\":[2],\"battleEndDate\":{\"date\":\"" + date
 				+ "\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}}]");
 		}
@@ -23,11 +23,11 @@ namespace Tests
 		public void TheRecordButtonListsTheBattlesSavedAtLoginNewestFirst()
 		{
 			SaveGameList<BattleLog, BattleLogSaveJsonData>.cache = null;
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				// Battle r1 won (7) breaking two bases, r2 lost (3) breaking none.
 				server.Reply("GetBattleResult", req => req.Form["room_id"] == "r1" ? Result(7, 1, 12, "2030-01-02 03:04:05") : Result(3, 3, -5, "2030-01-03 04:05:06"));
-				LobbyParts.Lobby(server, new Dictionary<string, string> { { "GetReceivableBattleResult", LocalServer.Ok("[{\"battleLogIds\":[\"r1\",\"r2\"]}]") } });
+				LobbyParts.Lobby(server, new Dictionary<string, string> { { "GetReceivableBattleResult", GameServer.Ok("[{\"battleLogIds\":[\"r1\",\"r2\"]}]") } });
 				LobbyParts.Send("APEvent_Lobby_Home", "Event_Select_BattleRecord");
 				Assert.True(RunUntil(() => LocationEntityBase<Lobby_BattleRecord>.getInstance()));
 				var screen = LocationEntityBase<Lobby_BattleRecord>.getInstance().gameObject;

@@ -24,7 +24,7 @@ namespace Tests
 		[Fact]
 		public void BootSceneLoadsBackGroundFrameThenTheBootFrameStateAndAsksForTheEndpoint()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				LoadBootScene(server.Root);
 
@@ -37,13 +37,13 @@ namespace Tests
 		[Fact]
 		public void EndpointErrorLeadsFromTheBootFrameToTheNetworkErrorDialog()
 		{
-			using (var server = new LocalServer())
-			{
-				LoadBootScene(server.Root);
+			// No server at the api address.
+			var dead = new GameServer();
+			dead.Dispose();
+			LoadBootScene(dead.Root);
 
-				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_LoginError));
-				Assert.Equal(LLState_LoginError.Viewtype.NETWORKERROR, ((LLState_LoginError)Frame.state).view_type);
-			}
+			Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_LoginError));
+			Assert.Equal(LLState_LoginError.Viewtype.NETWORKERROR, ((LLState_LoginError)Frame.state).view_type);
 		}
 
 		[Fact]
@@ -67,7 +67,7 @@ namespace Tests
 		[Fact]
 		public void ATapWhoseSoundsPackageIsNotListedOpensTheRestartDialog()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.BootToTitle(server));
 				typeof(AssetBundleDLFromXML).GetMethod("removeAsset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "UI_Preload" });
@@ -80,7 +80,7 @@ namespace Tests
 		[Fact]
 		public void RebootLoadsTheBootSceneAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				LoadBootScene(server.Root);
 				Assert.True(RunUntil(() => Frame != null && Frame.state is LLState_BootFrame));

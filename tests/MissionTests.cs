@@ -29,11 +29,11 @@ namespace Tests
 		/// missions are 1 (not cleared), 2 (cleared) and 3 (received), all normal ones of day 1, and 4
 		/// (not cleared), a limited one.
 		/// </summary>
-		static MissionList Open(LocalServer server, Dictionary<string, string> replies)
+		static MissionList Open(GameServer server, Dictionary<string, string> replies)
 		{
 			LobbyParts.File("Json/LoadJsons_MissionDetail.txt", "[" + string.Join(",", new[] { 1, 2, 3, 4 }.Select(id =>
 				"{\"index\":\"" + id + "\",\"content\":\"Mission " + id + "\",\"reward\":\"Reward " + id + "\",\"mission_type\":" + (id / 4) + ",\"day\":1}")) + "]");
-			replies["GetMissionDetailInfo"] = LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "," + Mission(4, 0) + "]");
+			replies["GetMissionDetailInfo"] = GameServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 1) + "," + Mission(3, 2) + "," + Mission(4, 0) + "]");
 			Parts.Lobby(server, typeof(LLState_Lobby_MissionList), replies);
 			var location = LocationEntityBase<Lobby_MissionList>.getInstance().gameObject;
 			// The mission master, which the list reads.
@@ -68,7 +68,7 @@ namespace Tests
 			return Rows(list).Single(r => r.Label_mission_name.text == name);
 		}
 
-		static string[] Calls(LocalServer server, string after)
+		static string[] Calls(GameServer server, string after)
 		{
 			return server.Requests.Select(r => r.Api).SkipWhile(a => a != after).ToArray();
 		}
@@ -76,7 +76,7 @@ namespace Tests
 		[Fact]
 		public void TheListShowsTheMissionsClearedFirstAndOffersTheRewardOfTheClearedOneOnly()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				var list = Open(server, new Dictionary<string, string>());
 				Assert.Equal("1", server.Requests.Single(r => r.Api == "GetMissionDetailInfo").Form["mission_info_id"]);
@@ -91,14 +91,14 @@ namespace Tests
 		[Fact]
 		public void ReceivingARewardSendsTheMissionAndReadsTheProfileAndTheListAgain()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]") } });
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]") } });
 				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
 				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
 				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetUserData")));
-				server.Reply("GetMissionDetailInfo", LocalServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 2) + "," + Mission(3, 2) + "]"));
+				server.Reply("GetMissionDetailInfo", GameServer.Ok("[" + Mission(1, 0) + "," + Mission(2, 2) + "," + Mission(3, 2) + "]"));
 				DialogController.ActionOfSubmit();
 				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo")));
 				// The received one leaves the list; no row keeps an earlier mission.
@@ -116,9 +116,9 @@ namespace Tests
 		[InlineData(280004)]
 		public void ARefusedRewardLeavesTheListAsItWas(int status)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]", status) } });
+				var list = Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]", status) } });
 				UICamera.Notify(Row(list, "Mission 2").btn_release, "OnClick", null);
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetMissionPrize") && GameFlow.DialogShown));
 				DialogController.ActionOfSubmit();
@@ -156,9 +156,9 @@ namespace Tests
 		[Fact]
 		public void TheTabsListTheirMissionsAndTheirButtonsActOnTheList()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				Open(server, new Dictionary<string, string> { { "GetMissionPrize", LocalServer.Ok("[]") } });
+				Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]") } });
 				Assert.Equal(new[] { "Mission 4" }, TabRows(Tab<Lobby_MissionListSpecial>("Special")));
 
 				var part = Tab<Lobby_MissionListNormal>("Normal");

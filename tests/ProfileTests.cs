@@ -13,7 +13,7 @@ namespace Tests
 	/// </summary>
 	public class ProfileTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public override void Dispose()
 		{
@@ -82,7 +82,7 @@ namespace Tests
 		[InlineData(121001, "e121001", "Pilot")]
 		public void ANewNameGoesToTheServerAndOnlyAnAcceptedOneIsKept(int status, string shown, string kept)
 		{
-			server.Reply("ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Ace\"}]", status));
+			server.Reply("ChangeNickName", GameServer.Ok("[{\"nickname\":\"Ace\"}]", status));
 			var field = NameField();
 			field.value = " Ace ";
 			field.SendMessage("Event_Name_Modify");
@@ -123,7 +123,7 @@ namespace Tests
 		OtherDegreeTop TitleScreen(string owned)
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherDegree>(server, typeof(LLState_Lobby_OtherDegree), new Dictionary<string, string> {
-				{ "GetAllUserDataList", LocalServer.Ok("[{\"title\":" + owned + "}]") } });
+				{ "GetAllUserDataList", GameServer.Ok("[{\"title\":" + owned + "}]") } });
 			Table<MstTitle>("[{\"index\":\"1\",\"discription\":\"First\",\"img\":\"t1\"},{\"index\":\"3\",\"discription\":\"Third\",\"img\":\"t3\"}]");
 			Icons();
 			var top = LobbyParts.Parts(screen, "top:OtherDegreeTop", "top/now/icon:UISprite", "top/select/icon:UISprite", "top/grid:UIGrid",
@@ -142,7 +142,7 @@ namespace Tests
 		[InlineData(1, 0)]
 		public void TheTitlesOwnedAreListedAndTheOneChosenIsUsedOnceTheServerTakesIt(int status, int used)
 		{
-			server.Reply("ChangeUserTitle", LocalServer.Ok("[]", status));
+			server.Reply("ChangeUserTitle", GameServer.Ok("[]", status));
 			var top = TitleScreen("[{\"index\":\"0\",\"mstId\":1},{\"index\":\"1\",\"mstId\":2},{\"index\":\"2\",\"mstId\":3}]");
 			var grid = top.transform.Find("grid");
 			Assert.True(RunUntil(() => grid.childCount == 2));
@@ -177,8 +177,8 @@ namespace Tests
 		GameObject ItemList(string items)
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherItem>(server, typeof(LLState_Lobby_OtherItem), new Dictionary<string, string> {
-				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"userItemList\":" + items + ",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
-				{ "GetAllUserDataList", LocalServer.Ok("[{\"item\":" + items + "}]") } });
+				{ "GetUserData", GameServer.Ok("[{\"nickname\":\"Pilot\",\"userItemList\":" + items + ",\"battleContainer\":{\"unlockRemainingTime\":0}}]") },
+				{ "GetAllUserDataList", GameServer.Ok("[{\"item\":" + items + "}]") } });
 			Table<MstItem>("[{\"index\":\"10\",\"name\":\"Potion\",\"caption\":\"Heals\"},{\"index\":\"11\",\"name\":\"Ticket\",\"caption\":\"Opens\"}]");
 			var row = LobbyParts.Parts(screen, "list/grid/item", "list/grid/item/Label_num:UILabel", "list/grid/item/item_name:UILabel", "list/grid/item/explain:UILabel", "list/grid:UIGrid", "list:UIScrollView");
 			new VALVORIAOtherItem { newpref = row, parent_transform = screen.transform }.PostAction();
@@ -218,7 +218,7 @@ namespace Tests
 		public void AStampChosenFillsAnEmptyOrTheTappedSlotAndTheSlotsAreSentOnLeaving()
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherStampSetting>(server, typeof(LLState_Lobby_OtherStampSetting), new Dictionary<string, string> {
-				{ "GetUserData", LocalServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
+				{ "GetUserData", GameServer.Ok("[{\"nickname\":\"Pilot\",\"stampSetting\":\"1,,3\",\"battleContainer\":{\"unlockRemainingTime\":0}}]") } });
 			Table<MstStamp>("[{\"index\":\"1\",\"img\":\"s1\"},{\"index\":\"2\",\"img\":\"s2\"},{\"index\":\"3\",\"img\":\"s3\"}]");
 			Table<TrnStamp>("[{\"index\":\"0\",\"mstId\":2},{\"index\":\"1\",\"mstId\":3},{\"index\":\"2\",\"mstId\":9}]");
 			Icons();
@@ -243,7 +243,7 @@ namespace Tests
 			Assert.Equal(new[] { "3", "1", "2" }, setting.StampIds);
 
 			// Leaving the screen sends the slots, which the profile takes once the server does.
-			server.Reply("SetStampSetting", LocalServer.Ok("[]"));
+			server.Reply("SetStampSetting", GameServer.Ok("[]"));
 			GameFlow.Frame.getAdditionStateInstance(typeof(LLState_Lobby_OtherStampSetting)).OnBackButton();
 			Assert.True(RunUntil(() => ParameterUserProfile.OwnerProfile.stampSetting == "3,1,2"));
 			Assert.Equal("3,1,2", server.Requests.Single(r => r.Api == "SetStampSetting").Form["stamp_setting"]);
@@ -262,8 +262,8 @@ namespace Tests
 			ScreenMaskController.Clear();
 			APEvent_Lobby_GachaResult._BeckState = null;
 			GachaTests.Lobby(server, typeof(LLState_Lobby_Other), 0, 0, new Dictionary<string, string> { { "GachaMain", drawReply },
-				{ "GetAllUserDataList", LocalServer.Ok("[{\"itemBox\":[{\"index\":\"0\",\"mstId\":11,\"category\":" + category + ",\"num\":1},{\"index\":\"1\",\"mstId\":12,\"category\":2,\"num\":0}]}]") },
-				{ "GetGachaList", LocalServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") }, { "UseEffectItem", LocalServer.Ok("[]") } });
+				{ "GetAllUserDataList", GameServer.Ok("[{\"itemBox\":[{\"index\":\"0\",\"mstId\":11,\"category\":" + category + ",\"num\":1},{\"index\":\"1\",\"mstId\":12,\"category\":2,\"num\":0}]}]") },
+				{ "GetGachaList", GameServer.Ok("[{\"index\":\"0\",\"gachaId\":21,\"itemId\":11}]") }, { "UseEffectItem", GameServer.Ok("[]") } });
 			// The gacha settings, as the gacha tab loads them (the draw's result reads them).
 			var settings = LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent<LoadJsons_Gachasetting>();
 			Assert.True(RunUntil(() => settings.isLoaded()));
@@ -278,7 +278,7 @@ namespace Tests
 			var rows = Rows(grid);
 			Assert.Equal(new[] { "Ticket" }, rows.Select(r => r.transform.Find("parts_name").GetComponent<UILabel>().text));
 			Assert.Same(screen.GetComponentInChildren<OtherListUIGridTicket>(), rows[0].ListView);
-			server.Reply("GetAllUserDataList", LocalServer.Ok("[{\"itemBox\":[]}]"));
+			server.Reply("GetAllUserDataList", GameServer.Ok("[{\"itemBox\":[]}]"));
 			UICamera.Notify(rows[0].transform.Find("btn_use").gameObject, "OnClick", null);
 			Assert.True(RunUntil(() => GameFlow.DialogShown));
 			Assert.Contains("Use Ticket?", Shown);
@@ -303,7 +303,7 @@ namespace Tests
 		[InlineData("172800", true)]
 		public void ATicketUsedDrawsItsGachaWhoseResultLeadsBackToTheTickets(string otherParam, bool notice)
 		{
-			var grid = Ticket(LocalServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"));
+			var grid = Ticket(GameServer.Ok("[{\"otherParam\":\"" + otherParam + "\",\"pointResult\":{\"rarePoint\":5}}]"));
 			if (notice)
 			{
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "2 days"));
@@ -338,7 +338,7 @@ namespace Tests
 		[Fact]
 		public void ATicketAnsweredWithADataStatusShowsTheWarningAndFreesTheScreen()
 		{
-			Ticket(LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over));
+			Ticket(GameServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over));
 			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GachaMain") && GameFlow.DialogShown));
 			DialogController.ActionOfYes();
 			EngineLoop.Run(1f, true);

@@ -50,9 +50,9 @@ namespace Tests
 		/// the box of rows); the rows of the product list are shown and the first one's button
 		/// (product points_120) is returned.
 		/// </summary>
-		static GameObject Screen(LocalServer server, Func<LocalServer.Request, string> payment)
+		static GameObject Screen(GameServer server, Func<GameServer.Request, string> payment)
 		{
-			GachaTests.Lobby(server, typeof(LLState_Lobby_Shop), 0, 0, new Dictionary<string, string> { { "GetPaymentProductList", LocalServer.Ok(
+			GachaTests.Lobby(server, typeof(LLState_Lobby_Shop), 0, 0, new Dictionary<string, string> { { "GetPaymentProductList", GameServer.Ok(
 				"[{\"product_id\":\"points_120\",\"name\":\"120 points\",\"item_quantity\":120,\"price\":120},{\"product_id\":\"points_500\",\"name\":\"500 points\",\"item_quantity\":500,\"price\":480}]") } });
 			server.Reply("PaymentGoogle", payment);
 			Messages();
@@ -67,7 +67,7 @@ namespace Tests
 			return page.bannerbox.transform.GetChild(0).Find("btn_buy").gameObject;
 		}
 
-		static LocalServer.Request[] Payments(LocalServer server)
+		static GameServer.Request[] Payments(GameServer server)
 		{
 			return server.Requests.Where(r => r.Api == "PaymentGoogle").ToArray();
 		}
@@ -75,7 +75,7 @@ namespace Tests
 		/// <summary>
 		/// The receipts as sent: deflated, encrypted with the session key and in base64.
 		/// </summary>
-		static string Receipts(LocalServer.Request request)
+		static string Receipts(GameServer.Request request)
 		{
 			var data = Convert.FromBase64String(request.Form["receipt_data"]);
 			PackUtility.cryptDataFromKey(false, data, 0, data.Length, Account.Param.session_key, true);
@@ -86,9 +86,9 @@ namespace Tests
 		[Fact]
 		public void AnUnpaidPurchaseSendsNoReceiptAndGrantsNothing()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var buy = Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120}]"));
+				var buy = Screen(server, req => GameServer.Ok("[{\"paidPoint\":120}]"));
 				int users = server.Requests.Count(r => r.Api == "GetUserData");
 				UICamera.Notify(buy, "OnClick", null);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
@@ -106,7 +106,7 @@ namespace Tests
 		[Fact]
 		public void AResumedPurchaseOpensThePurchaseScreenInTheNewLobby()
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GachaTests.Lobby(server, null, 0, 0, new Dictionary<string, string>());
 				var old = LocationEntityBase<Lobby>.getInstance();
@@ -128,9 +128,9 @@ namespace Tests
 		[InlineData("receipt_invalid", "Failed", 1)]
 		public void APaidPurchaseSendsItsReceiptAndTheServersAnswerIsApplied(string info, string shown, int open)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
-				var buy = Screen(server, req => LocalServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
+				var buy = Screen(server, req => GameServer.Ok("[{\"paidPoint\":120,\"periodPaymentPrice\":120,\"paymentList\":[{\"info\":\"" + info
 					+ "\",\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\",\"addPaidPoint\":120}]}]"));
 				server.Reply("GetUserData", LobbyParts.Profile(",\"paidPoint\":120,\"periodPaymentPrice\":120"));
 				PaymentPlugin.NextPurchaseReceipt = "receipt-1";

@@ -11,7 +11,7 @@ namespace Tests
 	/// </summary>
 	public class TakeoverTests : EngineTest
 	{
-		readonly LocalServer server = new LocalServer();
+		readonly GameServer server = new GameServer();
 
 		public TakeoverTests()
 		{
@@ -87,9 +87,9 @@ namespace Tests
 		[Fact]
 		public void ARightCodeEndsTheTakeoverAndTheNextTapLogsInAsThatAccount()
 		{
-			server.Reply("CheckTakeover", LocalServer.Ok("[{}]"));
-			server.Reply("EndTakeover", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]"));
-			server.Reply("Login", LocalServer.Ok("[{\"gameuser_id\":\"300003\",\"session_id\":\"" + GameFlow.Session + "\"}]"));
+			server.Reply("CheckTakeover", GameServer.Ok("[{}]"));
+			server.Reply("EndTakeover", GameServer.Ok("[{\"gameuserId\":\"300003\"}]"));
+			server.Reply("Login", GameServer.Ok("[{\"gameuser_id\":\"300003\",\"session_id\":\"" + GameFlow.Session + "\"}]"));
 			Open<Takeover>("Event_The_Touch_AccountTransfer", "APEvent_Takeover");
 
 			Assert.Equal("Done", Decide(" 12345 ", "6789 ", "Event_Takeover_Decide"));
@@ -118,9 +118,9 @@ namespace Tests
 		[InlineData(0, 300001, "Refused")]
 		public void AWrongCodeIsRefusedWithItsMessageAndTheRightOneThenGoesThrough(int resultCode, int dataStatus, string shown)
 		{
-			server.Reply("CheckTakeover", r => r.Form["code"] == "6789" ? LocalServer.Ok("[{}]")
-				: resultCode != 0 ? LocalServer.Error(resultCode, "wrong code") : LocalServer.Ok("[{}]", dataStatus));
-			server.Reply("EndTakeover", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]"));
+			server.Reply("CheckTakeover", r => r.Form["code"] == "6789" ? GameServer.Ok("[{}]")
+				: resultCode != 0 ? GameServer.Error(resultCode, "wrong code") : GameServer.Ok("[{}]", dataStatus));
+			server.Reply("EndTakeover", GameServer.Ok("[{\"gameuserId\":\"300003\"}]"));
 			Open<Takeover>("Event_The_Touch_AccountTransfer", "APEvent_Takeover");
 
 			Assert.Equal(shown, Decide("12345", "0000", "Event_Takeover_Decide"));
@@ -144,7 +144,7 @@ namespace Tests
 		[InlineData(2100021, "Expired")]
 		public void AConnectCodeLinksOnlyWhenTheServerFindsIt(int dataStatus, string shown)
 		{
-			server.Reply("ConnectStartToApp", LocalServer.Ok("[{\"gameuserId\":\"300003\"}]", dataStatus));
+			server.Reply("ConnectStartToApp", GameServer.Ok("[{\"gameuserId\":\"300003\"}]", dataStatus));
 			Open<AndAppConnect>("Event_The_Touch_AndAppConnect", "APEvent_AndAppConnect");
 
 			Assert.Equal(shown, Decide(" 12345", "ab12 ", "Event_AndAppConnect_Decide"));
@@ -166,7 +166,7 @@ namespace Tests
 		{
 			const string Date = "{\"date\":\"2030-01-02 03:04:05\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}";
 			var screen = SettingsTests.Screen<Lobby_OtherIdUnissued>(server, typeof(LLState_Lobby_OtherIdUnissued), new System.Collections.Generic.Dictionary<string, string> {
-				{ "StartTakeover", LocalServer.Ok("[{\"uid\":\"12345\",\"code\":\"6789\",\"expiration\":" + Date + "}]") } });
+				{ "StartTakeover", GameServer.Ok("[{\"uid\":\"12345\",\"code\":\"6789\",\"expiration\":" + Date + "}]") } });
 			// The other menu's handler, which reads the saved id.
 			LobbyParts.Parts(LocationEntityBase<Lobby_Other>.getInstance().gameObject, "menu:APEvent_Lobby_Other");
 			EngineLoop.Step();

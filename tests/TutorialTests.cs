@@ -22,13 +22,13 @@ namespace Tests
 		static Dictionary<string, string> TutorialLogin()
 		{
 			return new Dictionary<string, string> {
-				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
-				{ "EndTutorial", LocalServer.Ok("[]") },
-				{ "ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Tester\"}]") },
+				{ "Login", GameServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
+				{ "EndTutorial", GameServer.Ok("[]") },
+				{ "ChangeNickName", GameServer.Ok("[{\"nickname\":\"Tester\"}]") },
 			};
 		}
 
-		static Dictionary<string, string> Form(LocalServer server, string api)
+		static Dictionary<string, string> Form(GameServer server, string api)
 		{
 			return server.Requests.Last(r => r.Api == api).Form;
 		}
@@ -38,7 +38,7 @@ namespace Tests
 		/// name screen, where the name typed is sent and, once accepted, closes the screen; then
 		/// the prompt.
 		/// </summary>
-		static void NewAccountToPrompt(LocalServer server)
+		static void NewAccountToPrompt(GameServer server)
 		{
 			GameFlow.NewDevice();
 			Assert.True(GameFlow.BootToTitle(server, TutorialLogin()));
@@ -82,7 +82,7 @@ namespace Tests
 		[InlineData(false)]
 		public void ANewAccountGetsTheNameScreenThenThePromptThatStartsOrSkipsTheTutorial(bool start)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				NewAccountToPrompt(server);
 				if (start)
@@ -119,7 +119,7 @@ namespace Tests
 		[InlineData(HomeSteps, 100)]
 		public void TheNextStartGoesOnFromTheRecordedStep(string steps, int quest)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.NewDevice();
 				Assert.True(GameFlow.BootToTitle(server, TutorialLogin()));
@@ -154,11 +154,11 @@ namespace Tests
 		[InlineData(100, "1")]
 		public void TheEndOfATutorialBattleIsReportedAndRecordedAndTheNextStepFollows(int quest, string initGame)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				GameFlow.NewDevice();
 				var replies = TutorialLogin();
-				replies["EndTraining"] = LocalServer.Ok("[]");
+				replies["EndTraining"] = GameServer.Ok("[]");
 				Assert.True(GameFlow.BootToTitle(server, replies));
 				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, session_id = GameFlow.Session, tutorial = true });
 				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
@@ -197,10 +197,10 @@ namespace Tests
 		[InlineData("   ", false)]
 		public void TheNameScreenSendsAValidNameAndRefusesATooLongOrEmptyOne(string name, bool sent)
 		{
-			using (var server = new LocalServer())
+			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> {
-					{ "ChangeNickName", LocalServer.Ok("[{\"nickname\":\"Tester\"}]") } }));
+					{ "ChangeNickName", GameServer.Ok("[{\"nickname\":\"Tester\"}]") } }));
 				var screen = LocationEntityBase<Lobby_TutorialName>.LoadLocation(null);
 				var handler = new GameObject("name");
 				handler.transform.parent = screen.transform;
@@ -254,9 +254,9 @@ namespace Tests
 			WriteGuide();
 			try
 			{
-				using (var server = new LocalServer())
+				using (var server = new GameServer())
 				{
-					Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> { { "SetUserAcieveState", LocalServer.Ok("[]") } }));
+					Assert.True(GameFlow.LoginToLobby(server, null, new Dictionary<string, string> { { "SetUserAcieveState", GameServer.Ok("[]") } }));
 					bool ended = false;
 					Assert.True(APEvent_PlayerGuide.OnPlayerGuide(Guide, true, () => ended = true));
 					Assert.True(RunUntil(() => APEvent_PlayerGuide.mCurrentObj != null && APEvent_PlayerGuide.mCurrentObj.IsViewOfLabel));
