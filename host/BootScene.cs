@@ -26,16 +26,7 @@ namespace Host
 			var loadersetting = Child(root, "LoaderSetting", false).AddComponent<LoaderSetting>();
 			var growthpush = Child(root, "GrowthPushManager", false).AddComponent<GrowthPushManager>();
 
-			// Index 1 is read on every platform (info_graphicPerform: 0 WebPlayer, 1 Android, 2 iPhone).
-			loadersetting.graphicPerformanceSettings = new GraphicPerformanceSetting[] {
-				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.WebPlayer },
-				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.Android },
-				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.iPhone },
-			};
-			// One resolution for each graphic quality (Low, Middle, High, God).
-			loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> {
-				new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(),
-			};
+			Settings(loadersetting);
 
 			var urltarget = Child(root, "UrlTarget", true).AddComponent<UrlTarget>();
 			urltarget.ApiRoot = ApiRoot;
@@ -60,6 +51,33 @@ namespace Host
 
 			root.SetActive(true);
 			return onboot;
+		}
+
+		/// <summary>
+		/// The values of the scene's LoaderSetting that the code reads.
+		/// </summary>
+		public static void Settings(LoaderSetting loadersetting)
+		{
+			// Index 1 is read on every platform (info_graphicPerform: 0 WebPlayer, 1 Android, 2 iPhone).
+			loadersetting.graphicPerformanceSettings = new GraphicPerformanceSetting[] {
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.WebPlayer },
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.Android },
+				new GraphicPerformanceSetting { patform = LoaderSetting_Method.Platforms.iPhone },
+			};
+			// The setting groups that the code reads; the scene holds each with its default values.
+			loadersetting.mIMainframeUpdateTask = new IMainframeUpdateTaskSetting();
+			loadersetting.setting_ScreenSize = new Setting_ScreenSize();
+			loadersetting.assetBundleContentsStrings = new AssetBundleContentsStrings();
+			loadersetting.setting_AssetBundleLoad = new Setting_AssetBundleLoad();
+			loadersetting.setting_AssetBundleFilename = new Setting_AssetBundleFilename();
+			loadersetting.setting_NguiParameter = new Setting_NguiParameter();
+			loadersetting.setting_LogActivity = new Setting_LogActivity();
+			loadersetting.setting_Debug_Flags = new Setting_Debug_Flags();
+			loadersetting.dialogsetting = new Dialogsetting();
+			// One resolution for each graphic quality (Low, Middle, High, God).
+			loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> {
+				new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(),
+			};
 		}
 
 		static GameObject Child(GameObject parent, string name, bool active)

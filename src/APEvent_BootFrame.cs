@@ -338,7 +338,7 @@ internal class APEvent_BootFrame : AttachPrefabEvent_Base
 
     private void Attach_Event_Select_Debugmode_Swtich()
     {
-        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Debug: {0}", Debug.isLogView);
+        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Debug: {0}", ElbeDor.Wrapper.Debug.Debug.isLogView);
     }
 
     private void Event_Select_Debugmode_Swtich()
@@ -362,13 +362,13 @@ internal class APEvent_BootFrame : AttachPrefabEvent_Base
 
     private void Attach_Event_Select_LogHidden()
     {
-        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Log: {0}", Debug.isLogView);
+        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Log: {0}", ElbeDor.Wrapper.Debug.Debug.isLogView);
     }
 
     private void Event_Select_LogHidden()
     {
-        Debug.isLogView = !Debug.isLogView;
-        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Log: {0}", Debug.isLogView);
+        ElbeDor.Wrapper.Debug.Debug.isLogView = !ElbeDor.Wrapper.Debug.Debug.isLogView;
+        base.gameObject.GetComponentInChildren<UILabel>().text = string.Format("Log: {0}", ElbeDor.Wrapper.Debug.Debug.isLogView);
     }
 
     private void Event_Select_ClearCacheing()

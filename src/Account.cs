@@ -29,7 +29,6 @@ public static class Account
 	{
 		public string gameuser_id;
 		public string password;
-		public string nickname;
 		public bool tutorial;
 		public List<string> tutorial_steps = new List<string>();
 	}
@@ -154,7 +153,6 @@ public static class Account
 			return;
 		}
 		load();
-		data.nickname = profile.nickname;
 		store();
 	}
 

@@ -6,11 +6,11 @@ using System;
 /// </summary>
 public class BootAssetManager : LocationDefault<BootAssetManager>
 {
-	public Func<string[]> preloadlist = () => new string[0];
-	public Func<string[]> assetlist = () => new string[0];
-	public Action OnAssetEntried = () => { };
-	public Action OnPreFinished = () => { };
-	public Action OnFinished = () => { };
+	public Func<string[]> preloadlist;
+	public Func<string[]> assetlist;
+	public Action OnAssetEntried;
+	public Action OnPreFinished;
+	public Action OnFinished;
 
 	public override string AutoComponentName()
 	{

@@ -42,23 +42,14 @@ public static class ComponentExtension
 		return self.gameObject.GetRoot();
 	}
 
-	/// <summary>
-	/// A missing component (a part the prefab lacks) counts as hidden.
-	/// </summary>
 	public static bool GetActive(this Component self)
 	{
-		return self != null && self.gameObject.activeSelf;
+		return self.gameObject.activeSelf;
 	}
 
-	/// <summary>
-	/// Does nothing for a missing component (a part the prefab lacks).
-	/// </summary>
 	public static void SetActive(this Component self, bool value)
 	{
-		if (self != null)
-		{
-			self.gameObject.SetActive(value);
-		}
+		self.gameObject.SetActive(value);
 	}
 
 	public static GameObject[] GetChildren(this Component self, bool includeInactive = false)

@@ -36,11 +36,6 @@ public static class Debug
 		if (isLogView) UnityEngine.Debug.Log(Format(format, args));
 	}
 
-	public static void LogWarning(object message)
-	{
-		if (isLogView) UnityEngine.Debug.LogWarning(message);
-	}
-
 	public static void LogWarning(string format, params object[] args)
 	{
 		if (isLogView) UnityEngine.Debug.LogWarning(Format(format, args));
@@ -64,5 +59,35 @@ public static class Debug
 	public static void Break()
 	{
 		UnityEngine.Debug.Break();
+	}
+}
+
+namespace ElbeDor.Wrapper.Debug
+{
+	/// <summary>
+	/// The log under the name that the boot frame's debug menu uses; its switch is the program's log's.
+	/// </summary>
+	public static class Debug
+	{
+		public static bool isLogView { get { return global::Debug.isLogView; } set { global::Debug.isLogView = value; } }
+	}
+}
+
+namespace GameCore.DebugUtility
+{
+	/// <summary>
+	/// The log under the name that the gacha top uses; it hands on to the program's log.
+	/// </summary>
+	public static class Debug
+	{
+		public static void Log(string format, params object[] args)
+		{
+			global::Debug.Log(format, args);
+		}
+
+		public static void LogWarning(string format, params object[] args)
+		{
+			global::Debug.LogWarning(format, args);
+		}
 	}
 }

@@ -476,4 +476,11 @@ public static class Define
     /// </summary>
     public static readonly int _need_storage_capacity_mb = 400;
     #endregion
+
+    #region キャラ状態フラグ
+    // The soldiers' names for the ChrDefine.CHRF bits: the damage reaction that a hit starts, and
+    // the action lock that stops a unit (ChrDefine.MODEL_1_NON_MOVE).
+    public const uint CHR_BIT_ATTACK_COL = ChrDefine.CHRF.DAMEGE;
+    public const uint CHR_FLAG_MOVE_STOP = ChrDefine.CHRF.ACTIONLOCK;
+    #endregion
 }

@@ -65,13 +65,13 @@ public class DevelopPlayerSettings : MonoBehaviour
     , MotionTag.HOWL
     };
 
-    public WelComeLoginBonusSetting welcomeLoginBonusSetting = new WelComeLoginBonusSetting();
+    public WelComeLoginBonusSetting welcomeLoginBonusSetting;
     public BlurSetting cameraBlurSetting = new BlurSetting();
-    public ModelLodSetting modelLodSetting = new ModelLodSetting();
+    public ModelLodSetting modelLodSetting;
     public BattleViewerSetting battleViewerSetting = new BattleViewerSetting();
     public BattleCameraSetting battleCameraSetting = new BattleCameraSetting();
     public List<BattleCameraSwitchSetting> battleCameraSwitchSettings;
-    public AudioClilpSettingDefine audioClilpSettingDefine = new AudioClilpSettingDefine();
+    public AudioClilpSettingDefine audioClilpSettingDefine;
     public InspectorOtherSettings othersettings = new InspectorOtherSettings();
     public TipsSetting tipsSetting = new TipsSetting();
     public LobbyBaseUIPanelFader lobbyBaseUIPanelFader = new LobbyBaseUIPanelFader();

@@ -64,8 +64,6 @@ public class GachaResult : UIControllBase
 
 	/** 結果情報 */
 	protected LotteryResultDetail _GachaResultDetail;
-	/** 結果情報(テキスト版) */
-	protected GachaResultDetail _GachaResultDetailText;
 	
 	/////////////////////////////////////////
 	// 演出プレハブ
@@ -245,7 +243,6 @@ public class GachaResult : UIControllBase
 	}
 	public void	SetGachaResultDetail(GachaResultDetail grd)
 	{
-		_GachaResultDetailText = grd;
 	}
 	public void	SetGachaResulGet(GachaResultGet grd)
 	{

@@ -537,7 +537,7 @@ public class GachaTopItem : UIControllBase
 	/// </summary>
 	public void initRecommendData()
 	{
-    	Debug.Log("----->> initRecommendData() : [{0}] count[{1}]", mGroup, RecommendDataList.Count);
+    	GameCore.DebugUtility.Debug.Log("----->> initRecommendData() : [{0}] count[{1}]", mGroup, RecommendDataList.Count);
 
 		for(int i=0;i<RecommendDataList.Count;i++)
 		{

@@ -10,7 +10,7 @@ public class GachaTopItemWebViewBtn : MonoBehaviour
 	/// </summary>
 	public void Event_Select_Btn()
 	{
-    	Debug.LogWarning("**** GachaTopItemWebViewBtn::Event_Select_Btn *** >>> [{0}]", mWVOnWebview);
+    	GameCore.DebugUtility.Debug.LogWarning("**** GachaTopItemWebViewBtn::Event_Select_Btn *** >>> [{0}]", mWVOnWebview);
 
 		LLState_WebPageBanner banner = (LocationEntityBase<BackGroundFrame>.getInstance() as BackGroundFrame).getAdditionStateInstance<LLState_WebPageBanner>();
 		if(banner == null)

@@ -118,11 +118,6 @@ public class GachaTopSide : UIControllBase
 			yield return 0;
 		}
 
-		// A banner torn down mid-load is left alone.
-		if (this == null || _Banner == null)
-		{
-			yield break;
-		}
 		_Banner.atlas = loader.LoadAsyncResult;
 		_Banner.spriteName = _Data.SideBannerImage;
 	}

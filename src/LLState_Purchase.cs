@@ -95,11 +95,6 @@ public class LLState_Purchase : LLState_Base<Purchase>
 		}
 	}
 
-	public override void OnBackButton()
-	{
-		Back();
-	}
-
 	/// <summary>
 	/// The pages are additive states of their own; they go when the lobby moves on.
 	/// </summary>

@@ -6,19 +6,4 @@ using UnityEngine;
 /// </summary>
 public abstract class LLState_PurchaseChild<T> : LLState_Base<T> where T : LocationEntityBase<T>
 {
-	/// <summary>
-	/// Back on a page is handled by LLState_Purchase, which returns to the page shown before. The
-	/// lobby sends the back button while it walks the additive states, so this runs on the next
-	/// queue run.
-	/// </summary>
-	public override void OnBackButton()
-	{
-		QueboxCollection.createQueboxAndAddQue("LLState_PurchaseChild.OnBackButton." + GetHashCode(), () => true, () => {
-			LLState_Purchase purchase = LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_Purchase>();
-			if (purchase != null)
-			{
-				purchase.Back();
-			}
-		});
-	}
 }

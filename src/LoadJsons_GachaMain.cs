@@ -19,8 +19,6 @@ public class LoadJsons_GachaMain : ILoadJsonUserNlib<JsonData_GachaMain, GachaMa
 		under_cost = 400001,		// 支払うポイント・チケットが足りない
 		inventory_over = 400002,	// 所持枠がいっぱい
 		equipment_over = 400003,	// 装備枠がいっぱい
-		gacha_closed = 400004,		// 開催期間外
-		container_locked = 400005,	// コンテナが開いていない
 	}
 
 	public int gacha_type;

@@ -12,8 +12,6 @@ public class LoadJsons_PlayScenario : ILoadJsonUserNlib<JsonData_PlayScenario, P
 	public enum DataStatus
 	{
 		none = 0,
-		scenario_not_found = 1000001,	// シナリオがない
-		scenario_locked = 1000002,		// まだ見られない
 	}
 
 	public int m_senario_id;

@@ -13,8 +13,6 @@ public class LoadJsons_SetDebugFriendData : ILoadJsonUserNlib<JsonData, JsonData
 	{
 		None,
 		Frieded,
-		Requested,
-		Rejected,
 	}
 
 	/// <summary>

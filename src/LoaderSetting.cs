@@ -171,7 +171,7 @@ public class LoaderSetting : LoaderSetting_Method
     /// </summary>
     public int Debug_LoadPrefab_Level { get { return Debug.isDebugBuild ? _Debug_LoadPrefab_Level : 0; } set { _Debug_LoadPrefab_Level = value; } }
 
-    public IMainframeUpdateTaskSetting mIMainframeUpdateTask = new IMainframeUpdateTaskSetting();
+    public IMainframeUpdateTaskSetting mIMainframeUpdateTask;
     #endregion
     #endregion
 
@@ -411,13 +411,13 @@ public class LoaderSetting : LoaderSetting_Method
 
     #region Screen
     [Header("Screen")]
-    public Setting_ScreenSize setting_ScreenSize = new Setting_ScreenSize();
+    public Setting_ScreenSize setting_ScreenSize;
 
     //AssetBundle
     #region AssetBundle
     [Header("AssetBundle")]
-    public AssetBundleContentsStrings assetBundleContentsStrings = new AssetBundleContentsStrings();
-    public Setting_AssetBundleLoad setting_AssetBundleLoad = new Setting_AssetBundleLoad();
+    public AssetBundleContentsStrings assetBundleContentsStrings;
+    public Setting_AssetBundleLoad setting_AssetBundleLoad;
     #endregion
     #region External Data Base
     [Header("External Data Base")]
@@ -429,15 +429,15 @@ public class LoaderSetting : LoaderSetting_Method
     #endregion
     #region Asset FileName
     [Header("Asset FileName")]
-    public Setting_AssetBundleFilename setting_AssetBundleFilename = new Setting_AssetBundleFilename();
+    public Setting_AssetBundleFilename setting_AssetBundleFilename;
     #endregion
     #region NGUI
     [Header("NGUI")]
-    public Setting_NguiParameter setting_NguiParameter = new Setting_NguiParameter();
+    public Setting_NguiParameter setting_NguiParameter;
     #endregion
     #region Log
     [Header("Log")]
-    public Setting_LogActivity setting_LogActivity = new Setting_LogActivity();
+    public Setting_LogActivity setting_LogActivity;
 
     /// <summary>
     /// Static and unchecked, so it throws before boot.
@@ -464,7 +464,7 @@ public class LoaderSetting : LoaderSetting_Method
     #endregion
     #region Debug - Setting
     [Header("Debug")]
-    public Setting_Debug_Flags setting_Debug_Flags = new Setting_Debug_Flags();
+    public Setting_Debug_Flags setting_Debug_Flags;
     /// <summary>
     /// True only when the debug flag is on, Develop_ApiCustomize.instance exists, and
     /// TargetClassName is empty or equals t.ToString(). An empty name matches every type. ToString
@@ -530,7 +530,7 @@ public class LoaderSetting : LoaderSetting_Method
     /// </summary>
     public string serverCode { get { return LoaderSetting_Method.urltarget_instance ? LoaderSetting_Method.urltarget_instance.serverCode : string.Empty; } }
 
-    public Dialogsetting dialogsetting = new Dialogsetting();
+    public Dialogsetting dialogsetting;
     public static bool SkipBootFrame;
     public static bool SkipAwakePrefab;
     public static bool SET_USE_ACCOUNT_MEMORY = false;

@@ -12,17 +12,10 @@ public class ScreenMaskController : MonoBehaviour
 	static HashSet<string> keys = new HashSet<string>();
 
 	/// <summary>
-	/// The mask object of the scene; while none has woken, an empty one is made so its state can
-	/// still be asked for.
+	/// The mask object of the scene.
 	/// </summary>
 	public static ScreenMaskController getInstance()
 	{
-		if (instance == null)
-		{
-			GameObject go = new GameObject("ScreenMask");
-			DontDestroyOnLoad(go);
-			go.AddComponent<ScreenMaskController>();
-		}
 		return instance;
 	}
 

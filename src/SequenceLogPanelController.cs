@@ -16,20 +16,13 @@ public class SequenceLogPanelController : MonoBehaviour
 	public UILabel logmessage;
 
 	/// <summary>
-	/// The controller of the current scene. It is put on the registered log window, or, in a scene
-	/// without one, on a hidden object of the scene.
+	/// The controller of the current scene, put on the registered log window.
 	/// </summary>
 	public static SequenceLogPanelController getInstance()
 	{
 		if (instance == null)
 		{
 			GameObject window = ISequenceHundle.getCharacter(ISequenceHundle.chara_categ.logwindow);
-			if (window == null)
-			{
-				window = new GameObject("SequenceLogPanel");
-				window.transform.parent = LocationEntityBase<VSequence>.getInstance().transform;
-				window.SetActive(false);
-			}
 			instance = window.GetComponent<SequenceLogPanelController>();
 			if (instance == null)
 			{

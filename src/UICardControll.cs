@@ -10,7 +10,6 @@ public class UICardControll : UIControllBase
 	public enum SlayerMode
 	{
 		NONE,
-		SLAYER,
 	}
 
 	/// <summary>

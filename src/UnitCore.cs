@@ -526,7 +526,7 @@ public class UnitCore : CharacterCore
         }
         if (!WeaponManager.HasInstance()) return;
 
-        if (CheckChrFlag(ChrDefine.MODEL_1_NO_ATTACK | ChrDefine.CHRF.DAMEGE | ChrDefine.CHRF.ACTIONLOCK)) return;
+        if (CheckChrFlag(ChrDefine.MODEL_1_NO_ATTACK | Define.CHR_BIT_ATTACK_COL | Define.CHR_FLAG_MOVE_STOP)) return;
 
         WeaponBase weapon = WeaponManager.Instance.GetValidityWeapon(this, AttackTarget);
         if (weapon == null)

@@ -218,7 +218,7 @@ namespace Tests
 			go.SetActive(false);
 			var boot = go.AddComponent<OnBoot>();
 			boot.loadersetting = go.AddComponent<LoaderSetting>();
-			boot.loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> { new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting() };
+			Host.BootScene.Settings(boot.loadersetting);
 			boot.ApplicationThreadObject = new GameObject("ApplicationThreadObject");
 			boot.urltarget = go.AddComponent<UrlTarget>();
 			if (server != null) boot.urltarget.ApiRoot = server.Root;

@@ -112,7 +112,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A reply with a data status (here: the gacha closed) shows its warning, opens no result
+		/// A reply with a data status (here: the inventory full) shows its warning, opens no result
 		/// and reads the list again.
 		/// </summary>
 		[Fact]
@@ -120,7 +120,7 @@ namespace Tests
 		{
 			using (var server = new LocalServer())
 			{
-				var menu = Menu(server, 100, 0, LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.gacha_closed));
+				var menu = Menu(server, 100, 0, LocalServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over));
 				Press(menu, "btn_1/btn_1pack");
 				DialogController.ActionOfYes();
 				Assert.True(RunUntil(() => server.Requests.Count(r => r.Api == "GetGachaList") == 2 && GameFlow.DialogShown));

@@ -26,6 +26,7 @@ namespace Tests
 			var boot = new GameObject("OnBoot");
 			boot.SetActive(false);
 			var setting = boot.AddComponent<LoaderSetting>();
+			Host.BootScene.Settings(setting);
 			var url = boot.AddComponent<UrlTarget>();
 			url.ApiRoot = server.Root;
 			var onBoot = boot.AddComponent<OnBoot>();

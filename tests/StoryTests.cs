@@ -17,8 +17,8 @@ namespace Tests
 		const string Sequence = "10203";
 
 		/// <summary>
-		/// The test's sequence: the UI the text step writes to (name, message, next icon, the
-		/// screen to touch), a text, a wait and the close.
+		/// The test's sequence: the UI the text step writes to (name, message, next icon, log window,
+		/// the screen to touch), a text, a wait and the close.
 		/// </summary>
 		static void WriteSequence(string id, string line)
 		{
@@ -32,6 +32,7 @@ namespace Tests
 				"<item name=\"user\" UILabel=\"\" APEvent=\"APEvent_VSequence_UI\" SendMessage=\"Attach_PlayerNameArea\"/>" +
 				"<item name=\"message\" UILabel=\"\" APEvent=\"APEvent_VSequence_UI\" SendMessage=\"Attach_MessageWindow\"/>" +
 				"<item name=\"next\" UILabel=\"\" APEvent=\"APEvent_VSequence_UI\" SendMessage=\"Attach_NextIcon\"/>" +
+				"<item name=\"log\" UILabel=\"\" APEvent=\"APEvent_VSequence_UI\" SendMessage=\"Attach_LogWindow\"/>" +
 				"</elements></content>" +
 				"<content index=\"close\"><elements/></content>" +
 				"</configure>");
@@ -98,7 +99,9 @@ namespace Tests
 				Assert.True(RunUntil(() => Find("message") != null && Find("message").GetComponent<UILabel>().text == "Hello Pilot"));
 				Assert.Equal("Guide", Find("user").GetComponent<UILabel>().text);
 
-				// The log holds the line; a touch while it is open only closes it.
+				// The log holds the line; a touch while it is open only closes it. The window starts
+				// hidden, as the sequence prefab holds it.
+				Find("log").SetActive(false);
 				Find("touch").SendMessage("Event_The_Touch_LogView");
 				var log = SequenceLogPanelController.getInstance();
 				Assert.True(log.gameObject.activeSelf);
@@ -136,6 +139,7 @@ namespace Tests
 					Assert.True(RunUntil(() => GameFlow.DialogShown));
 					DialogController.ActionOfYes();
 					Assert.True(RunUntil(() => Find("message") != null && Find("message").GetComponent<UILabel>().text == "Welcome", 20f));
+					Find("log").SetActive(false);
 					UICamera.Notify(Find("touch"), "OnClick", null);
 					Assert.True(RunUntil(() => GameFlow.InLobby, 20f));
 				}
@@ -169,14 +173,14 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A scenario the server does not let the player see yet: its warning, and no sequence.
+		/// A scenario the server refuses (a data status): its warning, and no sequence.
 		/// </summary>
 		[Fact]
 		public void ALockedScenarioShowsTheWarningAndPlaysNothing()
 		{
 			using (var server = new LocalServer())
 			{
-				ClickStory(server, LocalServer.Ok("[]", (int)LoadJsons_PlayScenario.DataStatus.scenario_locked));
+				ClickStory(server, LocalServer.Ok("[]", 1));
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				Assert.Null(GameFlow.Frame.getAdditionStateInstance<LLState_VSequence>());
 				Assert.Null(LocationEntityBase<VSequence>.getInstance());

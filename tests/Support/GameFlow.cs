@@ -212,7 +212,8 @@ namespace Tests
 
 	/// <summary>
 	/// What the background frame's prefab holds and the code looks up in the scene: the sound
-	/// manager, the dialog and the terms-of-use dialog, built under the frame once it is there.
+	/// manager, the screen mask, the dialog and the terms-of-use dialog, built under the frame once
+	/// it is there.
 	/// </summary>
 	public class BackGroundFramePrefab : MonoBehaviour
 	{
@@ -228,6 +229,7 @@ namespace Tests
 		{
 			var frame = LocationEntityBase<BackGroundFrame>.getInstance();
 			if (frame == null || frame.GetComponentInChildren<DialogController>(true) != null) return;
+			Child(frame.gameObject, "ScreenMask").AddComponent<ScreenMaskController>();
 			Dialog = BuildDialog<DialogController>(frame.gameObject, "Dialog");
 			foreach (var name in new[] { "yes", "no", "submit", "close", "help" })
 				Dialog.SendMessage("Init", new VALVORIASendMessageTelegram { gameObject = Button(Dialog.gameObject, name) });
