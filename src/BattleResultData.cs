@@ -27,8 +27,7 @@ public class BattleResultData : ISetting
 
     /// <summary>
     /// The codes of result as the login check sorts them into won and lost. The numbers are the
-    /// result screen's (UIViewByResultView.ResultReason), the same BattlestatusDefine.Result names:
-    /// three ways to win and four to lose.
+    /// result screen's (UIViewByResultView.ResultReason): three ways to win and four to lose.
     /// </summary>
     public enum Result
     {

@@ -87,8 +87,7 @@ public class DialogController:BRINENEX_Animator_Controll {
 		submit,
 		close,
 		help,
-		// Other names the dialogs are built with. Each is one of the buttons above: the first of two
-		// buttons is yes, the second no, a button shown alone submit.
+		// Other names the dialogs are built with, each mapped to one of the buttons above.
 		Yes = yes, OK = yes, NOMAL = yes, FIRST = yes, first = yes, LEFT = yes, left = yes, LHS = yes, SELECTOR_1 = yes, SELECT0 = yes,
 		CUSTOMBUTTON_0 = yes, _0 = yes, t2l = yes, SELECTOR_LEFTBUTTON = yes, right_button = yes, bottom = yes, close_button = yes, err_ok = yes,
 		No = no, CANCEL = no, SECOND = no, second = no, RIGHT = no, right = no, RHS = no, SELECTOR_0 = no, SELECT1 = no,

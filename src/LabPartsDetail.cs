@@ -633,7 +633,7 @@ public class LabPartsDetail : MonoBehaviour
 			}else{
 				// 装着タイプとコストの整合性を確認
 				int equipUseType = lobbyChara.UseEquipType;
-				// Type and cost are only checked in the PARTS scene; in other scenes the set
+				// Type and cost are only checked in the equipment scene; in other scenes the set
 				// button keeps whatever enabled state it already had.
 				if (LabEquipParts.SceneKind == LabEquipParts.SceneProcessKind.Equipment) {
 					int tmp;

@@ -13,9 +13,7 @@ public class LocalPush : SystemBase<LocalPush>
   public static DateTime nextOpenedTime;
   /// <summary>プレゼントボックス最高獲得可能保有期限時刻を更新したかどうか</summary>
   public static bool updateOpenedTime;
-  /// <summary>Seconds until stamina is full (the delay of the stamina reminder)</summary>
   public static int maxLifeTime;
-  /// <summary>True holds the stamina reminder back (LocalPushStaminaNotify's check)</summary>
   public static bool CancelStaminaPushNotify;
 
   /// <summary>

@@ -40,7 +40,7 @@ public class TutorialSystemManager : SingletonByMonoBehaviour<TutorialSystemMana
 		BUILD_GENERAL_BASE,    //将官拠点構築
 		BUILD_GENERAL,         //将官構築
 		HIT_POINT_MAX,         //HPを最大まで回復
-		ATTACK_STOP,           //attack buttons do nothing (WeaponPadController)
+		ATTACK_STOP,
 	}
 	/// <summary>
 	/// NONE means Update never advances the tutorial by itself.

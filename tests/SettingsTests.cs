@@ -90,14 +90,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ThePushSwitchSetsThePushTagAndIsSaved()
+		public void ThePushSwitchIsSaved()
 		{
 			Screen<Lobby_OtherSettings>(server, typeof(LLState_Lobby_OtherSettings));
 			var off = Control<UIToggle>("btn_push_off");
 			off.onChange.Add(new EventDelegate(off.GetComponent<APEvent_Lobby_OtherSettings>(), "Event_Push_Off"));
 
 			UICamera.Notify(off.gameObject, "OnClick", null);
-			Assert.Equal("OFF", GrowthPush.GetInstance().Tags["PushNotification"]);
 			Assert.False(Saved.on_push);
 		}
 

@@ -69,20 +69,11 @@ namespace AndApp
 	}
 
 	/// <summary>
-	/// The store. A purchase comes back cancelled (code -21011) unless a test has set
-	/// NextPurchase; nothing is owned until then.
+	/// The store. A purchase comes back cancelled (code -21011), so nothing is owned.
 	/// </summary>
 	public static class Payment
 	{
 		const int PurchaseCancelled = -21011;
-
-		static readonly List<Purchase> _Owned = new List<Purchase>();
-
-		/// <summary>
-		/// Test hook, set by nothing in the game: the next RequestPurchase succeeds with this
-		/// purchase (its ProductId filled in if empty), then the hook clears.
-		/// </summary>
-		public static Purchase NextPurchase;
 
 		public static event Action<Purchase> PurchaseSucceededEvent;
 		public static event Action<Error, string> PurchaseFailedEvent;
@@ -91,18 +82,9 @@ namespace AndApp
 
 		public static void RequestPurchase(string productId, string developerPayload)
 		{
-			Purchase bought = NextPurchase;
-			NextPurchase = null;
 			Dispatcher.Later(() =>
 			{
-				if (bought == null)
-				{
-					if (PurchaseFailedEvent != null) PurchaseFailedEvent(new Error(PurchaseCancelled, "The purchase was cancelled."), productId);
-					return;
-				}
-				if (string.IsNullOrEmpty(bought.ProductId)) bought.ProductId = productId;
-				_Owned.Add(bought);
-				if (PurchaseSucceededEvent != null) PurchaseSucceededEvent(bought);
+				if (PurchaseFailedEvent != null) PurchaseFailedEvent(new Error(PurchaseCancelled, "The purchase was cancelled."), productId);
 			});
 		}
 
@@ -111,7 +93,7 @@ namespace AndApp
 		/// </summary>
 		public static void GetPurchases(Action<Error, List<Purchase>> callback)
 		{
-			Dispatcher.Later(() => callback(null, new List<Purchase>(_Owned)));
+			Dispatcher.Later(() => callback(null, new List<Purchase>()));
 		}
 
 		/// <summary>
@@ -124,7 +106,6 @@ namespace AndApp
 
 		public static void ConsumePurchase(string transactionId, Action<Error> callback)
 		{
-			_Owned.RemoveAll(p => p.TransactionId == transactionId);
 			Dispatcher.Later(() => callback(null));
 		}
 	}

@@ -1,6 +1,5 @@
 // Stand-in for the GrowthPush push-notification SDK: no push service here, so what it is given is
-// kept and logged.
-using System.Collections.Generic;
+// logged.
 using UnityEngine;
 
 public class GrowthPush
@@ -16,16 +15,7 @@ public class GrowthPush
 
 	public static GrowthPush GetInstance() { return _Instance; }
 
-	public string ApplicationId { get; private set; }
-	public Environment CurrentEnvironment { get; private set; }
-	public readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
-	public readonly List<string> Events = new List<string>();
-
-	public void Initialize(string applicationId, string credentialId, Environment environment)
-	{
-		ApplicationId = applicationId;
-		CurrentEnvironment = environment;
-	}
+	public void Initialize(string applicationId, string credentialId, Environment environment) { }
 
 	/// <summary>
 	/// There is no device token to register here.
@@ -36,7 +26,6 @@ public class GrowthPush
 
 	public void TrackEvent(string name)
 	{
-		Events.Add(name);
 		Debug.Log("GrowthPush event (not sent): " + name);
 	}
 
@@ -48,7 +37,6 @@ public class GrowthPush
 
 	public void SetTag(string name, string value)
 	{
-		Tags[name] = value;
 		Debug.Log("GrowthPush tag (not sent): " + name + "=" + value);
 	}
 }

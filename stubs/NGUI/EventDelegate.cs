@@ -156,14 +156,6 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		foreach (EventDelegate del in list)
-			if (del != null && del.isValid) return true;
-		return false;
-	}
-
 	/// <summary>
 	/// Replaces the whole list with the one callback.
 	/// </summary>

@@ -336,13 +336,6 @@ public class UICenterOnChild : MonoBehaviour
 	public float springStrength = 8f;
 	public SpringPanel.OnFinished onFinished;
 
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
-
 	public void CenterOn(Transform target)
 	{
 		if (target == null) return;
@@ -358,7 +351,6 @@ public class UICenterOnChild : MonoBehaviour
 			if (!sv.canMoveHorizontally) offset.x = 0f;
 			if (!sv.canMoveVertically) offset.y = 0f;
 		}
-		mCenteredObject = target.gameObject;
 		SpringPanel.Begin(panel.gameObject, pt.localPosition - offset, springStrength).onFinished = onFinished;
 	}
 }

@@ -45,15 +45,7 @@ public enum PhotonTargets
 	AllBufferedViaServer
 }
 
-public enum LobbyType : byte
-{
-	Default = 0
-}
-
 public class TypedLobby
 {
 	public static readonly TypedLobby Default = new TypedLobby();
-
-	public string Name = string.Empty;
-	public LobbyType Type = LobbyType.Default;
 }

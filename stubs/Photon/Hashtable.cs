@@ -4,20 +4,10 @@ using System.Collections.Generic;
 namespace ExitGames.Client.Photon
 {
 	/// <summary>
-	/// Photon's property table: a dictionary that answers null for a missing key.
+	/// Photon's property table (src/ names it on a using line only).
 	/// </summary>
 	public class Hashtable : Dictionary<object, object>
 	{
-		public new object this[object key]
-		{
-			get
-			{
-				object value;
-				TryGetValue(key, out value);
-				return value;
-			}
-			set { base[key] = value; }
-		}
 	}
 
 	public enum ConnectionProtocol : byte

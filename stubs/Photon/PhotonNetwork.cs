@@ -30,7 +30,6 @@ public static class PhotonNetwork
 	static readonly NetworkingPeer _Peer = new NetworkingPeer();
 	static ClientState _State = ClientState.PeerCreated;
 	static Room _Room;
-	static ConnectionProtocol _Protocol = ConnectionProtocol.Udp;
 
 	public static EventCallback OnEventCall;
 
@@ -44,13 +43,6 @@ public static class PhotonNetwork
 	public static int sendRate = 20;
 	public static int sendRateOnSerialize = 10;
 	public static bool offlineMode;
-
-	/// <summary>
-	/// Where the last ConnectToMaster pointed (nothing is contacted).
-	/// </summary>
-	public static string ServerAddress { get; private set; }
-
-	public static ConnectionProtocol Protocol { get { return _Protocol; } }
 
 	public static NetworkingPeer networkingPeer { get { return _Peer; } }
 
@@ -72,21 +64,11 @@ public static class PhotonNetwork
 		}
 	}
 
-	public static bool connectedAndReady
-	{
-		get { return _State == ClientState.ConnectedToMaster || _State == ClientState.Joined; }
-	}
-
 	public static bool inRoom { get { return _Room != null && _State == ClientState.Joined; } }
 
 	public static Room room { get { return inRoom ? _Room : null; } }
 
 	public static int countOfRooms { get { return _Rooms.Count; } }
-
-	/// <summary>
-	/// Seconds since start-up, from the engine clock.
-	/// </summary>
-	public static double time { get { return Time.realtimeSinceStartup; } }
 
 	public static PhotonPlayer player { get { return _LocalPlayer; } }
 
@@ -121,16 +103,15 @@ public static class PhotonNetwork
 	}
 
 	/// <summary>
-	/// The round trip time of the peer in milliseconds.
+	/// The round trip time in milliseconds: 0, as nothing goes over a wire.
 	/// </summary>
 	public static int GetPing()
 	{
-		return _Peer.RoundTripTime;
+		return 0;
 	}
 
 	public static bool SwitchToProtocol(ConnectionProtocol protocol)
 	{
-		_Protocol = protocol;
 		return true;
 	}
 
@@ -144,7 +125,6 @@ public static class PhotonNetwork
 			Debug.LogWarning("ConnectToMaster() failed. Can only connect while disconnected. Current state: " + _State);
 			return false;
 		}
-		ServerAddress = masterServerAddress + ":" + port;
 		_State = ClientState.ConnectingToMasterserver;
 		Later(() =>
 		{
@@ -342,7 +322,7 @@ public static class PhotonNetwork
 			view.instantiationData = data;
 		}
 		go.SetActive(true);
-		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(owner, time, views[0]), SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(owner, views[0]), SendMessageOptions.DontRequireReceiver);
 		return go;
 	}
 
@@ -470,15 +450,6 @@ public static class PhotonNetwork
 		SendCallbackLater("OnMasterClientSwitched", newMaster);
 	}
 
-	internal static void MergeProperties(Hashtable target, Hashtable changes)
-	{
-		foreach (var pair in changes)
-		{
-			if (pair.Value == null) target.Remove(pair.Key);
-			else target[pair.Key] = pair.Value;
-		}
-	}
-
 	internal static void SendCallbackLater(string methodName, object value)
 	{
 		Later(() => SendCallback(methodName, value));
@@ -523,11 +494,6 @@ public class NetworkingPeer
 	public bool TrafficStatsEnabled;
 	public TrafficStats TrafficStatsIncoming = new TrafficStats();
 	public TrafficStats TrafficStatsOutgoing = new TrafficStats();
-
-	/// <summary>
-	/// Round trip time in milliseconds (0 until a test sets one).
-	/// </summary>
-	public int RoundTripTime;
 }
 
 public class TrafficStats

@@ -1,5 +1,4 @@
 // Stand-in for the Photon networking client (PUN): a player in a room.
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// The local player, or a player of the room that this process holds for another client.
@@ -14,7 +13,6 @@ public class PhotonPlayer
 		_IsLocal = isLocal;
 		ID = actorID;
 		_Name = name ?? string.Empty;
-		customProperties = new Hashtable();
 	}
 
 	/// <summary>
@@ -39,24 +37,6 @@ public class PhotonPlayer
 	public bool isMasterClient
 	{
 		get { return PhotonNetwork.room != null && PhotonNetwork.room.masterClientId == ID; }
-	}
-
-	public Hashtable customProperties { get; internal set; }
-
-	public Hashtable CustomProperties { get { return customProperties; } }
-
-	/// <summary>
-	/// Merges the given properties (a null value removes the key) and raises
-	/// OnPhotonPlayerPropertiesChanged on the next frame.
-	/// </summary>
-	public void SetCustomProperties(Hashtable propertiesToSet)
-	{
-		if (propertiesToSet == null) return;
-		PhotonNetwork.MergeProperties(customProperties, propertiesToSet);
-		if (PhotonNetwork.room == null) return;
-		Hashtable changed = new Hashtable();
-		foreach (var pair in propertiesToSet) changed[pair.Key] = pair.Value;
-		PhotonNetwork.SendCallbackLater("OnPhotonPlayerPropertiesChanged", new object[] { this, changed });
 	}
 
 	public override string ToString()

@@ -5,18 +5,16 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Who sent a message, through which view, and when (PhotonNetwork.time).
+/// Who sent a message, and through which view.
 /// </summary>
 public struct PhotonMessageInfo
 {
 	public readonly PhotonPlayer sender;
 	public readonly PhotonView photonView;
-	public readonly double timestamp;
 
-	public PhotonMessageInfo(PhotonPlayer player, double time, PhotonView view)
+	public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
 	{
 		sender = player;
-		timestamp = time;
 		photonView = view;
 	}
 }
@@ -37,7 +35,6 @@ public class PhotonStream
 	}
 
 	public bool isWriting { get { return _Write; } }
-	public bool isReading { get { return !_Write; } }
 	public int Count { get { return _Data.Count; } }
 
 	public void SendNext(object obj)
@@ -119,7 +116,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	void ExecuteRpc(string methodName, PhotonPlayer sender, object[] parameters)
 	{
 		if (parameters == null) parameters = new object[0];
-		PhotonMessageInfo info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
+		PhotonMessageInfo info = new PhotonMessageInfo(sender, this);
 		bool found = false;
 		foreach (UnityEngine.MonoBehaviour behaviour in GetComponents<UnityEngine.MonoBehaviour>())
 		{
@@ -159,7 +156,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	internal void Serialize()
 	{
 		PhotonStream stream = new PhotonStream(true, null);
-		PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+		PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, this);
 		foreach (Component component in ObservedComponents)
 		{
 			if (component == null) continue;

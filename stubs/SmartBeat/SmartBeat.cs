@@ -5,19 +5,8 @@ namespace SmartBeat
 {
 	public class SmartBeat
 	{
-		public static string AppKey { get; private set; }
-		public static bool Enabled { get; private set; }
-		public static bool Paused { get; private set; }
+		public static void init(string appKey, bool enabled) { }
 
-		public static void init(string appKey, bool enabled)
-		{
-			AppKey = appKey;
-			Enabled = enabled;
-		}
-
-		public static void onPause(bool pause)
-		{
-			Paused = pause;
-		}
+		public static void onPause(bool pause) { }
 	}
 }

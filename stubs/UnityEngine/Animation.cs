@@ -20,12 +20,6 @@ namespace UnityEngine
 		PlayNow = 2
 	}
 
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
-	}
-
 	public sealed class AnimationEvent
 	{
 	}
@@ -49,7 +43,6 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
 		public bool enabled { get; set; }
-		public float weight { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip == null ? 0f : clip.length; } }
 	}
@@ -72,18 +65,6 @@ namespace UnityEngine
 					if (s.name == name) return s;
 				return null;
 			}
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			AnimationState s = this[newName];
-			if (s == null)
-			{
-				s = new AnimationState { name = newName };
-				m_States.Add(s);
-			}
-			s.clip = clip;
-			s.wrapMode = clip.wrapMode;
 		}
 
 		public int GetClipCount() { return m_States.Count; }
@@ -217,7 +198,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { float v; return m_FloatsById.TryGetValue(StringToHash(name), out v) || m_Floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetInteger(string name, int value) { m_Ints[name] = value; m_IntsById.Remove(StringToHash(name)); }
 		public void SetInteger(int id, int value) { m_IntsById[id] = value; }
-		public int GetInteger(string name) { int v; return m_IntsById.TryGetValue(StringToHash(name), out v) || m_Ints.TryGetValue(name, out v) ? v : 0; }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }

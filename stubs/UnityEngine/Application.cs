@@ -57,17 +57,14 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Folder("PersistentData"); } }
 		public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
 		public static string temporaryCachePath { get { return Folder("TemporaryCache"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static string version { get { return "1.0"; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		// the frame loop runs 30 frames a second
 		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 
 		// Asks the frame loop to stop (EngineLoop.Run returns).
 		public static void Quit()

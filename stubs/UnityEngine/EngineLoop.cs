@@ -26,7 +26,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string methodName;
 			public double time;
-			public float repeatRate;
 			public bool cancelled;
 		}
 
@@ -591,22 +590,9 @@ namespace UnityEngine
 
 		// Invokes --------------------------------------------------------------------------------
 
-		internal static void AddInvoke(MonoBehaviour mb, string methodName, float time, float repeatRate)
+		internal static void AddInvoke(MonoBehaviour mb, string methodName, float time)
 		{
-			s_Invokes.Add(new InvokeEntry { owner = mb, methodName = methodName, time = Time.s_Time + time, repeatRate = repeatRate });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour mb, string methodName)
-		{
-			foreach (InvokeEntry i in s_Invokes)
-				if (ReferenceEquals(i.owner, mb) && (methodName == null || i.methodName == methodName)) i.cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string methodName)
-		{
-			foreach (InvokeEntry i in s_Invokes)
-				if (!i.cancelled && ReferenceEquals(i.owner, mb) && (methodName == null || i.methodName == methodName)) return true;
-			return false;
+			s_Invokes.Add(new InvokeEntry { owner = mb, methodName = methodName, time = Time.s_Time + time });
 		}
 
 		static void RunInvokes()
@@ -619,8 +605,7 @@ namespace UnityEngine
 					i.cancelled = true;
 					continue;
 				}
-				if (i.repeatRate > 0f) i.time += i.repeatRate;
-				else i.cancelled = true;
+				i.cancelled = true;
 				object[] args;
 				MethodInfo m = PickMethod(FindMethods(i.owner.GetType(), i.methodName), null, out args);
 				if (m == null || args != null)

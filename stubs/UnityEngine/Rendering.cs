@@ -39,17 +39,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Object o in EngineLoop.FindObjects(typeof(Camera), false))
-					if (((Camera)o).enabled) list.Add((Camera)o);
-				return list.ToArray();
-			}
-		}
-
 		public Rect pixelRect
 		{
 			get
@@ -254,12 +243,6 @@ namespace UnityEngine
 			if (properties == null) { m_Block = null; return; }
 			if (m_Block == null) m_Block = new MaterialPropertyBlock();
 			m_Block.CopyFrom(properties);
-		}
-
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			if (m_Block == null) dest.Clear();
-			else dest.CopyFrom(m_Block);
 		}
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for the in-app web view plugin (WebViewObject): no web view here, so the page, margins
-// and visibility are kept and the page is logged, not shown.
+// Stand-in for the in-app web view plugin (WebViewObject): no web view here, so the page is kept
+// and logged, not shown.
 using System;
 using UnityEngine;
 
@@ -8,11 +8,6 @@ public class WebViewObject : MonoBehaviour
 	Action<string> _Callback;
 
 	public string Url { get; private set; }
-	public bool Visible { get; private set; }
-	public int MarginLeft { get; private set; }
-	public int MarginTop { get; private set; }
-	public int MarginRight { get; private set; }
-	public int MarginBottom { get; private set; }
 
 	/// <summary>
 	/// The callback receives the messages that the page sends to the app.
@@ -28,18 +23,9 @@ public class WebViewObject : MonoBehaviour
 		Debug.Log("WebViewObject page (not shown here): " + url);
 	}
 
-	public void SetMargins(int left, int top, int right, int bottom)
-	{
-		MarginLeft = left;
-		MarginTop = top;
-		MarginRight = right;
-		MarginBottom = bottom;
-	}
+	public void SetMargins(int left, int top, int right, int bottom) { }
 
-	public void SetVisibility(bool visibility)
-	{
-		Visible = visibility;
-	}
+	public void SetVisibility(bool visibility) { }
 
 	/// <summary>
 	/// Polled while the page loads; no page loads here.

@@ -4,8 +4,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// One running tween, added as a component to the object it moves, rotates or scales (or whose
-/// value it drives). Arguments (keys in any case): time (1), delay (0), easetype (easeOutExpo,
+/// One running tween, added as a component to the object it moves, rotates or scales. Arguments (keys in any case): time (1), delay (0), easetype (easeOutExpo,
 /// an EaseType or its name), looptype (none), islocal, space (Self, for the add tweens), and
 /// onstart/onupdate/oncomplete with their target (default: the tweened object) and params; the
 /// methods are called by SendMessage. The component removes itself when the tween ends.
@@ -63,8 +62,7 @@ public class iTween : MonoBehaviour
 		MoveAdd,
 		RotateTo,
 		RotateAdd,
-		ScaleTo,
-		ValueTo
+		ScaleTo
 	}
 
 	Kind _Kind;
@@ -84,8 +82,6 @@ public class iTween : MonoBehaviour
 	Vector3 _To;
 	// eased share of the amount that an add tween has applied in this run
 	float _Applied;
-	object _ValueFrom;
-	object _ValueTo;
 
 	public static Hashtable Hash(params object[] args)
 	{
@@ -128,11 +124,6 @@ public class iTween : MonoBehaviour
 	/// To the local scale "scale" (a Vector3 or Transform) or the given x, y, z.
 	/// </summary>
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, Kind.ScaleTo); }
-
-	/// <summary>
-	/// Drives a value from "from" to "to" (float, Vector3 or Color), sending each step's value to onupdate.
-	/// </summary>
-	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, Kind.ValueTo); }
 
 	/// <summary>
 	/// Stops every tween on the object where it is.
@@ -198,7 +189,7 @@ public class iTween : MonoBehaviour
 				Destroy(this);
 				break;
 		}
-		CallBack("oncomplete", null);
+		CallBack("oncomplete");
 	}
 
 	// Reads where the tween starts and ends once its delay is over.
@@ -225,10 +216,6 @@ public class iTween : MonoBehaviour
 			case Kind.RotateAdd:
 				_From = ReadVector("amount", Vector3.zero, null);
 				break;
-			case Kind.ValueTo:
-				_ValueFrom = _Args["from"];
-				_ValueTo = _Args["to"];
-				break;
 		}
 
 		// A new tween to a place takes over from one of the same kind already running here.
@@ -241,7 +228,7 @@ public class iTween : MonoBehaviour
 				Destroy(other);
 			}
 		}
-		CallBack("onstart", null);
+		CallBack("onstart");
 	}
 
 	void Step(float eased)
@@ -269,21 +256,18 @@ public class iTween : MonoBehaviour
 				if (_Kind == Kind.MoveAdd) t.Translate(delta, _Space);
 				else t.Rotate(delta, _Space);
 				break;
-			case Kind.ValueTo:
-				CallBack("onupdate", LerpValue(_Reverse ? _ValueTo : _ValueFrom, _Reverse ? _ValueFrom : _ValueTo, eased));
-				return;
 		}
-		CallBack("onupdate", null);
+		CallBack("onupdate");
 	}
 
-	// Sends the named callback's method (if one was given) to its target with its params, or with the given value.
-	void CallBack(string name, object value)
+	// Sends the named callback's method (if one was given) to its target with its params.
+	void CallBack(string name)
 	{
 		string method = _Args[name] as string;
 		if (string.IsNullOrEmpty(method)) return;
 		GameObject target = _Args[name + "target"] as GameObject;
 		if (target == null) target = gameObject;
-		object parameter = value ?? _Args[name + "params"];
+		object parameter = _Args[name + "params"];
 		if (parameter == null) target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 		else target.SendMessage(method, parameter, SendMessageOptions.DontRequireReceiver);
 	}
@@ -299,17 +283,6 @@ public class iTween : MonoBehaviour
 		v.y = ReadFloat(_Args["y"], v.y);
 		v.z = ReadFloat(_Args["z"], v.z);
 		return v;
-	}
-
-	static object LerpValue(object from, object to, float eased)
-	{
-		if (from is Vector3 && to is Vector3) return Vector3.LerpUnclamped((Vector3)from, (Vector3)to, eased);
-		if (from is Color && to is Color)
-		{
-			Color a = (Color)from, b = (Color)to;
-			return new Color(a.r + (b.r - a.r) * eased, a.g + (b.g - a.g) * eased, a.b + (b.b - a.b) * eased, a.a + (b.a - a.a) * eased);
-		}
-		return Mathf.LerpUnclamped(ReadFloat(from, 0f), ReadFloat(to, 0f), eased);
 	}
 
 	static float ReadFloat(object value, float fallback)
