@@ -45,16 +45,34 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// An OnBoot with its loader setting but no url target: its guard logs what is missing and
+		/// leaves the loader setting's object inactive, the logos unbuilt and no instance set.
+		/// </summary>
 		[Fact]
-		public void OnBootWithoutItsSettingsObjectsDoesNotBoot()
+		public void OnBootWithoutItsUrlTargetSaysSoAndDoesNotBoot()
 		{
 			var root = new GameObject("OnBoot");
 			root.SetActive(false);
-			root.AddComponent<OnBoot>();
-			root.SetActive(true);
+			var setting = new GameObject("LoaderSetting");
+			setting.SetActive(false);
+			setting.transform.parent = root.transform;
+			var boot = root.AddComponent<OnBoot>();
+			boot.loadersetting = setting.AddComponent<LoaderSetting>();
 
-			EngineLoop.Run(2f);
+			var was = System.Console.Out;
+			var log = new System.IO.StringWriter();
+			System.Console.SetOut(log);
+			try
+			{
+				root.SetActive(true);
+				EngineLoop.Run(2f);
+			}
+			finally { System.Console.SetOut(was); }
 
+			Assert.Contains("missing define object", log.ToString());
+			Assert.False(setting.activeSelf);
+			Assert.Null(boot.logoinstance);
 			Assert.Null(OnBoot.instance);
 			Assert.Null(Frame);
 		}

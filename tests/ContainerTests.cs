@@ -19,7 +19,7 @@ namespace Tests
 		/// </summary>
 		static string Profile(int paid = 100, int target = 0, int remaining = 0)
 		{
-			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"achieveStates\":[\".PGuide_BattleContainer\",\".PGuide_BattleContainer2\"],\"totalPaidPoint\":" + paid
+			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"achieveState\":\".PGuide_BattleContainer,.PGuide_BattleContainer2\",\"totalPaidPoint\":" + paid
 				+ ",\"battleContainer\":{\"maxBattleContainerStockNum\":4,\"battleContainer_1\":501,\"battleContainer_2\":502,\"unlockTargetNum\":" + target
 				+ ",\"unlockRemainingTime\":" + remaining + ",\"unlockCostMin\":10,\"unlockShortenTimeMin\":600}}]");
 		}

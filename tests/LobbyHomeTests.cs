@@ -64,8 +64,8 @@ namespace Tests
 		public static string Profile(string fields = "")
 		{
 			var guides = new[] { "Gacha", "Mission", "HomeMune", "Home_tutorial_End", "BattleContainer", "BattleSetting", "Battle", "Lab", "Home" };
-			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"battleContainer\":{\"unlockRemainingTime\":0},\"achieveStates\":["
-				+ string.Join(",", guides.Select(g => "\".PGuide_" + g + "\"")) + "]" + fields + "}]");
+			return LocalServer.Ok("[{\"nickname\":\"Pilot\",\"battleContainer\":{\"unlockRemainingTime\":0},\"achieveState\":\""
+				+ string.Join(",", guides.Select(g => ".PGuide_" + g)) + "\"" + fields + "}]");
 		}
 
 		/// <summary>

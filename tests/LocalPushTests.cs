@@ -14,18 +14,23 @@ namespace Tests
 		const string Target = "LocalPushTests";
 		const string Key = "containerOpenKey";
 
-		/// <summary>
-		/// Boots with the background messages read from this test's own message file, then adds
-		/// LocalPush as the background prefab holds it.
-		/// </summary>
 		static void BootWithLocalPush(LocalServer server)
+		{
+			SaveDataTests.ClearSaves(Target);
+			SaveDataTests.Boot(Target, server);
+			AddLocalPush();
+		}
+
+		/// <summary>
+		/// The background messages read from this test's own message file, then LocalPush added as
+		/// the background prefab holds it.
+		/// </summary>
+		static void AddLocalPush()
 		{
 			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "Message"));
 			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Message", "Message_LocalPushTests.xml"),
 				"<root><text index='LocalPush.Setting'>[{{\"pushkey\":\"" + Key + "\",\"messagekey\":\"LocalPush.BoxOpen\",\"day\":0,\"pushid\":7}}]</text>"
 				+ "<text index='LocalPush.BoxOpen'>Your box is open</text></root>");
-			SaveDataTests.ClearSaves(Target);
-			SaveDataTests.Boot(Target, server);
 			Messages.Remove("BackGroundFrame");
 			Messages.setTable("BackGroundFrame", new Message_ja("LocalPushTests"));
 			Assert.True(RunUntil(() => Messages.isLoaded("BackGroundFrame")));
@@ -40,9 +45,9 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// As the settings screen's local push switch saves it.
+		/// The setting as an earlier run's settings screen saved it.
 		/// </summary>
-		static void SwitchLocalPush(bool on)
+		static void SaveLocalPush(bool on)
 		{
 			BackGroundFrame.data_other_settings.on_local_push = on;
 			BackGroundFrame.SaveOtherSettings();
@@ -64,22 +69,36 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The settings screen's local push switch (a pair of toggles, as its prefab holds them):
+		/// on schedules the reminder of a box unlocked, off cancels it; each is saved.
+		/// </summary>
 		[Fact]
 		public void SettingsSwitchSchedulesAndCancelsTheReminder()
 		{
 			using (var server = new LocalServer())
 			{
-				BootWithLocalPush(server);
+				SettingsTests.Screen<Lobby_OtherSettings>(server, typeof(LLState_Lobby_OtherSettings));
+				AddLocalPush();
+				var on = SettingsTests.Control<UIToggle>("btn_container_on");
+				var off = SettingsTests.Control<UIToggle>("btn_container_off");
+				on.group = off.group = 1;
+				on.onChange.Add(new EventDelegate(on.GetComponent<APEvent_Lobby_OtherSettings>(), "Event_Container_On"));
+				off.onChange.Add(new EventDelegate(off.GetComponent<APEvent_Lobby_OtherSettings>(), "Event_Container_Off"));
+
+				UICamera.Notify(off.gameObject, "OnClick", null);
+				Assert.False(SettingsTests.Saved.on_local_push);
+				// As the container unlock reply sets them.
 				LocalPush.nextOpenedTime = DateTime.Now.AddHours(1);
 				LocalPush.updateOpenedTime = true;
-				// Event_Container_On, then Event_Container_Off.
-				SwitchLocalPush(true);
-				SystemBase<LocalPush>.Instance.CallResetLocalNotifications();
+				UICamera.Notify(on.gameObject, "OnClick", null);
+				Assert.True(SettingsTests.Saved.on_local_push);
 				Assert.True(LocalNotificationHelper.CheckScheduledNotification(Key));
-				SwitchLocalPush(false);
-				LocalPush.updateOpenedTime = false;
-				SystemBase<LocalPush>.Instance.CallResetLocalNotifications();
+
+				UICamera.Notify(off.gameObject, "OnClick", null);
+				Assert.False(SettingsTests.Saved.on_local_push);
 				Assert.False(LocalNotificationHelper.CheckScheduledNotification(Key));
+				Assert.False(LocalPush.updateOpenedTime);
 			}
 		}
 
@@ -93,7 +112,7 @@ namespace Tests
 			using (var server = new LocalServer())
 			{
 				BootWithLocalPush(server);
-				SwitchLocalPush(on);
+				SaveLocalPush(on);
 				LocalPush.nextOpenedTime = DateTime.Now.AddMinutes(minutes);
 				LocalPush.updateOpenedTime = unlocked;
 				Application.Quit();

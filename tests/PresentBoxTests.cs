@@ -112,20 +112,23 @@ namespace Tests
 		/// limit: no dialog. Either way the box is read again.
 		/// </summary>
 		[Theory]
-		[InlineData(140001, true)]
-		[InlineData(140002, true)]
-		[InlineData(140004, true)]
-		[InlineData(140003, false)]
-		public void AReceiptThatIsRefusedLeavesThePresentAndReadsTheBoxAgain(int status, bool dialog)
+		[InlineData(140001, "Gone")]
+		[InlineData(140002, "Already received")]
+		[InlineData(140004, "No room")]
+		[InlineData(140003, null)]
+		public void AReceiptThatIsRefusedLeavesThePresentAndReadsTheBoxAgain(int status, string said)
 		{
 			using (var server = new LocalServer())
 			{
+				LobbyParts.Messages("Lobby_PresentBox", "ReceiptPresent.NoPresent", "Present,Gone,OK",
+					"ReceiptPresent.ReceivedPresent", "Present,Already received,OK", "ReceiptPresent.OverflowCardBox", "Present,No room,OK");
 				var box = Open(server, LocalServer.Ok("[]", status));
 				Click(Rows(box)[1], "btn_release");
 				Assert.True(RunUntil(() => Calls(server).Contains("GetPresentBoxData")));
 				Assert.Equal("12", server.Requests.Single(r => r.Api == "GetPresent").Form["present_id"]);
 				Assert.True(RunUntil(() => Rows(box).Length == 2));
-				Assert.Equal(dialog, GameFlow.DialogShown);
+				Assert.Equal(said != null, GameFlow.DialogShown);
+				if (said != null) Assert.Equal(said, DialogController.instance.label.text);
 			}
 		}
 	}

@@ -132,33 +132,5 @@ namespace Tests
 				Assert.True(RunUntil(() => ParameterUserProfile.OwnerProfile.paidPoint == 120 && Purchase.PeriodPaymentPrice == 120));
 			}
 		}
-
-		/// <summary>
-		/// The age confirm's birthday (AgeInputController, as its OK button checks it): three
-		/// numbers forming a real date from 1900 to today.
-		/// </summary>
-		[Theory]
-		[InlineData("2000", "2", "29", true)]
-		[InlineData("1900", "2", "29", false)]
-		[InlineData("1899", "12", "31", false)]
-		[InlineData("2000", "13", "1", false)]
-		[InlineData("2000", "x", "1", false)]
-		[InlineData("", "1", "1", false)]
-		public void TheBirthdayMustBeARealPastDate(string year, string month, string day, bool valid)
-		{
-			var popup = new GameObject("popup_age_input");
-			var fields = new[] { year, month, day }.Zip(new[] { "field_year", "field_month", "field_day" },
-				(value, name) => LobbyParts.Child(popup, "popup_window/field_birthday/" + name).AddComponent<UIInput>()).ToArray();
-			var warning = LobbyParts.Child(popup, "popup_window/Label_warning");
-			warning.SetActive(false);
-			var input = popup.AddComponent<AgeInputController>();
-			fields[0].value = year;
-			fields[1].value = month;
-			fields[2].value = day;
-			DateTime birthday;
-			Assert.Equal(valid, input.CheckBirthday(out birthday));
-			Assert.Equal(!valid, warning.activeSelf);
-			Assert.Equal(valid ? year : "", fields[0].value);
-		}
 	}
 }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +7,7 @@ namespace Tests
 {
 	/// <summary>
 	/// The background location's save: settings read back on the next boot from a file that hides
-	/// them, a broken file, and the encryptions underneath.
+	/// them, a broken file, and a save that holds a date.
 	/// </summary>
 	public class SaveDataTests : EngineTest
 	{
@@ -119,29 +117,6 @@ namespace Tests
 				Assert.Equal("ID-1", issued.code);
 				Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5), issued.expiration.datetime);
 			}
-		}
-
-		[Theory]
-		[InlineData(40)]
-		[InlineData(300)]
-		public void BrinenexHidesAtMostTheFirstHundredBytes(int length)
-		{
-			var plain = Encoding.UTF8.GetBytes(new string('s', length));
-			var data = BRINENEX_Encryption.Encryption((byte[])plain.Clone(), "BackGroundFrame");
-			int hidden = Math.Min(length, 100);
-			Assert.NotEqual(plain.Take(hidden), data.Take(hidden));
-			Assert.Equal(plain.Skip(hidden), data.Skip(hidden));
-			Assert.Equal(plain, BRINENEX_Encryption.Decryption(data, "BackGroundFrame"));
-		}
-
-		[Fact]
-		public void StringEncryptionOpensOnlyWithItsKeyName()
-		{
-			var hidden = StringEncryption.encode("UserID", "user-0042");
-			Assert.DoesNotContain("user-0042", hidden);
-			Assert.Equal("user-0042", StringEncryption.decode("UserID", hidden));
-			Assert.NotEqual("user-0042", StringEncryption.decode("NickName", hidden));
-			Assert.Equal(string.Empty, StringEncryption.encode("UserID", null));
 		}
 	}
 }

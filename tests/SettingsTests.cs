@@ -35,13 +35,13 @@ namespace Tests
 			target.SendMessage(message, new VALVORIASendMessageTelegram { gameObject = part, Parameter = parameter });
 		}
 
-		static Savedata_OtherSettings Saved { get { return BackGroundFrame.getSaveInstance().Read<Savedata_OtherSettings>(); } }
+		internal static Savedata_OtherSettings Saved { get { return BackGroundFrame.getSaveInstance().Read<Savedata_OtherSettings>(); } }
 
 		/// <summary>
 		/// A control of the settings screen: its widget and the handler that its name drives, filled
 		/// from the save.
 		/// </summary>
-		static T Control<T>(string name) where T : Component
+		internal static T Control<T>(string name) where T : Component
 		{
 			var go = LobbyParts.Parts(LocationEntityBase<Lobby_OtherSettings>.getInstance().gameObject, name + ":" + typeof(T).Name + ",APEvent_Lobby_OtherSettings");
 			Assert.True(RunUntil(() => go.GetComponent<APEvent_Lobby_OtherSettings>().isSetObjectValues));
