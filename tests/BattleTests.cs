@@ -210,32 +210,32 @@ namespace Tests
 			EngineLoop.RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.Disconnected || PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated, 1f);
 			Account.Param.session_key = null;
 			BackGroundFrame.GoToTrainingMenu = false;
-		}
-
-		public static void Boot(LocalServer server)
-		{
-			var go = new GameObject("OnBoot");
-			go.SetActive(false);
-			var boot = go.AddComponent<OnBoot>();
-			boot.loadersetting = go.AddComponent<LoaderSetting>();
-			boot.loadersetting.ScreenResolutionSettings = new List<ScreenResolution.Setting> { new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting(), new ScreenResolution.Setting() };
-			boot.ApplicationThreadObject = new GameObject("ApplicationThreadObject");
-			boot.urltarget = go.AddComponent<UrlTarget>();
-			if (server != null) boot.urltarget.ApiRoot = server.Root;
-			boot.urltarget.Init();
-			OnBoot.instance = boot;
-			LocationEntityBase<BackGroundFrame>.LoadLocation(() => { });
+			if (offline != null) offline.Dispose();
+			offline = null;
 		}
 
 		/// <summary>
-		/// An offline battle as the lobby's offline start makes it, with the field, HUD and two players.
+		/// The server of a battle that calls none (its lobby is still reached through the login).
+		/// </summary>
+		static LocalServer offline;
+
+		/// <summary>
+		/// Logged in to the lobby (LobbyParts.Lobby) on server, where the battles start; replies
+		/// are the test's own besides the boot's and the login's.
+		/// </summary>
+		public static void Boot(LocalServer server, IDictionary<string, string> replies = null)
+		{
+			LobbyParts.Lobby(server ?? (offline = offline ?? new LocalServer()), replies);
+		}
+
+		/// <summary>
+		/// An offline battle started by the battle setting screen's offline start, with the field,
+		/// HUD and two players.
 		/// </summary>
 		public static BattleSystemManager StartOffline(int players = 2)
 		{
 			Boot(null);
-			BattleSystemManager.CreateInstance(true);
-			BattleSystemManager.Instance.IsOnlineBattle = false;
-			BattleSystemManager.Instance.Initialize();
+			LobbyParts.Send("APEvent_Lobby_BattleSetting", "Event_Select_OfflineBattleStart");
 			Field();
 			Table(new BattleDefineData { index = "0" });
 			ObjectPlayer.Instance.Initialize(players);

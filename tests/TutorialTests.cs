@@ -128,17 +128,17 @@ namespace Tests
 				GameFlow.NewDevice();
 				var replies = TutorialLogin();
 				replies["EndTraining"] = LocalServer.Ok("[]");
+				// The quest's master row, read with the masters at login.
+				LobbyParts.File("Json/LoadJsons_TutorialQuestSetting.txt", "[{\"index\":\"" + quest + "\",\"usezoidsIDs\":\"101\",\"useweaponsetIDs\":\"1\",\"skip_mapview\":\"true\"}]");
 				Assert.True(GameFlow.BootToTitle(server, replies));
-				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, session_id = GameFlow.Session, tutorial = true });
+				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
 				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
 				Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
 				if (quest == 100) Account.AddTutorialStep(Account.TutorialStep.EndBattleTutorial_1);
-				BattleStage.Table(new TutorialQuestSetting { index = quest.ToString(), usezoidsIDs = "101", useweaponsetIDs = "1", skip_mapview = "true" });
-				BattleSystemManager.CreateInstance(true);
-				BattleSystemManager.Instance.IsTutorialBattle = true;
-				BattleSystemManager.Instance.TutorialQuestID = quest;
-				BattleSystemManager.Instance.Initialize();
-				Assert.True(RunUntil(() => GameFlow.Frame.state is LLState_Quest));
+				// The title's tap goes on from the recorded step into the tutorial battle.
+				GameFlow.TapTitle();
+				Assert.True(RunUntil(() => GameFlow.Frame.state is LLState_Quest, 20f));
+				Assert.Equal(quest, BattleSystemManager.Instance.TutorialQuestID);
 				EngineLoop.Run(1f, true);
 				BattleStage.Field();
 				ObjectPlayer.Instance.Initialize(2);
