@@ -8,9 +8,12 @@ namespace Tests
 {
 	public class CoopBattleTests : EngineTest
 	{
+		readonly LocalServer server = new LocalServer();
+
 		public override void Dispose()
 		{
 			BattleStage.End();
+			server.Dispose();
 			base.Dispose();
 		}
 
@@ -66,17 +69,30 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The co-op start of the stage's difficulty button (online co-op battle), with the battle's
-		/// rule from the start reply, the field, HUD and the two players the loading leaves.
+		/// The co-op start of the stage's difficulty button (online co-op battle): in the lobby,
+		/// the stage picked from the server's list, the co-op setting screen's difficulty panel and
+		/// its hard button; then the battle's rule from the start reply, the field, HUD and the two
+		/// players the loading leaves.
 		/// </summary>
-		static BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
+		BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
 		{
-			BattleStage.Boot(null);
-			BattleSystemManager.CreateInstance(true);
+			BattleStage.Boot(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
+				{ "GetCoopStageList", LocalServer.Ok("[{\"stageName\":\"Desert\",\"ruleIdEasy\":11,\"ruleIdHard\":12,\"isEvent\":false}]") } });
+			var lobby = LocationEntityBase<Lobby>.getInstance().gameObject;
+			var stages = LobbyParts.Parts(lobby, "CoopBattleConfig:Lobby_CoopBattleConfig,LoadJsons_GetCoopStageList").GetComponent<LoadJsons_GetCoopStageList>();
+			Assert.True(RunUntil(() => stages.isLoaded()));
+			LobbyParts.Parts(lobby, "StageSelect:APEvent_Lobby_BattleStageSelect").GetComponent<APEvent_Lobby_BattleStageSelect>().Event_Select_Stage("0", false);
+			LobbyParts.Character();
+			var setting = LobbyParts.Parts(lobby, "CoopBattleSetting/container_full", "CoopBattleSetting/arrow", "CoopBattleSetting/difficulty/item_twitter:UIEventTrigger",
+				"CoopBattleSetting/difficulty/item_review:UIEventTrigger", "CoopBattleSetting/difficulty/collider:UIEventTrigger").transform.parent.gameObject;
+			setting.AddComponent<CoopBattleSetting>();
+			setting.SendMessage("AttactCoopDifficulty", new VALVORIASendMessageTelegram { gameObject = setting.transform.Find("difficulty").gameObject });
+			// The screen's start button shows the panel.
+			LobbyParts.Send("APEvent_Lobby_CoopBattleSetting", "Event_Select_BattleStart");
+			UICamera.Notify(setting.transform.Find("difficulty/item_twitter").gameObject, "OnClick", null);
 			var bsm = BattleSystemManager.Instance;
-			bsm.IsOnlineBattle = true;
-			bsm.IsCoopBattle = true;
-			bsm.Initialize();
+			Assert.True(bsm.IsOnlineBattle && bsm.IsCoopBattle);
+			Assert.Equal(12, BattleConfig.Instance.RuleId);
 			BattleStage.Field();
 			BattleConfig.Instance.AdaptationResponse(new BattleMemberList { judgementType = (int)rule, isCoop = true, teamStatusList = new List<TeamStatusInfo> { new TeamStatusInfo { team = 1 }, new TeamStatusInfo { team = 2 } }, equipSpDamage = new List<EquipSpDamage>() });
 			BattleStage.Table(new BattleDefineData { index = "0" });
