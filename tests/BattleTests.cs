@@ -195,8 +195,14 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// What a battle finds around it in the game: the boot object with the server address, the
-	/// quest screen, the battle field and HUD objects of its prefabs, and master tables.
+	/// What a battle finds around it in the game: the lobby it starts from, the quest screen, the
+	/// battle field and HUD objects of its prefabs, and master tables.
+	/// The battle's own steps from the quest's loading on (BattleSystemManager's TransitionQuest,
+	/// InitializedPlayer, LoadingResource, StartMapView, BattleSetting) need engine packages that
+	/// are not on this machine: the quest's asset bundles with the battle screen and the map
+	/// (AssetBundleDLFromXML.getAssetOnQuest, the map's "BG_" bundle) and the character model
+	/// bundles (the CharacterSetting rows' assetbundle and resource). So Field and Player build
+	/// what those steps leave, and a test goes on from the step that follows them.
 	/// </summary>
 	static class BattleStage
 	{
@@ -245,21 +251,37 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A friend match as the friend room starts it, hosted in its Photon room with two players,
-		/// as the matching room and the quest loading leave it.
+		/// A friend match started by the matching select screen's room creation (two members, no
+		/// password, the room the server makes), hosted in its Photon room with two players, as the
+		/// matching room and the quest loading leave it (the matching room's own steps, with its
+		/// prefab and the other clients, are those of MatchingTests).
 		/// </summary>
 		public static BattleSystemManager StartFriendMatch(LocalServer server)
 		{
 			End();
-			Boot(server);
-			Account.Param.session_key = "key";
-			BattleSystemManager.CreateInstance(true);
+			server = server ?? (offline = new LocalServer());
+			server.Reply("CreateFriendRoom", LocalServer.Ok("[{\"roomId\":\"R1\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":1,\"useLargeInventoryId\":0,\"useSubPilotId\":0},"
+				+ "\"teamId\":1,\"teamUserMaxCount\":1,\"password\":\"\"}]"));
+			LobbyParts.Messages("Lobby_BattleMatchingSelect", "Lobby_BattleMatchingSelect.ShowCanEnterPassword", "Room,A password?,No,Yes");
+			// The login gives the session key that the battle's reports are encrypted with.
+			Boot(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
+				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"session_key\":\"key\"}]") } });
+			LobbyParts.Character();
+			Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_BattleMatchingSelect)));
+			var select = LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().gameObject;
+			LobbyParts.Parts(select, "password:FriendRoomPasswordDialog");
+			var create = LobbyParts.Parts(select, "create_room:CreateFriendRoomDialog", "create_room/btn_two", "create_room/btn_four", "create_room/btn_cancel");
+			foreach (var button in new[] { "Two", "Four", "Cancel" })
+				create.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = create.transform.Find("btn_" + button.ToLower()).gameObject, Parameter = button });
+			LobbyParts.Send("APEvent_Lobby_BattleMatchingSelect", "EventSelectCreateRoom");
+			EngineLoop.Step();
+			UICamera.Notify(create.transform.Find("btn_two").gameObject, "OnClick", null);
+			Assert.True(EngineLoop.RunUntil(() => GameFlow.DialogShown, 10f, true));
+			DialogController._Execute_Dialog_Action_Of_Selector(DialogController.selector.bottom);
+			Assert.True(EngineLoop.RunUntil(() => BattleSystemManager.HasInstance(), 10f, true));
 			var bsm = BattleSystemManager.Instance;
-			bsm.IsFriendMatch = true;
-			bsm.Initialize();
-			BattleConfig.Instance.RuleId = 11;
-			MatchingRoomController.Instance.RoomInfo = new BattleRoomInfo(LitJson.JsonMapper.ToObject(
-				"{\"roomId\":\"R1\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":1,\"useLargeInventoryId\":0,\"useSubPilotId\":0},\"teamId\":1,\"teamUserMaxCount\":1,\"password\":\"\"}"), true);
+			Assert.True(bsm.IsFriendMatch);
+			Assert.Equal("R1", MatchingRoomController.Instance.RoomInfo.roomId);
 			var sync = new GameObject("PhotonSyncObject");
 			sync.SetActive(false);
 			sync.AddComponent<PhotonView>().ObservedComponents.Add(sync.AddComponent<PhotonSyncObject2>());
@@ -291,7 +313,9 @@ namespace Tests
 
 		/// <summary>
 		/// The quest screen, the field with its camera and build points, and the HUD parts the battle
-		/// reads; the master tables the characters read.
+		/// reads; the master tables the characters read. In the game they come from the quest's
+		/// asset bundles (LLState_Quest.StartQuestMainMenu) and the map's scene bundle, engine
+		/// packages that are not here.
 		/// </summary>
 		public static void Field()
 		{
@@ -333,7 +357,10 @@ namespace Tests
 
 		/// <summary>
 		/// A player as the character loader builds it from its deck row, registered with ObjectPlayer
-		/// and counted for reconnects as the battle setting step does.
+		/// and counted for reconnects as the battle setting step does. The loader
+		/// (CharacterLoadManager.PlayerLoad) instantiates the model prefab from the asset bundle that
+		/// the deck row names, and the battle setting step (which fills UserReconnectCounter) runs only
+		/// after it and after the map's "BG_" bundle has come: engine packages that are not here.
 		/// </summary>
 		public static PlayerCore Player(int index, ChrDefine.UnitTeam team, string nick, bool self)
 		{

@@ -81,6 +81,7 @@ namespace Tests
 			var lobby = LocationEntityBase<Lobby>.getInstance().gameObject;
 			var stages = LobbyParts.Parts(lobby, "CoopBattleConfig:Lobby_CoopBattleConfig,LoadJsons_GetCoopStageList").GetComponent<LoadJsons_GetCoopStageList>();
 			Assert.True(RunUntil(() => stages.isLoaded()));
+			// The stage list's first button, as the stage select gives it its handler.
 			LobbyParts.Parts(lobby, "StageSelect:APEvent_Lobby_BattleStageSelect").GetComponent<APEvent_Lobby_BattleStageSelect>().Event_Select_Stage("0", false);
 			LobbyParts.Character();
 			var setting = LobbyParts.Parts(lobby, "CoopBattleSetting/container_full", "CoopBattleSetting/arrow", "CoopBattleSetting/difficulty/item_twitter:UIEventTrigger",
@@ -103,7 +104,10 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A general as its unit spawns it, registering with the co-op manager.
+		/// A general as its unit spawns it, registering with the co-op manager. GeneralUnit.CreateUnit
+		/// instantiates the general's model (CharacterLoadManager.GetCharacterPrefab), which the
+		/// resource loading step loads from the general's character model asset bundle, an engine
+		/// package that is not here.
 		/// </summary>
 		static GeneralCore General(ChrDefine.UnitTeam team)
 		{
