@@ -229,7 +229,7 @@ namespace Tests
 		/// Logged in to the lobby (LobbyParts.Lobby) on server, where the battles start; replies
 		/// are the test's own besides the boot's and the login's.
 		/// </summary>
-		public static void Boot(LocalServer server, IDictionary<string, string> replies = null)
+		public static void Lobby(LocalServer server, IDictionary<string, string> replies = null)
 		{
 			LobbyParts.Lobby(server ?? (offline = offline ?? new LocalServer()), replies);
 		}
@@ -240,7 +240,7 @@ namespace Tests
 		/// </summary>
 		public static BattleSystemManager StartOffline(int players = 2)
 		{
-			Boot(null);
+			Lobby(null);
 			LobbyParts.Send("APEvent_Lobby_BattleSetting", "Event_Select_OfflineBattleStart");
 			Field();
 			Table(new BattleDefineData { index = "0" });
@@ -264,7 +264,7 @@ namespace Tests
 				+ "\"teamId\":1,\"teamUserMaxCount\":1,\"password\":\"\"}]"));
 			LobbyParts.Messages("Lobby_BattleMatchingSelect", "Lobby_BattleMatchingSelect.ShowCanEnterPassword", "Room,A password?,No,Yes");
 			// The login gives the session key that the battle's reports are encrypted with.
-			Boot(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
+			Lobby(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
 				{ "Login", LocalServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"session_key\":\"key\"}]") } });
 			LobbyParts.Character();
 			Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_BattleMatchingSelect)));
@@ -314,7 +314,7 @@ namespace Tests
 		/// <summary>
 		/// The quest screen, the field with its camera and build points, and the HUD parts the battle
 		/// reads; the master tables the characters read. In the game they come from the quest's
-		/// asset bundles (LLState_Quest.StartQuestMainMenu) and the map's scene bundle, engine
+		/// asset bundles (LLState_Quest.StartQuestMainMenu) and the map's "BG_" bundle, engine
 		/// packages that are not here.
 		/// </summary>
 		public static void Field()

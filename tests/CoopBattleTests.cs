@@ -76,7 +76,7 @@ namespace Tests
 		/// </summary>
 		BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
 		{
-			BattleStage.Boot(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
+			BattleStage.Lobby(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
 				{ "GetCoopStageList", LocalServer.Ok("[{\"stageName\":\"Desert\",\"ruleIdEasy\":11,\"ruleIdHard\":12,\"isEvent\":false}]") } });
 			var lobby = LocationEntityBase<Lobby>.getInstance().gameObject;
 			var stages = LobbyParts.Parts(lobby, "CoopBattleConfig:Lobby_CoopBattleConfig,LoadJsons_GetCoopStageList").GetComponent<LoadJsons_GetCoopStageList>();

@@ -78,7 +78,7 @@ namespace Tests
 		static BattleSystemManager StartTraining(LocalServer server)
 		{
 			server.Reply("GetTrainingStageList", LocalServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
-			BattleStage.Boot(server);
+			BattleStage.Lobby(server);
 			var list = new GameObject("StageList").AddComponent<LoadJsons_GetTrainingStageList>();
 			EngineLoop.RunUntil(() => list.isLoaded(), 5f, true);
 			BattleStage.Table(new TutorialQuestSetting { index = "5", usezoidsIDs = "101,102", useweaponsetIDs = "1,2", use_republic_general = "g1", use_empire_general = "g2", repairkit_cnt = 1, skip_mapview = "true" });
