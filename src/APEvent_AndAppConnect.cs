@@ -3,30 +3,10 @@ using UnityEngine;
 /// <summary>
 /// The ID connect screen of the title: the number and connection code typed in its fields end
 /// the link (LoadJsons_ConnectCodeEnd), and this device becomes the account linked; back at the
-/// title, the next tap logs in as it.
+/// title, the next tap logs in as it. Its fields register themselves as the takeover screen's do.
 /// </summary>
-internal class APEvent_AndAppConnect : AttachPrefabEvent_Base
+internal class APEvent_AndAppConnect : APEvent_Takeover
 {
-	/// <summary>
-	/// Static, as in the name screens: each field registers itself in Start, while the decide
-	/// button is another instance.
-	/// </summary>
-	private static UIInput m_uid;
-
-	private static UIInput m_code;
-
-	private void Start()
-	{
-		if (name.Equals("field_uid"))
-		{
-			m_uid = gameObject.GetComponentInChildren<UIInput>();
-		}
-		else if (name.Equals("field_code"))
-		{
-			m_code = gameObject.GetComponentInChildren<UIInput>();
-		}
-	}
-
 	private void Event_AndAppConnect_Decide()
 	{
 		if (DialogController.IsActiveDialog)

@@ -13,9 +13,9 @@ internal class APEvent_Takeover : AttachPrefabEvent_Base
 	/// Static, as in the name screens: each field registers itself in Start, while the decide
 	/// button is another instance.
 	/// </summary>
-	private static UIInput m_uid;
+	protected static UIInput m_uid;
 
-	private static UIInput m_code;
+	protected static UIInput m_code;
 
 	private void Start()
 	{

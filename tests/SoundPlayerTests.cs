@@ -90,8 +90,7 @@ namespace Tests
 			{
 				Assert.True(BootToTitle(server, new[] { "M01_title" }, new[] { "se_Decide", "se_Cancel" }));
 				Assert.True(ViewerTests.OpenTitleDebugMenu());
-				// The sound player's button of the debug menu (its prefab).
-				BackGroundFrame.next_state = new LLState_SoundPlayer();
+				ViewerTests.TitleDebugMenuButton("Event_Select_SoundPlayer");
 				Screens.Config("SoundPlayer", "<item name=\"player\" APEvent=\"APEvent_SoundPlayer\" SendMessage=\"Initialize\"/>");
 				Assert.True(RunUntil(() => LocationEntityBase<SoundPlayer>.getInstance() != null && GameFlow.Frame.state is LLState_SoundPlayer));
 				var bgm = Row("BGM");

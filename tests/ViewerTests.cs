@@ -41,6 +41,35 @@ namespace Tests
 			return LocationEntityBase<TitleDebugMenu>.getInstance() != null;
 		}
 
+		/// <summary>
+		/// A button of the title's debug menu (APEvent_TitleDebugMenu), as its prefab sends it.
+		/// </summary>
+		internal static void TitleDebugMenuButton(string handler)
+		{
+			var button = LobbyParts.Child(LocationEntityBase<TitleDebugMenu>.getInstance().gameObject, handler);
+			button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_TitleDebugMenu")).SendMessage(handler);
+		}
+
+		[Theory]
+		[InlineData("Event_Select_GachaViewer", typeof(LLState_GachaViewer))]
+		[InlineData("Event_Select_BattleViewer", typeof(LLState_BattleViewerSelect))]
+		[InlineData("Event_Select_AssetBundleViewer", typeof(LLState_AssetBundleViewer))]
+		[InlineData("Event_Select_SequenceViewer", typeof(LLState_VSequenceViewer))]
+		public void TheTitlesDebugMenuOpensEachViewerInPlaceOfTheTitle(string handler, System.Type state)
+		{
+			using (var server = new GameServer())
+			{
+				GameFlow.NewDevice();
+				UnityEngine.Debug.isDebugBuild = true;
+				Assert.True(GameFlow.BootToTitle(server));
+				Assert.True(OpenTitleDebugMenu());
+
+				TitleDebugMenuButton(handler);
+				Assert.True(RunUntil(() => state.IsInstanceOfType(GameFlow.Frame.state)));
+				Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+			}
+		}
+
 		[Fact]
 		public void TheTitlesDebugSwitchLeavesTheDebugLevelAtZeroAndItsDebugMenuClosed()
 		{
