@@ -109,7 +109,15 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceModel { get { return "PC"; } }
+		// The machine's product name where its firmware gives one, else its processor architecture.
+		public static string deviceModel
+		{
+			get
+			{
+				const string product = "/sys/class/dmi/id/product_name";
+				return File.Exists(product) ? File.ReadAllText(product).Trim() : System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString();
+			}
+		}
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1048576); } }
