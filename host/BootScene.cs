@@ -41,6 +41,12 @@ namespace Host
 			onboot.developPlayerSettings = Child(root, "DevelopPlayerSettings", true).AddComponent<DevelopPlayerSettings>();
 			// One switch setting for each BattleCameraModeTypes value (Player).
 			onboot.developPlayerSettings.battleCameraSwitchSettings = new List<BattleCameraSwitchSetting> { new BattleCameraSwitchSetting() };
+			onboot.developPlayerSettings.cameraBlurSetting = new BlurSetting();
+			onboot.developPlayerSettings.battleViewerSetting = new BattleViewerSetting();
+			onboot.developPlayerSettings.battleCameraSetting = new BattleCameraSetting();
+			onboot.developPlayerSettings.othersettings = new InspectorOtherSettings();
+			onboot.developPlayerSettings.tipsSetting = new TipsSetting();
+			onboot.developPlayerSettings.lobbyBaseUIPanelFader = new LobbyBaseUIPanelFader();
 			onboot.growthpush = growthpush;
 			// AndAppStart attaches AndAppManager here and activates it only when AndApp is used.
 			onboot.andAppObject = Child(root, "AndApp", false);

@@ -160,14 +160,11 @@ public static class Account
 		store();
 	}
 
+	/// <summary>
+	/// The account's save keeps nothing of the profile.
+	/// </summary>
 	public static void SaveOwnerProfile(UserProfile profile)
 	{
-		if (profile == null)
-		{
-			return;
-		}
-		load();
-		store();
 	}
 
 	#region Tutorial

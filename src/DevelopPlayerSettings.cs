@@ -66,15 +66,15 @@ public class DevelopPlayerSettings : MonoBehaviour
     };
 
     public WelComeLoginBonusSetting welcomeLoginBonusSetting;
-    public BlurSetting cameraBlurSetting = new BlurSetting();
+    public BlurSetting cameraBlurSetting;
     public ModelLodSetting modelLodSetting;
-    public BattleViewerSetting battleViewerSetting = new BattleViewerSetting();
-    public BattleCameraSetting battleCameraSetting = new BattleCameraSetting();
+    public BattleViewerSetting battleViewerSetting;
+    public BattleCameraSetting battleCameraSetting;
     public List<BattleCameraSwitchSetting> battleCameraSwitchSettings;
     public AudioClilpSettingDefine audioClilpSettingDefine;
-    public InspectorOtherSettings othersettings = new InspectorOtherSettings();
-    public TipsSetting tipsSetting = new TipsSetting();
-    public LobbyBaseUIPanelFader lobbyBaseUIPanelFader = new LobbyBaseUIPanelFader();
+    public InspectorOtherSettings othersettings;
+    public TipsSetting tipsSetting;
+    public LobbyBaseUIPanelFader lobbyBaseUIPanelFader;
     public string backupid;
 
     public void Init()

@@ -6,10 +6,6 @@ public class Lobby_MissionListNormal : Lobby_Basic<Lobby_MissionListNormal>
 {
 	private void Attach(VALVORIASendMessageTelegram arg)
 	{
-		if (arg == null || arg.gameObject == null)
-		{
-			return;
-		}
 		arg.gameObject.GetComponentSafe<MissionListBase<MissionScrollItem>>().missionType = MissionDetail.MissionType.normal;
 	}
 }

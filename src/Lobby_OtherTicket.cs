@@ -6,10 +6,6 @@ public class Lobby_OtherTicket : Lobby_Basic<Lobby_OtherTicket>
 {
 	private void Attach(VALVORIASendMessageTelegram arg)
 	{
-		if (arg == null || arg.gameObject == null)
-		{
-			return;
-		}
 		arg.gameObject.GetComponentSafe<OtherListUIGridTicket>().SetLayoutPrefab(arg.gameObject);
 	}
 }

@@ -72,19 +72,11 @@ public class Lobby_ShopCoin : LocationDefault<Lobby_ShopCoin>, IPurchaseNotifica
 			MstPaymentProduct.Data data = product;
 			GameObject row = FactoryPrefab.Create(originbannerline, bannerbox.transform, "product:" + data.product_id);
 			row.SetActive(true);
-			UILabel label = row.FindComponent<UILabel>("name");
-			if (label != null)
-			{
-				label.text = data.name;
-			}
+			row.FindComponent<UILabel>("name").text = data.name;
 			EventDelegate.Add(row.GetComponentInChildren<UIButton>().onClick, () => OnStartPayment(data));
 			productRows.Add(row);
 		}
-		UIGrid grid = bannerbox.GetComponent<UIGrid>();
-		if (grid != null)
-		{
-			grid.Reposition();
-		}
+		bannerbox.GetComponent<UIGrid>().Reposition();
 	}
 
 	private void OnStartPayment(MstPaymentProduct.Data data)

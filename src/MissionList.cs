@@ -611,8 +611,8 @@ public class MissionList : UIControllBase, IPanelVertexLimitet
 							state.requestList = false;
 						}
 					}
-					// Set only here, so SetMissionType does nothing until the list step has run once
-					// with a BackGroundFrame present.
+					// Set only here, so SetMissionType does nothing until the list has been shown
+					// once with a BackGroundFrame present.
 					IsInitListFinished = true;
 				}
 	            break;

@@ -80,7 +80,8 @@ namespace Tests
 
 		/// <summary>
 		/// A tap on the title once the list no longer names the package of its sounds: the dialog
-		/// that asks for a restart opens, though its own sound asks for the same package.
+		/// that asks for a restart opens, though its own sound asks for the same package, and its
+		/// button brings the title back anew.
 		/// </summary>
 		[Fact]
 		public void ATapWhoseSoundsPackageIsNotListedOpensTheRestartDialog()
@@ -89,9 +90,12 @@ namespace Tests
 			{
 				Assert.True(GameFlow.BootToTitle(server));
 				typeof(AssetBundleDLFromXML).GetMethod("removeAsset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "UI_Preload" });
+				var title = GameFlow.Frame.state;
 				GameFlow.TapTitle();
 
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
+				DialogController.ActionOfSubmit();
+				Assert.True(RunUntil(() => GameFlow.Frame.state is LLState_BootFrame && GameFlow.Frame.state != title));
 			}
 		}
 

@@ -19,9 +19,10 @@ public sealed class GameServer : IDisposable
 	}
 
 	/// <summary>
-	/// The port of a new server; 0 takes any free port.
+	/// The port of a new server: the environment variable GAME_SERVER_PORT, else 8080; 0 takes any
+	/// free port.
 	/// </summary>
-	public static int Port = 8080;
+	public static int Port = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int port) ? port : 8080;
 
 	/// <summary>
 	/// The reply files, copied beside the program.
