@@ -31,8 +31,7 @@ namespace Tests
 				server.Reply("GetBattleResult", GameServer.Ok(Result));
 				server.Reply("GetBattleScore", GameServer.Ok("[{\"myData\":{\"kill\":2}}]"));
 				BattleStage.StartFriendMatch(server);
-				// The start reply's time limit; the battle goes on from BattleMain, as BattleStart leaves it.
-				BattleConfig.Instance.AdaptationResponse(new BattleMemberList { timeLimit = 61, teamStatusList = new List<TeamStatusInfo>(), equipSpDamage = new List<EquipSpDamage>() });
+				// The battle goes on from BattleMain, as BattleStart leaves it.
 				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
 				BattleScoreManager.Instance.CountUpDestroyedBase(ChrDefine.UnitTeam.Empire);
 
@@ -46,7 +45,7 @@ namespace Tests
 				Assert.Equal((int)LoadJsons_EndBattle.FinishReason.TimeUp, (int)sent["result_type"]);
 				Assert.Equal((int)ChrDefine.UnitTeam.Republic, (int)sent["winner_team_num"]);
 				Assert.Equal("A:0,B:0", (string)sent["kill"]);
-				Assert.Equal("R1", server.Requests.Single(r => r.Api == "GetBattleScore").Form["room_id"]);
+				Assert.Equal(BattleStage.BattleRoom, server.Requests.Single(r => r.Api == "GetBattleScore").Form["room_id"]);
 				Assert.Equal(2, ResultController.Instance.BattleScore.myData.kill);
 				EngineLoop.Step();
 				Assert.Equal(UIViewByClear.BattleResult.Win, UnityEngine.Object.FindObjectOfType<UIViewByClear>().Result);
@@ -216,6 +215,7 @@ namespace Tests
 			EngineLoop.RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.Disconnected || PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated, 1f);
 			Account.Param.session_key = null;
 			BackGroundFrame.GoToTrainingMenu = false;
+			Screens.Cleanup();
 			if (offline != null) offline.Dispose();
 			offline = null;
 		}
@@ -252,21 +252,30 @@ namespace Tests
 
 		/// <summary>
 		/// A friend match started by the matching select screen's room creation (two members, no
-		/// password, the room the server makes), hosted in its Photon room with two players, as the
-		/// matching room and the quest loading leave it (the matching room's own steps, with its
-		/// prefab and the other clients, are those of MatchingTests).
+		/// password, the room the server makes) and readied in its matching room, which moves to the
+		/// server's battle room; there the other client ("B") joins, the server's start reply gives
+		/// the members and the time limit, and the matching room's team sort hands on to the quest
+		/// (the matching room's prefab and data are those of MatchingTests). Then the field, HUD and
+		/// two players that the quest's loading leaves.
 		/// </summary>
 		public static BattleSystemManager StartFriendMatch(GameServer server)
 		{
 			End();
 			server = server ?? (offline = new GameServer());
-			server.Reply("CreateFriendRoom", GameServer.Ok("[{\"roomId\":\"R1\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":1,\"useLargeInventoryId\":0,\"useSubPilotId\":0},"
+			string friendRoom = "room" + Guid.NewGuid().ToString("N");
+			BattleRoom = friendRoom + "battle";
+			server.Reply("CreateFriendRoom", GameServer.Ok("[{\"roomId\":\"" + friendRoom + "\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":1,\"useLargeInventoryId\":0,\"useSubPilotId\":0},"
 				+ "\"teamId\":1,\"teamUserMaxCount\":1,\"password\":\"\"}]"));
+			server.Reply("MatchingFriendRoom", GameServer.Ok("[{\"roomId\":\"" + BattleRoom + "\",\"teamId\":1}]"));
+			server.Reply("StartBattle", GameServer.Ok("[{\"fieldId\":0,\"timeLimit\":61,\"equipSpDamage\":[],\"teamStatusList\":[{\"team\":1},{\"team\":2}],\"roomMemberList\":["
+				+ "{\"gameuserId\":\"" + GameFlow.UserId + "\",\"nickname\":\"A\",\"team\":1,\"parts\":[]},{\"gameuserId\":\"B\",\"nickname\":\"B\",\"team\":2,\"parts\":[]}]}]"));
 			LobbyParts.Messages("Lobby_BattleMatchingSelect", "Lobby_BattleMatchingSelect.ShowCanEnterPassword", "Room,A password?,No,Yes");
 			// The login gives the session key that the battle's reports are encrypted with.
 			Lobby(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
 				{ "Login", GameServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"session_key\":\"key\"}]") } });
 			LobbyParts.Character();
+			MatchingTests.RoomData();
+			Table<LargeTelmerioInfo>();
 			Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_BattleMatchingSelect)));
 			var select = LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().gameObject;
 			LobbyParts.Parts(select, "password:FriendRoomPasswordDialog");
@@ -281,27 +290,39 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => BattleSystemManager.HasInstance(), 10f, true));
 			var bsm = BattleSystemManager.Instance;
 			Assert.True(bsm.IsFriendMatch);
-			Assert.Equal("R1", MatchingRoomController.Instance.RoomInfo.roomId);
-			var sync = new GameObject("PhotonSyncObject");
-			sync.SetActive(false);
-			sync.AddComponent<PhotonView>().ObservedComponents.Add(sync.AddComponent<PhotonSyncObject2>());
-			PhotonNetwork.PrefabCache["PhotonSyncObject"] = sync;
-			PhotonController.Instance.Initialize(2);
-			EngineLoop.RunUntil(() => PhotonController.ConnectState == PhotonController.PhotonConnectState.ConnectedToServer, 5f);
-			PhotonController.Instance.CreateRoom(Guid.NewGuid().ToString(), 2);
-			EngineLoop.RunUntil(() => PhotonController.IsHost, 5f);
-			PhotonNetwork.AddRemotePlayer("B");
-			EngineLoop.Step();
-			bsm.MemberDatabase.Initialize(2);
-			bsm.MemberDatabase.SetMemberDataList(new List<BattleMemberData> {
-				new BattleMemberData { gameuserId = PhotonNetwork.player.name, nickname = "A", team = 1 },
-				new BattleMemberData { gameuserId = "B", nickname = "B", team = 2 } });
+
+			// The matching room: this player alone in its team's room, then ready.
+			Assert.True(EngineLoop.RunUntil(() => LocationEntityBase<MatchingRoomLocation>.getInstance() != null, 10f, true));
+			var room = MatchingTests.MatchingRoomPrefab(LocationEntityBase<MatchingRoomLocation>.getInstance().gameObject);
+			var ready = room.gameObject.FindComponent<UIButton>("stage/state/btn_OK");
+			Assert.True(EngineLoop.RunUntil(() => PhotonNetwork.inRoom && ready.isEnabled, 10f, true));
+			Assert.Equal(friendRoom, PhotonNetwork.room.name);
+			UICamera.Notify(ready.gameObject, "OnClick", null);
+
+			// The battle room that the server gives: the other client joins it and syncs.
+			Assert.True(EngineLoop.RunUntil(() => PhotonNetwork.inRoom && PhotonNetwork.room.name == BattleRoom, 10f, true));
+			var other = PhotonNetwork.AddRemotePlayer("B");
+			Assert.True(EngineLoop.RunUntil(() => PhotonController.Instance.IndexOf("B") == 1, 10f, true));
+			var view = PhotonNetwork.InstantiateFor(other, "PhotonSyncObject", Vector3.zero, Quaternion.identity, 0, new object[] { other.ID, 1 }).GetComponent<PhotonView>();
+			Assert.True(EngineLoop.RunUntil(() => BattleProcessController.Instance.Step == BattleProcessStep.MatchingFinish, 10f, true));
+			// Its client ends the team sort too and answers the host's ping request.
+			view.RpcFrom(other, "OnSendSyncDataOnRPC", PhotonSyncDataType.MemberProgress, "1|" + (int)BattleMemberDatabase.MemberProgress.TeamSortFinish);
+			view.RpcFrom(other, "OnSendSyncDataOnRPC", PhotonSyncDataType.PhotonSyncData, "2|" + other.ID + "|80");
+			Assert.True(EngineLoop.RunUntil(() => BattleProcessController.Instance.Step >= BattleProcessStep.TransitionQuest, 10f, true));
+			Assert.True(PhotonController.IsHost);
+
 			Field();
 			ObjectPlayer.Instance.Initialize(2);
 			Player(0, ChrDefine.UnitTeam.Republic, "A", true);
 			Player(1, ChrDefine.UnitTeam.Empire, "B", false);
 			return bsm;
 		}
+
+		/// <summary>
+		/// The battle room of the last friend match (the server's MatchingFriendRoom reply). Rooms
+		/// outlive a test in the Photon stand-in, so each match names its own.
+		/// </summary>
+		public static string BattleRoom { get; private set; }
 
 		public static ILoadJsonUserDefault<T> Table<T>(params T[] rows) where T : class
 		{

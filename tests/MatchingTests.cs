@@ -52,14 +52,23 @@ namespace Tests
 			var lobbyChars = new GameObject("lobbychars").AddComponent<LobbyCharacterManager>();
 			typeof(LobbyCharacterManager).GetField("_ShowCharacter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lobbyChars, chara);
 
+			RoomData();
+		}
+
+		/// <summary>
+		/// The matching room's settings, fields and model placements (data files), and the sync
+		/// object's prefab that every client of a room instantiates.
+		/// </summary>
+		public static void RoomData()
+		{
 			Screens.Json("MatchingRoomSetting", "[{\"index\":\"1\",\"stampIds\":\"\",\"matchingTimeout\":60,\"showStampTime\":3,\"matchedWaitTime\":1,\"RTT\":1000}]");
 			Screens.Json("FieldInfo", "[{\"index\":\"0\",\"Name\":\"Field\",\"Image\":\"field\"}]");
 			Screens.Json("ModelPlacement", "[]");
 
 			var template = new GameObject("syncobject");
 			template.SetActive(false);
-			template.AddComponent<PhotonView>();
-			template.AddComponent<PhotonSyncObject2>();
+			// Its view sends what the sync object queues.
+			template.AddComponent<PhotonView>().ObservedComponents.Add(template.AddComponent<PhotonSyncObject2>());
 			PhotonNetwork.PrefabCache["PhotonSyncObject"] = template;
 		}
 
@@ -103,7 +112,7 @@ namespace Tests
 		}
 
 		// The matching room prefab: stage, background, announce, stamps and eight player windows.
-		static MatchingRoom MatchingRoomPrefab(GameObject location)
+		public static MatchingRoom MatchingRoomPrefab(GameObject location)
 		{
 			var root = LobbyParts.Child(location, "MatchingRoom");
 			LobbyParts.Child(root, "stage/Label_stage").AddComponent<UILabel>();
