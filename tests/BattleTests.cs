@@ -31,8 +31,7 @@ namespace Tests
 				server.Reply("GetBattleResult", GameServer.Ok(Result));
 				server.Reply("GetBattleScore", GameServer.Ok("[{\"myData\":{\"kill\":2}}]"));
 				BattleStage.StartFriendMatch(server);
-				// The battle goes on from BattleMain, as BattleStart leaves it.
-				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+				BattleStage.Begin();
 				BattleScoreManager.Instance.CountUpDestroyedBase(ChrDefine.UnitTeam.Empire);
 
 				EngineLoop.Run(62f);
@@ -63,7 +62,7 @@ namespace Tests
 			{
 				server.Reply("EndBattle", GameServer.Ok("[]"));
 				BattleStage.StartFriendMatch(server);
-				BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+				BattleStage.Begin();
 
 				PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.otherPlayers[0]);
 				EngineLoop.Run(0.5f);
@@ -201,7 +200,7 @@ namespace Tests
 	/// are not on this machine: the quest's asset bundles with the battle screen and the map
 	/// (AssetBundleDLFromXML.getAssetOnQuest, the map's "BG_" bundle) and the character model
 	/// bundles (the CharacterSetting rows' assetbundle and resource). So Field and Player build
-	/// what those steps leave, and a test goes on from the step that follows them.
+	/// what those steps leave, and Begin goes on from the step that follows them (BattleStart).
 	/// </summary>
 	static class BattleStage
 	{
@@ -374,6 +373,27 @@ namespace Tests
 				new GameObject("Label_num").AddComponent<UILabel>().transform.parent = part.transform;
 			}
 			board.AddComponent<BreakTelmerioCountController>();
+			// The mini map, beside the icon that its large units' icons are copied from.
+			var map = new GameObject("MiniMapRoot");
+			LobbyParts.Child(map, "MiniMap/map_icon");
+			LobbyParts.Child(new GameObject(":LargeZoidIcon"), "icon").transform.parent.SetParent(map.transform);
+			map.transform.Find("MiniMap").gameObject.AddComponent<UIViewByMiniMapIcon>();
+		}
+
+		/// <summary>
+		/// The battle's start step (BattleStart), which moves the battle on to BattleMain (a tutorial
+		/// battle's script starts there). The battle setting step before it hands on to it once it
+		/// has loaded the sub pilot's atlas (the "CommonIcon" bundle), waited for the map's "BG_"
+		/// bundle and the base builder's particle prefab: engine packages that are not here, so the
+		/// step is entered here. The start banner (UI_parts_anim_start) is a prefab of the quest's
+		/// asset bundles that its animation ends; its end is given here, as that animation would.
+		/// </summary>
+		public static void Begin()
+		{
+			BattleProcessController.Instance.SetProcess(BattleProcessStep.BattleStart);
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIViewbyBattleStart>() != null, 1f));
+			BattleUIManager.Instance.UnRegisterUI(UnityEngine.Object.FindObjectOfType<UIViewbyBattleStart>());
+			Assert.True(EngineLoop.RunUntil(() => BattleProcessController.Instance.Step >= BattleProcessStep.BattleMain, 1f));
 		}
 
 		/// <summary>

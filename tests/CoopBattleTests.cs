@@ -28,7 +28,7 @@ namespace Tests
 			var bsm = StartCoop(BattleConfig.JudgementType.DestoryOfGeneralUnit);
 			foreach (var point in new[] { "2,0,0,General", "2,1,0,General", "1,0,0,General" })
 				new GameObject("BuildPoint").AddComponent<BuildPoint>().SendMessage("SetParam", new VALVORIASendMessageTelegram { Parameter = point });
-			BattleProcessController.Instance.SetProcessNotSync(BattleProcessStep.BattleMain);
+			BattleStage.Begin();
 			EngineLoop.Run(0.2f);
 
 			var first = General(ChrDefine.UnitTeam.Empire);

@@ -55,7 +55,7 @@ namespace Tests
 				BattleStage.Player(1, ChrDefine.UnitTeam.Empire, "B", false);
 				BattleStage.Table(new TutorialSetting { index = "5_1", order = "CALLAPI_END_TUTORIAL" });
 
-				TutorialSystemManager.Instance.StartTutorial(5);
+				BattleStage.Begin();
 
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EndTraining")));
 				var sent = server.Requests.Single(r => r.Api == "EndTraining").Form;

@@ -177,7 +177,7 @@ namespace Tests
 				BattleStage.Player(1, ChrDefine.UnitTeam.Empire, "B", false);
 				BattleStage.Table(new TutorialSetting { index = quest + "_1", order = "CALLAPI_END_TUTORIAL" });
 
-				TutorialSystemManager.Instance.StartTutorial(quest);
+				BattleStage.Begin();
 
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EndTraining")));
 				Assert.Equal(initGame, Form(server, "EndTutorial")["init_game"]);
