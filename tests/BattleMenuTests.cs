@@ -31,7 +31,7 @@ namespace Tests
 		/// Runs until the screen is shown, the others faded out and the lobby settled, then one
 		/// frame more (a state changes once a frame).
 		/// </summary>
-		static void Reach<T>() where T : ILocationLoaderOnState
+		internal static void Reach<T>() where T : ILocationLoaderOnState
 		{
 			Assert.True(RunUntil(() => Shown<T>() && GameFlow.InLobby && !ScreenMaskController.getInstance().gameObject.activeSelf), typeof(T).Name);
 			EngineLoop.Step();
@@ -136,10 +136,11 @@ namespace Tests
 
 		/// <summary>
 		/// From the battle tab's co-op button to the stage select, whose prefab holds the stage
-		/// list's loader, the lobby's co-op config and the button list (templates and grid); the
-		/// stage buttons are built once the list has come.
+		/// list's loader (nothing in the program starts it when the screen opens), the lobby's
+		/// co-op config and the button list (templates and grid); the stage buttons are built once
+		/// the list has come. Returns the grid.
 		/// </summary>
-		GameObject StageSelect(IDictionary<string, string> replies = null)
+		internal static GameObject StageSelect(GameServer server, IDictionary<string, string> replies = null)
 		{
 			var all = new Dictionary<string, string> { { "GetCoopStageList", GameServer.Ok(Stages) } };
 			if (replies != null) foreach (var r in replies) all[r.Key] = r.Value;
@@ -162,7 +163,7 @@ namespace Tests
 		/// </summary>
 		void EventInfo(IDictionary<string, string> replies = null)
 		{
-			UICamera.Notify(StageSelect(replies).transform.Find("event_01").gameObject, "OnClick", null);
+			UICamera.Notify(StageSelect(server, replies).transform.Find("event_01").gameObject, "OnClick", null);
 			Reach<LLState_Lobby_BattleEventInfo>();
 		}
 
@@ -174,7 +175,7 @@ namespace Tests
 		[Fact]
 		public void TheStageSelectListsTheStagesAndAStageLeadsToItsInfoAndBack()
 		{
-			var grid = StageSelect();
+			var grid = StageSelect(server);
 			Assert.Equal("Desert", grid.transform.Find("normal_00").GetComponentInChildren<UILabel>().text);
 			Assert.Equal("Festival", grid.transform.Find("event_01").GetComponentInChildren<UILabel>().text);
 

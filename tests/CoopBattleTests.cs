@@ -70,19 +70,18 @@ namespace Tests
 
 		/// <summary>
 		/// The co-op start of the stage's difficulty button (online co-op battle): in the lobby,
-		/// the stage picked from the server's list, the co-op setting screen's difficulty panel and
-		/// its hard button; then the battle's rule from the start reply, the field, HUD and the two
+		/// the stage picked by its button on the stage select, the co-op setting screen's difficulty
+		/// panel and its hard button; then the battle's rule from the start reply, the field, HUD and the two
 		/// players the loading leaves.
 		/// </summary>
 		BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
 		{
-			BattleStage.Lobby(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units },
-				{ "GetCoopStageList", GameServer.Ok("[{\"stageName\":\"Desert\",\"ruleIdEasy\":11,\"ruleIdHard\":12,\"isEvent\":false}]") } });
+			// The stage select's first button (the stage "Desert", rules 11 and 12), as the button
+			// list built from the server's stages gives it its handler.
+			var grid = BattleMenuTests.StageSelect(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units } });
+			UICamera.Notify(grid.transform.Find("normal_00").gameObject, "OnClick", null);
+			BattleMenuTests.Reach<LLState_Lobby_BattleCoopInfo>();
 			var lobby = LocationEntityBase<Lobby>.getInstance().gameObject;
-			var stages = LobbyParts.Parts(lobby, "CoopBattleConfig:Lobby_CoopBattleConfig,LoadJsons_GetCoopStageList").GetComponent<LoadJsons_GetCoopStageList>();
-			Assert.True(RunUntil(() => stages.isLoaded()));
-			// The stage list's first button, as the stage select gives it its handler.
-			LobbyParts.Parts(lobby, "StageSelect:APEvent_Lobby_BattleStageSelect").GetComponent<APEvent_Lobby_BattleStageSelect>().Event_Select_Stage("0", false);
 			LobbyParts.Character();
 			var setting = LobbyParts.Parts(lobby, "CoopBattleSetting/container_full", "CoopBattleSetting/arrow", "CoopBattleSetting/difficulty/item_twitter:UIEventTrigger",
 				"CoopBattleSetting/difficulty/item_review:UIEventTrigger", "CoopBattleSetting/difficulty/collider:UIEventTrigger").transform.parent.gameObject;

@@ -72,19 +72,31 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The lobby state of a chosen training stage: the stage list from the server, the stage's
-		/// quest setting, the stage picked in the training config, then the start button.
+		/// The lobby state of a chosen training stage: the stage's quest setting, the training select
+		/// of the battle tab with the server's stage list, the stage's button, then the training
+		/// info's start button.
 		/// </summary>
 		static BattleSystemManager StartTraining(GameServer server)
 		{
 			server.Reply("GetTrainingStageList", GameServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
 			BattleStage.Lobby(server);
-			var list = new GameObject("StageList").AddComponent<LoadJsons_GetTrainingStageList>();
-			EngineLoop.RunUntil(() => list.isLoaded(), 5f, true);
 			BattleStage.Table(new TutorialQuestSetting { index = "5", usezoidsIDs = "101,102", useweaponsetIDs = "1,2", use_republic_general = "g1", use_empire_general = "g2", repairkit_cnt = 1, skip_mapview = "true" });
-			var config = new GameObject("TrainingConfig").AddComponent(typeof(OnBoot).Assembly.GetType("Lobby_TrainingBattleConfig"));
-			config.SendMessage("SelecteTrainingStage", "0");
-			new GameObject("TrainingInfo").AddComponent<APEvent_Lobby_BattleTrainingInfo>().SendMessage("Event_Select_BattleStart");
+			// The battle tab opened as the lobby opens it, and its training button.
+			Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_Battle)));
+			EngineLoop.Step();
+			LobbyParts.Send("APEvent_Lobby_Battle", "Event_Select_Training");
+			BattleMenuTests.Reach<LLState_Lobby_BattleTrainingSelect>();
+			// The lobby's training config, and the training select's button list (templates and
+			// grid); nothing in the program starts the stage list's loader when the screen opens,
+			// so the screen's prefab holds it, beside the list.
+			LobbyParts.Parts(LocationEntityBase<Lobby>.getInstance().gameObject, "TrainingConfig:Lobby_TrainingBattleConfig");
+			var list = LobbyParts.Parts(LocationEntityBase<Lobby_BattleTrainingSelect>.getInstance().gameObject, "ButtonList:LoadJsons_GetTrainingStageList",
+				"ButtonList/button_01/Label:UILabel", "ButtonList/adv_01/Label:UILabel", "ButtonList/grid:UIGrid");
+			LobbyParts.Send("APEvent_Lobby_BattleTrainingSelect", "Attach_ButtonList", new VALVORIASendMessageTelegram { gameObject = list });
+			Assert.True(EngineLoop.RunUntil(() => list.transform.Find("grid").childCount == 1, 5f, true));
+			UICamera.Notify(list.transform.Find("grid/normal_00").gameObject, "OnClick", null);
+			BattleMenuTests.Reach<LLState_Lobby_BattleTrainingInfo>();
+			LobbyParts.Send("APEvent_Lobby_BattleTrainingInfo", "Event_Select_BattleStart");
 			return BattleSystemManager.Instance;
 		}
 	}
