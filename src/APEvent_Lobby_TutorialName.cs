@@ -48,6 +48,16 @@ internal class APEvent_Lobby_TutorialName : APEvent_Lobby_ChildBase
 	public static IEnumerator _corutine_OnDialogError(int word_number)
 	{
 		string[] info = Messages.@get(LocationEntityBase<Lobby_TutorialName>.getInstance().transform, "APEvent_Lobby_TutorialName.DispResult_TutorialName").Split(',');
+		DispError(info, word_number);
+		yield break;
+	}
+
+	/// <summary>
+	/// The notice of a refused name: title info[0], body info[word_number] and one button
+	/// (info[2]) that closes it. The first login's name screen (APEvent_NameModify) shows it too.
+	/// </summary>
+	public static void DispError(string[] info, int word_number)
+	{
 		Dictionary<DialogController.selector, DialogController.Customize> buttons = new Dictionary<DialogController.selector, DialogController.Customize>();
 		Dictionary<DialogController.selector, DialogController.Customize> target = buttons;
 		DialogController.selector key = DialogController.selector.submit;
@@ -60,7 +70,28 @@ internal class APEvent_Lobby_TutorialName : APEvent_Lobby_ChildBase
 		target.Add(key, submitButton);
 		Dictionary<DialogController.selector, DialogController.Customize> setting = buttons;
 		DialogController.setActive(info[0], info[word_number], setting);
-		yield break;
+	}
+
+	/// <summary>
+	/// Trims the name in the field, then checks it. Type 1 means the name is valid; 3 means longer
+	/// than nine characters and 4 means empty. Types above 1 are used as message field indexes.
+	/// The first login's name screen (APEvent_NameModify) checks its name here too.
+	/// </summary>
+	public static int CheckName(UIInput input)
+	{
+		// Trimming first makes a name of only spaces count as empty.
+		input.value = input.value.Trim();
+		string tmp_NickName = input.value;
+		int aType = 1;
+		if (tmp_NickName.Length > 9)
+		{
+			aType = 3;
+		}
+		else if (string.IsNullOrEmpty(tmp_NickName))
+		{
+			aType = 4;
+		}
+		return aType;
 	}
 
 	private void Event_TutorialName()
@@ -71,20 +102,7 @@ internal class APEvent_Lobby_TutorialName : APEvent_Lobby_ChildBase
 		}
 		if (m_input != null)
 		{
-			// Trimming first makes a name of only spaces count as empty.
-			m_input.value = m_input.value.Trim();
-			string tmp_NickName = m_input.value;
-			// Type 1 means the name is valid; 3 means longer than nine characters and 4 means
-			// empty. Types above 1 are used as message field indexes.
-			int aType = 1;
-			if (tmp_NickName.Length > 9)
-			{
-				aType = 3;
-			}
-			else if (string.IsNullOrEmpty(tmp_NickName))
-			{
-				aType = 4;
-			}
+			int aType = CheckName(m_input);
 			if (aType > 1)
 			{
 				LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(_corutine_OnDialogError(aType));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -38,23 +37,15 @@ internal class APEvent_NameModify : AttachPrefabEvent_Base
 		{
 			return;
 		}
-		// Trimming first makes a name of only spaces count as empty.
-		m_input.value = m_input.value.Trim();
-		string nickname = m_input.value;
+		// The check and its notices are the tutorial name screen's.
 		string[] info = Info();
-		int word_number = nickname.Length > 9 ? 3 : string.IsNullOrEmpty(nickname) ? 4 : 1;
+		int word_number = APEvent_Lobby_TutorialName.CheckName(m_input);
 		if (word_number > 1)
 		{
-			var buttons = new Dictionary<DialogController.selector, DialogController.Customize>() {
-				{ DialogController.selector.submit, new DialogController.Customize() {
-					text = info[2],
-					action = () => { DialogController.setActive(false); }
-				} }
-			};
-			DialogController.setActive(info[0], info[word_number], buttons);
+			APEvent_Lobby_TutorialName.DispError(info, word_number);
 			return;
 		}
-		APEvent_Lobby_OtherNameModify.ChangeNickNameInfo(nickname, gameObject, info, delegate
+		APEvent_Lobby_OtherNameModify.ChangeNickNameInfo(m_input.value, gameObject, info, delegate
 		{
 			LocationEntityBase<NameModify>.getInstance().state.callNonActive();
 		});

@@ -87,7 +87,7 @@ public class LargeDialogController : BRINENEX_Animator_Controll
             // access while it is null.
             if (_label == null && instance != null)
             {
-                _label = LoadUri.getChild<UILabel>(gameObject, Areaname.dialog_message_text.ToString());
+                _label = LoadUri.getChild<UILabel>(gameObject, Areaname.dialog_message_text.ToString(), true);
             }
             return _label;
         }
@@ -99,7 +99,7 @@ public class LargeDialogController : BRINENEX_Animator_Controll
         {
             if (_head_label == null && instance != null)
             {
-                _head_label = LoadUri.getChild<UILabel>(gameObject, Areaname.dialog_message_title.ToString());
+                _head_label = LoadUri.getChild<UILabel>(gameObject, Areaname.dialog_message_title.ToString(), true);
             }
             return _head_label;
         }

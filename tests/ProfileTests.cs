@@ -63,12 +63,6 @@ namespace Tests
 		{
 			var screen = SettingsTests.Screen<Lobby_OtherNameModify>(server, typeof(LLState_Lobby_OtherNameModify));
 			OtherMessages();
-			// The background frame's large dialog, whose text encoding the name dialogs switch too:
-			// its text looked up while it is built, then closed.
-			var large = LobbyParts.Parts(GameFlow.Frame.gameObject, "LargeDialog:LargeDialogController", "LargeDialog/dialog_message_text:UILabel").GetComponent<LargeDialogController>();
-			LargeDialogController.instance = large;
-			Assert.NotNull(large.label);
-			large.gameObject.SetActive(false);
 			var field = LobbyParts.Parts(screen, "field_name:UIInput,APEvent_Lobby_OtherNameModify").GetComponent<UIInput>();
 			EngineLoop.Step();
 			Assert.Equal("Pilot", field.value);

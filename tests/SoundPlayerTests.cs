@@ -2,7 +2,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -50,15 +49,7 @@ namespace Tests
 
 			GameFlow.NewDevice();
 			UnityEngine.Debug.isDebugBuild = true;
-			Host.BootScene.ApiRoot = server.Root;
-			EngineLoop.RegisterScene(Host.BootScene.Name, () => {
-				var boot = Host.BootScene.Build();
-				boot.urltarget.CurrentName = GameFlow.Target;
-				boot.loadersetting.Current_AssetBundleList_NameString = List;
-				new GameObject("BackGroundFramePrefab").AddComponent<BackGroundFramePrefab>();
-			});
-			SceneManager.LoadScene(Host.BootScene.Name);
-			return RunUntil(() => GameFlow.TitleReady, 20f);
+			return GameFlow.BootToTitle(server, null, boot => boot.loadersetting.Current_AssetBundleList_NameString = List);
 		}
 
 		/// <summary>

@@ -55,10 +55,6 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => GameFlow.Frame.getAdditionStateInstance<LLState_NameModify>() != null, 20f, true));
 			Assert.True(Account.IsTutorial && Account.IsNameModify);
 			EngineLoop.Run(1f, true);
-			// The background frame's large dialog, whose text encoding the name's result switches too.
-			LargeDialogController.instance = LobbyParts.Parts(GameFlow.Frame.gameObject, "LargeDialog:LargeDialogController", "LargeDialog/dialog_message_text:UILabel").GetComponent<LargeDialogController>();
-			Assert.NotNull(LargeDialogController.instance.label);
-			LargeDialogController.instance.gameObject.SetActive(false);
 			var screen = LocationEntityBase<NameModify>.getInstance().gameObject;
 			var field = LobbyParts.Parts(screen, "field_name:UIInput,APEvent_NameModify").GetComponent<UIInput>();
 			var decide = LobbyParts.Parts(screen, "btn_decide:APEvent_NameModify");

@@ -70,14 +70,17 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Loads the host's boot scene against server and runs it to the title, ready for a tap.
+		/// Loads the host's boot scene against server and runs it to the title, ready for a tap;
+		/// scene, if given, sets up the boot object that the scene has built.
 		/// </summary>
-		public static bool BootToTitle(GameServer server, IDictionary<string, string> replies = null)
+		public static bool BootToTitle(GameServer server, IDictionary<string, string> replies = null, Action<OnBoot> scene = null)
 		{
 			Serve(server, replies);
 			Host.BootScene.ApiRoot = server.Root;
 			EngineLoop.RegisterScene(Host.BootScene.Name, () => {
-				Host.BootScene.Build().urltarget.CurrentName = Target;
+				var boot = Host.BootScene.Build();
+				boot.urltarget.CurrentName = Target;
+				if (scene != null) scene(boot);
 				new GameObject("BackGroundFramePrefab").AddComponent<BackGroundFramePrefab>();
 			});
 			SceneManager.LoadScene(Host.BootScene.Name);
@@ -193,8 +196,8 @@ namespace Tests
 
 	/// <summary>
 	/// What the background frame's prefab holds and the code looks up in the scene: the sound
-	/// manager, the screen mask, the dialog and the terms-of-use dialog, built under the frame once
-	/// it is there.
+	/// manager, the screen mask, the dialog, the large dialog and the terms-of-use dialog, built
+	/// under the frame once it is there.
 	/// </summary>
 	public class BackGroundFramePrefab : MonoBehaviour
 	{
@@ -212,9 +215,8 @@ namespace Tests
 			if (frame == null || frame.GetComponentInChildren<DialogController>(true) != null) return;
 			Child(frame.gameObject, "ScreenMask").AddComponent<ScreenMaskController>();
 			Dialog = BuildDialog<DialogController>(frame.gameObject, "Dialog");
-			foreach (var name in new[] { "yes", "no", "submit", "close", "help" })
-				Dialog.SendMessage("Init", new VALVORIASendMessageTelegram { gameObject = Button(Dialog.gameObject, name) });
-			Dialog.SendMessage("Init_Animator", new VALVORIASendMessageTelegram { gameObject = Dialog.gameObject });
+			Buttons(Dialog);
+			Buttons(BuildDialog<LargeDialogController>(frame.gameObject, "LargeDialog"));
 
 			Agreement = BuildDialog<AgreementController>(frame.gameObject, "Agreement");
 			Part(Agreement, "Window", Agreement.GetComponentInChildren<UIPanel>().gameObject);
@@ -226,7 +228,7 @@ namespace Tests
 			Part(Agreement, "Policy", Child(Agreement.gameObject, "policycheck").AddComponent<UIToggle>().gameObject);
 		}
 
-		static T BuildDialog<T>(GameObject parent, string name) where T : DialogController
+		static T BuildDialog<T>(GameObject parent, string name) where T : MonoBehaviour
 		{
 			var go = Child(parent, name);
 			go.SetActive(false);
@@ -238,6 +240,16 @@ namespace Tests
 			var dialog = go.AddComponent<T>();
 			go.SetActive(true);
 			return dialog;
+		}
+
+		/// <summary>
+		/// The dialog's buttons and its animator, each sending what it sends in the prefab.
+		/// </summary>
+		static void Buttons(MonoBehaviour dialog)
+		{
+			foreach (var name in new[] { "yes", "no", "submit", "close", "help" })
+				dialog.SendMessage("Init", new VALVORIASendMessageTelegram { gameObject = Button(dialog.gameObject, name) });
+			dialog.SendMessage("Init_Animator", new VALVORIASendMessageTelegram { gameObject = dialog.gameObject });
 		}
 
 		static void Part(DialogController dialog, string parameter, GameObject part)
