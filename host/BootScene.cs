@@ -52,6 +52,8 @@ namespace Host
 			onboot.andAppObject = Child(root, "AndApp", false);
 			// ThreadActionManager runs the loaders' jobs on this object, which lives from the start.
 			onboot.ApplicationThreadObject = Child(root, "ApplicationThreadObject", true);
+			// The device back key (Escape) goes to the current state from here.
+			root.AddComponent<MasterInputManager>();
 
 			// The logo prefabs under Resources: one root prefab, and a layout for each of its three copies.
 			onboot.ApplicationAwakePrefabPath = "ApplicationAwakePrefab";

@@ -38,6 +38,9 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 
 	// 遷移コルーチン
 	static Coroutine mStateNext = null;
+	// Set when ChangeRootStateNext has run to its end, so that a move that ended inside
+	// StartCoroutine is not kept as pending.
+	static bool mStateNextEnded = false;
 
 	// 遷移中かどうか
 	public static bool ChengingState
@@ -348,7 +351,9 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 		// Remembered so that a repeated request for the same type skips the lock.
 		_NextStateType = t;
 
-		mStateNext = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (ChangeRootStateNext (t));
+		mStateNextEnded = false;
+		Coroutine next = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (ChangeRootStateNext (t));
+		mStateNext = mStateNextEnded ? null : next;
 		return true;
 	}
 
@@ -421,6 +426,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 
 		// ステートを変更
 		changeState( t );
+		mStateNextEnded = true;
 
 	}
 

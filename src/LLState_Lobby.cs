@@ -390,7 +390,7 @@ public class LLState_Lobby : LLState_Base<Lobby> {
 		// tab goes back to home.
 		if (return_Event_Select_Return){
 			List<System.Type> except_collect = new List<System.Type>();
-            foreach(var state in LocationEntityBase<BackGroundFrame>.getInstance().additive_state_collect)
+            foreach(var state in LocationEntityBase<BackGroundFrame>.getInstance().additive_state_collect.ToArray())
 			{
 				if (!backbutton_safe_state.Contains(state.GetType())){
 		 			except_collect.Add(state.GetType());

@@ -9,7 +9,7 @@ public class MasterInputManager : SystemBase<MasterInputManager>
     /// <summary>
     /// Only a fresh Escape press with no mouse button held and no touch gets past these checks.
     /// Each later check returns while a long press, dialog, guide, load, web view or mask is
-    /// active, or when canceled is set.
+    /// active, or when canceled is set. A press that gets past them all goes to the current state.
     /// </summary>
     private void Update()
     {
@@ -70,5 +70,6 @@ public class MasterInputManager : SystemBase<MasterInputManager>
 			return;
 		}
 
+		LocationEntityBase<BackGroundFrame>.getInstance().state.OnBackButton();
     }
 }

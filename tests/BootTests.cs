@@ -99,6 +99,21 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The device back key (Escape, through the boot scene's MasterInputManager) at the title
+		/// opens the dialog that asks to quit.
+		/// </summary>
+		[Fact]
+		public void TheBackKeyAtTheTitleOpensTheQuitDialog()
+		{
+			using (var server = new GameServer())
+			{
+				Assert.True(GameFlow.BootToTitle(server));
+				Input.PressKey(KeyCode.Escape);
+				Assert.True(RunUntil(() => GameFlow.DialogShown));
+			}
+		}
+
 		[Fact]
 		public void RebootLoadsTheBootSceneAgain()
 		{

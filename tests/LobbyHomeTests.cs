@@ -254,11 +254,11 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The battle record button of the home opens the battle record screen, and back (with no
-		/// back action of a screen) goes home again.
+		/// The battle record button of the home opens the battle record screen, back (with no
+		/// back action of a screen) goes home again, and then a footer tab opens its screen.
 		/// </summary>
 		[Fact]
-		public void TheHomesBattleRecordButtonOpensTheRecordAndBackGoesHome()
+		public void TheHomesBattleRecordButtonOpensTheRecordAndBackGoesHomeWhereTheFooterStillAnswers()
 		{
 			LobbyParts.Lobby(server);
 			LobbyParts.Send("APEvent_Lobby_Home", "Event_Select_BattleRecord");
@@ -267,6 +267,30 @@ namespace Tests
 			LobbyParts.Send("APEvent_Lobby_BattleRecord", "Event_Select_Back");
 			Assert.True(RunUntil(() => !Shown(typeof(LLState_Lobby_BattleRecord)) && Shown(typeof(LLState_Lobby_Home)) && GameFlow.InLobby));
 			Assert.Equal(typeof(LLState_Lobby_Home), LLState_Base<Lobby>.currentChildState);
+			LobbyParts.Send("APEvent_Lobby", "Event_Select_Other");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Other)) && GameFlow.InLobby));
+		}
+
+		/// <summary>
+		/// The device back key (Escape, through the boot scene's MasterInputManager) on the other
+		/// menu's issued ID screen, opened after the unissued one, goes back to the other menu.
+		/// </summary>
+		[Fact]
+		public void TheBackKeyOnTheIssuedIdScreenGoesBackToTheOtherMenu()
+		{
+			SettingsTests.Screen<Lobby_OtherIdUnissued>(server, typeof(LLState_Lobby_OtherIdUnissued));
+			Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_OtherIdIssued)));
+			// The key is taken once the screen has faded in (the screen mask down).
+			Assert.True(RunUntil(() => !ScreenMaskController.getInstance().gameObject.activeSelf));
+			var was = System.Console.Error;
+			var errors = new System.IO.StringWriter();
+			System.Console.SetError(errors);
+			Input.PressKey(KeyCode.Escape);
+			try { Assert.True(RunUntil(() => !Shown(typeof(LLState_Lobby_OtherIdIssued)) && Shown(typeof(LLState_Lobby_Other)) && GameFlow.InLobby)); }
+			finally { System.Console.SetError(was); }
+			Assert.Equal(typeof(LLState_Lobby_Other), LLState_Base<Lobby>.currentChildState);
+			// The back sent to each open screen, though a screen's back closes another (no exception logged).
+			Assert.Equal("", errors.ToString());
 		}
 
 		/// <summary>
