@@ -38,7 +38,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 
 	// 遷移コルーチン
 	static Coroutine mStateNext = null;
-	// Set when ChangeRootStateNext has run to its end, so that a move that ended inside
+	// Set when ChangeRootStateNext or changeStateNext has run to its end, so that a move that ended inside
 	// StartCoroutine is not kept as pending.
 	static bool mStateNextEnded = false;
 
@@ -289,7 +289,9 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 			LocationEntityBase<BackGroundFrame>.getInstance().StopCoroutine (mStateNext);
 			mStateNext = null;
 		}
-		mStateNext = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (changeStateNext (act));
+		mStateNextEnded = false;
+		Coroutine next = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (changeStateNext (act));
+		mStateNext = mStateNextEnded ? null : next;
 	}
 
 	public static bool NextRootState(System.Type t)
@@ -388,6 +390,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 		if (act != null) {
 			act ();
 		}
+		mStateNextEnded = true;
 
 		yield break;
 	}

@@ -272,6 +272,19 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The home's other button opens the other menu, and then a footer tab opens its screen.
+		/// </summary>
+		[Fact]
+		public void TheHomesOtherButtonOpensTheOtherMenuWhereTheFooterStillAnswers()
+		{
+			LobbyParts.Lobby(server);
+			LobbyParts.Send("APEvent_Lobby_Home", "Event_Select_Other");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Other)) && GameFlow.InLobby));
+			LobbyParts.Send("APEvent_Lobby", "Event_Select_Battle");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Battle)) && GameFlow.InLobby));
+		}
+
+		/// <summary>
 		/// The device back key (Escape, through the boot scene's MasterInputManager) on the other
 		/// menu's issued ID screen, opened after the unissued one, goes back to the other menu.
 		/// </summary>
