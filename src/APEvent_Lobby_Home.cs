@@ -447,7 +447,7 @@ public class APEvent_Lobby_Home : APEvent_Lobby_ChildBase
         else if (typeof(LLState_Lobby_Gasha) == bannerType)
         {
             // The enclosure id is assigned after the root state change is requested.
-            APEvent_Lobby_ChildBase.ChangeRootStateNext(bannerType);
+            APEvent_Lobby_ChildBase.NextRootState(bannerType);
             GachaTopMenu.AwakeEnclosureId = b.EnclosureId;
         }
         else if (typeof(LLState_Lobby_BattleEventInfo) == bannerType)

@@ -351,6 +351,20 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// A tap on a gacha banner opens the gacha tab.
+		/// </summary>
+		[Fact]
+		public void AGachaBannerOpensTheGachaTab()
+		{
+			LobbyParts.Lobby(server, new Dictionary<string, string> { { "GetBannerInfoData", GameServer.Ok(
+				"[{\"Category\":\"Home\",\"Index\":\"1\",\"Image\":\"gacha\",\"Bundle\":\"Banner\",\"Atlas\":\"banner\",\"State\":\"LLState_Lobby_Gasha\"}]") } });
+			var wrap = BannerLine();
+			Assert.True(RunUntil(() => wrap.Find("banner") == null && wrap.childCount == 1));
+			wrap.GetChild(0).SendMessage("Event_Select_Bannar");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Gasha)) && GameFlow.InLobby));
+		}
+
+		/// <summary>
 		/// A tap on a web page banner opens its page (the banner's event title page) once, however
 		/// often it is tapped while the page is open.
 		/// </summary>
