@@ -51,9 +51,12 @@ public class GachaViewer : LocationDefault<GachaViewer>
 		}
 	}
 
+	/// <summary>
+	/// Cards held; none while no monster master is loaded (the viewer opened from the title).
+	/// </summary>
 	public List<MonsterJoin> havecard
 	{
-		get { return MonsterManager.JoinOfHaving().ToList(); }
+		get { return MstMonsterGetter.GetAll() == null ? new List<MonsterJoin>() : MonsterManager.JoinOfHaving().ToList(); }
 	}
 
 	public int maxinventry

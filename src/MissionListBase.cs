@@ -7,7 +7,7 @@ using UnityEngine;
 /// mission of the tab's type (missionType: normal takes type 0, any other the positive types), from
 /// the grid's first child. Rows are ordered by mission id, ascending or (after ReverseOrder)
 /// descending; the sort layer ("sort") only confirms or cancels. Rewards are received one by one or
-/// all at once, and the list is read again afterwards. The tab shown last is the instance.
+/// all at once. The tab shown last is the instance.
 /// </summary>
 public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : MissionScrollItem
 {
@@ -75,7 +75,9 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 	}
 
 	/// <summary>
-	/// Ids are joined with "*" and reward names with newlines, in the same order.
+	/// Ids are joined with "*" and reward names with newlines, in the same order. As the mission
+	/// list does, the profile is read again and a dialog tells the result; after a received reward
+	/// the list is read again at its button.
 	/// </summary>
 	void Receipt(List<MissionItemList> list)
 	{
@@ -87,12 +89,22 @@ public class MissionListBase<T> : MonoBehaviour, IMissionListView where T : Miss
 		LoadJsons_ReceiptMissionReward receipt = gameObject.AddComponent<LoadJsons_ReceiptMissionReward>();
 		receipt.mission_detail_id = string.Join("*", list.Select(c => int.Parse(c.data.index).ToString()).ToArray());
 		receipt.reward_name = string.Join("\n", list.Select(c => c.detail.reward).ToArray());
+		bool failure = false;
 		receipt.onFinish = (api, reward) => {
-			_IsReceiving = false;
-			Load();
+			OwnerProfileManager.Reload(OwnerProfileManager.reloadtype.ownerprofile_noitem);
+			// The mission list's messages (its screen's table): the reward names, or the refusal.
+			string[] message = Messages.get(LocationEntityBase<Lobby_MissionList>.getInstance().transform, failure ? "MissionList.bReceivesFailure" : "MissionList.Release", reward).Split(',');
+			DialogController.setActive(message, () => {
+				DialogController.setActive(false);
+				_IsReceiving = false;
+				if (!failure)
+				{
+					Load();
+				}
+			});
 		};
 		receipt.onDataStatus = (status) => {
-			_IsReceiving = false;
+			failure = status == (int)LoadJsons_ReceiptMissionReward.DataStatus.no_reward || status == (int)LoadJsons_ReceiptMissionReward.DataStatus.received_reward;
 		};
 	}
 

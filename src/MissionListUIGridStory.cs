@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Story tab of the mission list: one row per story the user has unlocked (a cleared entry of the
 /// story list), built from the grid's first child. A row carries the "new" mark until its story has
-/// been played.
+/// been played. The story list is read each time the tab is shown, and the rows are built once it
+/// is read.
 /// </summary>
 public class MissionListUIGridStory : MonoBehaviour
 {
@@ -14,6 +15,7 @@ public class MissionListUIGridStory : MonoBehaviour
 	GameObject _ItemOrigin;
 	Dictionary<int, GameObject> _Rows = new Dictionary<int, GameObject>();
 	HashSet<int> _Played = new HashSet<int>();
+	LoadJsons_StoryViewerList _Loader;
 
 	public static MissionListUIGridStory GetInstance()
 	{
@@ -88,7 +90,12 @@ public class MissionListUIGridStory : MonoBehaviour
 
 	void OnEnable()
 	{
-		Reload();
+		if (_Loader != null)
+		{
+			Destroy(_Loader);
+		}
+		_Loader = gameObject.AddComponent<LoadJsons_StoryViewerList>();
+		_Loader.actionOnLoad += Reload;
 	}
 
 	void OnDestroy()

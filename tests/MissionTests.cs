@@ -129,17 +129,17 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A tab of the mission list, opened by its button, its list part handed on by the loader
-		/// once it has rows.
+		/// A tab of the mission list, opened by its button, its list part (rows with the label
+		/// given) handed on by the loader once it has rows.
 		/// </summary>
-		static GameObject Tab<T>(string tab) where T : class
+		static GameObject Tab<T>(string tab, string label = "Label_mission_name") where T : class
 		{
 			LobbyParts.Send("APEvent_Lobby_MissionList", "MissionList_Select_" + tab);
 			Component page = null;
 			Assert.True(RunUntil(() => (page = LocationEntityBase<T>.getInstance() as Component) != null));
-			var part = LobbyParts.Parts(page.gameObject, "list", "list/grid:UIGrid", "list/grid/row/Label_mission_name:UILabel", "list/grid/row/btn_release:UIButton");
+			var part = LobbyParts.Parts(page.gameObject, "list", "list/grid:UIGrid", "list/grid/row/" + label + ":UILabel", "list/grid/row/btn_release:UIButton");
 			page.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part });
-			Assert.True(RunUntil(() => TabRows(part).Length > 0));
+			Assert.True(RunUntil(() => part.GetComponentsInChildren<ScrollViewItemBase>().Length > 0));
 			return part;
 		}
 
@@ -150,25 +150,62 @@ namespace Tests
 
 		/// <summary>
 		/// The normal and limited tabs list their own missions when opened; the buttons of the tab
-		/// shown act on its list: the order is reversed, and every cleared reward is received, after
-		/// which the list is read again.
+		/// shown act on its list.
 		/// </summary>
 		[Fact]
 		public void TheTabsListTheirMissionsAndTheirButtonsActOnTheList()
 		{
 			using (var server = new GameServer())
 			{
-				Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]") } });
+				Open(server, new Dictionary<string, string>());
 				Assert.Equal(new[] { "Mission 4" }, TabRows(Tab<Lobby_MissionListSpecial>("Special")));
 
 				var part = Tab<Lobby_MissionListNormal>("Normal");
 				Assert.Equal(new[] { "Mission 1", "Mission 2", "Mission 3" }, TabRows(part));
 				LobbyParts.Send("APEvent_Lobby_MissionListNormal", "OnOrder");
 				Assert.Equal(new[] { "Mission 3", "Mission 2", "Mission 1" }, TabRows(part));
+			}
+		}
 
+		/// <summary>
+		/// The story tab lists the cleared stories of the story list, each with its scenario's
+		/// title.
+		/// </summary>
+		[Fact]
+		public void TheStoryTabListsTheClearedStories()
+		{
+			LobbyParts.File("Json/LoadJsons_StoryViewerList.txt", "[{\"index\":\"3\",\"cleared\":1},{\"index\":\"4\",\"cleared\":0},{\"index\":\"5\",\"cleared\":1}]");
+			LobbyParts.File("Json/LoadJsons_Scenario.txt", "[{\"index\":\"3\",\"title\":\"Story 3\"},{\"index\":\"5\",\"title\":\"Story 5\"}]");
+			using (var server = new GameServer())
+			{
+				Open(server, new Dictionary<string, string>());
+				var part = Tab<Lobby_MissionListStory>("Story", "Label_explanatory");
+				Assert.True(RunUntil(() => part.GetComponentsInChildren<UILabel>().Select(l => l.text).SequenceEqual(new[] { "Story 3", "Story 5" })));
+			}
+		}
+
+		/// <summary>
+		/// Every cleared reward of a tab received: the profile is read again and the mission list's
+		/// message names the rewards, and the list is read again after its button; a refused one
+		/// gets the mission list's failure message, and the list is not read again.
+		/// </summary>
+		[Theory]
+		[InlineData(0, "Reward 2")]
+		[InlineData(280003, "Refused")]
+		public void ARewardReceivedFromATabIsShownOrItsRefusal(int status, string said)
+		{
+			using (var server = new GameServer())
+			{
+				LobbyParts.Messages("Lobby_MissionList", "MissionList.Release", "Mission,{0},OK", "MissionList.bReceivesFailure", "Mission,Refused,OK");
+				Open(server, new Dictionary<string, string> { { "GetMissionPrize", GameServer.Ok("[]", status) } });
+				Tab<Lobby_MissionListNormal>("Normal");
 				LobbyParts.Send("APEvent_Lobby_MissionListNormal", "OnGetAllItem");
-				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo")));
+				Assert.True(RunUntil(() => GameFlow.DialogShown && DialogController.instance.label.text == said));
 				Assert.Equal("2", server.Requests.Single(r => r.Api == "GetMissionPrize").Form["mission_detail_id"]);
+				Assert.True(RunUntil(() => Calls(server, "GetMissionPrize").Contains("GetUserData")));
+				DialogController.ActionOfSubmit();
+				EngineLoop.Run(1f, true);
+				Assert.Equal(status == 0, Calls(server, "GetMissionPrize").Contains("GetMissionDetailInfo"));
 			}
 		}
 	}

@@ -50,23 +50,50 @@ namespace Tests
 			button.AddComponent(typeof(OnBoot).Assembly.GetType("APEvent_TitleDebugMenu")).SendMessage(handler);
 		}
 
+		/// <summary>
+		/// The viewer of the title's debug menu button in a development build, in place of the title.
+		/// </summary>
+		static void OpenViewer(GameServer server, string handler, System.Type state)
+		{
+			GameFlow.NewDevice();
+			UnityEngine.Debug.isDebugBuild = true;
+			Assert.True(GameFlow.BootToTitle(server));
+			Assert.True(OpenTitleDebugMenu());
+
+			TitleDebugMenuButton(handler);
+			Assert.True(RunUntil(() => state.IsInstanceOfType(GameFlow.Frame.state)));
+			Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+		}
+
 		[Theory]
-		[InlineData("Event_Select_GachaViewer", typeof(LLState_GachaViewer))]
 		[InlineData("Event_Select_BattleViewer", typeof(LLState_BattleViewerSelect))]
 		[InlineData("Event_Select_AssetBundleViewer", typeof(LLState_AssetBundleViewer))]
 		[InlineData("Event_Select_SequenceViewer", typeof(LLState_VSequenceViewer))]
 		public void TheTitlesDebugMenuOpensEachViewerInPlaceOfTheTitle(string handler, System.Type state)
 		{
 			using (var server = new GameServer())
-			{
-				GameFlow.NewDevice();
-				UnityEngine.Debug.isDebugBuild = true;
-				Assert.True(GameFlow.BootToTitle(server));
-				Assert.True(OpenTitleDebugMenu());
+				OpenViewer(server, handler, state);
+		}
 
-				TitleDebugMenuButton(handler);
-				Assert.True(RunUntil(() => state.IsInstanceOfType(GameFlow.Frame.state)));
-				Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+		/// <summary>
+		/// The gacha viewer with no login (no cards held): its prefab's gacha label, gacha list and
+		/// try button; the try button is switched off, and the gacha picked from the list is shown.
+		/// </summary>
+		[Fact]
+		public void TheGachaViewerOpensFromTheTitlesDebugMenuAndPicksAGacha()
+		{
+			Screens.Config("GachaViewer", "<item name=\"GachaID\" UILabel=\"\" APEvent=\"APEvent_GachaViewer\"/>" +
+				"<item name=\"list\" UIPopupList_methodName=\"Event_Load_GachaID_Input\"/><item name=\"try\" UIButtonMessage=\"Event_Select_Try\"/>");
+			using (var server = new GameServer())
+			{
+				OpenViewer(server, "Event_Select_GachaViewer", typeof(LLState_GachaViewer));
+				Assert.True(RunUntil(() => LocationEntityBase<GachaViewer>.getInstance() != null && LocationEntityBase<GachaViewer>.getInstance().InitFlag));
+				var viewer = LocationEntityBase<GachaViewer>.getInstance().gameObject;
+				Assert.False(LobbyParts.Child(viewer, "try").activeSelf);
+
+				LobbyParts.Child(viewer, "list").GetComponent<UIPopupList>().value = "101 - Pick";
+				Assert.Equal(101, LocationEntityBase<GachaViewer>.getInstance().GachaID);
+				Assert.Equal("ガシャID(選択) : 101 Pick", LobbyParts.Child(viewer, "GachaID").GetComponent<UILabel>().text);
 			}
 		}
 
