@@ -79,9 +79,9 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A tap on the title once the list no longer names the package of its sounds: the dialog
-		/// that asks for a restart opens, though its own sound asks for the same package, and its
-		/// button brings the title back anew.
+		/// A tap on the title once the package of its sounds is unloaded and the list no longer names
+		/// it: the dialog that asks for a restart opens, though its own sound asks for the same
+		/// package, and its button brings the title back anew.
 		/// </summary>
 		[Fact]
 		public void ATapWhoseSoundsPackageIsNotListedOpensTheRestartDialog()
@@ -89,6 +89,7 @@ namespace Tests
 			using (var server = new GameServer())
 			{
 				Assert.True(GameFlow.BootToTitle(server));
+				AssetBundleDLFromXML.Unload(new[] { "UI_Preload" });
 				typeof(AssetBundleDLFromXML).GetMethod("removeAsset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "UI_Preload" });
 				var title = GameFlow.Frame.state;
 				GameFlow.TapTitle();

@@ -179,11 +179,12 @@ namespace Tests
 
 	/// <summary>
 	/// The screens' configurations (what their prefabs would hold) and data files, written for a
-	/// test into StreamingAssets and removed after it, and the clicks on their buttons.
+	/// test into StreamingAssets and removed after it (a shipped file it replaced is put back), and the
+	/// clicks on their buttons.
 	/// </summary>
 	static class Screens
 	{
-		static readonly List<string> written = new List<string>();
+		static readonly Dictionary<string, byte[]> written = new Dictionary<string, byte[]>();
 
 		public static void File(string path, string text)
 		{
@@ -194,13 +195,15 @@ namespace Tests
 		{
 			path = Path.Combine(Application.streamingAssetsPath, path);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			if (!written.ContainsKey(path)) written[path] = System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
 			System.IO.File.WriteAllBytes(path, data);
-			written.Add(path);
 		}
 
 		public static void Cleanup()
 		{
-			foreach (var path in written) System.IO.File.Delete(path);
+			foreach (var w in written)
+				if (w.Value == null) System.IO.File.Delete(w.Key);
+				else System.IO.File.WriteAllBytes(w.Key, w.Value);
 			written.Clear();
 		}
 

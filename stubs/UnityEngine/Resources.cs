@@ -105,11 +105,11 @@ namespace UnityEngine
 
 		AssetBundle() { }
 
-		// The zip entries become text assets, or audio clips by their extension; anything that is not a zip
-		// archive is no bundle (null).
+		// The zip entries become text assets, or audio clips by their extension; an empty archive is an empty
+		// bundle; anything that is not a zip archive is no bundle (null).
 		internal static AssetBundle FromBytes(byte[] binary)
 		{
-			if (binary == null || binary.Length < 4 || binary[0] != 'P' || binary[1] != 'K' || binary[2] != 3 || binary[3] != 4)
+			if (binary == null || binary.Length < 4 || binary[0] != 'P' || binary[1] != 'K' || !(binary[2] == 3 && binary[3] == 4 || binary[2] == 5 && binary[3] == 6))
 				return null;
 			try
 			{
