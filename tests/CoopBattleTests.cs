@@ -70,31 +70,49 @@ namespace Tests
 
 		/// <summary>
 		/// The co-op start of the stage's difficulty button (online co-op battle): in the lobby,
-		/// the stage picked by its button on the stage select, the co-op setting screen's difficulty
-		/// panel and its hard button; then the battle's rule from the start reply, the field, HUD and the two
-		/// players the loading leaves.
+		/// the stage picked by its button on the stage select, the co-op info's start, the co-op
+		/// setting screen's difficulty panel and its hard button; its matching dialog opens, the
+		/// other player joins the room of the search, and the start reply gives the battle's rule
+		/// (the dialog and the room's data are those of MatchingTests). Then the field, HUD and the
+		/// two players the loading leaves.
 		/// </summary>
 		BattleSystemManager StartCoop(BattleConfig.JudgementType rule)
 		{
+			string room = "coop" + Guid.NewGuid().ToString("N");
+			server.Reply("GetRoomId", GameServer.Ok("[{\"roomId\":\"" + room + "\",\"roomUserMaxCount\":2,\"battleUserData\":{\"useInventoryId\":100,\"useLargeInventoryId\":0,\"useSubPilotId\":0}}]"));
+			server.Reply("StartBattle", GameServer.Ok("[{\"judgementType\":" + (int)rule + ",\"isCoop\":true,\"equipSpDamage\":[],\"teamStatusList\":[{\"team\":1},{\"team\":2}],\"roomMemberList\":["
+				+ "{\"gameuserId\":\"" + GameFlow.UserId + "\",\"team\":1,\"parts\":[]},{\"gameuserId\":\"rival\",\"team\":1,\"parts\":[]}]}]"));
 			// The stage select's first button (the stage "Desert", rules 11 and 12), as the button
 			// list built from the server's stages gives it its handler.
 			var grid = BattleMenuTests.StageSelect(server, new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units } });
 			UICamera.Notify(grid.transform.Find("normal_00").gameObject, "OnClick", null);
 			BattleMenuTests.Reach<LLState_Lobby_BattleCoopInfo>();
-			var lobby = LocationEntityBase<Lobby>.getInstance().gameObject;
+			LobbyParts.Send("APEvent_Lobby_BattleCoopInfo", "Event_Select_Random");
+			BattleMenuTests.Reach<LLState_Lobby_CoopBattleSetting>();
+			var screen = LocationEntityBase<Lobby_CoopBattleSetting>.getInstance().gameObject;
 			LobbyParts.Character();
-			var setting = LobbyParts.Parts(lobby, "CoopBattleSetting/container_full", "CoopBattleSetting/arrow", "CoopBattleSetting/difficulty/item_twitter:UIEventTrigger",
+			MatchingTests.RoomData();
+			var setting = LobbyParts.Parts(screen, "CoopBattleSetting/container_full", "CoopBattleSetting/arrow", "CoopBattleSetting/difficulty/item_twitter:UIEventTrigger",
 				"CoopBattleSetting/difficulty/item_review:UIEventTrigger", "CoopBattleSetting/difficulty/collider:UIEventTrigger").transform.parent.gameObject;
 			setting.AddComponent<CoopBattleSetting>();
+			MatchingTests.Dialog(setting);
 			setting.SendMessage("AttactCoopDifficulty", new VALVORIASendMessageTelegram { gameObject = setting.transform.Find("difficulty").gameObject });
 			// The screen's start button shows the panel.
 			LobbyParts.Send("APEvent_Lobby_CoopBattleSetting", "Event_Select_BattleStart");
 			UICamera.Notify(setting.transform.Find("difficulty/item_twitter").gameObject, "OnClick", null);
 			var bsm = BattleSystemManager.Instance;
 			Assert.True(bsm.IsOnlineBattle && bsm.IsCoopBattle);
-			Assert.Equal(12, BattleConfig.Instance.RuleId);
+			Assert.True(RunUntil(() => PhotonNetwork.inRoom && MatchingDialog.Instance.gameObject.activeSelf));
+			var other = MatchingTests.RivalJoins();
+			Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "StartBattle")));
+			Assert.Equal("12", server.Requests.First(r => r.Api == "GetRoomId").Form["rule_id"]);
+			var start = server.Requests.First(r => r.Api == "StartBattle");
+			Assert.Equal(GameFlow.UserId + "*rival", start.Form["room_member_ids"]);
+			Assert.Equal(room, start.Form["room_id"]);
+			// The other player's client answers the host's ping request.
+			other.RpcFrom(other.owner, "OnSendSyncDataOnRPC", PhotonSyncDataType.PhotonSyncData, "2|" + other.ownerId + "|80");
+			Assert.True(RunUntil(() => BattleProcessController.Instance.Step >= BattleProcessStep.TransitionQuest));
 			BattleStage.Field();
-			BattleConfig.Instance.AdaptationResponse(new BattleMemberList { judgementType = (int)rule, isCoop = true, teamStatusList = new List<TeamStatusInfo> { new TeamStatusInfo { team = 1 }, new TeamStatusInfo { team = 2 } }, equipSpDamage = new List<EquipSpDamage>() });
 			BattleStage.Table(new BattleDefineData { index = "0" });
 			ObjectPlayer.Instance.Initialize(2);
 			BattleStage.Player(0, ChrDefine.UnitTeam.Republic, "A", true);

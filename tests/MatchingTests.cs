@@ -91,11 +91,7 @@ namespace Tests
 		{
 			LocationEntityBase<Lobby>.LoadLocation(null);
 			var select = LocationEntityBase<Lobby_BattleMatchingSelect>.LoadLocation(null);
-			var dialog = LobbyParts.Child(select.gameObject, "matching_dialog");
-			foreach (string label in new[] { "member_number", "countcounting", "Label" })
-				LobbyParts.Child(dialog, label).AddComponent<UILabel>();
-			LobbyParts.Child(dialog, "btn_cancel").AddComponent<UIButton>();
-			dialog.AddComponent<MatchingDialog>();
+			Dialog(select.gameObject);
 			var list = LobbyParts.Child(select.gameObject, "friendmatch");
 			list.AddComponent<FriendMatch>();
 			var item = LobbyParts.Child(list, "popup_window/scroll_view/friend_list");
@@ -109,6 +105,16 @@ namespace Tests
 			LobbyParts.Child(list, "popup_window/announce");
 			EngineLoop.Run(0.2f);
 			return select;
+		}
+
+		// The matching dialog of a screen's prefab (the parts that MatchingDialog reads).
+		public static void Dialog(GameObject screen)
+		{
+			var dialog = LobbyParts.Child(screen, "matching_dialog");
+			foreach (string label in new[] { "member_number", "countcounting", "Label" })
+				LobbyParts.Child(dialog, label).AddComponent<UILabel>();
+			LobbyParts.Child(dialog, "btn_cancel").AddComponent<UIButton>();
+			dialog.AddComponent<MatchingDialog>();
 		}
 
 		// The matching room prefab: stage, background, announce, stamps and eight player windows.
@@ -333,7 +339,7 @@ namespace Tests
 		const string StartBattle = "[{\"fieldId\":3,\"equipSpDamage\":[],\"teamStatusList\":[{\"team\":1},{\"team\":2}],\"roomMemberList\":[{\"gameuserId\":\"me\",\"team\":1,\"parts\":[]},{\"gameuserId\":\"rival\",\"team\":2,\"parts\":[]}]}]";
 
 		// A rival joins the league room that this player opened; its client's sync object takes slot 1.
-		static PhotonView RivalJoins()
+		public static PhotonView RivalJoins()
 		{
 			var rival = PhotonNetwork.AddRemotePlayer("rival");
 			Assert.True(RunUntil(() => PhotonController.Instance.IndexOf("rival") == 1));
