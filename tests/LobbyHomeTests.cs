@@ -380,6 +380,22 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The home music that the footer's other tab plays comes from the BGM package, here the
+		/// blank placeholder: its load ends without a clip, and nothing plays.
+		/// </summary>
+		[Fact]
+		public void TheHomeMusicLoadEndsWithTheBlankBgmPackage()
+		{
+			LobbyParts.Lobby(server);
+			LobbyParts.Send("APEvent_Lobby", "OnSelect_Other");
+			var bgm = LoaderSetting.sound_asset_bgm;
+			Assert.True(RunUntil(() => AssetBundleDLFromXML.instance.table(bgm) != null && !LoadBase.getLoadingStatus().Any(s => s.sender is FactoryAssetFromAssetBundle<AudioClip>)));
+			Assert.Empty(AssetBundleDLFromXML.instance.table(bgm).LoadAllAssets());
+			Assert.Equal("M02_home", SystemBase<AudioManager2>.Instance.GetCurrentBGMName());
+			Assert.DoesNotContain(SystemBase<AudioManager2>.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip != null);
+		}
+
+		/// <summary>
 		/// The shop button shows a sale before new goods, and the mission button the number of
 		/// cleared missions while there is one.
 		/// </summary>

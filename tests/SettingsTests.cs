@@ -48,6 +48,21 @@ namespace Tests
 			return go.GetComponent<T>();
 		}
 
+		/// <summary>
+		/// The settings entry of the other tab that the footer's button opens (which plays the home
+		/// music): the screen's controls are filled from the save.
+		/// </summary>
+		[Fact]
+		public void TheSettingsOpenedFromTheFootersOtherTabFillTheirControls()
+		{
+			LobbyParts.Lobby(server);
+			LobbyParts.Send("APEvent_Lobby", "OnSelect_Other");
+			BattleMenuTests.Reach<LLState_Lobby_Other>();
+			LobbyParts.Send("APEvent_Lobby_Other", "Event_Select_Settings");
+			BattleMenuTests.Reach<LLState_Lobby_OtherSettings>();
+			Assert.Equal(Saved.bgm_volume, Control<UISlider>("Slider_bgm").value);
+		}
+
 		[Theory]
 		[InlineData(0.4f, true)]
 		[InlineData(0f, false)]
