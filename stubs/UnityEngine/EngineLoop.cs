@@ -166,6 +166,7 @@ namespace UnityEngine
 			s_ActiveScene = "";
 			Application.s_QuitRequested = false;
 			Time.Reset();
+			Input.Reset();
 		}
 
 		// Waits until the frame is due on the wall clock; a late frame is not made up by faster ones.

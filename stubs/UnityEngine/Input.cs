@@ -89,6 +89,9 @@ namespace UnityEngine
 			s_PressedFrame = Time.frameCount + 1;
 		}
 
+		// The engine reset (a new process) leaves no key pressed.
+		internal static void Reset() { s_PressedFrame = -1; }
+
 		static bool Pressed(KeyCode key) { return key == s_PressedKey && Time.frameCount == s_PressedFrame; }
 
 		public static Touch GetTouch(int index)
