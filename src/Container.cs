@@ -367,6 +367,8 @@ public class Container : UIControllBase
 		// tap again.
 		if (isApiError) { return; }
 		ContainerResultValue = val;
+		OwnerProfileManager.Reload(OwnerProfileManager.reloadtype.ownerprofile_noachive);
+		MonsterManager.Reload(false);
 		OneTimeMaskManager.InMask(typeof(LLState_Lobby_GachaResult), 0.0f, null, new EventDelegate(this, "Event_ContainerResult"));
 	}
 

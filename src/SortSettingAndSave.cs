@@ -108,7 +108,7 @@ public class SortSettingAndSave
 		}
 		// 昇降順ボタンの文字列設定
 		{
-			UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>();
+			UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>(true);
 			// The label text is the only stored order state. IsDescending reads it back.
 			label.text = (saveData.isDescending) ? SORT_ORDER_TEXT[1] : SORT_ORDER_TEXT[0];
 		}
@@ -179,7 +179,7 @@ public class SortSettingAndSave
 	/// </summary>
 	public void ReverseIsDescending()
 	{
-		UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>();
+		UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>(true);
 		// The label is flipped before StoreToggle so that the saved isDescending is the new state.
 		label.text = (IsDescending()) ? SORT_ORDER_TEXT[0] : SORT_ORDER_TEXT[1];
 		
@@ -191,7 +191,7 @@ public class SortSettingAndSave
 	/// </summary>
 	public bool IsDescending()
 	{
-		UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>();
+		UILabel label = _isDescendingButton.GetComponentInChildren<UILabel>(true);
 		// Any text other than the descending word reads as ascending.
 		return ( label.text == SORT_ORDER_TEXT[1] );
 	}

@@ -152,6 +152,9 @@ namespace Tests
 				var result = GameFlow.Frame.getAdditionStateInstance<LLState_Lobby_ContainerResult>();
 				Assert.Equal(15, result.GachaResult.pointResult.rarePoint);
 				Assert.Equal(501, result.GachaSetting.gachaId);
+				// The balance and the drawn parts are read again.
+				var after = server.Requests.Select(r => r.Api).SkipWhile(a => a != "GachaMain");
+				Assert.True(RunUntil(() => after.Contains("GetUserData") && after.Contains("GetAllUserDataList")));
 			}
 		}
 

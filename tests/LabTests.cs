@@ -7,8 +7,8 @@ namespace Tests
 {
 	/// <summary>
 	/// The lab (LLState_Lobby_Lab and its screens): a unit's level up (LabTelmerioStreng,
-	/// LoadJsons_TuneUpInventoryLevel), a part sold (LabPartsDetail, LabEquipParts,
-	/// LoadJsons_SellEquipment), a part levelled up (LabPartsLevelUp,
+	/// LoadJsons_TuneUpInventoryLevel), a part chosen in the catalog and sold (LabPartsCatalog,
+	/// LabPartsDetail, LabEquipParts, LoadJsons_SellEquipment), a part levelled up (LabPartsLevelUp,
 	/// LoadJsons_TuneUpEquipmentLevel) and equipped (LoadJsons_EquipInventoryParts), a unit
 	/// evolved or given its attachment (LabTelmerioEvolutionList, LabTelmerioAttachmentList,
 	/// LoadJsons_EvolveInventory), with the limits the screens check. The screens' prefab parts
@@ -112,8 +112,9 @@ namespace Tests
 
 		/// <summary>
 		/// Into the lab's parts screen (LLState_Lobby_LabEquip, as the lab's button of handler opens
-		/// it) owning part 7 at level of max 10, with the parts screen's detail, level up panel and
-		/// level up effect; the detail shows the part as when it is tapped in the catalog.
+		/// it) owning part 7 at level of max 10. The screen's prefab parts are handed to it as the
+		/// loader hands them (Attach with the part's name); the part's card of its catalog is tapped,
+		/// which shows the part in the detail.
 		/// </summary>
 		static LabEquipParts PartsScreen(GameServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale")
 		{
@@ -123,25 +124,61 @@ namespace Tests
 			LobbyParts.Character();
 			LobbyParts.Send("APEvent_Lobby_Lab", handler);
 			Assert.True(RunUntil(() => LocationEntityBase<Lobby_LabEquip>.getInstance() && LLState_Lobby.isProgressFinishAll()));
-			ILoadJsonUserDefault<WeaponStatus>.GetInstance().Add("7", new WeaponStatus { index = "7", Name = "Cannon" });
+			ILoadJsonUserDefault<WeaponStatus>.GetInstance().Add("7", new WeaponStatus { index = "7", Name = "Cannon", DispType = DispType.Bullet });
 
 			var screen = LobbyParts.Parts(LocationEntityBase<Lobby_LabEquip>.getInstance().gameObject, "LabEquipParts").AddComponent<LabEquipParts>();
-			foreach (var part in new[] { "PartsDetail", "PartsLevelUp" })
+			var parts = new Dictionary<string, GameObject>();
+			foreach (var part in new[] { "PartsDetail", "PartsLevelUp", "PartsExLevelUp" })
 			{
-				var go = LobbyParts.Parts(screen.gameObject, part);
+				var go = parts[part] = LobbyParts.Parts(screen.gameObject, part);
 				LobbyParts.Parts(go, "detail_window/parts_name:UILabel", "detail_window/Lv_num:UILabel", "detail_window/EX_num:UILabel",
 					"detail_window/set_up_icon:UISprite", "detail_window/rarity_icon:UISprite", "detail_window/btn_set:UIButton",
 					"detail_window/btn_levelup:UIButton", "detail_window/btn_ex:UIButton", "detail_window/btn_sell:UIButton");
 				for (int i = 1; i <= 5; i++)
 					LobbyParts.Parts(go, "detail_window/text_0" + i + ":UILabel", "detail_window/text_0" + i + "/num:UILabel", "detail_window/text_0" + i + "/num_up:UILabel");
-				if (part == "PartsDetail") go.AddComponent<LabPartsDetail>(); else go.AddComponent<LabPartsLevelUp>();
-				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = go, Parameter = part });
+				go.AddComponent(typeof(Lobby).Assembly.GetType("Lab" + part));
 			}
-			var effect = new GameObject("levelup_effect");
-			effect.AddComponent<Animator>();
-			screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = effect, Parameter = "LevelUpEffect" });
-			screen.ShowPartsDetail(EquipManager.JoinOfHaving().Single());
+			parts["PartsCatalog"] = Catalog(screen.gameObject);
+			new GameObject("IconResManager").AddComponent<IconResManager>();
+			parts["ListView"] = CatalogTests.ListView(LobbyParts.Parts(screen.gameObject, "list_view", "list_view/DragRoot/Offset/size_grid/UI_parts_zoid_icon:UIWidget",
+				"list_view/DragRoot/Offset/size_grid/UI_parts_item_icon:UIWidget", "list_view/DragRoot/Offset/size_grid/UI_parts_item_icon/icon:UISprite"), "UI_parts_parts_icon");
+			parts["PartsSort"] = Sort(screen.gameObject, "parts_sort");
+			parts["TelmerioSort"] = Sort(screen.gameObject, "sort");
+			parts["LabWeapon"] = LobbyParts.Parts(screen.gameObject, "weapon:LabWeapon", "weapon/detail_window", "weapon/catalog_window");
+			// The equipment panels, hidden: only the equipment mode shows them.
+			foreach (var part in new[] { "LabEquipMent", "LabEquipMentList" })
+				(parts[part] = LobbyParts.Parts(screen.gameObject, part)).SetActive(false);
+			foreach (var part in new[] { "LevelUpEffect", "ExLevelUpEffect" })
+				parts[part] = LobbyParts.Parts(screen.gameObject, part + ":Animator");
+			foreach (var part in parts)
+				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part.Value, Parameter = part.Key });
+
+			ListControllerEquip list = null;
+			Assert.True(RunUntil(() => (list = Object.FindObjectOfType<ListControllerEquip>()) && list.GetComponentsInChildren<UICardControllEquip>().Length > 0));
+			var card = list.GetComponentsInChildren<UICardControllEquip>().Single();
+			Assert.Equal(70, card.equipJoin.trn.id);
+			UICamera.Notify(card.gameObject, "OnClick", null);
+			EngineLoop.Step();
 			return screen;
+		}
+
+		/// <summary>
+		/// The catalog prefab of the lab's lists: its list's areas, the sort and reverse buttons.
+		/// </summary>
+		static GameObject Catalog(GameObject screen)
+		{
+			return LobbyParts.Parts(screen, "catalog", "catalog/catalog_window/collection_area:UIWidget", "catalog/catalog_window/bar_area:UIWidget",
+				"catalog/catalog_window/btn_sort:UIButton", "catalog/catalog_window/btn_hoisting:UIButton", "catalog/catalog_window/btn_hoisting/label:UILabel");
+		}
+
+		/// <summary>
+		/// A sort window prefab: its panel, OK and cancel buttons, and the filter and sort toggles.
+		/// </summary>
+		static GameObject Sort(GameObject screen, string name)
+		{
+			return LobbyParts.Parts(screen, new[] { name, name + "/panel:UIPanel", name + "/btn_right:UIButton", name + "/btn_left:UIButton" }
+				.Concat(Enumerable.Range(1, 4).Select(i => name + "/popup_window/filter/filter_btn_0" + i + ":UIToggle"))
+				.Concat(Enumerable.Range(1, 10).Select(i => name + "/popup_window/sort/filter_btn_" + i.ToString("00") + ":UIToggle")).ToArray());
 		}
 
 		static void Click(Component screen, string path)
@@ -161,7 +198,7 @@ namespace Tests
 			using (var server = new GameServer())
 			{
 				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "SellEquipment", GameServer.Ok(status == 0 ? "[{\"point\":120}]" : "[]", status) } });
-				Click(screen, "PartsDetail/detail_window/btn_sell");
+				Click(screen, "weapon/detail_window/PartsDetail/detail_window/btn_sell");
 				Assert.True(RunUntil(() => GameFlow.DialogShown));
 				DialogController.ActionOfYes();
 				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "SellEquipment") && GameFlow.DialogShown));
@@ -201,11 +238,7 @@ namespace Tests
 			using (var server = new GameServer())
 			{
 				var screen = PartsScreen(server, level, new Dictionary<string, string>(), "Event_Select_PartsUpgrade");
-				var detail = screen.transform.Find("PartsDetail").GetComponent<LabPartsDetail>();
-				// The button the upgrade screen gives the detail when its list is set up.
-				detail.ButtonKind = LabPartsDetail.DetailButtonKind.LevelUp;
-				detail.Reload();
-				Assert.Equal(enabled, detail.transform.Find("detail_window/btn_levelup").GetComponent<UIButton>().isEnabled);
+				Assert.Equal(enabled, Button(screen, "weapon/detail_window/PartsDetail/detail_window/btn_levelup").isEnabled);
 			}
 		}
 
@@ -270,13 +303,10 @@ namespace Tests
 			parts[kind + "Effect"] = LobbyParts.Parts(screen, "effect:Animator");
 			parts[kind + "Effect3D"] = LobbyParts.Parts(screen, "effect3d:Animator");
 			parts["TelmerioList"] = LobbyParts.Parts(screen, "TelmerioList", "TelmerioList/btn_zoid_catalog", "TelmerioList/btn_zoid_color", "TelmerioList/zoid_window");
-			parts["TelmerioCatalog"] = LobbyParts.Parts(screen, "catalog", "catalog/catalog_window/collection_area:UIWidget", "catalog/catalog_window/bar_area:UIWidget",
-				"catalog/catalog_window/btn_sort:UIButton", "catalog/catalog_window/btn_hoisting:UIButton", "catalog/catalog_window/btn_hoisting/label:UILabel");
+			parts["TelmerioCatalog"] = Catalog(screen);
 			parts["ListView"] = CatalogTests.ListView(LobbyParts.Parts(screen, "list_view", "list_view/DragRoot/Offset/size_grid/UI_parts_item_icon:UIWidget",
 				"list_view/DragRoot/Offset/size_grid/UI_parts_item_icon/icon:UISprite"), "UI_parts_zoid_icon");
-			parts["TelmerioSort"] = LobbyParts.Parts(screen, new[] { "sort", "sort/panel:UIPanel", "sort/btn_right:UIButton", "sort/btn_left:UIButton" }
-				.Concat(Enumerable.Range(1, 4).Select(i => "sort/popup_window/filter/filter_btn_0" + i))
-				.Concat(Enumerable.Range(1, 9).Select(i => "sort/popup_window/sort/filter_btn_0" + i)).ToArray());
+			parts["TelmerioSort"] = Sort(screen, "sort");
 
 			if (kind == "Evolution") screen.AddComponent<LabTelmerioEvolutionList>(); else screen.AddComponent<LabTelmerioAttachmentList>();
 			foreach (var part in parts)
