@@ -32,9 +32,26 @@ public class Purchase : LocationDefault<Purchase>
 		base.AutoComponentPostAction();
 	}
 
+	/// <summary>
+	/// The product whose payment waits for the age page.
+	/// </summary>
+	private MstPaymentProduct.Data ageProduct;
+
+	/// <summary>
+	/// With no age saved, the age page is shown first and the payment waits for it; else the
+	/// payment sends the saved age bracket.
+	/// </summary>
 	public void StartPayment(MstPaymentProduct.Data data)
 	{
-		gameObject.GetComponent<PaymentControll>().StartPayment(data, (status, result) =>
+		if (AgeConfirmController.GetAge() == PaymentControll.SelectAge.none)
+		{
+			ageProduct = data;
+			(state as LLState_Purchase).changeState(typeof(LLState_PurchaseConfirmAge));
+			return;
+		}
+		PaymentControll payment = gameObject.GetComponent<PaymentControll>();
+		payment.Age = AgeConfirmController.GetAge();
+		payment.StartPayment(data, (status, result) =>
 		{
 			if (result == null)
 			{
@@ -46,5 +63,14 @@ public class Purchase : LocationDefault<Purchase>
 				notification.updatePaidPoint(result.paidPoint);
 			}
 		});
+	}
+
+	/// <summary>
+	/// The age page agreed: back to the product list, and the payment that waited for it.
+	/// </summary>
+	public void StartAgePayment()
+	{
+		(state as LLState_Purchase).Back();
+		StartPayment(ageProduct);
 	}
 }

@@ -23,12 +23,12 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Into the lobby with the given balance, with the lobby's parts (LobbyParts) and the screen
+		/// Into the lobby with the given balance (and the profile's fields given), with the lobby's parts (LobbyParts) and the screen
 		/// mask and character manager that its prefab also holds.
 		/// </summary>
-		internal static void Lobby(GameServer server, System.Type tab, int totalPaidPoint, int paidPoint, Dictionary<string, string> replies)
+		internal static void Lobby(GameServer server, System.Type tab, int totalPaidPoint, int paidPoint, Dictionary<string, string> replies, string fields = "")
 		{
-			replies["GetUserData"] = LobbyParts.Profile(",\"totalPaidPoint\":" + totalPaidPoint + ",\"paidPoint\":" + paidPoint + ",\"rarePoint\":" + totalPaidPoint);
+			replies["GetUserData"] = LobbyParts.Profile(",\"totalPaidPoint\":" + totalPaidPoint + ",\"paidPoint\":" + paidPoint + ",\"rarePoint\":" + totalPaidPoint + fields);
 			Assert.True(GameFlow.LoginToLobby(server, tab, replies));
 			LobbyParts.Build();
 			new GameObject("LobbyCharacterManager").AddComponent<LobbyCharacterManager>();

@@ -12,7 +12,8 @@ namespace Tests
 	/// Purchases: the purchase screen (LLState_Purchase) starts a payment of a product (Purchase,
 	/// PaymentControll, InAppPurchaseManager) in the billing stand-in, which answers unpaid unless
 	/// the test sets a receipt (PaymentPlugin.NextPurchaseReceipt); a paid receipt goes to the
-	/// server (LoadJsons_PaymentGoogle) and its reply is applied.
+	/// server (LoadJsons_PaymentGoogle) and its reply is applied. While no age is saved, the age
+	/// page (PurchaseConfirmAge, APEvent_PurchaseConfirmAge) asks the birthday first.
 	/// </summary>
 	public class PurchaseTests : EngineTest
 	{
@@ -45,18 +46,27 @@ namespace Tests
 		static string Shown { get { return DialogController.instance.head_label.text; } }
 
 		/// <summary>
-		/// Into the lobby's shop and its coin page (the purchase screen's product list,
-		/// Lobby_ShopCoin), with the messages and the page's prefab parts (the row template and
-		/// the box of rows); the rows of the product list are shown and the first one's button
-		/// (product points_120) is returned.
+		/// Into the lobby's shop (the server's date 2020-06-01) and its coin page (the purchase
+		/// screen's product list, Lobby_ShopCoin), with the messages; the first row's button is
+		/// returned (Rows).
 		/// </summary>
 		static GameObject Screen(GameServer server, Func<GameServer.Request, string> payment)
 		{
 			GachaTests.Lobby(server, typeof(LLState_Lobby_Shop), 0, 0, new Dictionary<string, string> { { "GetPaymentProductList", GameServer.Ok(
-				"[{\"product_id\":\"points_120\",\"name\":\"120 points\",\"item_quantity\":120,\"price\":120},{\"product_id\":\"points_500\",\"name\":\"500 points\",\"item_quantity\":500,\"price\":480}]") } });
+				"[{\"product_id\":\"points_120\",\"name\":\"120 points\",\"item_quantity\":120,\"price\":120},{\"product_id\":\"points_500\",\"name\":\"500 points\",\"item_quantity\":500,\"price\":480}]") } },
+				",\"nowDataTime\":{\"date\":\"2020-06-01 12:00:00\",\"timezone_type\":3,\"timezone\":\"Asia/Tokyo\"}");
 			server.Reply("PaymentGoogle", payment);
 			Messages();
 			LobbyParts.Send("APEvent_Lobby_Shop", "Shop_Select_Coin");
+			return Rows();
+		}
+
+		/// <summary>
+		/// The coin page's prefab parts (the row template and the box of rows); the rows of the
+		/// product list are shown and the first one's button (product points_120) is returned.
+		/// </summary>
+		static GameObject Rows()
+		{
 			Assert.True(RunUntil(() => LocationEntityBase<Lobby_ShopCoin>.getInstance()));
 			var page = LocationEntityBase<Lobby_ShopCoin>.getInstance();
 			page.bannerbox = LobbyParts.Parts(page.gameObject, "scroll_view/grid:UIGrid");
@@ -65,6 +75,47 @@ namespace Tests
 			Assert.Equal(new[] { "120 points", "500 points" }, page.bannerbox.GetComponentsInChildren<UILabel>().Select(l => l.text));
 			EngineLoop.Run(1f, true);
 			return page.bannerbox.transform.GetChild(0).Find("btn_buy").gameObject;
+		}
+
+		/// <summary>
+		/// The age page that a payment shows while no age is saved, with its prefab's parts: the
+		/// birthday fields, OK button and warning (AgeInputController) and the agreement dialog
+		/// (AgeAgreementController).
+		/// </summary>
+		static Transform AgePage()
+		{
+			Assert.True(RunUntil(() => LocationEntityBase<PurchaseConfirmAge>.getInstance()));
+			var page = LocationEntityBase<PurchaseConfirmAge>.getInstance().gameObject;
+			var input = LobbyParts.Parts(page, "input", "input/popup_window/Label_warning", "input/popup_window/field_birthday/btn_01:UIButton",
+				"input/popup_window/field_birthday/field_year:UIInput", "input/popup_window/field_birthday/field_month:UIInput", "input/popup_window/field_birthday/field_day:UIInput");
+			var agreement = LobbyParts.Parts(page, "agreement", "agreement/fade:BoxCollider", "agreement/popup_window:BRINENEX_Animator_Controll",
+				"agreement/popup_window/popup_btn_02_right:BoxCollider", "agreement/popup_window/popup_btn_02_left:BoxCollider", "agreement/popup_window/btn_text:BoxCollider");
+			input.AddComponent<AgeInputController>();
+			agreement.AddComponent<AgeAgreementController>();
+			EngineLoop.Step();
+			return page.transform;
+		}
+
+		/// <summary>
+		/// The birthday entered on the age page and its OK button pressed.
+		/// </summary>
+		static void Birthday(Transform page, DateTime date)
+		{
+			foreach (var field in new Dictionary<string, int> { { "year", date.Year }, { "month", date.Month }, { "day", date.Day } })
+				page.Find("input/popup_window/field_birthday/field_" + field.Key).GetComponent<UIInput>().value = field.Value.ToString();
+			EngineLoop.Step();
+			LobbyParts.Send("APEvent_PurchaseConfirmAge", "Event_Select_Ok");
+		}
+
+		/// <summary>
+		/// A first payment: the product's button, then the age page's birthday (of an 18 year old)
+		/// and the agreement dialog's yes.
+		/// </summary>
+		static void Pay(GameObject buy)
+		{
+			UICamera.Notify(buy, "OnClick", null);
+			Birthday(AgePage(), new DateTime(2002, 1, 1));
+			SystemBase<AgeAgreementController>.Instance.CallAction();
 		}
 
 		static GameServer.Request[] Payments(GameServer server)
@@ -90,7 +141,7 @@ namespace Tests
 			{
 				var buy = Screen(server, req => GameServer.Ok("[{\"paidPoint\":120}]"));
 				int users = server.Requests.Count(r => r.Api == "GetUserData");
-				UICamera.Notify(buy, "OnClick", null);
+				Pay(buy);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
 				EngineLoop.Run(1f, true);
 				Assert.Empty(Payments(server));
@@ -134,12 +185,44 @@ namespace Tests
 					+ "\",\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\",\"addPaidPoint\":120}]}]"));
 				server.Reply("GetUserData", LobbyParts.Profile(",\"paidPoint\":120,\"periodPaymentPrice\":120"));
 				PaymentPlugin.NextPurchaseReceipt = "receipt-1";
-				UICamera.Notify(buy, "OnClick", null);
+				Pay(buy);
 				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == shown));
 				var payment = Payments(server).Single();
 				Assert.Contains("\"receipt\":\"receipt-1\"", Receipts(payment));
 				Assert.Equal(open, PaymentPlugin.GetTransactionCount());
 				Assert.True(RunUntil(() => ParameterUserProfile.OwnerProfile.paidPoint == 120 && Purchase.PeriodPaymentPrice == 120));
+			}
+		}
+
+		/// <summary>
+		/// A first payment asks the birthday: the age page's OK takes no empty date and shows the
+		/// warning for a future one; a birthday of an 18 year old, agreed, pays with the bracket
+		/// over16 (age_type 2). A second payment goes straight to the store.
+		/// </summary>
+		[Fact]
+		public void AFirstPaymentAsksTheBirthdayAndSendsItsAgeBracket()
+		{
+			using (var server = new GameServer())
+			{
+				var buy = Screen(server, req => GameServer.Ok("[{\"paidPoint\":120,\"paymentList\":[{\"product_id\":\"points_120\",\"order_id\":\"" + req.Form["transaction_ids"] + "\"}]}]"));
+				PaymentPlugin.NextPurchaseReceipt = "receipt-1";
+				UICamera.Notify(buy, "OnClick", null);
+				var page = AgePage();
+				Assert.False(page.Find("input/popup_window/field_birthday/btn_01").GetComponent<UIButton>().isEnabled);
+				Birthday(page, DateTime.Now.AddDays(1));
+				Assert.True(page.Find("input/popup_window/Label_warning").gameObject.activeSelf);
+				Assert.False(page.Find("agreement/fade").gameObject.activeSelf);
+				Assert.Equal(0, PaymentPlugin.GetTransactionCount());
+
+				Birthday(page, new DateTime(2002, 1, 1));
+				SystemBase<AgeAgreementController>.Instance.CallAction();
+				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Bought"));
+				Assert.Equal("2", Payments(server).Single().Form["age_type"]);
+				DialogController.ActionOfSubmit();
+
+				UICamera.Notify(Rows(), "OnClick", null);
+				Assert.True(RunUntil(() => GameFlow.DialogShown && Shown == "Cancel"));
+				Assert.Null(LocationEntityBase<PurchaseConfirmAge>.getInstance());
 			}
 		}
 	}
