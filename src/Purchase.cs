@@ -43,14 +43,15 @@ public class Purchase : LocationDefault<Purchase>
 	/// </summary>
 	public void StartPayment(MstPaymentProduct.Data data)
 	{
-		if (AgeConfirmController.GetAge() == PaymentControll.SelectAge.none)
+		PaymentControll.SelectAge age = AgeConfirmController.GetAge();
+		if (age == PaymentControll.SelectAge.none)
 		{
 			ageProduct = data;
 			(state as LLState_Purchase).changeState(typeof(LLState_PurchaseConfirmAge));
 			return;
 		}
 		PaymentControll payment = gameObject.GetComponent<PaymentControll>();
-		payment.Age = AgeConfirmController.GetAge();
+		payment.Age = age;
 		payment.StartPayment(data, (status, result) =>
 		{
 			if (result == null)
