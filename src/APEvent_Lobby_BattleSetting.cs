@@ -53,6 +53,7 @@ internal class APEvent_Lobby_BattleSetting : APEvent_Lobby_ChildBase
 					// are in place when it runs.
 					SingletonByMonoBehaviour<BattleSystemManager>.CreateInstance(true);
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsTutorialBattle = true;
+					SingletonByMonoBehaviour<BattleSystemManager>.Instance.TutorialQuestID = 100;
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsOnlineBattle = false;
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.Initialize();
 				}

@@ -59,6 +59,7 @@ internal class APEvent_Lobby_CoopBattleSetting : APEvent_Lobby_ChildBase
 				}else if(Account.IsBattleSetting){
 					SingletonByMonoBehaviour<BattleSystemManager>.CreateInstance(true);
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsTutorialBattle = true;
+					SingletonByMonoBehaviour<BattleSystemManager>.Instance.TutorialQuestID = 100;
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsOnlineBattle = false;
 					SingletonByMonoBehaviour<BattleSystemManager>.Instance.Initialize();
 				}else{

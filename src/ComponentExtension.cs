@@ -85,7 +85,7 @@ public static class ComponentExtension
 		return self.gameObject.FindDeep(name, includeInactive);
 	}
 
-	public static GameObject FindDeepest(this Component self, string name, int sibling_X = 10, bool includeInactive = false)
+	public static GameObject FindDeepest(this Component self, string name, int sibling_X = 10, bool includeInactive = true)
 	{
 		return self.gameObject.FindDeepest(name, sibling_X, includeInactive);
 	}

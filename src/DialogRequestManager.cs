@@ -136,7 +136,8 @@ public class DialogRequestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drops every request and callback. The dialogs themselves are closed by their owners.
+	/// Drops every request waiting and the callback. A dialog that is shown stays the current
+	/// request, open again, so that setActive(false) right after closes it.
 	/// </summary>
 	public static void Clear()
 	{
@@ -144,11 +145,16 @@ public class DialogRequestManager : MonoBehaviour
 		{
 			return;
 		}
+		instance.requests.Clear();
+		instance.callback = null;
+		if (instance.current != null && IsShowing(instance.current.type))
+		{
+			instance.current.closed = false;
+			return;
+		}
 		instance.StopAllCoroutines();
 		instance.running = false;
-		instance.requests.Clear();
 		instance.current = null;
-		instance.callback = null;
 	}
 
 	IEnumerator Run()

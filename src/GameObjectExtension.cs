@@ -169,9 +169,9 @@ public static partial class GameObjectExtension
 
 	/// <summary>
 	/// The object named name below this one, searched level by level down to sibling_X levels, so
-	/// the match nearest the top wins. Inactive objects are skipped unless includeInactive.
+	/// the match nearest the top wins. Inactive objects are searched too unless includeInactive is false.
 	/// </summary>
-	public static GameObject FindDeepest(this GameObject self, string name, int sibling_X = 10, bool includeInactive = false)
+	public static GameObject FindDeepest(this GameObject self, string name, int sibling_X = 10, bool includeInactive = true)
 	{
 		List<Transform> level = new List<Transform>() { self.transform };
 		for (int depth = 0; depth < sibling_X && level.Count > 0; depth++)

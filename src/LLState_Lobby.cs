@@ -424,6 +424,8 @@ public class LLState_Lobby : LLState_Base<Lobby> {
 		typeof(LLState_Lobby_Home),
 		typeof(LLState_Lobby_Gasha),
 		typeof(LLState_Lobby_Shop),
+		typeof(LLState_Lobby_Container),
+		typeof(LLState_Lobby_Lab),
 		typeof(LLState_Lobby_Other),
 		typeof(LLState_Lobby_Battle),
 		typeof(LLState_Lobby_BattleEventInfo)

@@ -307,6 +307,44 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The device back key at home asks to return to the title, though the other tabs that the
+		/// lobby loads with it are open behind: No stays in the lobby; Yes goes to the title, where
+		/// the dialog is closed and the back key asks to quit.
+		/// </summary>
+		[Fact]
+		public void TheBackKeyAtHomeAsksToReturnToTheTitleWhereTheBackKeyAsksToQuit()
+		{
+			LobbyParts.Messages("Lobby", "APEvent_Lobby.Event_Select_Return", "Return?,Yes,No");
+			LobbyParts.Lobby(server);
+			Assert.True(RunUntil(() => !ScreenMaskController.getInstance().gameObject.activeSelf));
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			Assert.Equal("Return?", DialogController.instance.label.text);
+			DialogController.ActionOfNo();
+			Assert.True(RunUntil(() => !DialogController.IsActiveDialog && GameFlow.InLobby));
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+			DialogController.ActionOfYes();
+			Assert.True(RunUntil(() => GameFlow.TitleReady && !DialogController.IsActiveDialog));
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(RunUntil(() => GameFlow.DialogShown));
+		}
+
+		/// <summary>
+		/// The device back key on the lab tab goes home.
+		/// </summary>
+		[Fact]
+		public void TheBackKeyOnTheLabTabGoesHome()
+		{
+			LobbyParts.Lobby(server);
+			LobbyParts.Send("APEvent_Lobby", "Event_Select_Lab");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Lab)) && GameFlow.InLobby && !ScreenMaskController.getInstance().gameObject.activeSelf));
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(RunUntil(() => !Shown(typeof(LLState_Lobby_Lab)) && Shown(typeof(LLState_Lobby_Home)) && GameFlow.InLobby));
+			Assert.Equal(typeof(LLState_Lobby_Home), LLState_Base<Lobby>.currentChildState);
+		}
+
+		/// <summary>
 		/// The banners of the server: two home banners (the event whose stage has rule 21, and
 		/// the information page) and the battle tab's footer event.
 		/// </summary>
