@@ -16,6 +16,7 @@ namespace Tests
 		public override void Dispose()
 		{
 			BattleStage.End();
+			LobbyParts.Cleanup();
 			base.Dispose();
 		}
 
@@ -180,6 +181,38 @@ namespace Tests
 				Assert.Equal("0", Form(server, "EndTutorial")["skip_flag"]);
 				Assert.Equal(quest == 99, APEvent_PlayerGuide.IsHomeTutorial() && Account.IsBattleContainer && !Account.IsEndBattleTutorial_2);
 				Assert.Equal(quest == 100, !Account.IsTutorial && Account.GetTutorialClear);
+			}
+		}
+
+		/// <summary>
+		/// Battle 2 started from the lobby: once the parts set is recorded in the home steps, the
+		/// co-op setting's start button starts the tutorial battle of quest 100, whose row is read.
+		/// </summary>
+		[Fact]
+		public void TheCoopSettingsStartAfterThePartsSetStartsBattle2()
+		{
+			using (var server = new GameServer())
+			{
+				GameFlow.NewDevice();
+				LobbyParts.File("Json/LoadJsons_TutorialQuestSetting.txt", "[{\"index\":\"100\",\"usezoidsIDs\":\"101\",\"useweaponsetIDs\":\"1\",\"skip_mapview\":\"true\"}]");
+				var replies = TutorialLogin();
+				replies["GetUserData"] = LobbyParts.Profile();
+				Assert.True(GameFlow.BootToTitle(server, replies));
+				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
+				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
+				Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
+				foreach (var step in HomeSteps.Split(',').Take(4)) Account.AddTutorialStep(step);
+				GameFlow.TapTitle();
+				Assert.True(RunUntil(() => GameFlow.InLobby, 30f));
+				LobbyParts.Build();
+				Account.AddTutorialStep(Account.TutorialStep.LabTelmerioPartsSet);
+				Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_CoopBattleSetting)));
+
+				LobbyParts.Send("APEvent_Lobby_CoopBattleSetting", "Event_Select_BattleStart");
+
+				Assert.True(RunUntil(() => GameFlow.Frame.state is LLState_Quest, 20f));
+				Assert.Equal(100, BattleSystemManager.Instance.TutorialQuestID);
+				Assert.Equal(new[] { 101 }, TutorialSystemManager.Instance.TutorialTrnMonsterIDs);
 			}
 		}
 
