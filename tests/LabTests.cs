@@ -112,19 +112,22 @@ namespace Tests
 
 		/// <summary>
 		/// Into the lab's parts screen (LLState_Lobby_LabEquip, as the lab's button of handler opens
-		/// it) owning part 7 at level of max 10. The screen's prefab parts are handed to it as the
-		/// loader hands them (Attach with the part's name); the part's card of its catalog is tapped,
-		/// which shows the part in the detail.
+		/// it) owning part 7 at level of max 10, as a new account at the home tutorial's parts step
+		/// if tutorial. The screen's prefab parts are handed to it as the loader hands them (Attach
+		/// with the part's name); in the equipment mode the unit's first slot is tapped, which opens
+		/// the catalog; the part's card of its catalog is tapped, which shows the part in the detail.
 		/// </summary>
-		static LabEquipParts PartsScreen(GameServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale")
+		static LabEquipParts PartsScreen(GameServer server, int level, Dictionary<string, string> replies, string handler = "Event_Select_Sale", bool tutorial = false)
 		{
 			replies["GetAllUserDataList"] = GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
 				+ "\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":" + level + ",\"LevelMax\":10}]}]");
-			Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
+			if (tutorial) TutorialLab(server, replies); else Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
 			LobbyParts.Character();
+			// The loader that the shown unit's model was loaded with.
+			SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar.gameObject.AddComponent<LobbyCharacterLoader>();
 			LobbyParts.Send("APEvent_Lobby_Lab", handler);
 			Assert.True(RunUntil(() => LocationEntityBase<Lobby_LabEquip>.getInstance() && LLState_Lobby.isProgressFinishAll()));
-			ILoadJsonUserDefault<WeaponStatus>.GetInstance().Add("7", new WeaponStatus { index = "7", Name = "Cannon", DispType = DispType.Bullet });
+			ILoadJsonUserDefault<WeaponStatus>.GetInstance().Add("7", new WeaponStatus { index = "7", Name = "Cannon", DispType = DispType.Bullet, CharaIds = "0" });
 
 			var screen = LobbyParts.Parts(LocationEntityBase<Lobby_LabEquip>.getInstance().gameObject, "LabEquipParts").AddComponent<LabEquipParts>();
 			var parts = new Dictionary<string, GameObject>();
@@ -145,14 +148,28 @@ namespace Tests
 			parts["PartsSort"] = Sort(screen.gameObject, "parts_sort");
 			parts["TelmerioSort"] = Sort(screen.gameObject, "sort");
 			parts["LabWeapon"] = LobbyParts.Parts(screen.gameObject, "weapon:LabWeapon", "weapon/detail_window", "weapon/catalog_window");
-			// The equipment panels, hidden: only the equipment mode shows them.
+			// The equipment panels, hidden: only the equipment mode shows them. Each of the unit's
+			// three slots is a button with the part's icon, its base colour and its cost.
+			parts["LabEquipMent"] = LobbyParts.Parts(screen.gameObject, new[] { "LabEquipMent", "LabEquipMent/info", "LabEquipMent/cost _num:UILabel" }
+				.Concat(Enumerable.Range(1, 3).Select(i => "LabEquipMent/icon_select/select_base/select_base_0" + i)
+					.SelectMany(slot => new[] { slot + ":UIButton", slot + "/icon:UISprite", slot + "/base_color:UISprite", slot + "/cost_base/Label_num:UILabel" })).ToArray());
+			parts["LabEquipMentList"] = LobbyParts.Parts(screen.gameObject, "LabEquipMentList", "LabEquipMentList/detail_window", "LabEquipMentList/catalog_window",
+				"LabEquipMentList/btn_zoid_catalog:UIButton", "LabEquipMentList/btn_zoid_color:UIButton");
 			foreach (var part in new[] { "LabEquipMent", "LabEquipMentList" })
-				(parts[part] = LobbyParts.Parts(screen.gameObject, part)).SetActive(false);
+				parts[part].SetActive(false);
 			foreach (var part in new[] { "LevelUpEffect", "ExLevelUpEffect" })
 				parts[part] = LobbyParts.Parts(screen.gameObject, part + ":Animator");
 			foreach (var part in parts)
 				screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part.Value, Parameter = part.Key });
 
+			if (handler == "Event_Select_Equip")
+			{
+				// The slots take a tap once they are set up.
+				Assert.True(RunUntil(() => screen.EquipmentSelectParts == 3));
+				if (tutorial) TouchGuide();
+				UICamera.Notify(parts["LabEquipMent"].transform.Find("icon_select/select_base/select_base_01").gameObject, "OnPress", true);
+				if (tutorial) TouchGuide();
+			}
 			ListControllerEquip list = null;
 			Assert.True(RunUntil(() => (list = Object.FindObjectOfType<ListControllerEquip>()) && list.GetComponentsInChildren<UICardControllEquip>().Length > 0));
 			var card = list.GetComponentsInChildren<UICardControllEquip>().Single();
@@ -160,6 +177,37 @@ namespace Tests
 			UICamera.Notify(card.gameObject, "OnClick", null);
 			EngineLoop.Step();
 			return screen;
+		}
+
+		/// <summary>
+		/// Into the lab as a new account in the tutorial whose home steps are done up to the
+		/// unit's level up (the parts step is next), the profile's guides seen; the guide screen
+		/// holds the lab's guides of the parts step, which show on the way (TouchGuide).
+		/// </summary>
+		static void TutorialLab(GameServer server, Dictionary<string, string> replies)
+		{
+			replies["Login"] = TutorialTests.TutorialLogin()["Login"];
+			replies["GetUserData"] = LobbyParts.Profile();
+			replies["SetUserAcieveState"] = GameServer.Ok("[]");
+			LobbyParts.File("UriOfPrefab/UriOfPrefab_PlayerGuide.xml", TutorialTests.GuideConfigure(".PGuide_Home_tutorial_05", ".PGuide_Home_tutorial_06", ".PGuide_Home_tutorial_07"));
+			GameFlow.NewDevice();
+			Assert.True(GameFlow.BootToTitle(server, replies));
+			Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
+			foreach (var step in new[] { Account.TutorialStep.TutorialSkip, Account.TutorialStep.PlayProlog, Account.TutorialStep.EndBattleTutorial_1,
+				Account.TutorialStep.BattleContainerOpen, Account.TutorialStep.BattleContainerUnLock, Account.TutorialStep.LabTelmerioLevelup })
+				Account.AddTutorialStep(step);
+			Assert.True(GameFlow.TitleToLobby(typeof(LLState_Lobby_Lab)));
+			LobbyParts.Build();
+		}
+
+		/// <summary>
+		/// The touch on the guide shown (of one page), which ends it.
+		/// </summary>
+		static void TouchGuide()
+		{
+			Assert.True(RunUntil(() => APEvent_PlayerGuide.mCurrentObj != null && APEvent_PlayerGuide.mCurrentObj.IsViewOfLabel));
+			LocationEntityBase<PlayerGuide>.getInstance().Call_NGUI_Touch();
+			Assert.True(RunUntil(() => !APEvent_PlayerGuide.IsPlayerGuideExec()));
 		}
 
 		/// <summary>
@@ -261,6 +309,22 @@ namespace Tests
 				var request = server.Requests.Single(r => r.Api == "EquipInventoryParts");
 				Assert.Equal(new[] { "100", "2", "7" }, new[] { request.Form["user_inventory_id"], request.Form["sub_parts_number"], request.Form["equip_id"] });
 				Assert.Equal(7, MonsterManager.JoinOfHaving().Single().trn.subPartsId_2);
+			}
+		}
+
+		/// <summary>
+		/// With the home tutorial at its parts step, the lab's parts screen fits the part chosen
+		/// into the unit's first slot (the detail's set button): it is sent, and the step is recorded.
+		/// </summary>
+		[Fact]
+		public void WithTheHomeTutorialAtItsPartsStepTheLabsPartsScreenFitsAPartAndTheStepIsRecorded()
+		{
+			using (var server = new GameServer())
+			{
+				var screen = PartsScreen(server, 1, new Dictionary<string, string> { { "EquipInventoryParts", GameServer.Ok("[]") } }, "Event_Select_Equip", true);
+				Assert.True(Account.IsLabTelmerioPartsSet);
+				Click(screen, "LabEquipMentList/detail_window/PartsDetail/detail_window/btn_set");
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "EquipInventoryParts") && Account.IsEndBattleTutorial_2));
 			}
 		}
 

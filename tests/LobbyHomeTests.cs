@@ -90,6 +90,8 @@ namespace Tests
 				"null_C/footer_button_02/new", "null_C/footer_button_02/sale", "null_C/footer_button_03:UIToggle", "null_C/footer_button_03/new",
 				"null_C/footer_button_03/notice", "null_C/footer_button_03/number:UILabel", "null_R/footer_button_07:UIToggle", "null_L/footer_button_01/notice",
 				"footer_butoon_Grid/footer_button_01/event:UISprite", "footer_butoon_Grid/footer_button_02/event:UISprite");
+			// Each footer button's widget, which the footer's locks turn off and on.
+			foreach (var toggle in footer.GetComponentsInChildren<UIToggle>(true)) toggle.gameObject.AddComponent<UIWidget>();
 			footer.AddComponent<LobbyFooterController>();
 			footer.SetActive(true);
 			var header = Inactive(ui, "UI_layout_header");

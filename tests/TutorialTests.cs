@@ -19,7 +19,7 @@ namespace Tests
 			base.Dispose();
 		}
 
-		static Dictionary<string, string> TutorialLogin()
+		internal static Dictionary<string, string> TutorialLogin()
 		{
 			return new Dictionary<string, string> {
 				{ "Login", GameServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
@@ -224,20 +224,26 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The guide screen's configure: its guide root (ToXml_SetCamera) and a guide of a window
-		/// (a part, loaded from the file) and one page whose text label registers it (ToXml_Find).
+		/// The guide screen's configure: its guide root (ToXml_SetCamera) and for each guide code
+		/// a guide of a window (a part, loaded from the file) and one page whose text label
+		/// registers it (ToXml_Find).
 		/// </summary>
+		internal static string GuideConfigure(params string[] codes)
+		{
+			return "<configure>" +
+				"<content index=\"PlayerGuide\"><elements><item name=\"guide\" APEvent=\"APEvent_PlayerGuide\" SendMessage=\"ToXml_SetCamera\"/></elements></content>" +
+				string.Concat(codes.Select(code =>
+				"<content index=\"" + code + "\"><elements><item name=\"window\" include=\"UriOfPrefab_PlayerGuide@window\"/><item name=\"page\"><content><elements><item name=\"frame\"><content><elements>" +
+				"<item name=\"Label_explanation\" UILabel=\"\" APEvent=\"APEvent_PlayerGuide\" SendMessage=\"ToXml_Find\" SendMessage_Parameter=\"Hello\"/>" +
+				"</elements></content></item></elements></content></item></elements></content>")) +
+				"<content index=\"window\"><elements/></content>" +
+				"</configure>";
+		}
+
 		static void WriteGuide()
 		{
 			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(GuideFile()));
-			System.IO.File.WriteAllText(GuideFile(),
-				"<configure>" +
-				"<content index=\"PlayerGuide\"><elements><item name=\"guide\" APEvent=\"APEvent_PlayerGuide\" SendMessage=\"ToXml_SetCamera\"/></elements></content>" +
-				"<content index=\"" + Guide + "\"><elements><item name=\"window\" include=\"UriOfPrefab_PlayerGuide@window\"/><item name=\"page\"><content><elements><item name=\"frame\"><content><elements>" +
-				"<item name=\"Label_explanation\" UILabel=\"\" APEvent=\"APEvent_PlayerGuide\" SendMessage=\"ToXml_Find\" SendMessage_Parameter=\"Hello\"/>" +
-				"</elements></content></item></elements></content></item></elements></content>" +
-				"<content index=\"window\"><elements/></content>" +
-				"</configure>");
+			System.IO.File.WriteAllText(GuideFile(), GuideConfigure(Guide));
 		}
 
 		/// <summary>
