@@ -42,6 +42,14 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 	// StartCoroutine is not kept as pending.
 	static bool mStateNextEnded = false;
 
+	// Starts the move as mStateNext, unless it ran to its end inside StartCoroutine.
+	static void StartStateNext (IEnumerator move)
+	{
+		mStateNextEnded = false;
+		Coroutine next = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (move);
+		mStateNext = mStateNextEnded ? null : next;
+	}
+
 	// 遷移中かどうか
 	public static bool ChengingState
 	{
@@ -289,9 +297,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 			LocationEntityBase<BackGroundFrame>.getInstance().StopCoroutine (mStateNext);
 			mStateNext = null;
 		}
-		mStateNextEnded = false;
-		Coroutine next = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (changeStateNext (act));
-		mStateNext = mStateNextEnded ? null : next;
+		StartStateNext (changeStateNext (act));
 	}
 
 	public static bool NextRootState(System.Type t)
@@ -353,9 +359,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 		// Remembered so that a repeated request for the same type skips the lock.
 		_NextStateType = t;
 
-		mStateNextEnded = false;
-		Coroutine next = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine (ChangeRootStateNext (t));
-		mStateNext = mStateNextEnded ? null : next;
+		StartStateNext (ChangeRootStateNext (t));
 		return true;
 	}
 
