@@ -121,7 +121,14 @@ namespace Tests
 		{
 			replies["GetAllUserDataList"] = GameServer.Ok("[{\"inventory\":[{\"index\":\"100\",\"mstId\":5,\"userInventoryId\":100,\"level\":1}],"
 				+ "\"equipment\":[{\"index\":\"7\",\"id\":70,\"mstId\":7,\"level\":" + level + ",\"LevelMax\":10}]}]");
-			if (tutorial) TutorialLab(server, replies); else Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
+			if (tutorial)
+			{
+				// The guide screen holds the lab's guides of the parts step, which show on the way (TouchGuide).
+				replies["SetUserAcieveState"] = GameServer.Ok("[]");
+				LobbyParts.File("UriOfPrefab/UriOfPrefab_PlayerGuide.xml", TutorialTests.GuideConfigure(".PGuide_Home_tutorial_05", ".PGuide_Home_tutorial_06", ".PGuide_Home_tutorial_07"));
+				TutorialTests.PartsStepLobby(server, replies, typeof(LLState_Lobby_Lab));
+			}
+			else Parts.Lobby(server, typeof(LLState_Lobby_Lab), replies);
 			LobbyParts.Character();
 			// The loader that the shown unit's model was loaded with.
 			SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar.gameObject.AddComponent<LobbyCharacterLoader>();
@@ -177,27 +184,6 @@ namespace Tests
 			UICamera.Notify(card.gameObject, "OnClick", null);
 			EngineLoop.Step();
 			return screen;
-		}
-
-		/// <summary>
-		/// Into the lab as a new account in the tutorial whose home steps are done up to the
-		/// unit's level up (the parts step is next), the profile's guides seen; the guide screen
-		/// holds the lab's guides of the parts step, which show on the way (TouchGuide).
-		/// </summary>
-		static void TutorialLab(GameServer server, Dictionary<string, string> replies)
-		{
-			replies["Login"] = TutorialTests.TutorialLogin()["Login"];
-			replies["GetUserData"] = LobbyParts.Profile();
-			replies["SetUserAcieveState"] = GameServer.Ok("[]");
-			LobbyParts.File("UriOfPrefab/UriOfPrefab_PlayerGuide.xml", TutorialTests.GuideConfigure(".PGuide_Home_tutorial_05", ".PGuide_Home_tutorial_06", ".PGuide_Home_tutorial_07"));
-			GameFlow.NewDevice();
-			Assert.True(GameFlow.BootToTitle(server, replies));
-			Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
-			foreach (var step in new[] { Account.TutorialStep.TutorialSkip, Account.TutorialStep.PlayProlog, Account.TutorialStep.EndBattleTutorial_1,
-				Account.TutorialStep.BattleContainerOpen, Account.TutorialStep.BattleContainerUnLock, Account.TutorialStep.LabTelmerioLevelup })
-				Account.AddTutorialStep(step);
-			Assert.True(GameFlow.TitleToLobby(typeof(LLState_Lobby_Lab)));
-			LobbyParts.Build();
 		}
 
 		/// <summary>

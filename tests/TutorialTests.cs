@@ -20,7 +20,7 @@ namespace Tests
 			base.Dispose();
 		}
 
-		internal static Dictionary<string, string> TutorialLogin()
+		static Dictionary<string, string> TutorialLogin()
 		{
 			return new Dictionary<string, string> {
 				{ "Login", GameServer.Ok("[{\"gameuser_id\":\"" + GameFlow.UserId + "\",\"session_id\":\"" + GameFlow.Session + "\",\"tutorial\":true}]") },
@@ -185,6 +185,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// From the title of a new device into the lobby (lobbyState opened) as an account in the
+		/// tutorial whose home steps are recorded up to the lab's level up, so the parts set is next;
+		/// the profile's guides seen, and the lobby's parts built.
+		/// </summary>
+		internal static void PartsStepLobby(GameServer server, Dictionary<string, string> replies, System.Type lobbyState = null)
+		{
+			foreach (var reply in TutorialLogin()) replies[reply.Key] = reply.Value;
+			replies["GetUserData"] = LobbyParts.Profile();
+			GameFlow.NewDevice();
+			Assert.True(GameFlow.BootToTitle(server, replies));
+			Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
+			Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
+			Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
+			foreach (var step in HomeSteps.Split(',').Take(4)) Account.AddTutorialStep(step);
+			Assert.True(GameFlow.TitleToLobby(lobbyState));
+			LobbyParts.Build();
+		}
+
+		/// <summary>
 		/// Battle 2 started from the lobby: once the parts set is recorded in the home steps, the
 		/// co-op setting's start button starts the tutorial battle of quest 100, whose row is read.
 		/// </summary>
@@ -193,18 +212,8 @@ namespace Tests
 		{
 			using (var server = new GameServer())
 			{
-				GameFlow.NewDevice();
 				LobbyParts.File("Json/LoadJsons_TutorialQuestSetting.txt", "[{\"index\":\"100\",\"usezoidsIDs\":\"101\",\"useweaponsetIDs\":\"1\",\"skip_mapview\":\"true\"}]");
-				var replies = TutorialLogin();
-				replies["GetUserData"] = LobbyParts.Profile();
-				Assert.True(GameFlow.BootToTitle(server, replies));
-				Account.Activate(new LoginCheckparams { gameuser_id = GameFlow.UserId, password = GameFlow.Password, tutorial = true });
-				Account.AddTutorialStep(Account.TutorialStep.TutorialSkip);
-				Account.AddTutorialStep(Account.TutorialStep.PlayProlog);
-				foreach (var step in HomeSteps.Split(',').Take(4)) Account.AddTutorialStep(step);
-				GameFlow.TapTitle();
-				Assert.True(RunUntil(() => GameFlow.InLobby, 30f));
-				LobbyParts.Build();
+				PartsStepLobby(server, new Dictionary<string, string>());
 				Account.AddTutorialStep(Account.TutorialStep.LabTelmerioPartsSet);
 				Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_CoopBattleSetting)));
 
