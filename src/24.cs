@@ -171,7 +171,8 @@ public abstract class ILoadStreamingAssets {
 		{
 			mGUIMessage += string.Format("     4-1-3. connecting. ...{0}  |  {1}\n",wwwfactory.Name,wwwfactory.filename);
 		}
-		while (connecting()) yield return true;
+		var connectloop = new TryLoop().setMethod(connecting);
+		while (connectloop.Next()) yield return true;
 		if(wwwfactory.from.assetbundle != null)
 		{
 			mGUIMessage += string.Format("     4-1-4. wwwfactory.Connect() ...{0}  |  {1}\n",wwwfactory.Name,wwwfactory.filename);
@@ -455,6 +456,7 @@ public class LoadStreamAccessManager : MonoBehaviour{
 			Debug.Log("<color=#fff000>call ..LoadStreamAccessManager.hundle.Clear</color>");
 			var com = managerPlace.GetComponent<LoadStreamAccessManager>();
 			if(com != null){
+				LoadBase.isLoading (false,loading);
 				Destroy(com);
 			}
 			
