@@ -77,10 +77,10 @@ public class ABundleHundler : ABSettingFormat
 	}
 
 	void cacheClearExecute(){
-		// Repeats the delete until it reports success. The handler is marked reloadable only after
-		// that.
-		do{}while(!AssetBundleCacheIO.Delete (this, this.onetime));
-		this.isReloadable = true;
+		// Tries the delete once. The handler is marked reloadable only if it reports success.
+		if (AssetBundleCacheIO.Delete (this, this.onetime)) {
+			this.isReloadable = true;
+		}
 	}
 
 	public void UpdateCache( bool isClear = false, bool unloadAllLoadObjects = false){
@@ -317,13 +317,13 @@ public class ABundleHundler : ABSettingFormat
 			yield break;
 		}
 		// isLoadEntry marks a load in progress. A second entry waits until the bundle is assigned
-		// and then continues through the same steps.
+		// or the first load ends, and then continues through the same steps.
 		lock (AssetBundleDLFromXML.ABundleHundlerLocker) {
 			if (isLoadEntry) {
 				if (isLoadDebugLog) {
 					Debug.Log ("[isToLoadCoroutine] 重複待機 @{0}", name);
 				}
-				while (this.assetbundle == null) {
+				while (this.assetbundle == null && isLoadEntry) {
 					yield return true;
 				}
 				if (isLoadDebugLog) {
@@ -355,6 +355,7 @@ public class ABundleHundler : ABSettingFormat
 					Debug.Log ("<color=#9655FF>0. clear @ {0}, hash: {1}</color>", this.name, this.assetbundle.GetHashCode ());
 				}
 				this.UpdateCache (true);
+				isLoadEntry = true;
 			} else {
 				if (isLoadDebugLog) {
 					Debug.Log ("<color=#9655FF>0. cached @ {0}, hash: {1} , bundle: {2}</color>", this.name, this.assetbundle.GetHashCode (), this.assetbundle);
@@ -383,6 +384,7 @@ public class ABundleHundler : ABSettingFormat
 				}
 				mGUIMessage += string.Format("    2-1. start LoadFromLocalEnc ...{0}\n", name);
 				this.UpdateCache (false);
+				isLoadEntry = true;
 				gc = this.get_assetbundle_containts (false);
 				gc.isCacheLoader = true;
 				assetbundleCache = LoadAssetBundle.LoadFromLocalEnc (new WWWFactory (gc));
@@ -400,6 +402,7 @@ public class ABundleHundler : ABSettingFormat
 				}
 
 				this.UpdateCache (false);
+				isLoadEntry = true;
 				gc = this.get_assetbundle_containts (true);
 				gc.isCacheLoader = true;
 				assetbundleCache = LoadAssetBundle.LoadFromLocalCache (new WWWFactory(gc));
