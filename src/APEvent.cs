@@ -387,10 +387,12 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 			yield return new WaitForSeconds (0.2f);
 			if (!LLState_Lobby.isProgressFinishAll () || ScreenMaskController.getInstance ().gameObject.activeSelf) {
 				// 実行されませんでした...
+				mStateNext = null;
 				yield break;
 			}
 		}
 		// nextのActionを実施
+		mStateNext = null;
 		if (act != null) {
 			act ();
 		}
@@ -448,6 +450,8 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 			LocationEntityBase<BackGroundFrame>.getInstance().StopCoroutine (mStateNext);
 			mStateNext = null;
 		}
+		if( !SingletonByMonoBehaviour<LobbyBackGround3D>.Instance.IsChenged )
+			return;
         mStateNext = LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(ChangeRootStateAdjustLocation(t));
 	}
 
