@@ -52,6 +52,10 @@ class APEvent_Lobby_Battle : APEvent_Lobby_ChildBase
 		{
 			PlayerGuide.CorutineRoot.StartCoroutine(guideCorutine);
 		}
+		else
+		{
+			action();
+		}
 	}
 
 	System.Collections.IEnumerator Coroutine_CallActive_GuideWait(Action action)
