@@ -126,7 +126,7 @@ internal class APEvent_Lobby_BattleSetting : APEvent_Lobby_ChildBase
 		// Only touches the matching select screen when it exists and is already active.
 		if (LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance() && LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().GetActive())
 		{
-			LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().SetActive(true);
+			LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().SetActive(false);
 		}
     }
 
