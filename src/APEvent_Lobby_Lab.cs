@@ -80,6 +80,10 @@ class APEvent_Lobby_Lab : APEvent_Lobby_ChildBase
 		{
 			PlayerGuide.CorutineRoot.StartCoroutine(enumerator);
 		}
+		else
+		{
+			action();
+		}
 	}
 
 	private IEnumerator Coroutine_CallActive_GuideWait(Action action)
