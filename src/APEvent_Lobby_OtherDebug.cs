@@ -490,7 +490,7 @@ class APEvent_Lobby_OtherDebug : APEvent_Lobby_Other
 				}
 			};
 		byte[] deviceToken = PluginInterface.GetDeviceToken();
-		string letter = string.Format("あなたのデバイストークンは\n{0}\nです。", deviceToken);
+		string letter = string.Format("あなたのデバイストークンは\n{0}\nです。", deviceToken != null ? BitConverter.ToString(deviceToken).Replace("-", "") : string.Empty);
 		DialogController.setActive(str[0], letter, _dict);
 	}
 
@@ -567,7 +567,7 @@ class APEvent_Lobby_OtherDebug : APEvent_Lobby_Other
 					availableSpace = availableBlocks * (long)blockSize;
 				}
             }
-            catch (ExitGUIException)
+            catch (Exception)
             {
             	// On this exception the reported size is one MB above
             	// Define._need_storage_capacity_mb, which is enough to clear that threshold.
