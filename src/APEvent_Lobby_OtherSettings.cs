@@ -394,7 +394,7 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
                 checkObject = m_toggle_list[OUTGAME_GRAPHIC_BTN_NAME[settings.graphic_quality]];
                 if (checkObject)
                 {
-                    checkObject.SetVaule(false);
+                    checkObject.SetVaule(true);
                 }
 
                 return;
@@ -444,7 +444,7 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
                 checkObject = m_toggle_list[OUTGAME_GRAPHIC_BTN_NAME[settings.graphic_quality]];
                 if (checkObject)
                 {
-                    checkObject.SetVaule(false);
+                    checkObject.SetVaule(true);
                 }
 
                 return;
@@ -494,7 +494,7 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
                 checkObject = m_toggle_list[BATTLE_GRAPHIC_BTN_NAME[settings.graphic_quality_b]];
                 if (checkObject)
                 {
-                    checkObject.SetVaule(false);
+                    checkObject.SetVaule(true);
                 }
 
                 return;
@@ -542,7 +542,7 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
                 checkObject = m_toggle_list[BATTLE_GRAPHIC_BTN_NAME[settings.graphic_quality_b]];
                 if (checkObject)
                 {
-                    checkObject.SetVaule(false);
+                    checkObject.SetVaule(true);
                 }
 
                 return;
@@ -588,7 +588,7 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
                 checkObject = m_toggle_list[BATTLE_GRAPHIC_BTN_NAME[settings.graphic_quality_b]];
                 if (checkObject)
                 {
-                    checkObject.SetVaule(false);
+                    checkObject.SetVaule(true);
                 }
 
                 return;
