@@ -631,6 +631,7 @@ public class APEvent_PlayerGuide : AttachPrefabEvent_Base
 		//-------------------------------------------------------------------------------------
 		if (mGuideReadPrefab == null) {
 			Debug.Log("----- coroutine_StartWait_OnPlayerGuide :: Not found [{0}] Prefab ",mCurrentCode);
+			mIsMoving = false;
 			yield break;
 		}
 		mGuideReadPrefab.setCustomLimier(InterCheckFunc);
