@@ -72,7 +72,7 @@ public class ActionByMotion<T> : ActionBase<T> where T : Component
 
             GameObject modelObj = null;
 
-            for (int i = 0; i < charObj.WeaponList.Count; ++i)
+            for (int i = 0; charObj != null && _ModelName != null && i < charObj.WeaponList.Count; ++i)
             {
                 if (charObj.WeaponList[i] == null)
                 {
@@ -97,6 +97,10 @@ public class ActionByMotion<T> : ActionBase<T> where T : Component
                 return;
             }
 
+            if (modelObj == null)
+            {
+                modelObj = Controller.Target.gameObject;
+            }
             _Animator = modelObj.GetComponentInChildren<Animator>();
 
             if (_Animator == null)
