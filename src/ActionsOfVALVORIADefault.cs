@@ -185,7 +185,7 @@ public class ActionsOfVALVORIADefault : IActionsOfVALVORIA
             }
             else
             {
-                audio.clip = FactoryPrefab.Load<AudioClip>(VALVORIA.loadprefab.basedirectory + element.name);
+                audio.clip = FactoryPrefab.Load<AudioClip>(VALVORIA.loadprefab.basedirectory + element.AudioSource);
             }
 
             if (element.AudioSource_channel != null)
@@ -329,6 +329,11 @@ public class ActionsOfVALVORIADefault : IActionsOfVALVORIA
         if (_element.Destroy)
         {
             GameObject.Destroy(_newpref);
+        }
+        //---------タグのリカーシブへ
+        if (_element.TagRecursive != null)
+        {
+            _newpref.SetTagRecursively(_element.TagRecursive);
         }
     }
 }
