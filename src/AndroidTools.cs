@@ -8,6 +8,8 @@ public class AndroidTools
 
 	static AndroidTools ()
 	{
+		if(Application.platform != RuntimePlatform.Android)
+			return;
 		unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 		currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 	}
