@@ -19,8 +19,10 @@ public class AnimationCaller : MonoBehaviour
         {
             return;
         }
-        // Time and speed are written before the playing check, so they change even when
-        // checkexists makes the call return early.
+        // With checkexists true, a clip that is already playing is left untouched, so its time and
+        // speed are not changed.
+        if (checkexists && animation.IsPlaying(clip))
+            return;
         animation[clip].time = time;
         animation[clip].speed = speed;
 
@@ -30,9 +32,11 @@ public class AnimationCaller : MonoBehaviour
             // restarting.
             if (checkexists)
                 return;
-            // PlayQueued returns a duplicate state separate from animation[clip], so the speed is
-            // set on the returned state.
-            animation.PlayQueued(clip, QueueMode.PlayNow).speed = speed;
+            // PlayQueued returns a duplicate state separate from animation[clip], so the speed and
+            // time are set on the returned state.
+            AnimationState queued = animation.PlayQueued(clip, QueueMode.PlayNow);
+            queued.speed = speed;
+            queued.time = time;
         }
         else
         {
