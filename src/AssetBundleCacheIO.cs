@@ -178,9 +178,9 @@ public class AssetBundleCacheIO : MonoBehaviour{
 			yield return true;
 		}
 		while (File.Exists (AssetBundleCacheIO.builtinFilePath (wwwfact))) {
-			while (! AssetBundleCacheIO.Delete (wwwfact.from.assetbundle , wwwfact.from.assetbundle.onetime ) ) {
-				yield return true;
-			}
+			try{
+				File.Delete (AssetBundleCacheIO.builtinFilePath (wwwfact));
+			}catch( Exception ){ }
 			yield return true;
 		}
 		// Shares the lock with InitCaching so the write does not interleave with directory
