@@ -68,7 +68,7 @@ public class AssetBundleCacheIOWWW : MonoBehaviour {
 				}
 				return m;
 			}
-			return new SaveData_ClearWwwAssetCache ();
+			return null;
 			}
 	}
 	private static void cacheSaveStore(SaveData_ClearWwwAssetCache save){
