@@ -958,7 +958,10 @@ public class AssetBundleDLFromXML : MonoBehaviour {
             #endregion
 
             if (!cacheIOWWW) {
-                cacheIOWWW = GetComponent<AssetBundleCacheIOWWW> () ?? gameObject.AddComponent<AssetBundleCacheIOWWW> ();
+                cacheIOWWW = GetComponent<AssetBundleCacheIOWWW> ();
+                if (!cacheIOWWW) {
+                    cacheIOWWW = gameObject.AddComponent<AssetBundleCacheIOWWW> ();
+                }
             }
 
             // ロードコルーチンが終了している状態で、全てのロードリストが実行されていないことを確認し、
