@@ -13,10 +13,12 @@ public partial class AudioManager3D : SingletonByMonoBehaviour<AudioManager3D> {
 	/// <summary>オーディオリスナー </summary>
 	public GameObject Listener {
 		set{
-			// Unity expects one active AudioListener, so the existing one is removed and its
+			// Unity expects one active AudioListener, so the original one is removed once and its
 			// object kept in mOldLiseter.
-			mOldLiseter = FindObjectOfType<AudioListener>().gameObject;
-			mOldLiseter.RemoveComponent<AudioListener>();
+			if (mOldLiseter == null) {
+				mOldLiseter = FindObjectOfType<AudioListener>().gameObject;
+				mOldLiseter.RemoveComponent<AudioListener>();
+			}
 			// Only the listener this setter added earlier is removed. The new one goes on the
 			// given object.
 			if (mListener!=null) mListener.RemoveSelf();
@@ -115,6 +117,9 @@ public partial class AudioManager3D : SingletonByMonoBehaviour<AudioManager3D> {
 	/// <param name='name'>Name.</param>
 	public void StopSE(string name){
 		SoundSetting setting = ILoadJsonUserDefault<SoundSetting>.GetInstance().Get(name);
+		if(setting==null){
+			Debug.LogError("Not Find Audio Name:{0}".Replacement(name));return;
+		}
 		mAudioList.Stop(setting.ClipName);
 	}
 	
