@@ -152,7 +152,7 @@ public class BannerList : ISetting
 	{
 		get{
 			Init();
-			if(detail != null && !detail.matchingId.IsNullOrEmpty())
+			if(detail != null)
 			{
 				return detail.enclosureId;
 			}
