@@ -588,7 +588,10 @@ public class BaseController : SystemBase<BaseController>
 			iTotalHitPoint += baseObj.HitPoint;
 		}
 		
-		// If no sub base was ever built for the team, this is 0 / 0, which gives NaN.
+		// If no sub base was ever built for the team, the rate is the minimum, as when none is left.
+		if (iTotalBaseMaxPoint == 0) {
+			return MinimumBaseDamageRage;
+		}
 		return (1 - MinimumBaseDamageRage) * (float)iTotalHitPoint / (float)iTotalBaseMaxPoint + MinimumBaseDamageRage;
 	}
 	#endregion
