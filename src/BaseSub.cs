@@ -259,6 +259,9 @@ public class BaseSub : BaseCommon
                 yield break;
             }
 
+            // The death sequence has already started on an earlier hit.
+            if (CheckChrFlag(ChrDefine.CHRFLAG.DEATH)) yield break;
+
             if (SingletonByMonoBehaviour<BattleSystemManager>.Instance.IsTutorialBattle &&
                 SingletonByMonoBehaviour<TutorialSystemManager>.HasInstance())
             {
