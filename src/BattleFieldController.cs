@@ -71,7 +71,8 @@ public class BattleFieldController : MonoBehaviour
 	void Start(){
 
 		// Reuses an existing holder so a second holder is never added.
-		var element = this.GetComponent<UriElementHolder>() ?? this.gameObject.AddComponent<UriElementHolder>();
+		var element = this.GetComponent<UriElementHolder>();
+		if (element == null) element = this.gameObject.AddComponent<UriElementHolder>();
 		this.element = element.element;
 
         // コントローラーSETUP
