@@ -217,6 +217,7 @@ public class BattlePilot : UIControllBase {
 			passiveContent.text = loadPassive.description;
 
 			if (objCharaBody != null) {
+				objCharaBody.SetActive(true);
 				// Stop the previous portrait coroutine first so only the latest selection sets the
 				// sprite.
 				if (mCorutine_CharaBody != null) {
