@@ -414,8 +414,7 @@ public class BattleProcessController : SingletonByMonoBehaviour<BattleProcessCon
 	/// </summary>
 	/// <param name="step">進行.</param>
     public void SetProcessNotSync(int step) {
-        // Unlike SetProcess(int), there is no error-state redirect, and nothing is broadcast when
-        // the requested slot is registered.
+        // Unlike SetProcess(int), there is no error-state redirect, and nothing is broadcast.
         if (_ProcessIndex == step) {
             return;
         }
@@ -426,7 +425,7 @@ public class BattleProcessController : SingletonByMonoBehaviour<BattleProcessCon
 
 			if (_ProcessList.Length > step) {
 				if (_ProcessList [step] == null) {
-					SetProcess (step + 1);
+					SetProcessNotSync (step + 1);
 					return;
 				}
 				_CurrentProcess = _ProcessList [step];
