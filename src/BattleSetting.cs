@@ -59,11 +59,10 @@ public class BattleSetting : SingletonByMonoBehaviour<BattleSetting>
             if (ParameterUserProfile.OwnerProfile.useSubPilotId != 0)
             {
                 Dictionary<string, SubPilotUserData> subPilotUserDataDict = ILoadJsonUserDefault<SubPilotUserData>.GetInstance().GetAll();
-                // This return leaves OnEnable entirely, so the large unit, the unit list, the
-                // shown character and the container banner are not refreshed when no sub pilot
-                // data exists.
-                if (subPilotUserDataDict == null || subPilotUserDataDict.Count == 0)
-                    return;
+                // With no sub pilot data an empty set is used, so the lookup below finds nothing
+                // and the rest of OnEnable still runs.
+                if (subPilotUserDataDict == null)
+                    subPilotUserDataDict = new Dictionary<string, SubPilotUserData>();
 
                 var subPilot = subPilotUserDataDict.FirstOrDefault(p => p.Value.mstId == ParameterUserProfile.OwnerProfile.useSubPilotId);
                 // If the selected pilot is not among the user's sub pilots, the icons and labels
@@ -604,7 +603,7 @@ public class BattleSetting : SingletonByMonoBehaviour<BattleSetting>
             _Label_BPItemCount.text = string.Format("×{0}", item_count);
  
             // Text以外の残りのBPを算出
-            int bp_difference = Lobby_CoopBattleConfig.Instance.BPMax - Lobby_CoopBattleConfig.Instance.BP;
+            int bp_difference = Mathf.Max(0, Lobby_CoopBattleConfig.Instance.BPMax - Lobby_CoopBattleConfig.Instance.BP);
             // 残りは消滅画像に
             for (int idx = 0; idx < bp_difference; ++idx)
             {
