@@ -29,7 +29,7 @@ public class BattleTopMenu : UIControllBase
         // ガワボタン画像差し替え
         FactoryAssetFromAssetBundle<UIAtlas> loader = new FactoryAssetFromAssetBundle<UIAtlas>();
         // Loads the shared button atlas, then waits one frame at a time until it is ready.
-        base.StartCoroutine(loader.loadAsync("Coop_Default", "Atlas_coop99"));
+        LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(loader.loadAsync("Coop_Default", "Atlas_coop99"));
 
         while (loader.isLoaded == false)
         {
@@ -92,7 +92,7 @@ public class BattleTopMenu : UIControllBase
         UIButton btn = _PVPBattleButtonImage.GetComponent<UIButton>();
         if (btn)
         {
-            btn.isEnabled = !regulation;
+            btn.isEnabled = !regulation && !APEvent_PlayerGuide.IsHomeTutorial();
             _PVPCloseObj.SetActive(regulation);
         }
         btn = _CoopBattleButtonImage.GetComponent<UIButton>();
