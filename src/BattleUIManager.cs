@@ -363,14 +363,14 @@ public class BattleUIManager : SingletonByMonoBehaviour<BattleUIManager>
 		}
 
 		/// <summary>
-		/// Matches by GameObject name and removes only the first match. Returns true when the
+		/// Matches by instance and removes only the first match. Returns true when the
 		/// container became empty.
 		/// </summary>
 		public bool RemoveUI(UIViewBase ui)
 		{
 			for (int i = 0; i < _UIViewContainer.Count; ++i)
 			{
-				if (_UIViewContainer[i].name != ui.name)
+				if (_UIViewContainer[i] != ui)
 				{
 					continue;
 				}
