@@ -7,13 +7,16 @@ using UnityEngine;
 public class BulletCacheManager : CacheManager<BulletBase>
 {
     /// <summary>
-    /// base.Get returns null for an unknown name or when no bullet is free, and this line
-    /// dereferences it.
+    /// base.Get returns null for an unknown name or when no bullet is free, and that null
+    /// is passed back to the caller.
     /// </summary>
     public override BulletBase Get(string name)
     {
         BulletBase instance = base.Get(name);
-        instance.gameObject.SetActive(true);
+        if (instance != null)
+        {
+            instance.gameObject.SetActive(true);
+        }
         return instance;
     }
 
