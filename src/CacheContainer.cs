@@ -221,7 +221,7 @@ public class CacheContainer<T> where T : class
         if (this.Count >= this.CacheLimit)
         {
             // At CacheLimit, the first empty or free slot is overwritten and its old instance
-            // destroyed, so Add never raises Count above the limit.
+            // destroyed; when no slot is free, the item is appended anyway.
             for (int i = 0; i < this.Count; i++)
             {
                 if (this.mCacheList[i].Instance == null || !this.mCacheList[i].IsUsed)
@@ -232,6 +232,7 @@ public class CacheContainer<T> where T : class
                     return true;
                 }
             }
+            this.mCacheList.Add(c);
         }
         else
         {
