@@ -155,12 +155,18 @@ public class CameraController : MonoBehaviour
     // 指定した物を引っ張ってきてQueueに放り込む
     private static void Stack(CameraStack settings)
     {
+        if (settings == null)
+        {
+            return;
+        }
         // カメラを保存しておく
         if (GetInstance())
         {
             GetInstance().current_stacksetting = settings;
         }
 
+        var targets = settings.targets;
+        int insertAt = 0;
         var clear = settings.targets.clear;
         var addFirst = settings.targets.addFirst;
         if (clear || addFirst)
@@ -184,8 +190,9 @@ public class CameraController : MonoBehaviour
                     Debug.Log("* execute @ index:{0}", s.index);
                     cb();
                 }
-                else
+                else if (string.IsNullOrEmpty(s.target_index) == false)
                 {
+                    settings.targets = targets;
                     CameraEntity_TargetHolder target = s.getTargetObject(settings);
                     Debug.Log(
                         "* execute @ index:{0}, getTargetObject: {1}, camera_target: {2}, target: {3}, focus: {4} \nTime: {5}"
@@ -215,9 +222,9 @@ public class CameraController : MonoBehaviour
                 MyQueue que = new MyQueue() { index = s.index, func = v, act = act };
                 if (addFirst)
                 {
-                    // Every entry goes to the head, so with addFirst one stack's entries run in
-                    // reverse order, the finalize entry first.
-                    GetInstance().QueueList.Insert(0, que);
+                    // With addFirst one stack's entries go ahead of earlier entries, keeping their
+                    // own order, the finalize entry last.
+                    GetInstance().QueueList.Insert(insertAt++, que);
                 }
                 else
                 {
