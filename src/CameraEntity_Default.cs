@@ -243,7 +243,7 @@ public class CameraEntity_Default: ICameraEntity
 		// position_rate is both the fraction moved per frame and the distance below which the
 		// symbol snaps. With a rate of 0.05 and a difference of length 2, the symbol moves 0.1
 		// this frame.
-		Vector3 symbol_diff = c_camera_symbol_transform.localPosition - c_anchor_transform.position;
+		Vector3 symbol_diff = c_camera_symbol_transform.position - c_anchor_transform.position;
 		bool isSmoothMove = isSmoothCamera && symbol_diff.magnitude > position_rate;
 		c_camera_symbol_transform.position = isSmoothMove ? c_camera_symbol_transform.position - symbol_diff * position_rate : c_anchor_transform.position;
 		// When snapping, the symbol sits on c_anchor, so aiming from the anchor gives the same
@@ -496,7 +496,7 @@ public class CameraEntity_Default: ICameraEntity
 			// written back on completion, so a later standby shot starts from the zoomed pose.
 			Action act_zoom = () => {
 				setting.anchor_pos = c_anchor_transform.position;
-				setting.target_pos = c_target_transform.position;
+				setting.target_pos = focusObject != null ? c_target_transform.position - focusObject_transform.position : c_target_transform.position;
 			};
 			if(focusObject == null){
 				forPlayMovePosition(c_anchor, c_anchor_transform.localPosition + setting.zoom_vector, act_zoom);
