@@ -155,35 +155,35 @@ public class CameraSetting : ISetting
 				return eBase.gameObject;
 			case CameraEntity_TargetTelegram.tgt.Player1:
 				var pPlayers = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetOwnPlayers();
-				if(pPlayers.Length < 1 || pPlayers[1] == null)return null;
+				if(pPlayers.Length <= 1 || pPlayers[1] == null)return null;
 				return pPlayers[1].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Player2:
 				var pPlayers2 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetOwnPlayers();
-				if(pPlayers2.Length < 2 || pPlayers2[2] == null)return null;
+				if(pPlayers2.Length <= 2 || pPlayers2[2] == null)return null;
 				return pPlayers2[2].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Player3:
 				var pPlayers3 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetOwnPlayers();
-				if(pPlayers3.Length < 3 || pPlayers3[3] == null)return null;
+				if(pPlayers3.Length <= 3 || pPlayers3[3] == null)return null;
 				return pPlayers3[3].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Player4:
 				var pPlayers4 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetOwnPlayers();
-				if(pPlayers4.Length < 4 || pPlayers4[4] == null)return null;
+				if(pPlayers4.Length <= 4 || pPlayers4[4] == null)return null;
 				return pPlayers4[4].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Enemry1:
 				var ePlayers1 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetHostilePlayers();
-				if(ePlayers1.Length < 1 || ePlayers1[1] == null)return null;
+				if(ePlayers1.Length <= 1 || ePlayers1[1] == null)return null;
 				return ePlayers1[1].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Enemry2:
 				var ePlayers2 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetHostilePlayers();
-				if(ePlayers2.Length < 2 || ePlayers2[2] == null)return null;
+				if(ePlayers2.Length <= 2 || ePlayers2[2] == null)return null;
 				return ePlayers2[2].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Enemry3:
 				var ePlayers3 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetHostilePlayers();
-				if(ePlayers3.Length < 3 || ePlayers3[3] == null)return null;
+				if(ePlayers3.Length <= 3 || ePlayers3[3] == null)return null;
 				return ePlayers3[3].gameObject;
 			case CameraEntity_TargetTelegram.tgt.Enemry4:
 				var ePlayers4 = SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetHostilePlayers();
-				if(ePlayers4.Length < 4 || ePlayers4[4] == null)return null;
+				if(ePlayers4.Length <= 4 || ePlayers4[4] == null)return null;
 				return ePlayers4[4].gameObject;
 			default:
 				return null;
