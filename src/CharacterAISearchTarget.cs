@@ -126,6 +126,7 @@ public class CharacterAISearchTarget : CharacterAIBase
 					|| MasterPlayerCore.AttackTarget.CheckChrFlag(InvalidBaseFlags))
 				{
 					mTargetBase = false;
+					MasterPlayerCore.AttackTarget = null;
 				}
 				else 
 				{
