@@ -966,7 +966,7 @@ public abstract class CharacterCore : MonoBehaviour
             }
         }
 
-		OnDamage(UtilityGame.GetDamageAddRate(core, this, damage), _downpoint, false, false);
+		OnDamage(UtilityGame.GetDamageAddRate(core, this, damage), _downpoint, multiHit, rev);
 		
 		return;
 	}
