@@ -597,6 +597,13 @@ public class CharacterLoadManager : SingletonByMonoBehaviour<CharacterLoadManage
 
         // The prefab is kept inactive under the Unit box and used only as a template.
         GameObject modelPrefab = loader.LoadAsyncResult;
+
+        if ( modelPrefab == null ) {
+            Debug.LogError( "Not Find Character Model Name:{0}".Replacement( mstData.resource ) );
+            this.mCharacterModelCache.Remove( cacheName );
+            yield break;
+        }
+
         modelPrefab.SetParent( this.mUnitModelBox );
         modelPrefab.SetActive( false );
         this.mCharacterModelCache[cacheName] = modelPrefab;
