@@ -867,7 +867,7 @@ public abstract class CharacterUnit : MonoBehaviour
         {
             SetUnitState(eUNITSTATE.WAIT);
 
-            this.SendPhotonSyncData(PhotonSyncObject.SyncDataType.SetTargetUnit, _TargetUnit);
+            this.SendPhotonSyncData(PhotonSyncObject.SyncDataType.SetTarget, _TargetUnit);
         }
     }
 
@@ -1400,7 +1400,7 @@ public abstract class CharacterUnit : MonoBehaviour
                 SystemBase<UnitController>.Instance.RemoveUnit(this);
                 break;
             case PhotonSyncObject.SyncDataType.SetTarget:
-                TargetUnit = SystemBase<UnitController>.Instance.GetUnit(uint.Parse(_dataArray[4]));
+                TargetUnit = SystemBase<UnitController>.Instance.GetUnit(uint.Parse(_dataArray[3]));
                 SetUnitState(eUNITSTATE.WAIT, true);
                 break;
             case PhotonSyncObject.SyncDataType.SelectedNode:
@@ -1529,7 +1529,7 @@ public abstract class CharacterUnit : MonoBehaviour
         {
             unit = _UnitArray[i];
             if (unit == null)
-                return;
+                continue;
 
             unit.transform.position = _Parent.transform.position + SystemBase<UnitController>.Instance.GetUnitTopPosition(_OwnTeam, i);
             unit.ClrChrFlag(CHRFLAG_ESCAPE_FIGHTING);
