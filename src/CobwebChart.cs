@@ -106,7 +106,7 @@ public class CobwebChart : Chart {
 					Z);
 
 				for( int k = 0; k < 3; k++ ) {
-					mColor[(i * mDiv + j) * 3 + k] = mBaseColor[0];
+					mColor[(i * mDiv + j) * 3 + k] = mBaseColor[i % mBaseColor.Length];
 					// The series alpha replaces the base colour's own alpha.
 					mColor[(i * mDiv + j) * 3 + k].a = alpha;
 				}
@@ -257,7 +257,7 @@ public class CobwebChart : Chart {
 					Z);
 
 				for( int k = 0; k < 4; k++ ) {
-					mColor[(i * mDiv + j) * 4 + k] = mBaseColor[0];
+					mColor[(i * mDiv + j) * 4 + k] = mBaseColor[i % mBaseColor.Length];
 					mColor[(i * mDiv + j) * 4 + k].a = alpha;
 				}
 
