@@ -81,6 +81,7 @@ public class ContainerDialog : DialogController
 			string time_txt = Hour >= 1 ? string.Format("{0}分", Hour) : string.Empty;
 			_OpenTimeLabel.text = string.Format("{0}{1}", day_txt, time_txt);
 			_OpenLable.text = "開く";
+			_OpenLable.gameObject.SetActive(true);
 			_OpenPaidLable.gameObject.SetActive(false);
 		}
 		else
