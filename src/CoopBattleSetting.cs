@@ -127,11 +127,11 @@ public class CoopBattleSetting : SingletonByMonoBehaviour<CoopBattleSetting>
             if (ParameterUserProfile.OwnerProfile.useSubPilotId != 0)
             {
                 var dicSubPUD = ILoadJsonUserDefault<SubPilotUserData>.GetInstance().GetAll();
-                if (dicSubPUD == null || dicSubPUD.Count == 0)
+                // With no sub pilot data an empty set is used, so the lookup below finds nothing
+                // and the rest of OnEnable still runs.
+                if (dicSubPUD == null)
                 {
-                    // This returns from all of OnEnable, so the unit panel, unit list, character
-                    // display and container notice are not refreshed either.
-                    return;
+                    dicSubPUD = new Dictionary<string, SubPilotUserData>();
                 }
                 
                 var subPUD = dicSubPUD.FirstOrDefault(p => p.Value.mstId == ParameterUserProfile.OwnerProfile.useSubPilotId);
@@ -714,7 +714,7 @@ public class CoopBattleSetting : SingletonByMonoBehaviour<CoopBattleSetting>
 
             // This is the number of missing points. With BPMax 5 and BP 3, sprites 0–1 show off
             // and sprites 2–4 show on. Sprites at BPMax and above are left unchanged.
-            int _remainBP = Lobby_CoopBattleConfig.Instance.BPMax - Lobby_CoopBattleConfig.Instance.BP;
+            int _remainBP = Mathf.Max(0, Lobby_CoopBattleConfig.Instance.BPMax - Lobby_CoopBattleConfig.Instance.BP);
 
             for (int i = 0; i < _remainBP; i++)
             {
