@@ -34,7 +34,9 @@ public class CreateFriendRoomDialog : MonoBehaviour
 
         // If no dialog is found and none was held, the step stays Initialize and Update tries
         // again next frame.
-        _PasswordDialog = LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().GetComponentInChildren<FriendRoomPasswordDialog>(true);
+        var foundDialog = LocationEntityBase<Lobby_BattleMatchingSelect>.getInstance().GetComponentInChildren<FriendRoomPasswordDialog>(true);
+        if (foundDialog)
+            _PasswordDialog = foundDialog;
 
         //取得できたら人数選択へ
         if (_PasswordDialog)
