@@ -407,9 +407,9 @@ public class DialogController:BRINENEX_Animator_Controll {
 				Debug.Log ("dialog change type to @ {0} ...{1}", pre_type, type);
 			}
 		}
-		// messages needs at least two entries, because this reads messages[1] before the length
-		// check below.
-		Debug.Log ("<color=#ff5500>entry dialog  ...check message @ length: {0}, linebreak: {1}</color>", messages [1].Length, messages [1].Where (c => linebreak.IndexOf (c) > -1).Count ());
+		// Logged only when messages has a non-null body at index 1.
+		if (messages.Length > 1 && messages [1] != null)
+			Debug.Log ("<color=#ff5500>entry dialog  ...check message @ length: {0}, linebreak: {1}</color>", messages [1].Length, messages [1].Where (c => linebreak.IndexOf (c) > -1).Count ());
 
 		// Goes to the large dialog if the body has at least largemessage_border characters or at
 		// least largemessage_lines break characters. Three CRLF-separated lines already count 4.
