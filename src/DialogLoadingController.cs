@@ -303,6 +303,7 @@ public class DialogLoadingController : DialogController {
 		if( fade ){
 			if(timer){ GameObject.DestroyImmediate(timer); }
 			if( bl ){
+				if( lastcheckProgressGaugeCoroutine!=null ){ StopCoroutine( lastcheckProgressGaugeCoroutine ); lastcheckProgressGaugeCoroutine = null; }
 				if( gameObject.activeInHierarchy ){
 					// This resets a dialog that is already visible but partly faded.
 					fade.panel.alpha = 1;
