@@ -23,6 +23,7 @@ public class EventBattleSetting : SingletonByMonoBehaviour<EventBattleSetting>
     private Animator _RankingResultAnimator;
     private AnimatorStateInfo _StartAnimState;
     private string _LoadKey = "RankingResultResourceLoad";
+    private Coroutine _EventInfoCoroutine;
 
     /// <summary>
     /// True only when a stage is selected and its eventSubdueData has eventType Ranking. Every
@@ -301,7 +302,7 @@ public class EventBattleSetting : SingletonByMonoBehaviour<EventBattleSetting>
             return;
         }
 
-        StartCoroutine(SetEventInfoCoroutine());
+        _EventInfoCoroutine = StartCoroutine(SetEventInfoCoroutine());
     }
 
     protected void OnEnable()
@@ -314,7 +315,11 @@ public class EventBattleSetting : SingletonByMonoBehaviour<EventBattleSetting>
         LobbyBackGround3D.Instance.SetCameraRootPos(Vector3.zero);
         LobbyBackGround3D.Instance.ChangeLocation(LocationKind.battle01);
 
-        StartCoroutine(SetEventInfoCoroutine());
+        if (_EventInfoCoroutine != null)
+        {
+            StopCoroutine(_EventInfoCoroutine);
+        }
+        _EventInfoCoroutine = StartCoroutine(SetEventInfoCoroutine());
 
         // 動作確認において、イベント画面に移動した時にキャラクターがいないバグが発生しているためここで処理を追加しておく
         LobbyCharacterManager.Instance.ShowCharacter();
