@@ -207,6 +207,7 @@ public class FactoryAssetFromAssetBundle<T> where T: class{
 
 	private IEnumerator resourceLoadAsync(AssetBundle table, string bundle, string resource, bool instantiate){
 		int retry_count = 0;
+		string collectionName = resource;
 		resourceNameFilter(ref resource);
 
 		while(true){
@@ -272,7 +273,7 @@ public class FactoryAssetFromAssetBundle<T> where T: class{
 				LoadAsyncResultOriginAsset = (typeof(T)!=typeof(UIAtlas)? request.asset : (request.asset as GameObject).GetComponent<UIAtlas>());
 				if(LoadAsyncResultOriginAsset){
 					LoadAsyncResult = !instantiate ? (UnInstantiate<T>(LoadAsyncResultOriginAsset)) : (UnityEngine.Object.Instantiate(LoadAsyncResultOriginAsset) as T);
-					if(prefabcollection){ prefabcollection.AddPrefabCollection<T>(bundle, resource, LoadAsyncResultOriginAsset as T); }
+					if(prefabcollection){ prefabcollection.AddPrefabCollection<T>(bundle, collectionName, LoadAsyncResultOriginAsset as T); }
 				}
 				yield break;
 			}
