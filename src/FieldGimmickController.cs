@@ -250,6 +250,7 @@ public class FieldGimmickController : MonoBehaviour
         {
             // Continues only when the soldier's count reaches 0. Untracked (-1) and
             // still-overlapping soldiers return here.
+            if (charObj.CharType == CharacterCore.CharacterType.General && other.isTrigger == true) return;
             if (SoldierReleaseHitWithCollider(other.gameObject) != 0) return;
         }
 
