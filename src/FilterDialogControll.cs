@@ -421,6 +421,18 @@ public class FilterDialogControll : IMultiDialog
 			return;
 		}
 		
+		foreach(var toggleName in filterToggleNames)
+		{
+			var oldButton = uiScrollGrid.transform.Find(toggleName);
+			if(oldButton != null)
+			{
+				GameObject.Destroy(oldButton.gameObject);
+			}
+		}
+		filterToggleNames.Clear();
+		filterToggles.Clear();
+		filterToggleinfos.Clear();
+		
 		if(filterToggleinfos.Count != toggleTexts.Length)
 		{
 			filterToggleinfos = new Dictionary<string, UIToggle>();
