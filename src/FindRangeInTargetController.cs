@@ -101,9 +101,10 @@ public partial class FindRangeInTargetController
 			default : 															break;
 		}
 		
-		// The window starts at the direction base plus half the angle and spans angle degrees. For
-		// example, Forward with angle 60 gives sa = 120 and fa = 180.
-		sa += angle/2.0f;
+		// The window is centred on the direction base and spans angle degrees. For
+		// example, Forward with angle 60 gives sa = 60 and fa = 120.
+		sa -= angle/2.0f;
+		sa = (sa < 0.0f)?(sa + 360.0f):sa;
 		float fa = sa + angle;
 		// Wraps fa once past 360. After wrapping, sa > fa means the window crosses 0 degrees.
 		fa = (fa > 360.0f)?(fa - 360.0f):fa;
@@ -149,7 +150,8 @@ public partial class FindRangeInTargetController
 			default : 															break;
 		}
 		
-		sa += angle/2.0f;
+		sa -= angle/2.0f;
+		sa = (sa < 0.0f)?(sa + 360.0f):sa;
 		float fa = sa + angle;
 		fa = (fa > 360.0f)?(fa - 360.0f):fa;
 		
