@@ -154,6 +154,7 @@ public class FixedShootingWeapon : WeaponBulletBase
 			}
 
 			Debug.LogError("CreateBullet Error!! Do't Create ChargedParticle Bullet.");
+			return null;
 		}
 
 		//発射口パーティクル.
@@ -239,7 +240,7 @@ public class FixedShootingWeapon : WeaponBulletBase
 			//====================.
 			m_Bullet = this.CreateBullet(null);
 			//出現位置にヒットエフェクトがあるため、ここでパーティクルを消す.
-			if( m_Bullet.BulletParticle != null )
+			if( m_Bullet != null && m_Bullet.BulletParticle != null )
 			{
 				m_Bullet.BulletParticle.INAnimeName = "IN";
 				m_Bullet.BulletParticle.OUTAnimeName = "OUT";
