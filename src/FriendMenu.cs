@@ -554,6 +554,10 @@ public class FriendMenu : UIControllBase, IPanelVertexLimitet
 		list.Sort(delegate(FriendData a, FriendData b)
 		{
 			// Entries without a request date go after dated ones in either direction.
+			if (a.requestDate == null && b.requestDate == null)
+			{
+				return 0;
+			}
 			if (a.requestDate == null)
 			{
 				return 1;
@@ -601,7 +605,7 @@ public class FriendMenu : UIControllBase, IPanelVertexLimitet
 		for (int i = 0; i < this.m_MenuButtos.Length; i++)
 		{
 			// Forces exactly the active menu toggle on and every other toggle off.
-			if (i == activeIndex && this.m_MenuButtos[i] != null && !this.m_MenuButtos[i].value)
+			if (i == activeIndex && this.m_MenuButtos[i] != null)
 			{
 				this.m_MenuButtos[i].value = true;
 			}
