@@ -536,8 +536,8 @@ public class GachaResultGet : UIControllBase
 					if ((int)result.Reality >= (int)LotteryResultData.ResultItemRarity.SR &&
 						string.IsNullOrEmpty(data.ModelId) == false)
 					{
-						// GetLoadEnd reports false from here on. It becomes true again only when
-						// PartsLoadCoroutine reaches its end with a loaded model.
+						// GetLoadEnd reports false from here on. It becomes true again when
+						// PartsLoadCoroutine finishes, whether or not a model was loaded.
 						isLoadEnd = false;
 
 						_ResultPilotObj.SetActive(false);
@@ -609,11 +609,13 @@ public class GachaResultGet : UIControllBase
 		ILoadJsonUserDefault<WeaponStatus>.GetInstance().Get(index);
 		if (weaponData == null)
 		{
+			isLoadEnd = true;
 			yield break;
 		}
 
 		if (string.IsNullOrEmpty(weaponData.ModelId))
 		{
+			isLoadEnd = true;
 			yield break;
 		}
 
@@ -637,6 +639,7 @@ public class GachaResultGet : UIControllBase
 		if (contact == null)
 		{
 			Debug.LogError(StringExtension.Replacement("Not Find Weapon Medol Name:{0}", weaponData.ModelId));
+			isLoadEnd = true;
 			yield break;
 		}
 		// Only one weapon model is kept under the pivot. The one from the previous result is
