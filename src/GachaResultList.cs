@@ -223,7 +223,7 @@ public class GachaResultList : UIControllBase
       createListFinish = false;
     	
 		//左右に大きく表示されるカード
-		for (int count = 0; count < 2; count++) {
+		for (int count = 0; count < 2 && count < resultList.Count; count++) {
 			if( count == 0 && this.card_big_left != null ){
 
 				APEvent_PlayerGuide.mUnitGuideResultFlag = true;
