@@ -133,6 +133,7 @@ public class GachaTopMenu : SingletonByMonoBehaviour<GachaTopMenu>
         {
             // With no entries the step returns to None, so the next OnEnable starts again from
             // LoadingMaster.
+            ScreenMaskController.setActive(false, GachaTopMenuMask);
             _Step = ProcessStep.None;
             return;
         }
