@@ -269,9 +269,10 @@ public class HomeContainer : UIControllBase
 	protected override void updateControll()
 	{
 		// 残り時間が無ければ更新
+		remainingTime = 0f;
 		if ( ParameterUserProfile.OwnerProfile.spContainerCnt == 0 )
 		{
-			// If neither condition holds, remainingTime keeps its last value.
+			// If neither condition holds, remainingTime stays zero.
 			remainingTime = ParameterUserProfile.SC_RemainingTime;
 		}
 
@@ -319,7 +320,7 @@ public class HomeContainer : UIControllBase
 			// 一時停止する時は計測を開始させる
 			startTime = DateTime.Now;
 		}
-		else
+		else if (startTime != DateTime.MinValue)
 		{
 			// 再開した時は停止した時間分の計測
 			double pauseTime = (DateTime.Now - startTime).TotalSeconds;
