@@ -63,7 +63,7 @@ public abstract class ILoadPrefabsDecorator
 	{
 		this.mTransform = _transform;
 		string path = LoadUri.getUriName(mTransform.parent);
-		foreach(VALVORIAComponentContainer c in ComponentsInChildren){
+		foreach(VALVORIAComponentContainer c in valvoria.ComponentsInChildren.ToList()){
 			if(c.parent_path.Length >= path.Length){this.ComponentsInChildren.Add(c);}
 			if(c.IsPathMatch(mTransform))
 			{
