@@ -22,7 +22,7 @@ public abstract class ILoadStreamUserCollection
         {
             GameObject go = gameObject;
             ILoadStreamUser comp = go!=null?go.GetComponent(type) as ILoadStreamUser:null;
-            if (go!=null && !(comp).isLoaded())
+            if (go!=null && comp!=null && !(comp).isLoaded())
             {
                 return false;
             }
