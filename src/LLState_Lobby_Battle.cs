@@ -26,7 +26,7 @@ public class LLState_Lobby_Battle : LLState_Lobby_Base<Lobby_Battle>{
         // Reset on every activation of the battle tab.
         LLState_Lobby_BattleSetting.eventBattle = false;
 
-        // Only the guide coroutine clears this flag. The early return and the path without a guide
+        // Only the guide coroutine, or a missing coroutine root, clears this flag. The early return and the path without a guide
         // window leave it set, so later activations skip the guide check.
         if (mCCAGWFlag == false)
         {
@@ -54,6 +54,11 @@ public class LLState_Lobby_Battle : LLState_Lobby_Base<Lobby_Battle>{
                 if (PlayerGuide.CorutineRoot)
                 {
                     PlayerGuide.CorutineRoot.StartCoroutine(RET);
+                }
+                else
+                {
+                    mCCAGWAction();
+                    mCCAGWFlag = false;
                 }
             }
         }
