@@ -83,9 +83,9 @@ public class LLState_LoginCheck : LLState_Base<LoginCheck>{
                         PrefabCollection.getInstance().Clear(true);
                     }
                     AssetBundleDLFromXML.GCCollect(2);
-					// The waiting state gets an empty action here, so execute_action, including
-					// its loading hide, is not run from this branch.
-					BackGroundFrame.additive_state = new LLState_AssetBundleWaiting(() => {});
+					// The waiting state gets an action that only hides the loading handle, so
+					// execute_action is not run from this branch.
+					BackGroundFrame.additive_state = new LLState_AssetBundleWaiting(() => {LoadBase.isLoading(false, loginhundle);});
 				}
                 else if (mProcessMode == ProcessMode.TutorialAssetBundleWaiting){
 					Debug.LogError("{0}!!!!!!!!!!!!!!!!".Replacement(mProcessMode));
