@@ -17,7 +17,7 @@ public class LLState_QuestCheck : LLState_Base<DummyLocation>{
         callback += () =>
         {
             // The quest counts as cleared only when the start result has a non-zero instanceId.
-            quest.questtelegram.onclear = state.questtelegram.QuestStartResultData.instanceId != 0;
+            quest.questtelegram.onclear = state.questtelegram.QuestStartResultData != null && state.questtelegram.QuestStartResultData.instanceId != 0;
             // A null start result is replaced with an empty one.
             quest.questtelegram.QuestStartResultData = state.questtelegram.QuestStartResultData ?? new QuestStartResult();
             telegram = quest.questtelegram;
