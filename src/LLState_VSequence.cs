@@ -51,6 +51,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
         {
             Debug.Log("call VSequene.endofsequence");
         };
+        Resume(save);
     }
     /// <summary>
     /// With isCheckSavedata true, an id already logged as viewed is reset to 0, so Execute ends the
@@ -270,6 +271,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
                     {
                         if (g)
                         {
+                            g.SetActive(true);
                             g.GetComponentsInChildren<Attach_UIPanel_Fader>(true).ToList().ForEach(gg =>
                             {
                                 gg.onBrock = false;
