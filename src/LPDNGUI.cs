@@ -328,7 +328,7 @@ public class LPDNGUI : ILoadPrefabsDecorator {
                 label = AddComponent<UILabel> ();
             }
 
-            label.text = element.UILabel;
+            if (element.UILabel != null) label.text = element.UILabel;
             if (element.UILabel_fontSize != null) {
                 // The font size must be an integer string, otherwise int.Parse throws.
                 label.fontSize = int.Parse (element.UILabel_fontSize);
@@ -369,7 +369,8 @@ public class LPDNGUI : ILoadPrefabsDecorator {
                 getComponent ().enabled = true;
             }
             if (element.UIAnchor_PanelContainer != null) {// コンテナをパネルに指定
-                getComponent ().container = null;
+                UIPanel containerPanel = NGUITools.FindInParents<UIPanel> (newpref);
+                getComponent ().container = containerPanel != null ? containerPanel.gameObject : null;
             }
 
             if (element.UIAnchor_uiCamera != null) {
