@@ -883,8 +883,10 @@ public class LabEquipParts : SingletonByMonoBehaviour<LabEquipParts>
                 _LabEquipmentList.SetActive(false);
                 break;
             case SceneProcessKind.PartsUpgrade:
+                _LabWeapon.SetActive(false);
                 break;
             case SceneProcessKind.Sale:
+                _LabWeapon.SetActive(false);
                 break;
         }
         _PartsCatalog.SetActive(false);
