@@ -625,12 +625,12 @@ public class LabPartsDetail : MonoBehaviour
 		{
 		case DetailButtonKind.Set:
 			LobbyCharacterController lobbyChara = SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar;
-			// An already equipped part can never be equipped again. The else branch reads
-			// lobbyChara directly and so expects a character to be shown.
+			// An already equipped part can never be equipped again. The else branch runs only
+			// while a character is shown.
 			if( lobbyChara!=null && lobbyChara.IsEquippedParts(equip) ){
 				// 装着されているなら
 				_SetButton.isEnabled = false;
-			}else{
+			}else if( lobbyChara!=null ){
 				// 装着タイプとコストの整合性を確認
 				int equipUseType = lobbyChara.UseEquipType;
 				// Type and cost are only checked in the equipment scene; in other scenes the set
