@@ -225,8 +225,8 @@ public class LabTelmerioAttachmentList : SingletonByMonoBehaviour<LabTelmerioAtt
 	/// <returns>The coroutine.</returns>
 	IEnumerator InitializeCoroutine()
 	{
-		while (ILoadJsonUserDefault<MstInventoryAttachment>.GetInstance() != null && !ILoadJsonUserDefault<MstInventoryAttachment>.GetInstance().isLoaded()
-		&& ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance() != null && !ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().isLoaded()
+		while ((ILoadJsonUserDefault<MstInventoryAttachment>.GetInstance() != null && !ILoadJsonUserDefault<MstInventoryAttachment>.GetInstance().isLoaded())
+		|| (ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance() != null && !ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().isLoaded())
 		)
 		{
 			yield return 0;
@@ -275,11 +275,12 @@ public class LabTelmerioAttachmentList : SingletonByMonoBehaviour<LabTelmerioAtt
 
 				// Each material is keyed by the creature's inventory_id and the attachment id
 				// joined with "_", e.g. inventory_id 100 and id 3 give "100_3". A button with no
-				// matching material stays hidden and adds nothing to _AttachmentMaterails.
+				// matching material stays hidden and adds a null entry to _AttachmentMaterails.
 				var material = ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().Get(telmerio.inventory_id + "_" + _AttachmentData.AttachmentIds[i]);
 				if (material == null)
 				{
 					_AttachmentButtons[i].SetActive(false);
+					_AttachmentMaterails.Add(null);
 					continue;
 				}
 
