@@ -189,7 +189,7 @@ public class LabTelmerioDetail : MonoBehaviour
 
 		// The level-up button is disabled when the preview equals the owned level, at max level,
 		// when points are short (equal is enough), or while locked.
-		if (_LevelValue == _CurrentTelmerioData.trn.level) {
+		if (_CurrentTelmerioData == null || _CurrentTelmerioData.trn == null || _LevelValue == _CurrentTelmerioData.trn.level) {
 			_LevelButton.isEnabled = false;
 			return;
 		}
