@@ -353,9 +353,9 @@ public class LabTelmerioEvolutionList : SingletonByMonoBehaviour<LabTelmerioEvol
 
 	private IEnumerator InitializeCoroutine()
 	{
-		// Waits only while both masters exist and neither has loaded. If either one is loaded or
-		// missing, the loop ends.
-		while (ILoadJsonUserDefault<MstInventoryEvolution>.GetInstance() != null && ILoadJsonUserDefault<MstInventoryEvolution>.GetInstance().isLoaded() == false && (ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance() != null && ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().isLoaded() == false))
+		// Waits while either master is missing or not yet loaded. The loop ends only when both
+		// exist and have loaded.
+		while (ILoadJsonUserDefault<MstInventoryEvolution>.GetInstance() == null || ILoadJsonUserDefault<MstInventoryEvolution>.GetInstance().isLoaded() == false || ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance() == null || ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().isLoaded() == false)
 		{
 			yield return 0;
 		}
@@ -400,13 +400,14 @@ public class LabTelmerioEvolutionList : SingletonByMonoBehaviour<LabTelmerioEvol
 				// The key is base id and evolved id joined by "_", e.g. inventory_id "100" and
 				// evolved id "101" give "100_101".
 				MstInventoryEvolutionMaterial mat = ILoadJsonUserDefault<MstInventoryEvolutionMaterial>.GetInstance().Get(telmerio.inventory_id + "_" + _EvolutionData.evolvedIds[i]);
-				// With no material, the button stays visible, but its label is not set and nothing
-				// is added to the list.
+				// With no material, the button is hidden and an empty entry keeps the list aligned
+				// with the button numbers.
+				_EvolutionMaterails.Add(mat);
 				if (mat == null)
 				{
+					_EvolutionButtons[i].SetActive(false);
 					continue;
 				}
-				_EvolutionMaterails.Add(mat);
 				MstMonster evolvedTelmerio = ILoadJsonUserDefault<MstMonster>.GetInstance().Get(mat.evolved_inventory_id);
 				UILabel typeName = _EvolutionButtons[i].FindComponent<UILabel>("type_name");
 				typeName.text = evolvedTelmerio.name;
