@@ -317,15 +317,15 @@ public class LargeDialogController : BRINENEX_Animator_Controll
     private void ExecuteDialog(string[] messages,
         Dictionary<DialogController.selector, DialogController.Customize> setting)
     {
-        // messages needs at least two entries: [0] is the title and [1] is the body.
-        Debug.Log("Large ExecuteDialog : {0}/ {1}", messages[0], messages[1]);
+        // [0] is the title and [1] is the body; a missing entry is shown as empty.
+        Debug.Log("Large ExecuteDialog : {0}/ {1}", messages.Length > 0 ? messages[0] : "", messages.Length > 1 ? messages[1] : "");
         SystemBase<AudioManager2>.Instance.ReqSE(AudioClipsetting.CallSE.se_Window.ToString() , Singleton<AudioManager_DefineSetting>.GetInstance().assetBundleCmn);
         
         lock (instance)ExecuteDialogAnimate(true);
 
         // ダイアログのメッセージを設定
-        head_label.text = string.Format(Define._dialog_head_message_format, messages[0].Trim());
-        label.text = string.Format(Define._dialog_message_format, messages[1].Trim());
+        head_label.text = string.Format(Define._dialog_head_message_format, (messages.Length > 0 ? messages[0] : "").Trim());
+        label.text = string.Format(Define._dialog_message_format, (messages.Length > 1 ? messages[1] : "").Trim());
         // Resets scrolling so a new message does not open at the previous scroll offset.
         UIScrollView scroll = label.transform.parent.GetComponent<UIScrollView>();
         if(scroll){
@@ -388,7 +388,7 @@ public class LargeDialogController : BRINENEX_Animator_Controll
             BannerList webviewsetting = new BannerList();
             webviewsetting.SubCategory = webview_help;
 
-            callbacks.Add(DialogController.selector.help, () =>
+            callbacks[DialogController.selector.help] = () =>
             {
                 if (instance)
                 {
@@ -408,7 +408,7 @@ public class LargeDialogController : BRINENEX_Animator_Controll
 
                 BackGroundFrame.additive_state = state;
                 return;
-            });
+            };
         }
     }
 
