@@ -79,6 +79,7 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
 	
 	protected bool _IsUpdate;
 	protected IEnumerable<TData> _LastControllData;
+	Coroutine _UpdateHavingCoroutine = null;
 
 
 	[SerializeField]
@@ -106,7 +107,7 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
             if( _AllowScroll )
             {
                 _ScrollBarCtrl = this.gameObject.GetComponentSafe<ScrollBarControll>();
-                _ScrollBarCtrl.scrollBar = _ViewRoot.GetComponentInChildren<UIScrollBar>();
+                _ScrollBarCtrl.scrollBar = _ViewRoot.GetComponentInChildren<UIScrollBar>(true);
                 _ScrollBarCtrl.scrollBar.enabled = true;
                 _ScrollBarCtrl.SetCollider(false);
             }
@@ -261,8 +262,11 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
 
 	public void UpdateList(GameObject prefab, Action onFinish, Action ListGetAction = null, Action<TViewItem, int> ViewItemSetAction = null)
 	{
-		BackGroundFrame.getInstance().StopCoroutine(UpdateHaving( prefab, onFinish, ListGetAction, ViewItemSetAction));
-		BackGroundFrame.getInstance().StartCoroutine(UpdateHaving( prefab, onFinish, ListGetAction, ViewItemSetAction));
+		if (_UpdateHavingCoroutine != null)
+		{
+			BackGroundFrame.getInstance().StopCoroutine(_UpdateHavingCoroutine);
+		}
+		_UpdateHavingCoroutine = BackGroundFrame.getInstance().StartCoroutine(UpdateHaving( prefab, onFinish, ListGetAction, ViewItemSetAction));
 	}
 
 	public void FilterList(bool[] flags)
@@ -647,7 +651,7 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
 		if (this.MaxPerLine <= 0) this.MaxPerLine = 1;
 
 		if (this._LastControllData == null || ListGetAction != null ||
-			this.NowSortType != _CurrentSortType || this.EqualsFilterFlag(this._FilterFlag.ToArray(), _CurrentFilterType))
+			this.NowSortType != _CurrentSortType || !this.EqualsFilterFlag(this._FilterFlag.ToArray(), _CurrentFilterType))
 		{
 			this.SetVisibleAll(false);
 
@@ -852,7 +856,7 @@ public abstract class ListViewController<TViewItem, TControll, TData> : MonoBeha
 		// This gives the remove button back the camera that SetNullRemoveBtnDrag stashed, but only
 		// when the list can drag. If the button already has a camera, the stash is dropped
 		// instead.
-		UIDragCamera dragcam = _RemoveBtn.GetComponentInChildren<UIDragCamera>();
+		UIDragCamera dragcam = _RemoveBtn ? _RemoveBtn.GetComponentInChildren<UIDragCamera>() : null;
 		if ( dragcam && !NotDrag)
 		{
 			if ( dragcam.draggableCamera != null && _DraggableTemp != null)
