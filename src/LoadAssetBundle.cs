@@ -144,9 +144,9 @@ public partial class LoadAssetBundle : ILoadStreamingAssets {
 			// has just written the cache.
 			createrequest.order = CreateRequestFromByte.Order.getAssetBundleFromByte;
 			// The WWW is unloaded and disposed before its error is read. CRC mismatch, already
-			// loaded and rebuild errors go to the recovery handler. Any other error, including a
-			// null WWW from the file or cache-missing paths, runs the load again through OnError,
-			// so it keeps retrying until it succeeds or hits one of those three.
+			// loaded and rebuild errors, and a null WWW from the file or cache-missing paths, go
+			// to the recovery handler. Any other error runs the load again through OnError,
+			// so it keeps retrying until it succeeds or hits one of those.
 			attach_onerror = (WWW w) => {
 				string mes = null;
 				string url = null;
@@ -167,6 +167,9 @@ public partial class LoadAssetBundle : ILoadStreamingAssets {
 					LoadRecoverActions.toError (null);
 				} else if (isErrorRebuild (mes)) {
 					Debug.LogError ("ErrorRebuild! name: {0},  url : {1}:\n{2}", createrequest.from.assetbundle.name, url, mes);
+					LoadRecoverActions.toError (null);
+				} else if (w == null) {
+					Debug.LogError ("Load Failed! name: {0}", createrequest.from.assetbundle.name);
 					LoadRecoverActions.toError (null);
 				} else {
 					Debug.LogError ("Error Something! name: {0},  url : {1}:\n{2}", createrequest.from.assetbundle.name, url, mes);
@@ -452,7 +455,7 @@ public partial class LoadAssetBundle : ILoadStreamingAssets {
 				} else {
 				request = LoadFromLocalEnc (wwwFactoryCache, read: wwwFactoryCache.getbyte);
 				mGUIMessage += string.Format ("     4-2-7. LoadFromLocalEnc ... {0}\n", request.assetBundle);
-				while (!request.assetBundle) {
+				while (!request.assetBundle && !request.isLoaded) {
 					mGUIMessage += string.Format ("     4-2-9. ExtensionCoroutineAction ...result is null / assetBundle: {0} \n", request.assetBundle);
 					yield return true;
 				}
@@ -492,7 +495,7 @@ public partial class LoadAssetBundle : ILoadStreamingAssets {
 						yield return true;
 					}
 					request.isDone = true;
-					while (!request.assetBundle) {
+					while (!request.assetBundle && !request.isLoaded) {
 						mGUIMessage += string.Format ("     4-2-10. ExtensionCoroutineAction ...result is null / assetBundle: {0} \n", request.assetBundle);
 						yield return true;
 					}
