@@ -57,9 +57,11 @@ public class LoadJsons_BannerList : ILoadJsonUserNlib<JsonData_BannerList, Banne
 
 	public override void  OnLoad()
 	{
-		LocationEntityBase<BannerManager>.getInstance().banners	= this.data;
 		if(LocationEntityBase<BannerManager>.getInstance() != null )
+		{
+			LocationEntityBase<BannerManager>.getInstance().banners	= this.data;
 			LocationEntityBase<BannerManager>.getInstance().checkItOut();
+		}
 		
 		OnLoadAction();
 		// Reset after one call, so each assigned action runs for only one load.
@@ -69,7 +71,7 @@ public class LoadJsons_BannerList : ILoadJsonUserNlib<JsonData_BannerList, Banne
 		switch(this.callFrom)
 		{
 		case LoadJsons_BannerList.CallFromType.none:
-			if(LocationEntityBase<Lobby_Home>.getInstance() != null )
+			if(LocationEntityBase<Lobby_Home>.getInstance() != null && LocationEntityBase<BannerManager>.getInstance() != null )
 			{
 				LocationEntityBase<BannerManager>.getInstance().reloadui		= true;
 			}
