@@ -19,7 +19,7 @@ public class FindFriendData : UserProfileBase
 		lastLoginDate = new MyDateTime(v["lastLoginDate"]);
 		// inventoryLeader is built only when the value is a JSON object; otherwise it keeps its
 		// prior value.
-		if (v["inventoryLeader"].IsObject)
+		if (v["inventoryLeader"] != null && v["inventoryLeader"].IsObject)
 		{
 			inventoryLeader = new TrnMonster((JsonData)v["inventoryLeader"]);
 		}
