@@ -146,11 +146,10 @@ public static class LoadRecoverActions
 		{
 			Account.clearSession();
 			// When the failing loader is the login check itself, it is reloaded in place. The
-			// error is recorded again after the reload.
+			// retry is recorded before the reload.
 			if (info.From.GetType() == typeof(LoadJsons_LoginCheckparams))
 			{
-				info.From.Reload();
-				setError(info, ActionType.toLogin);
+				toRetry(info);
 			}
 			else
 			{
