@@ -196,7 +196,7 @@ public class LoaderAttatch
 	{
 		var name = private_configname(n) ;
 		
-		if (getLoader(name) == null) {
+		if (getLoader(n) == null) {
 			stack_configs[name] = (ILoadXmlUser) FactoryPrefab.Initialize(new GameObject(name), getConfigRootObject()).AddComponent<T>();
 		}
 		return stack_configs[name];
@@ -252,7 +252,7 @@ public class LoaderAttatch
 		
 		var old_loader = getLoader(name);
 		if (old_loader != null) {
-						GameObject.Destroy (old_loader);
+						RemoveConfig (name);
 				}
 		var filename = containar.AutoComponentName();
 		
