@@ -223,9 +223,9 @@ public class LobbyBackGroundController : SystemBase<LobbyBackGroundController>
                     }
                     else
                     {
-                        if (mCrrentBgImage.scrollTimer)
+                        if (c.scrollTimer)
                         {
-                            DestroyImmediate(mCrrentBgImage.scrollTimer);
+                            DestroyImmediate(c.scrollTimer);
                         }
                         c.gameObject.SetActive(false);
                     }
@@ -248,7 +248,7 @@ public class LobbyBackGroundController : SystemBase<LobbyBackGroundController>
             {
                 if (c.type == t)
                 {
-                    ret = c.fader.time;
+                    ret = c.fader ? c.fader.time : 0f;
                 }
             }
             );
