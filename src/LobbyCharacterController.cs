@@ -306,6 +306,8 @@ public class LobbyCharacterController : MonoBehaviour
 			return;
 		}
 
+		_MstMonster = mst;
+
 		_WeaponObjects = new EquipmentWeaponData[3];
 
 		for(int i = 0;i < 3;i++)
