@@ -97,6 +97,8 @@ public class LobbyCharacterLoader : MonoBehaviour
 				LoadCharModel.SetActive (true);
 				controller.InitilizeMotion (MotionTag.HANGAR, LoadCharModel);
 				OnFinich (controller);
+				if(LocationEntityBase<BackGroundFrame>.getInstance ())
+					LocationEntityBase<BackGroundFrame>.getInstance ().RemoveProgressList (gameObject);
 				yield break;
 			} else {
 				_LoadedSkinModel.Remove (model_name);
@@ -114,7 +116,10 @@ public class LobbyCharacterLoader : MonoBehaviour
 			yield return true;
 		}
 
+		GameObject prevModel = controller.Model;
 		LoadCharModel = FactoryPrefab.Initialize(loader.LoadAsyncResult, controller.gameObject);
+		if (prevModel != null)
+			prevModel.SetActive (false);
 
 		controller.gameObject.SetLayerRecursively(LoadCharModel.layer);
 
