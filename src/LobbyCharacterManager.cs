@@ -187,7 +187,7 @@ public class LobbyCharacterManager : SingletonByMonoBehaviour<LobbyCharacterMana
 
 	/// <summary>
 	/// Each call takes a ticket and waits one frame at a time while the previous request component
-	/// has not loaded. It stops waiting once every earlier request has been issued. Example: calls
+	/// has not loaded or an earlier request has not been issued yet. Example: calls
 	/// 0, 1 and 2 in one frame; 0 goes at once, 1 waits until the end count reaches 1. Re-adding
 	/// the component starts a new request with the fields set below.
 	/// </summary>
@@ -196,9 +196,10 @@ public class LobbyCharacterManager : SingletonByMonoBehaviour<LobbyCharacterMana
 		LoadJsons_EquipInventoryParts json = base.gameObject.GetComponent<LoadJsons_EquipInventoryParts>();
 		int partWaitNumber = this._PartsEquipmentWaitCount;
 		this._PartsEquipmentWaitCount++;
-		while (json != null && !json.isLoaded() && partWaitNumber != this._PartsEquipmentMentEndCount)
+		while (partWaitNumber != this._PartsEquipmentMentEndCount || (json != null && !json.isLoaded()))
 		{
 			yield return 0;
+			json = base.gameObject.GetComponent<LoadJsons_EquipInventoryParts>();
 		}
 		json = base.gameObject.ReAddingComponent<LoadJsons_EquipInventoryParts>();
 		json.UserInventoryId = SingletonByMonoBehaviour<LobbyCharacterManager>.Instance.ShowChar.TrnData.userInventoryId;
