@@ -900,6 +900,10 @@ public class LobbyFooterController : SystemBase<LobbyFooterController>
 		_Locked = true;
 		foreach (var item in _FooterToggleCollider)
 		{
+			if (item == null)
+			{
+				continue;
+			}
 			if (item.name == name)
 			{
 				item.enabled = true;
