@@ -64,7 +64,7 @@ public class LobbyMainPanelController : DialogController {
     }
 
     public void setActive(bool bl, System.Action callback = null){
-        lock (instance) {
+        lock (instance_collection) {
             CallbackAction = callback ?? (() => {
             });
             // The callback is stored but not invoked when this returns early.
