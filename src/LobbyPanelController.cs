@@ -49,10 +49,14 @@ public class LobbyPanelController : DialogController {
         }
     }
     protected override IEnumerator Play(NGUIUtil_TweenController.Setting setting,bool tomasking=false){
-        // This replaces the callback set by setActive instead of adding to it, so only the panel
-        // is made static again at the end.
+        // This wraps the callback set by setActive, so the panel is made static again and then
+        // the caller's callback runs at the end.
+        System.Action prior_callback = CallbackAction;
         CallbackAction = () => {
             LPDNGUI.UIPanelStatic (tween_target,true);
+            if (prior_callback != null) {
+                prior_callback.Invoke ();
+            }
         };
         tween_target = LoadUri.getRootTransform (setting.target.transform).gameObject;
         LPDNGUI.UIPanelStatic (tween_target,false);
