@@ -26,6 +26,7 @@ internal class Lobby_CoopBattleConfig
 	public void SelecteCoopStage(string stageIndex, bool eventBattle)
 	{
 		LLState_Lobby_BattleSetting.eventBattle = eventBattle;
+		_IsEventBattle = eventBattle;
 
 		_SelectedStageData =
 			ILoadJsonUserNlib<LitJson.JsonData, CoopStageData>.GetInstance().Get(stageIndex);
