@@ -496,7 +496,7 @@ public class Lobby_BattleTrainingSelect : Lobby_Basic<Lobby_BattleTrainingSelect
     public IEnumerator InitializeButtonEventCoroutine()
     {
         //ジョブンのロード待ち
-        while ((ILoadJsonUserNlib<JsonData, TrainingStageData>.GetInstance() != null &&
+        while ((ILoadJsonUserNlib<JsonData, TrainingStageData>.GetInstance() == null ||
                 !ILoadJsonUserNlib<JsonData, TrainingStageData>.GetInstance().isLoaded()) ||
                (ILoadJsonUserNlib<JsonData, TrainingResultData>.GetInstance() != null &&
                 !ILoadJsonUserNlib<JsonData, TrainingResultData>.GetInstance().isLoaded()))
