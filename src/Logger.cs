@@ -163,7 +163,7 @@ public class Logger : MonoBehaviour
 		int c=0;
 		var l = this.gameObject.GetComponentInChildren<LoadJsons_ClientLogNotification>();
 		if(l != null) {
-			Destroy(l.gameObject);	
+			Destroy(l);	
 		}
 		foreach(var path in files) {
 			// Stops at the first file when not logged in. Uploaders already added keep running,
