@@ -201,7 +201,7 @@ public class LoginBonusController : SystemBase<LoginBonusController>
 	/// </summary>
 	private void setItemIcon(GameObject aObj, StampData aStamp)
 	{
-		if (aObj == null)
+		if (aObj == null || aStamp == null)
 		{
 			return;
 		}
