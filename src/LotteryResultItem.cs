@@ -91,6 +91,7 @@ public class LotteryResultItem : ListViewItemBase<LotteryResultData>
 		}
 		else
 		{
+			_LabelCount.SetActive(true);
 			_LabelCount.text = "×"+ data.Count;
 		}
 
