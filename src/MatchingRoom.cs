@@ -1387,8 +1387,10 @@ public class MatchingRoom : MonoBehaviour
         }
 
         // Unity reports a destroyed component as equal to null. If the room went away during the
-        // load, the loaded instance is removed instead of being left unparented.
-        if (this == null || this.gameObject == null)
+        // load, or the slot no longer holds this player, the loaded instance is removed instead
+        // of being placed.
+        if (this == null || this.gameObject == null
+         || info.UniqueId != data.Index || info.GameuserId != data.GameuserId)
         {
             loader.LoadAsyncResult.RemoveSelfImmediate();
             yield break;
