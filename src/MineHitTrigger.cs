@@ -167,7 +167,7 @@ public class MineHitTrigger : HitTriggerBase
 	{
 		//砲台
 		_EnemyTurretList = FindRangeInTargetController.FindTargetsInRange
-		(SystemBase<TurretController>.Instance.GetTurretList(),obj =>
+		(SystemBase<TurretController>.Instance.GetTurretList(Bullet.Owner.HostileTeam),obj =>
 		 {return false;},obj => obj);
 		if(_EnemyTurretList != null)
 		{
@@ -399,10 +399,11 @@ public class MineHitTrigger : HitTriggerBase
 		{
 			// A timer of zero or below never triggers the timed explosion.
 			Explosion(false);
+			return;
 		}
 
 		// A detected target sets off the broadcast explosion.
-		if(SerachTarget())
+		if(_IsLanding && SerachTarget())
 		{
 			Explosion();
 		}
