@@ -214,7 +214,7 @@ public class MineWeapon : WeaponBulletBase
 		int i = 0;
 		while( i < _BulletBucket.Length )
 		{
-			if ( _BulletBucket[i].Equals( bullet ) ) { break; }
+			if ( object.Equals( _BulletBucket[i], bullet ) ) { break; }
 			++i;
 		}
 
