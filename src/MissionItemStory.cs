@@ -18,8 +18,8 @@ public class MissionItemStory : ScrollViewItemBase
     protected virtual string ButtonEventName { get { return "OnButtonClick"; } }
     protected virtual void OnButtonClick()
     {
-        // Blocks repeated clicks. The flag is cleared only in the action that runs after the scene
-        // ends.
+        // Blocks repeated clicks. The flag is cleared in the action that runs after the scene
+        // ends, or when loading reports a warning.
         if (_IsPlayingScenario)
             return;
 
@@ -33,6 +33,7 @@ public class MissionItemStory : ScrollViewItemBase
         {
             LoadJsons_PlayScenario.WarningMessage(status);
             this.gameObject.RemoveComponent<LoadJsons_PlayScenario>();
+            _IsPlayingScenario = false;
         };
 
         // While the scene plays, the anim, 3D and pop cameras are switched off and an
