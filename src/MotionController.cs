@@ -959,7 +959,7 @@ public class MotionController<T> : MonoBehaviour where T : Component {
         if (this._Animator == null || this._Target == null) {
             if (this._Target == null)
             {
-                this.gameObject.GetParent().GetComponent<T>();
+                this._Target = this.gameObject.GetParent().GetComponent<T>();
             }
             
             if (this._Animator == null) {
@@ -970,8 +970,8 @@ public class MotionController<T> : MonoBehaviour where T : Component {
             if (this._Animator == null || this._Target == null) {
                 UnityEngine.Debug.LogError (string.Format("Not Find Animator or Target Component Name:{0}", this.gameObject.name));
                 UnityEngine.Debug.LogError ("Destroy myself for can't running normally");
+                return;
             }
-            return;
         }
 
         _ActionList = new Dictionary<MotionTag, List<ActionBase<T>>>();
@@ -1021,7 +1021,8 @@ public class MotionController<T> : MonoBehaviour where T : Component {
         }
 
         // When the main routine finishes, the reserved motion starts in the same frame.
-        if (!_MotionExecuteCoroutine.MoveNext()) {
+        IEnumerator routine = _MotionExecuteCoroutine;
+        if (!routine.MoveNext() && _MotionExecuteCoroutine == routine) {
             _MotionExecuteCoroutine = null;
             if (_ReservationMotionTag != MotionTag.NONE) {
                 PlayMotion(_ReservationMotionTag);
