@@ -239,6 +239,13 @@ public class MoveShootingShieldWeapon : WeaponBulletBase
 				_ShieldObj.SetActive(false);
 			});
 		}
+		else
+		{
+			// 消去時にフラグ設定を変更
+			Owner.ClrChrFlag(ChrFlag.Cloaking | ChrFlag.Fighting);
+
+			_ShieldObj.SetActive(false);
+		}
 	}
 
 	#endregion
