@@ -141,8 +141,11 @@ internal class MultiEnergyShootingWeaponField : MultiShootingWeapon
 	{
 		base.LevelUp();
 		// The sub weapon levels with this one, and its cooldown is cleared.
-		_SubWeapon.LevelUp();
-		_SubWeapon.ResetReuseTime();
+		if (_SubWeapon != null)
+		{
+			_SubWeapon.LevelUp();
+			_SubWeapon.ResetReuseTime();
+		}
 	}
 
 	public override void Terminate()
