@@ -135,7 +135,7 @@ public class NlibAccountPostParameter
 	/// <summary> Androidからの本機固有情報 [KTID参考：177行] [Wi-Fi未接続でダウン]</summary>
 	string getIMEI()
 	{
-		AndroidJavaObject objTelephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+		AndroidJavaObject objTelephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", "phone");
 		return objTelephonyManager.Call<string>("getDeviceId");
 	}
 
@@ -149,13 +149,13 @@ public class NlibAccountPostParameter
 	/// <summary>SIMがあるならStringが帰ってくる，SIMがないならNullが返ってくる</summary>
 	string getICCID()
 	{
-		AndroidJavaObject objTelephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+		AndroidJavaObject objTelephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", "phone");
 		return objTelephonyManager.Call<string>("getSimSerialNumber");
 	}
 	string getIMSI()
 	{
 		//サブスクライバーID
-		AndroidJavaObject objTelephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+		AndroidJavaObject objTelephonyManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getSystemService", "phone");
 		return objTelephonyManager.Call<string>("getSubscriberId");
 	}
     bool IsRootMachine()
