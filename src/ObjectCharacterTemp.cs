@@ -159,7 +159,7 @@ public class ObjectCharacterTemp : MonoBehaviour
 	public static void CallSendMessage( string method, object option = null, GameObject target = null )
 	{
 		//登録してるオブジェクト回す
-		foreach( var _obj in m_temp.Keys )
+		foreach( var _obj in new List<GameObject>( m_temp.Keys ) )
 		{
 			//NULL
 			if( _obj == null )
@@ -172,8 +172,7 @@ public class ObjectCharacterTemp : MonoBehaviour
 			//メッセージ送る
 			if( option == null )
 			{
-				// Adding or removing characters from a receiver during this loop makes the
-				// enumeration throw.
+				// Receivers may add or remove characters; the loop walks a copy of the keys.
 				_obj.SendMessage( method, SendMessageOptions.DontRequireReceiver );
 			}
 			else
@@ -190,7 +189,7 @@ public class ObjectCharacterTemp : MonoBehaviour
 	public static void CallBroadcastMessage( string method, object option = null, GameObject target = null )
 	{
 		//登録してるオブジェクト回す
-		foreach( var _obj in m_temp.Keys )
+		foreach( var _obj in new List<GameObject>( m_temp.Keys ) )
 		{
 			//NULL
 			if( _obj == null )
