@@ -170,6 +170,7 @@ public class ObjectPlayer : SingletonByMonoBehaviour<ObjectPlayer>
             BattleSystemManager.IsPause = true;  //情報画面表示中に進行ボタンを押したとき見えてはいけない戦闘情報を見せないように
             SingletonByMonoBehaviour<RetryDialog>.Instance.Initialize(RetryDialog.RetryStep.BattleEnd);
             if (PhotonController.IsOnline) PhotonController.Instance.DisconnectServer();   //切断を送る前に切断されてしまう可能性があるので強制切断
+            yield break;
         }
         // 撃墜されずに帰還したら、モーション停止
         else if (!PlayableChar.CheckChrFlag(CharacterCore.CHRFLAG.DEAD | CharacterCore.CHRFLAG.DAMAGED))
@@ -260,7 +261,7 @@ public class ObjectPlayer : SingletonByMonoBehaviour<ObjectPlayer>
             }
         }
 
-        // All three branches reach this line, including the battle-end branch that set the pause.
+        // Only the two retry branches reach this line. The battle-end branch stops earlier and keeps the pause.
         BattleSystemManager.IsPause = false; // 一時止めを戻す
     }
 
@@ -537,13 +538,13 @@ public class ObjectPlayer : SingletonByMonoBehaviour<ObjectPlayer>
     {
         if (PlayableChar == null) { return null; }
         // The local player is included in the result. Returns null while there is no local player.
-        return _PlayerList.Where((player) => { return player.OwnTeam == PlayableChar.OwnTeam; }).ToArray();
+        return _PlayerList.Where((player) => { return player != null && player.OwnTeam == PlayableChar.OwnTeam; }).ToArray();
     }
 
     public PlayerCore[] GetHostilePlayers()
     {
         if (PlayableChar == null) { return null; }
-        return _PlayerList.Where((player) => { return player.OwnTeam == PlayableChar.HostileTeam; }).ToArray();
+        return _PlayerList.Where((player) => { return player != null && player.OwnTeam == PlayableChar.HostileTeam; }).ToArray();
     }
 
     /// <summary>
