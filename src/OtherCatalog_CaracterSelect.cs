@@ -159,9 +159,9 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
 
     #region protected関数 LabMenuRootの派生クラスの作法
     /// <summary>
-    /// Every call rebuilds the owned list from master and user data and restarts at its first
-    /// entry. The call then ends in TelmerioCatalogSetup, which leaves the step at TelmerioCatalog and
-    /// hides TelmerioSelect again.
+    /// Every call rebuilds the owned list from master and user data and keeps the current entry,
+    /// or the first one when the index is out of range. The call then ends in TelmerioCatalogSetup,
+    /// which leaves the step at TelmerioCatalog and hides TelmerioSelect again.
     /// </summary>
     public void TelmerioSelectSetup()
     {
@@ -192,7 +192,10 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
             }
         }
 
-        m_PilotIndex = 0;
+        if (m_PilotIndex >= m_PilotList.Count)
+        {
+            m_PilotIndex = 0;
+        }
         // Assumes at least one owned entry; an empty list throws here.
         m_subPilot = m_PilotList[m_PilotIndex];
 
@@ -653,6 +656,7 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
 
     public void SetLabSelectTelmerioInit()
     {
+        m_PilotIndex = 0;
         step = LabTelmerioSelectStep.WaitPrefabLoad;
     }
 
