@@ -171,9 +171,12 @@ public class OtherCatalog_PartsSelect : LabMenuRoot
 				}
 			}
 		}
-		// The index is reset to 0 and the first part is reselected on every call. That includes
-		// calls from OnFlickLeft, OnFlickRight and the ListInit step.
-		m_EquipIndex = 0;
+		// The index set by the caller is kept, so flicks move to another part. The ListInit step
+		// resets it to 0, and an index past the end of the rebuilt list falls back to 0.
+		if (m_EquipIndex >= m_EquipList.Count)
+		{
+			m_EquipIndex = 0;
+		}
 		// m_EquipList must hold at least one part here. Indexing slot 0 of an empty list throws,
 		// and this also runs on every flick.
 		m_equipJoin = m_EquipList[m_EquipIndex];
@@ -726,6 +729,7 @@ public class OtherCatalog_PartsSelect : LabMenuRoot
 		case LabTelmerioSelectStep.ListInit:
 			TelmerioDetail.SetActive(false);
 			TelmerioCatalog.SetActive(false);
+			m_EquipIndex = 0;
 			TelmerioSelectSetup();
 			break;
 		case LabTelmerioSelectStep.TelmerioSelect:
