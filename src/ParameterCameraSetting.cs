@@ -23,7 +23,7 @@ public class ParameterCameraSetting : MonoBehaviour
 
 		if (args.Parameter != null)
 		{
-			cam.orthographicSize = float.Parse(args.Parameter);
+			cam.orthographicSize = float.Parse(args.Parameter, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }
