@@ -462,12 +462,12 @@ public class ParameterUserProfile : MonoBehaviour
             return false;
         }
 
-        if ( LocationEntityBase<Lobby_GachaResult>.getInstance() == null || LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject == null || LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject.activeInHierarchy == false)
+        if ( LocationEntityBase<Lobby_GachaResult>.getInstance() != null && LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject != null && LocationEntityBase<Lobby_GachaResult>.getInstance().gameObject.activeInHierarchy == true)
         {
             return false;
         }
 		
-        if (LocationEntityBase<Lobby_ContainerResult>.getInstance() == null || LocationEntityBase<Lobby_ContainerResult>.getInstance().gameObject == null || LocationEntityBase<Lobby_ContainerResult>.getInstance().gameObject.activeInHierarchy == false)
+        if (LocationEntityBase<Lobby_ContainerResult>.getInstance() != null && LocationEntityBase<Lobby_ContainerResult>.getInstance().gameObject != null && LocationEntityBase<Lobby_ContainerResult>.getInstance().gameObject.activeInHierarchy == true)
         {
             return false;
         }
