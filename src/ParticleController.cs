@@ -384,6 +384,8 @@ public class ParticleController : MonoBehaviour {
 		_Life = _Pooler.LifeTime;
 		_StopOrder = false;
 		_OnStop = false;
+		_StopCallback = null;
+		IsStopSafe = false;
                 _IsTimeIsolation = false;
 		_IsWorldPosition = false;
                 _IsAnimetionFinish = false;
