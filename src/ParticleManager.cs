@@ -820,6 +820,15 @@ public class ParticlePooler : IDisposable
 
         if (_IsLoadAsysc)
         {
+            // While the asynchronous load is running, a temporary origin is loaded synchronously
+            // so that cloning can proceed.
+            _ParticleOrigin = new FactoryPrefabFromAssetBundle().load<GameObject>(_BundleName, ParticleName);
+            if (_ParticleOrigin == null)
+            {
+                _ParticleOrigin = new GameObject("Not Particle");
+            }
+            this.UpdateLife();
+            _ParticleOrigin.SetActive(false);
             return false;
         }
 
@@ -898,6 +907,12 @@ public class ParticlePooler : IDisposable
             yield return 0;
         }
         _IsLoaded = true;
+
+        // A temporary origin made during loading is replaced by the loaded one.
+        if (_ParticleOrigin != null)
+        {
+            _ParticleOrigin.RemoveSelfImmediate();
+        }
 
         if (factory.LoadAsyncResult == null)
         {
@@ -1115,13 +1130,14 @@ public class ParticlePooler : IDisposable
         {
             return;
         }
-        for (int i = 0; i < _ParticleList.Count; i++)
+        for (int i = _ParticleList.Count - 1; i >= 0; i--)
         {
             ParticleController particle = _ParticleList[i];
-            // Entries stay in _ParticleList after their objects are removed.
+            // Entries are dropped from _ParticleList when their objects are removed.
             if (!particle.isPlaying)
             {
                 particle.gameObject.RemoveSelfImmediate();
+                _ParticleList.RemoveAt(i);
             }
         }
     }
