@@ -434,7 +434,7 @@ public class PhotonController : Photon.MonoBehaviour
     {
         get
         {
-            return PhotonNetwork.countOfRooms;
+            return PhotonNetwork.playerList.Length;
         }
     }
 
