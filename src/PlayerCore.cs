@@ -402,7 +402,8 @@ public class PlayerCore : CharacterCore
         int ssp_id = PhotonController.IsOnline ? setting.MemberData.subPilotId : setting.debugsubpilotid;
         _SubPilotInfo = SubPilotUserDataGetter.GetJoinData(ssp_id);
         if ( setting != null
-             && setting.MemberData != null )
+             && setting.MemberData != null
+             && _SubPilotInfo != null )
         {
                 // オンライン用ユーザーデータをセット
             _SubPilotInfo.User          = new SubPilotUserData();
