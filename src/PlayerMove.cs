@@ -31,11 +31,11 @@ public class PlayerMove : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the cached field, so it is null until Player has been read once.
+    /// Reads the transform through Player, so the cached field is filled on first use.
     /// </summary>
     protected virtual Transform Transform
     {
-        get { return mPlayerCore.transform; }
+        get { return Player.transform; }
     }
 
     // 移動可能か否か
@@ -72,10 +72,10 @@ public class PlayerMove : MonoBehaviour
         {
             // The joint is looked up once and cached. If it is not found, the lookup runs again on
             // the next call.
-            _LineCastStartObj = ModelJointCashier.GetJoint(mPlayerCore.gameObject, "head_j015", 10);
+            _LineCastStartObj = ModelJointCashier.GetJoint(Player.gameObject, "head_j015", 10);
         }
 
-        mHitCheckRay.origin = mPlayerCore.transform.position + StartOffset;
+        mHitCheckRay.origin = Player.transform.position + StartOffset;
         mHitCheckRay.direction = mPlayerCore.transform.forward;
 
         float stratDiffi;
@@ -110,7 +110,7 @@ public class PlayerMove : MonoBehaviour
     {
         // Probes from 0.5 above to 5 below the feet. If no floor is found in that range, the
         // position is unchanged.
-        Vector3 beforeAddPosition = mPlayerCore.transform.position + StartOffset;
+        Vector3 beforeAddPosition = Player.transform.position + StartOffset;
         Vector3 nextPosition = mPlayerCore.transform.position + EndOffset;
 
         // 床に着地.
