@@ -596,11 +596,15 @@ public class PlayerProfileDialog : DialogController
 		this._ProfileData.battleDrawCnt = userProfile.battleDrawCnt;
 
 		// The stored value is the master index, not the user inventory ID. If no owned monster
-		// matches, the field keeps its previous value.
+		// matches, the field is reset to 0.
 		var monsterMst = MonsterManager.JoinOfHaving().FirstOrDefault(p => p.trn.userInventoryId == userProfile.useInventoryId);
 		if (monsterMst != null)
 		{
 			this._ProfileData.useInventoryId = int.Parse(monsterMst.mst.index);
+		}
+		else
+		{
+			this._ProfileData.useInventoryId = 0;
 		}
 		this._ProfileData.useLargeInventoryId = userProfile.useLargeInventoryId;
 		this._ProfileData.useSubPilotId = userProfile.useSubPilotId;
