@@ -176,7 +176,8 @@ public class PlayerScoreDialog : DialogController
              }break;
         case "ListView": {
              // The walk reads parent before the break, so trans ends on the UIRoot's parent, not
-             // on the UIRoot itself.
+             // on the UIRoot itself. A UIRoot at the top of the scene leaves trans null, and the
+             // list view is then made at the top of the scene.
              Transform trans = base.gameObject.transform.parent;
              while (null != trans)
              {
@@ -190,7 +191,7 @@ public class PlayerScoreDialog : DialogController
                  }
              }
 
-             m_TelmerioListView = FactoryPrefab.Create(args.gameObject, trans.gameObject);
+             m_TelmerioListView = FactoryPrefab.Create(args.gameObject, null != trans ? trans.gameObject : null);
 
              // The drag camera's depth is kept above the view camera's so it renders after it.
              var dragCam = m_TelmerioListView.GetComponentFromTarget<Camera>("DragCamera");
@@ -429,8 +430,9 @@ public class PlayerScoreDialog : DialogController
             yield break;
         }
 
-        // A rank list shorter than three leaves the remaining rows untouched. For example, two
-        // kill entries fill 1st and 2nd, and 3rd keeps its earlier text.
+        // A rank list shorter than three leaves the remaining rows at "-". For example, two
+        // kill entries fill 1st and 2nd, and 3rd shows "-".
+        InitLabel();
         for (int i = 0; i < m_ScoreLabelList.Count; ++i)
         {
             ScoreLabel label = m_ScoreLabelList[i];
