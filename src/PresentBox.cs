@@ -573,6 +573,11 @@ public class PresentBox : UIControllBase, IPanelVertexLimitet
                 // screen mask stays up until the loop ends.
                 yield return true;
             }
+
+            for (int jj = ii; jj < items.Count; jj++)
+            {
+                items[jj].panelVertex.systemWidgetEnabled = false;
+            }
         }
 
         // This release pairs with the mask raised in the ReqGetPresentBox step, under the same
