@@ -9,6 +9,7 @@ public class QueEntityStocker
 {
     public float        time { get; set; }
     public IQueEntity   que { get; set; }
+    internal int        checkedFrame = -1;
 }
 
 
@@ -35,10 +36,18 @@ public class Quebox
 	string _setName{ get; set; }
     void construct( Func<QueEntityStocker, bool> check )
     {
-        // The default check subtracts deltaTime on every check and passes below zero. t=0 passes
-        // on the first check, and t=0.5 at 60 fps passes after about 31 checks.
+        // The default check subtracts deltaTime at most once per frame and passes below zero. t=0 passes
+        // on the first check, and t=0.5 at 60 fps passes after about 31 frames.
         check_method = check == null
-            ? ( q => ( q.time -= Time.deltaTime ) < 0 )
+            ? ( q =>
+                {
+                    if( q.checkedFrame != Time.frameCount )
+                    {
+                        q.checkedFrame = Time.frameCount;
+                        q.time -= Time.deltaTime;
+                    }
+                    return q.time < 0;
+                } )
             : check;
     }
 
