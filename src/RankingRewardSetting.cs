@@ -176,7 +176,7 @@ public class RankingRewardSetting : SingletonByMonoBehaviour<RankingRewardSettin
 		UIGrid uigrid = mGrid.GetComponent<UIGrid>();
 
 		if(uigrid != null && uigrid.GetChildList().Any()){
-			uigrid.ExecuteChildren( child => UnityEngine.Object.Destroy(child) );
+			foreach(Transform child in uigrid.GetChildList()){ UnityEngine.Object.DestroyImmediate(child.gameObject); }
 		}
 
 		List<RewardInfo> rinfo = null;
@@ -197,6 +197,8 @@ public class RankingRewardSetting : SingletonByMonoBehaviour<RankingRewardSettin
 				}
 			}
 		}
+
+		if(rinfo == null){ return; }
 
 		for(int i = 0; i < rinfo.Count; i++){
 
