@@ -37,6 +37,8 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 
 	private bool mLoaded;
 
+	private Coroutine mLoadCoroutine;
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -95,6 +97,10 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 			return;
 		}
 		this.mNowViewType = RankingSetting.ViewType.Top;
+		if (!this.mLoaded)
+		{
+			return;
+		}
 		this.CreateRankingObject(this.mNowViewType);
 	}
 
@@ -105,6 +111,10 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 			return;
 		}
 		this.mNowViewType = RankingSetting.ViewType.Near;
+		if (!this.mLoaded)
+		{
+			return;
+		}
 		this.CreateRankingObject(this.mNowViewType);
 	}
 
@@ -114,10 +124,16 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 		// Clears the old rows before refilling the grid, so switching views never stacks rows.
 		if (component != null && Enumerable.Any<Transform>(component.GetChildList()))
 		{
+			List<GameObject> oldRows = new List<GameObject>();
 			component.ExecuteChildren(delegate(GameObject obj)
 			{
 				UnityEngine.Object.Destroy(obj);
+				oldRows.Add(obj);
 			}, false);
+			foreach (GameObject oldRow in oldRows)
+			{
+				oldRow.transform.parent = null;
+			}
 		}
 		List<RankingUserData> list = (_view != RankingSetting.ViewType.Top) ? this.mRankingInfo_Near : this.mRankingInfo_Top20;
 		ILoadJsonUserDefault<MstMonster> instance = ILoadJsonUserDefault<MstMonster>.GetInstance();
@@ -270,7 +286,7 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 		{
 			return;
 		}
-		base.StartCoroutine(this.LoadRankingInfoCoroutine());
+		this.mLoadCoroutine = base.StartCoroutine(this.LoadRankingInfoCoroutine());
 	}
 
 	/// <summary>
@@ -297,9 +313,10 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 		}
 		else
 		{
-			// This assumes the top result holds at least one entry, because First throws on an
-			// empty dictionary.
-			this.mRankingInfo_Top20 = loadJsonGRL_Top.GetAll().First<KeyValuePair<string, RankingData>>().Value.rankingUserDataList;
+			// An empty top result is stored as null, which CreateRankingObject turns into the
+			// dialog.
+			Dictionary<string, RankingData> dataTop = loadJsonGRL_Top.GetAll();
+			this.mRankingInfo_Top20 = dataTop.Any<KeyValuePair<string, RankingData>>() ? dataTop.First<KeyValuePair<string, RankingData>>().Value.rankingUserDataList : null;
 			LoadJsons_GetRankingList loadJsonGRL_Near = base.gameObject.ReAddingComponent<LoadJsons_GetRankingList>();
 			loadJsonGRL_Near.Mode = 1;
 			while (!loadJsonGRL_Near.isLoaded())
@@ -345,10 +362,23 @@ public class RankingSetting : SingletonByMonoBehaviour<RankingSetting>
 	}
 
 	/// <summary>
-	/// Starts a fresh load on every enable, without the mLoaded check that LoadRankingInfo makes.
+	/// Starts a fresh load on every enable unless one is already running, without the mLoaded check
+	/// that LoadRankingInfo makes.
 	/// </summary>
 	private void OnEnable()
 	{
-		base.StartCoroutine(this.LoadRankingInfoCoroutine());
+		if (this.mLoadCoroutine == null)
+		{
+			this.mLoadCoroutine = base.StartCoroutine(this.LoadRankingInfoCoroutine());
+		}
+	}
+
+	private void OnDisable()
+	{
+		if (this.mLoadCoroutine != null)
+		{
+			base.StopCoroutine(this.mLoadCoroutine);
+			this.mLoadCoroutine = null;
+		}
 	}
 }
