@@ -61,7 +61,9 @@ public class ScreenResolution : SingletonByMonoBehaviour<ScreenResolution> {
 		aspect = AspectUtility.calcScreenAspect(start_screen_size.x,start_screen_size.y);
 
 		// The saved graphic_quality is used as an index into settings and must be within range.
-		current = BackGroundFrame.data_other_settings.graphic_quality;
+		if(BackGroundFrame.data_other_settings != null){
+			current = BackGroundFrame.data_other_settings.graphic_quality;
+		}
 		Set(current);
 	}
 
