@@ -335,6 +335,10 @@ public class ShootingWeapon_GJTO
         // Runs every frame. It takes the nearest hostile player in a sphere ahead of the owner,
         // then lets the nearest hostile unit replace it if that unit is closer to the owner. The
         // result goes to the sub weapon, or null when nothing is found.
+        if (null == _SubWeapon)
+        {
+            return;
+        }
         List<CharacterCore> targetList = new List<CharacterCore>();
         foreach (PlayerCore target in SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList(Owner.HostileTeam))
         {
