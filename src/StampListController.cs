@@ -318,7 +318,7 @@ public class StampListController : MonoBehaviour
         {
             for (int i = 0; i < ItemList.Count; i++)
             {
-                ItemList[i].ButtonScaleEnabled(false);
+                if (ItemList[i] != null) ItemList[i].ButtonScaleEnabled(false);
             }
         }
 
@@ -334,7 +334,7 @@ public class StampListController : MonoBehaviour
         {
             for (int i = 0; i < ItemList.Count; i++)
             {
-                ItemList[i].ButtonScaleEnabled(true);
+                if (ItemList[i] != null) ItemList[i].ButtonScaleEnabled(true);
             }
         }
     }
