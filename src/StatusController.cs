@@ -621,7 +621,8 @@ public class StatusController
 
 			// あったら消す
 			removeItem = this._EfficacyList[i];
-			removeItem.DisableEfficacy();
+			if( removeItem.IsBreak == false )
+				removeItem.DisableEfficacy();
 			this._EfficacyList.RemoveAt( i );
 			break;
 		}
@@ -686,7 +687,8 @@ public class StatusController
 				continue;
 			}
 
-			eff.DisableEfficacy();
+			if( eff.IsBreak == false )
+				eff.DisableEfficacy();
 			this._EfficacyList.RemoveAt( i );
 		}
 
