@@ -152,7 +152,7 @@ public class SupportContainerBox : MonoBehaviour
 	{
 		if(_StockNumText != null){
 			// Renders as count and maximum, for example "2/5".
-			_StockNumText.text = "{0}/{0}".Replacement(_ContainerCount,_ContainerMax);
+			_StockNumText.text = "{0}/{1}".Replacement(_ContainerCount,_ContainerMax);
 		}
 		// With nothing in stock, the label shows the wait for the next container and the button is
 		// disabled.
