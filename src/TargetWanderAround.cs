@@ -184,14 +184,14 @@ public class TargetWanderAround : MonoBehaviour
 		}
 
 		viewVector = viewVector.normalized;
-		_Transform.position = viewVector * _Distance;
+		_Transform.position = _Target.transform.position + viewVector * _Distance;
 
 		RaycastMove();
 	}
 
 	private void RaycastMove()
 	{
-		Ray ray = new Ray(_Target.position, _Transform.position);
+		Ray ray = new Ray(_Target.position, _Transform.position - _Target.position);
 		RaycastHit hit;
 		// A hit on the masked layer within the zoom distance pulls the camera in to the hit's
 		// distance.
@@ -204,7 +204,7 @@ public class TargetWanderAround : MonoBehaviour
 			direcNorm = viewVector.normalized;
 			distance = (_Target.position - hit.point).magnitude;
 
-			_Transform.position = direcNorm * distance;
+			_Transform.position = _Target.position + direcNorm * distance;
 		}
 	}
 
