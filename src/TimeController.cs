@@ -134,7 +134,7 @@ public class TimeController : SingletonByMonoBehaviour<TimeController>
 
 		if( _TimeSyncInterval.UpdateTime( true ) == true )
 		{// ゲームの現在の時間を送る.
-			string parameter = ( int )SyncDataType.GameTime + "|" + mGameTime.ToString();
+			string parameter = ( int )SyncDataType.GameTime + "|" + mGameTime.ToString( System.Globalization.CultureInfo.InvariantCulture );
 			PhotonController.Instance.SendSyncData( PhotonSyncDataType.GameTime, parameter );
 		}
 	}
@@ -160,7 +160,7 @@ public class TimeController : SingletonByMonoBehaviour<TimeController>
 			SyncDataType type = ( SyncDataType )int.Parse( parameters[ 1 ] );
 			switch( type )
 			{
-				case SyncDataType.GameTime: mGameTime = float.Parse( parameters[ 2 ] ); break;
+				case SyncDataType.GameTime: mGameTime = float.Parse( parameters[ 2 ], System.Globalization.CultureInfo.InvariantCulture ); break;
 				case SyncDataType.Pause: _IsBattlePause = bool.Parse( parameters[ 2 ] ); break;
 			}
 		}
