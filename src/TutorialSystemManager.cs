@@ -1510,7 +1510,7 @@ public class TutorialSystemManager : SingletonByMonoBehaviour<TutorialSystemMana
 
 			// Talk windows are keyed by their position value, so one window can be open per
 			// position.
-			if (!mTutorialTalkObjects.ContainsKey(position))
+			if (!dic.ContainsKey(position) || !mTutorialTalkObjects.ContainsKey(dic[position]))
 			{
 				if (dic.ContainsKey(position))
 				{
