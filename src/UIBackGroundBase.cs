@@ -55,20 +55,20 @@ public class UIBackGroundBase <T> : SingletonByMonoBehaviour< T >
 		img.gameObject.SetActive(true);
 		_crrentImage = img;
 
-		if ( img.Fader )
+		if ( out_img.Fader )
 		{
-			img.FaderTimer = img.gameObject.AddComponent<Timer>();
+			out_img.FaderTimer = out_img.gameObject.AddComponent<Timer>();
 			
-			img.FaderTimer.WaitForCallback( img.Fader.time , ()=>{
-				img.gameObject.SetActive(false);
+			out_img.FaderTimer.WaitForCallback( out_img.Fader.time , ()=>{
+				out_img.gameObject.SetActive(false);
 			});
 			
-			img.Fader.Close();
+			out_img.Fader.Close();
 			
 		}
 		else
 		{
-			img.gameObject.SetActive(false);
+			out_img.gameObject.SetActive(false);
 		}
 		
 		// Returns the image that was current before, or null if none was set.
