@@ -25,6 +25,7 @@ public class UICardControllBig : UIControllBase
 
 	private GameObject	charaModel;	//キャラ
 	private GameObject	effectModel;	//エフェクト
+	private Coroutine	charaModelLoadCoroutine;	//キャラロード
 
 	/*
 	 * 配置部品
@@ -240,7 +241,9 @@ public class UICardControllBig : UIControllBase
 			EffctLoad(_monsterJoin);
 			if(uiTexture != null)
 				NGUITools.SetActive(uiTexture.gameObject,false);
-			StartCoroutine(CharaModelLoad(_monsterJoin));
+			if (charaModelLoadCoroutine != null)
+				StopCoroutine(charaModelLoadCoroutine);
+			charaModelLoadCoroutine = StartCoroutine(CharaModelLoad(_monsterJoin));
 		}
 	}
 	private IEnumerator CharaModelLoad(MonsterJoin mj)
