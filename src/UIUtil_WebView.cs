@@ -72,9 +72,9 @@ public class UIUtil_WebView : MonoBehaviour
 				array[i] = camera.WorldToScreenPoint(worldCorners[i]);
 			}
 			Size.x = Mathf.Abs(array[0].x);
-			Size.y = Mathf.Abs(array[0].y);
+			Size.y = Mathf.Abs((float)Screen.height - array[2].y);
 			Size.z = Mathf.Abs((float)Screen.width - array[2].x);
-			Size.w = Mathf.Abs((float)Screen.height - array[2].y);
+			Size.w = Mathf.Abs(array[0].y);
 			float x = ScreenResolution.start_screen_size.x / (float)Screen.width;
 			float y = ScreenResolution.start_screen_size.y / (float)Screen.height;
 			Size.x *= x;
