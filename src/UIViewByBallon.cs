@@ -84,8 +84,8 @@ public class UIViewByBallon : UIViewBase
       var info = _Animator.GetCurrentAnimatorStateInfo(0);
       //ループ中ならスルー
       if (info.fullPathHash == _LoopInfo.fullPathHash) return;
-      //アニメーションの進行が半分以上ならスルー
-      if (info.normalizedTime >= 0.5f) return;
+      //アニメーションの進行が半分未満ならスルー
+      if (info.normalizedTime < 0.5f) return;
 
       SetActive(false);
       UIObject.SetActive(false);
