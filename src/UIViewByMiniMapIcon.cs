@@ -219,7 +219,7 @@ public class UIViewByMiniMapIcon : UIViewBase
     /// </summary>
     public void AddGeneralTelmerio(GeneralCore core)
     {
-        // Slots are filled in order at _GeneralCount. A call once MAX_GENERAL_ICONS are in use is
+        // Each call takes the first free slot. A call once MAX_GENERAL_ICONS are in use is
         // logged and ignored.
         if(core == null)
         {
@@ -237,25 +237,32 @@ public class UIViewByMiniMapIcon : UIViewBase
             _GeneralCount = 0;
         }
 
-        if (_GeneralIcons[_GeneralCount] == null)
+        var slot = System.Array.FindIndex(_GeneralList, g => g == null);
+        if (slot < 0)
         {
-            Debug.LogError("Not General Icons. Index:{0}", _GeneralCount);
+            Debug.LogError("General Icons Limit Over");
             return;
         }
 
-        _GeneralList[_GeneralCount] = core;
-        _GeneralIcons[_GeneralCount].gameObject.SetActive(true);
-        _GeneralIcons[_GeneralCount].gameObject.transform.SetPosition(core.gameObject);
-        _GeneralIcons[_GeneralCount].gameObject.transform.SetPositionY(0.1f);
+        if (_GeneralIcons[slot] == null)
+        {
+            Debug.LogError("Not General Icons. Index:{0}", slot);
+            return;
+        }
+
+        _GeneralList[slot] = core;
+        _GeneralIcons[slot].gameObject.SetActive(true);
+        _GeneralIcons[slot].gameObject.transform.SetPosition(core.gameObject);
+        _GeneralIcons[slot].gameObject.transform.SetPositionY(0.1f);
 
         // The sprite name comes from the team colour and the first four characters of the unit
         // name, so the name needs at least four characters.
         var spriteName = "map_icon_{0}_{1}".Replacement(
             core.OwnTeam != ChrDefine.UnitTeam.Republic ? "red" : "blue",
             core.Name.Substring(0, 4));
-        UtilityUI.SetSimpleIcon(_GeneralIcons[_GeneralCount], spriteName);
+        UtilityUI.SetSimpleIcon(_GeneralIcons[slot], spriteName);
         // Own-team units are turned 180 degrees around Y, and enemy units keep zero rotation.
-        _GeneralIcons[_GeneralCount].gameObject.transform.localEulerAngles = !SingletonByMonoBehaviour<ObjectPlayer>.Instance.IsTeam(core.OwnTeam) 
+        _GeneralIcons[slot].gameObject.transform.localEulerAngles = !SingletonByMonoBehaviour<ObjectPlayer>.Instance.IsTeam(core.OwnTeam) 
             ? Vector3.zero 
             : new Vector3(0, 180.0f, 0);
 
@@ -321,8 +328,11 @@ public class UIViewByMiniMapIcon : UIViewBase
             if (_CameraPositionObject != null)
             {
                 _CameraObject.transform.position = _CameraPositionObject.transform.position;
-                _JammingObject.transform.position = new Vector3(_CameraPositionObject.transform.position.x,
-                    _JammingObject.transform.position.y, _CameraPositionObject.transform.position.z);
+                if (_JammingObject)
+                {
+                    _JammingObject.transform.position = new Vector3(_CameraPositionObject.transform.position.x,
+                        _JammingObject.transform.position.y, _CameraPositionObject.transform.position.z);
+                }
             }
         }
 
@@ -381,21 +391,20 @@ public class UIViewByMiniMapIcon : UIViewBase
             return;
         }
 
-        // One-time setup. A player in standby on the first pass is hidden here and returns before
-        // its sprite and colour are set.
+        // One-time setup. A player in standby on the first pass is hidden here but still gets
+        // its sprite and colour.
         if (!_Initilaze)
         {
             if (player.CheckChrFlag(ChrDefine.ChrFlag._standby))
             {
                 _PlayerIcons[index].gameObject.GetParent().SetActive(false);
-                return;
             }
 
             if (index == 0)
             {
                 _PlayerIcons[index].gameObject.SetActive(true);
             }
-            else
+            else if (!player.CheckChrFlag(ChrDefine.ChrFlag._standby))
             {
                 _PlayerIcons[index].gameObject.GetParent().SetActive(true);
             }
@@ -565,7 +574,7 @@ public class UIViewByMiniMapIcon : UIViewBase
         var index = 0;
         foreach (var player in SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList())
         {
-            if(player.IsPlayer)
+            if(player == null || player.IsPlayer)
             {
                 continue;
             }
@@ -600,7 +609,7 @@ public class UIViewByMiniMapIcon : UIViewBase
         var index = 0;
         foreach (var player in SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList())
         {
-            if (player.IsPlayer)
+            if (player == null || player.IsPlayer)
             {
                 continue;
             }
