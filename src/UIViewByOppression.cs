@@ -32,6 +32,7 @@ public class UIViewByOppression : UIViewBase
         // Fires the animation trigger each time the panel is enabled.
         EnableCallback = obj =>
         {
+            _Changed = false;
             SwitchParameter();
         };
     }
