@@ -41,9 +41,8 @@ public class UIViewByPower : UIViewBase
 		}
 		else
 		{
-			// Integer division: with both scores above zero this is 0 unless E_Score equals
-			// AllScore, so the gauge does not show partial ratios.
-			_PowerSlider.value = (E_Score/AllScore);
+			// Share of the ScoreRepublic side, matching the ends used for a zero side above.
+			_PowerSlider.value = ((float)R_Score/AllScore);
 		}
 	}
 
