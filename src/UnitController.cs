@@ -97,7 +97,7 @@ public class UnitController : SystemBase<UnitController> {
 				if (unit.LeaderChar.CharType != CharacterCore.CharacterType.General)
 					continue;
 				if (unit.LeaderChar.IsDeath)
-					break;
+					continue;
 				return true;
 			}
 			foreach (CharacterUnit unit in mUnitList_R)
@@ -109,7 +109,7 @@ public class UnitController : SystemBase<UnitController> {
 				if (unit.LeaderChar.CharType != CharacterCore.CharacterType.General)
 					continue;
 				if (unit.LeaderChar.IsDeath)
-					break;
+					continue;
 				return true;
 			}
 			return false;
@@ -136,15 +136,15 @@ public class UnitController : SystemBase<UnitController> {
 
 	/// <summary>
 	/// Packs an id as team in bits 28-31, the playable character's UniqueID in bits 24-27, the type
-	/// in bits 20-23 and the create counter in bits 0-19. Bits 16-19 stay zero here because they
+	/// in bits 20-23 and the create counter in bits 0-15. Bits 16-19 stay zero here because they
 	/// hold the core slot in core ids. With team value 1, type value 2, counter 5 and no playable
 	/// character, the id is 0x10200005.
 	/// </summary>
 	public uint GetUnitUniqueID(ChrDefine.UnitTeam team, CharacterCore.CharacterType type)
 	{
-		// Only the low 20 bits of the counter are kept, so these bits repeat after 1,048,576
+		// Only the low 16 bits of the counter are kept, so these bits repeat after 65,536
 		// calls.
-		uint ret = (uint)(_UnitCreateCount & 0xFFFFF);
+		uint ret = (uint)(_UnitCreateCount & 0xFFFF);
 		ret |= ((uint)team) << 28;
 		if (ObjectPlayer.Instance.PlayableChar != null)
 			ret |= ObjectPlayer.Instance.PlayableChar.UniqueID << 24;
