@@ -200,7 +200,7 @@ public class MyUtility
     /// <returns>計算結果</returns>
     public static uint tstorFLAG2(uint value, uint flags)
     {
-        return value | flags;
+        return value & flags;
     }
 
     /// <summary>
@@ -352,7 +352,7 @@ public class MyUtility
 				return Xor(mParam);
 			}
 			set {
-                Array.Copy(mParam, ParamOld, ParamOld.Length);
+                ParamOld = mParam.Clone() as byte[];
                 mParam = Xor(value);
                 IsChangeFlag = true;
 			}
@@ -391,13 +391,13 @@ public class MyUtility
         {
             Action ok = () => {
                 IsChangeFlag = false;
-                Array.Copy(mParam, ParamOld, ParamOld.Length);
+                ParamOld = mParam.Clone() as byte[];
             };
 
             Action ng = () => {
                 if (IsChangeFlag)
                 {
-                    Array.Copy(mParam, ParamOld, ParamOld.Length);
+                    ParamOld = mParam.Clone() as byte[];
                     IsChangeFlag = false;    
                 }
             };
@@ -426,6 +426,7 @@ public class MyUtility
 		}
 		
 		private T Xor(byte[] n) {
+            if (mParamCopy.Length != n.Length) mParamCopy = new byte[n.Length];
             Array.Copy(n, mParamCopy, mParamCopy.Length);
             PackUtility.cryptXOR(mParamCopy, 0, mParamCopy.Length, mSeed);
             object o = bytesToObject(mParamCopy);
