@@ -296,9 +296,9 @@ public static class UtilityUI
             return;
         }
 
-		if (ILoadJsonUserDefault<MstMonster>.GetInstance() == null || !ILoadJsonUserDefault<MstMonster>.GetInstance().isLoaded())
+		if (ILoadJsonUserDefault<WeaponStatus>.GetInstance() == null || !ILoadJsonUserDefault<WeaponStatus>.GetInstance().isLoaded())
 		{
-			Debug.LogError("It can not acquire MstMonster because it is being read or since an instance has not been created.");
+			Debug.LogError("It can not acquire WeaponStatus because it is being read or since an instance has not been created.");
 			return;
 		}
 
