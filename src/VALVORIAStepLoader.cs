@@ -103,7 +103,7 @@ public class VALVORIAStepLoader : VALVORIADefault
 		{
 			Debug.Log("<color=#ffffff>progressListChange: {0}</color>", LoadUri.getUriName(loader.transform));
 
-			tmpProgressList.Add(loader, loader.location_component.ProgressList);
+			tmpProgressList.Add(loader, new List<ILocationEntity.LocationProgressData>(loader.location_component.ProgressList));
 			loader.location_component.ProgressList.Clear();
 		}
 		else if (tmpProgressList.ContainsKey(loader) && !result)
