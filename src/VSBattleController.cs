@@ -221,11 +221,14 @@ public class VSBattleController : SingletonByMonoBehaviour<VSBattleController>
         
         // After OUT, this polls each frame until the effect animator's state hash matches the one
         // stored in Initialize.
-        AnimatorStateInfo info = SingletonByMonoBehaviour<VSBattleController>.Instance._EffectAnimator.GetCurrentAnimatorStateInfo(0);
-        while (SingletonByMonoBehaviour<VSBattleController>.Instance._AnimatorState.fullPathHash != info.fullPathHash)
+        if (null != SingletonByMonoBehaviour<VSBattleController>.Instance._EffectAnimator)
         {
-            yield return 0;
-            info = SingletonByMonoBehaviour<VSBattleController>.Instance._EffectAnimator.GetCurrentAnimatorStateInfo(0);
+            AnimatorStateInfo info = SingletonByMonoBehaviour<VSBattleController>.Instance._EffectAnimator.GetCurrentAnimatorStateInfo(0);
+            while (SingletonByMonoBehaviour<VSBattleController>.Instance._AnimatorState.fullPathHash != info.fullPathHash)
+            {
+                yield return 0;
+                info = SingletonByMonoBehaviour<VSBattleController>.Instance._EffectAnimator.GetCurrentAnimatorStateInfo(0);
+            }
         }
 
         yield return new WaitForSeconds(1.0f);
