@@ -454,7 +454,7 @@ internal class APEvent_Lobby_Other :APEvent_Lobby_ChildBase
 					availableBytes = (long)availableBlocks * blockSize;
 				}
 			}
-			catch (ExitGUIException)
+			catch (Exception)
 			{
 				// Report one MB more than required, so CheckStorageCapacity shows no dialog when
 				// the StatFs query throws this exception.
