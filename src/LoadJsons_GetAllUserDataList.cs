@@ -40,7 +40,8 @@ public class LoadJsons_GetAllUserDataList : ILoadJsonUserNlib<JsonData_AllUserDa
 			{
 				continue;
 			}
-			var loader = (gameObject.GetComponent(part.Value) ?? gameObject.AddComponent(part.Value)) as ILoadStreamUser;
+			var loader = gameObject.GetComponent(part.Value) as ILoadStreamUser;
+			if (loader == null) loader = gameObject.AddComponent(part.Value) as ILoadStreamUser;
 			part.Value.GetMethod("AddJsonData", new Type[] { typeof(JsonData), typeof(string) }).Invoke(loader, new object[] { val, part.Key });
 			loader.setLoaded(true);
 		}
