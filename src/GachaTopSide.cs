@@ -43,7 +43,8 @@ public class GachaTopSide : UIControllBase
 	{
 		get
 		{
-			UIWidget widget = GetComponent<UIWidget>() ?? GetComponentInChildren<UIWidget>(true);
+			UIWidget widget = GetComponent<UIWidget>();
+			if (widget == null) widget = GetComponentInChildren<UIWidget>(true);
 			return widget == null ? Vector2.zero : new Vector2(widget.width, widget.height);
 		}
 	}
