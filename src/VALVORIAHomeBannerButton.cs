@@ -204,7 +204,9 @@ public class VALVORIAHomeBannerButton : VALVORIADefault
 	{
 		string keyname = banner.Bundle + "@" + banner.Atlas;
 		var copy = FactoryPrefab.Create(origin, String.Format("{0}.{1}.{2}", bannerNum, origin.name, banner.Image));
-		(copy.GetComponent<APEvent_Lobby_Home>() ?? copy.AddComponent<APEvent_Lobby_Home>()).myBanner = banner;
+		var home = copy.GetComponent<APEvent_Lobby_Home>();
+		if (home == null) home = copy.AddComponent<APEvent_Lobby_Home>();
+		home.myBanner = banner;
 		UtilityGame.AddDefaultSE(copy);
 
 		var loader = new FactoryAssetFromAssetBundle<UIAtlas>();
