@@ -36,7 +36,8 @@ public  class SequenceHundleEyecatch : ISequenceHundle {
     public override IEnumerator View( ) {
         GameObject cc = getCharacter( chara_categ.eyecatch );
         cc.SetActive( true );
-        ctr = cc.GetComponent<BRINENEX_Animator_Controll>( ) ?? cc.AddComponent<BRINENEX_Animator_Controll>( );
+        ctr = cc.GetComponent<BRINENEX_Animator_Controll>( );
+        if( ctr == null ) ctr = cc.AddComponent<BRINENEX_Animator_Controll>( );
         if( ctr ) {
             ctr.isAutoPlay = false;
             SystemBase<AudioManager2>.Instance.ReqSE( "se_GameStart", null );
