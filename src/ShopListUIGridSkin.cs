@@ -72,7 +72,8 @@ public class ShopListUIGridSkin : MonoBehaviour, IShopListView
 				label.text = data.name;
 			}
 			ShopItemData target = data;
-			UIEventTrigger trigger = item.GetComponent<UIEventTrigger>() ?? item.AddComponent<UIEventTrigger>();
+			UIEventTrigger trigger = item.GetComponent<UIEventTrigger>();
+			if (trigger == null) trigger = item.AddComponent<UIEventTrigger>();
 			EventDelegate.Set(trigger.onClick, () => OnClickItem(target));
 			_Items.Add(item);
 		}
