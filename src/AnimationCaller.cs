@@ -121,6 +121,8 @@ public class AnimationCaller : MonoBehaviour
         {
             return;
         }
+        if (checkexists && animation.IsPlaying(clip))
+            return;
         animation[clip].time = time;
         animation[clip].speed = speed;
         // Fade length in seconds, used only when the clip is not already playing.
@@ -145,7 +147,9 @@ public class AnimationCaller : MonoBehaviour
         {
             if (checkexists) return;
             // A clip that is already playing restarts at once with no fade.
-            animation.CrossFadeQueued(clip, 0f, QueueMode.PlayNow).speed = speed;
+            AnimationState queued = animation.CrossFadeQueued(clip, 0f, QueueMode.PlayNow);
+            queued.speed = speed;
+            queued.time = time;
         }
         else
         {
