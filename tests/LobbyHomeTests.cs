@@ -405,6 +405,22 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// A tap on a gacha banner whose detail names an enclosure hands that enclosure to the
+		/// gacha tab.
+		/// </summary>
+		[Fact]
+		public void AGachaBannerHandsItsEnclosureToTheGachaTab()
+		{
+			LobbyParts.Lobby(server, new Dictionary<string, string> { { "GetBannerInfoData", GameServer.Ok(
+				"[{\"Category\":\"Home\",\"Index\":\"1\",\"Image\":\"gacha\",\"Bundle\":\"Banner\",\"Atlas\":\"banner\",\"State\":\"{\\\"state\\\":\\\"LLState_Lobby_Gasha\\\",\\\"enclosureId\\\":7}\"}]") } });
+			var wrap = BannerLine();
+			Assert.True(RunUntil(() => wrap.Find("banner") == null && wrap.childCount == 1));
+			wrap.GetChild(0).SendMessage("Event_Select_Bannar");
+			Assert.Equal(7, GachaTopMenu.AwakeEnclosureId);
+			GachaTopMenu.AwakeEnclosureId = 0;
+		}
+
+		/// <summary>
 		/// A tap on a web page banner opens its page (the banner's event title page) once, however
 		/// often it is tapped while the page is open.
 		/// </summary>
