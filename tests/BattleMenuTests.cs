@@ -47,7 +47,7 @@ namespace Tests
 		/// tab by the footer's button, then the setting screen of a random battle with its
 		/// prefab's part.
 		/// </summary>
-		BattleSetting Setting(IDictionary<string, string> replies = null)
+		BattleSetting Setting(IDictionary<string, string> replies = null, params string[] parts)
 		{
 			var all = new Dictionary<string, string> { { "GetAllUserDataList", LobbyParts.Units } };
 			if (replies != null) foreach (var r in replies) all[r.Key] = r.Value;
@@ -57,7 +57,7 @@ namespace Tests
 			Reach<LLState_Lobby_Battle>();
 			LobbyParts.Send("APEvent_Lobby_Battle", "Event_Select_Random");
 			Reach<LLState_Lobby_BattleSetting>();
-			return Screen<Lobby_BattleSetting>("BattleSetting", "BattleSetting/arrow").AddComponent<BattleSetting>();
+			return Screen<Lobby_BattleSetting>(new[] { "BattleSetting", "BattleSetting/arrow" }.Concat(parts).ToArray()).AddComponent<BattleSetting>();
 		}
 
 		[Fact]
@@ -96,6 +96,19 @@ namespace Tests
 				picked.Add(LocationEntityBase<Lobby>.getInstance().SelectUseInventoryId);
 			}
 			Assert.Equal(new[] { 101, 100, 101 }, picked);
+		}
+
+		/// <summary>
+		/// A pilot set for the battle with no pilots in the owner's data still leaves the units to
+		/// flick through.
+		/// </summary>
+		[Fact]
+		public void WithAPilotSetButNoPilotDataFlicksStillPickTheNextUnit()
+		{
+			var setting = Setting(new Dictionary<string, string> { { "GetUserData", LobbyParts.Profile(",\"useSubPilotId\":7") },
+				{ "GetAllUserDataList", LobbyParts.Units.Replace("]}]", "],\"subPilot\":[]}]") } }, "BattleSetting/setting/skill/chara_base/chara");
+			setting.OnFlickLeft();
+			Assert.Equal(101, LocationEntityBase<Lobby>.getInstance().SelectUseInventoryId);
 		}
 
 		[Fact]
