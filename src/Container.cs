@@ -820,6 +820,7 @@ public class Container : UIControllBase
 					if (PlayerGuide.CorutineRoot) {
 						PlayerGuide.CorutineRoot.StartCoroutine(enm);
 					}
+					else { mCCAGWAction(); }
 				}
 			}
 			break;
