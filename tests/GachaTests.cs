@@ -42,10 +42,10 @@ namespace Tests
 		/// <summary>
 		/// The gacha tab's menu with its list and the main panel's three buy buttons, shown once the list is read.
 		/// </summary>
-		static GameObject Menu(GameServer server, int totalPaidPoint, int paidPoint, string drawReply)
+		static GameObject Menu(GameServer server, int totalPaidPoint, int paidPoint, string drawReply, string list = List)
 		{
 			Lobby(server, typeof(LLState_Lobby_Gasha), totalPaidPoint, paidPoint, new Dictionary<string, string> {
-				{ "GetGachaList", GameServer.Ok(List) }, { "GachaMain", drawReply } });
+				{ "GetGachaList", GameServer.Ok(list) }, { "GachaMain", drawReply } });
 			var root = LobbyParts.Child(LocationEntityBase<Lobby_Gasha>.getInstance().gameObject, "UI_layout_lottery");
 			root.AddComponent<Animator>();
 			LobbyParts.Child(root, "detail/window/base/image").AddComponent<UISprite>();
@@ -60,7 +60,8 @@ namespace Tests
 			LobbyParts.Child(scroll, "grid").AddComponent<UIGrid>();
 			LobbyParts.Child(root, "list/window/Label").AddComponent<UILabel>();
 			root.AddComponent<GachaTopMenu>();
-			Assert.True(RunUntil(() => LobbyParts.Child(root, "detail/btn_10/10point_base/num").GetComponent<UILabel>().text == "300"));
+			if (list == List)
+				Assert.True(RunUntil(() => LobbyParts.Child(root, "detail/btn_10/10point_base/num").GetComponent<UILabel>().text == "300"));
 			return root;
 		}
 
@@ -73,6 +74,20 @@ namespace Tests
 		static string[] Draws(GameServer server)
 		{
 			return server.Requests.Where(r => r.Api == "GachaMain").Select(r => r.Form["gacha_type"] + "/" + r.Form["container_num"]).ToArray();
+		}
+
+		/// <summary>
+		/// A list without paid draws leaves the menu empty, and the screen mask raised for the
+		/// request is lifted again.
+		/// </summary>
+		[Fact]
+		public void AnEmptyListLiftsTheScreenMask()
+		{
+			using (var server = new GameServer())
+			{
+				Menu(server, 0, 0, GameServer.Ok("[]"), "[]");
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GetGachaList") && !ScreenMaskController.getInstance().gameObject.activeSelf));
+			}
 		}
 
 		[Fact]
