@@ -508,14 +508,14 @@ public class DialogController:BRINENEX_Animator_Controll {
 	public bool requestFlag;
 
 	void ExecuteDialog (string[] messages, Dictionary<selector, Customize> setting) {
-		Debug.Log ("<color=#ff5500>Normal ExecuteDialog : {0}/ {1}</color>", messages [0], messages [1]);
+		Debug.Log ("<color=#ff5500>Normal ExecuteDialog : {0}/ {1}</color>", messages.Length > 0 ? messages [0] : "", messages.Length > 1 ? messages [1] : "");
 		AudioManager2.Instance.ReqSE(AudioClipsetting.CallSE.se_Window.ToString(), Singleton<AudioManager_DefineSetting>.GetInstance().assetBundleCmn);
 
 		lock (instance) {
 			ExecuteDialogAnimate (true);
 		}
-		head_label.text = string.Format (Define._dialog_head_message_format, messages[0].Trim ());
-		label.text = string.Format (Define._dialog_message_format, messages[1].Trim ());
+		head_label.text = string.Format (Define._dialog_head_message_format, (messages.Length > 0 ? messages[0] : "").Trim ());
+		label.text = string.Format (Define._dialog_message_format, (messages.Length > 1 ? messages[1] : "").Trim ());
 		Debug.Log ("label : {0}", LoadUri.getUriName (label.transform));
 		ClearCallbackActions ();
 		// buttons must contain every selector key, or the lookup throws. Null entries are skipped.
@@ -560,15 +560,15 @@ public class DialogController:BRINENEX_Animator_Controll {
 			}
 		}
 
-		// Help is hidden whenever any callback exists. A setting that already gave help an action
-		// makes Add throw here.
+		// Help is hidden whenever any callback exists. An action that the setting gave help is
+		// replaced here.
 		if (callbacks.Count > 0) {
 			buttons [selector.help].SetActive (false);
 
 			var webviewsetting = new BannerList { SubCategory = webview_help };
 			// Hides the dialog and opens the help web page. When that state calls AddCallback, the
 			// dialog is shown again with the IN animation.
-			callbacks.Add (selector.help, () => {
+			callbacks [selector.help] = () => {
 				if (instance)
 					instance.gameObject.SetActive (false);
 
@@ -581,7 +581,7 @@ public class DialogController:BRINENEX_Animator_Controll {
 				};
 				BackGroundFrame.additive_state = add_state;
 
-			});
+			};
 		}
 
 
