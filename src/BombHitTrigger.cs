@@ -190,7 +190,7 @@ public class BombHitTrigger : HitTriggerBase
 	{
 		// ターゲット対象を取得
 		_EnemyTurretList = FindRangeInTargetController.FindTargetsInRange(
-			SystemBase<TurretController>.Instance.GetTurretList(),
+			SystemBase<TurretController>.Instance.GetTurretList(Bullet.Owner.HostileTeam),
 			obj => false,
 			obj => obj);
 		
