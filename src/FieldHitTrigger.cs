@@ -119,8 +119,7 @@ public class FieldHitTrigger : HitTriggerBase
 			}
 		}
 
-		// The turret list is taken without a team argument.
-		foreach(TurretCore target in SystemBase<TurretController>.Instance.GetTurretList())
+		foreach(TurretCore target in SystemBase<TurretController>.Instance.GetTurretList(hitOwner.HostileTeam))
 		{
 			if(target == null)
 			{
