@@ -72,6 +72,30 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The training select's buttons are built also when the stage list's loader comes after
+		/// the button list.
+		/// </summary>
+		[Fact]
+		public void TrainingSelect_BuildsTheButtonsWhenTheStageListComesLater()
+		{
+			using (var server = new GameServer())
+			{
+				server.Reply("GetTrainingStageList", GameServer.Ok("[{\"stageName\":\"S1\",\"stageImg\":\"img\",\"trainingId\":5,\"isAdventure\":false,\"isClear\":false}]"));
+				BattleStage.Lobby(server);
+				Assert.True(GameFlow.OpenLobbyScreen(typeof(LLState_Lobby_Battle)));
+				EngineLoop.Step();
+				LobbyParts.Send("APEvent_Lobby_Battle", "Event_Select_Training");
+				BattleMenuTests.Reach<LLState_Lobby_BattleTrainingSelect>();
+				var list = LobbyParts.Parts(LocationEntityBase<Lobby_BattleTrainingSelect>.getInstance().gameObject, "ButtonList",
+					"ButtonList/button_01/Label:UILabel", "ButtonList/adv_01/Label:UILabel", "ButtonList/grid:UIGrid");
+				LobbyParts.Send("APEvent_Lobby_BattleTrainingSelect", "Attach_ButtonList", new VALVORIASendMessageTelegram { gameObject = list });
+				EngineLoop.Step();
+				list.AddComponent<LoadJsons_GetTrainingStageList>();
+				Assert.True(EngineLoop.RunUntil(() => list.transform.Find("grid").childCount == 1, 5f, true));
+			}
+		}
+
+		/// <summary>
 		/// The lobby state of a chosen training stage: the stage's quest setting, the training select
 		/// of the battle tab with the server's stage list, the stage's button, then the training
 		/// info's start button.
