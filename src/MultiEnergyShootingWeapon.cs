@@ -152,7 +152,10 @@ internal class MultiEnergyShootingWeaponField : MultiShootingWeapon
 	{
 		base.Terminate();
 		// Terminating also terminates the sub weapon.
-		_SubWeapon.Terminate();
+		if (_SubWeapon != null)
+		{
+			_SubWeapon.Terminate();
+		}
 	}
 }
 
