@@ -10,7 +10,7 @@ public class ParameterCameraSetting : MonoBehaviour
 	public void SetFil()
 	{
 		Camera cam = gameObject.GetComponent<Camera>();
-		cam.orthographicSize = float.Parse(telegram.Parameter);
+		cam.orthographicSize = float.Parse(telegram.Parameter, System.Globalization.CultureInfo.InvariantCulture);
 	}
 #endif
 	/// <summary>
