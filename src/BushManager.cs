@@ -114,6 +114,10 @@ public class BushManager : SingletonByMonoBehaviour<BushManager>
 			PlayerCore[] PCArray = ObjectPlayer.Instance.GetPlayerList();
 			for( int i = 0; i < PCArray.Length; ++i )
 			{
+				if( PCArray[ i ] == null )
+				{
+					continue;
+				}
 				if( PCArray[ i ].CheckChrFlag( ChrDefine.Flag.DeathMask ) == true )
 				{
 					continue;
