@@ -64,6 +64,30 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// A flick on the character catalog shows the next owned sub pilot, and wraps.
+		/// </summary>
+		[Fact]
+		public void AFlickShowsTheNextOwnedSubPilot()
+		{
+			using (var server = new GameServer())
+			{
+				Screens.Json("MstSubPilot", Pilots);
+				Assert.True(Screens.Other(server, new Dictionary<string, string> {
+					{ "GetAllUserDataList", GameServer.Ok("[{\"subPilot\":[{\"index\":\"11\",\"mstId\":3},{\"index\":\"12\",\"mstId\":1}]}]") } }));
+				Screens.Click("Lobby_Other/catalog");
+				Assert.True(RunUntil(() => Screens.Active(typeof(LLState_Lobby_OtherCatalog))));
+
+				var screen = CharacterCatalog();
+				Assert.True(RunUntil(() => Cards().Length == 2));
+				var select = screen.GetComponent<OtherCatalog_CaracterSelect>();
+				select.OnFlickLeft();
+				Assert.Equal("Cal", Detail(screen, "chara_name"));
+				select.OnFlickLeft();
+				Assert.Equal("Aki", Detail(screen, "chara_name"));
+			}
+		}
+
 		static UICardControllCaracter[] Cards()
 		{
 			var list = Object.FindObjectsOfType<ListControllerCharacterCatalog>().FirstOrDefault();
