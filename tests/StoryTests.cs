@@ -186,5 +186,22 @@ namespace Tests
 				Assert.Null(LocationEntityBase<VSequence>.getInstance());
 			}
 		}
+
+		/// <summary>
+		/// After the warning of a refused scenario the row asks the server again on the next click.
+		/// </summary>
+		[Fact]
+		public void ARowWhoseScenarioWasRefusedAsksAgainOnTheNextClick()
+		{
+			using (var server = new GameServer())
+			{
+				var row = ClickStory(server, GameServer.Ok("[]", 1));
+				Assert.True(RunUntil(() => GameFlow.DialogShown));
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => !GameFlow.DialogShown));
+				UICamera.Notify(row.gameObject, "OnClick", null);
+				Assert.True(RunUntil(() => Plays(server) == 2));
+			}
+		}
 	}
 }
