@@ -620,7 +620,7 @@ public class WeaponBase : MonoBehaviour
     /// </summary>
 	public string[] GetBulletEffect()
 	{
-		if (_BulletEffectName == null)
+		if (_BulletEffectName == null || _BulletEffectName.Length == 0)
 			_BulletEffectName = Status.EffectName.Split(',');
 
 		return _BulletEffectName;
