@@ -237,6 +237,11 @@ public class VSBattleController : SingletonByMonoBehaviour<VSBattleController>
         // parented under those slots.
         foreach (PlayerCore model in SingletonByMonoBehaviour<ObjectPlayer>.Instance.GetPlayerList())
         {
+            if (null == model)
+            {
+                continue;
+            }
+
             model.SetParent(SingletonByMonoBehaviour<CharacterLoadManager>.Instance.PlayerBox);
         }
 
