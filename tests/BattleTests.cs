@@ -107,6 +107,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The power gauge shows the republic's share of the victory points.
+		/// </summary>
+		[Fact]
+		public void PowerGauge_ShowsTheRepublicShareOfThePoints()
+		{
+			BattleStage.StartOffline();
+			var hud = new GameObject("Power");
+			var gauge = LobbyParts.Parts(hud, "power_gauge:UISlider", "Label_right:UILabel", "Label_left:UILabel").GetComponent<UISlider>();
+			hud.AddComponent<UIViewByPower>();
+			var score = BattleScoreManager.Instance;
+			score.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Republic);
+			score.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Republic);
+			score.CountUpDestroyedSoldier(ChrDefine.UnitTeam.Empire);
+
+			EngineLoop.Step();
+			Assert.Equal(6f / 9f, gauge.value, 3);
+		}
+
+		/// <summary>
 		/// A destroyed player gives the other team the share of the points that the own battle strength
 		/// has of all members' strength, times the member count; without strengths the full points.
 		/// Co-op battles give none.
