@@ -8,7 +8,7 @@ public class UserProfile_exp_slider : UserProfile_Base
     public override void Attach(GameObject g)
     {
         labelObject = g;
-        this.Value = (profile == null || profile.nextExp <= 0) ? 0.0f : (float)profile.exp / (float)profile.nextExp;
+        this.Value = (profile == null || profile.nextExp <= 0) ? 0.0f : (float)profile.exp / profile.nextExp;
     }
 
     public override void ViewLabel()

@@ -9,7 +9,7 @@ public class UserProfile_lp_slider : UserProfile_Base
     public override void Attach(GameObject g)
     {
         labelObject = g;
-        this.Value = (profile == null || profile.maxStamina <= 0) ? 0.0f : (float)profile.stamina / (float)profile.maxStamina;
+        this.Value = (profile == null || profile.maxStamina <= 0) ? 0.0f : (float)profile.stamina / profile.maxStamina;
     }
 
     public override void ViewLabel()
