@@ -28,10 +28,6 @@ public class AnimationCaller : MonoBehaviour
 
         if (animation.IsPlaying(clip))
         {
-            // With checkexists true, a clip that is already playing keeps running rather than
-            // restarting.
-            if (checkexists)
-                return;
             // PlayQueued returns a duplicate state separate from animation[clip], so the speed and
             // time are set on the returned state.
             AnimationState queued = animation.PlayQueued(clip, QueueMode.PlayNow);
