@@ -250,10 +250,7 @@ public class LoaderAttatch
 		
 		var name = containar.gameObject.name;
 		
-		var old_loader = getLoader(name);
-		if (old_loader != null) {
-						RemoveConfig (name);
-				}
+		RemoveConfig (name);
 		var filename = containar.AutoComponentName();
 		
 		var loader = setConfig<T> (name)
