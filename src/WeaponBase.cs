@@ -261,8 +261,7 @@ public class WeaponBase : MonoBehaviour
             if (Status == null) return string.Empty;
 
             // The names are split once and cached, so a later change to EffectName is not seen.
-            if (_BulletEffectName == null || _BulletEffectName.Length == 0)
-                _BulletEffectName = Status.EffectName.Split(',');
+            GetBulletEffect();
             if (_BulletEffectName.Length == 1)
                 return _BulletEffectName[0];
 
