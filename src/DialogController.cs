@@ -508,14 +508,16 @@ public class DialogController:BRINENEX_Animator_Controll {
 	public bool requestFlag;
 
 	void ExecuteDialog (string[] messages, Dictionary<selector, Customize> setting) {
-		Debug.Log ("<color=#ff5500>Normal ExecuteDialog : {0}/ {1}</color>", messages.Length > 0 ? messages [0] : "", messages.Length > 1 ? messages [1] : "");
+		string head = messages.Length > 0 ? messages [0] : "";
+		string body = messages.Length > 1 ? messages [1] : "";
+		Debug.Log ("<color=#ff5500>Normal ExecuteDialog : {0}/ {1}</color>", head, body);
 		AudioManager2.Instance.ReqSE(AudioClipsetting.CallSE.se_Window.ToString(), Singleton<AudioManager_DefineSetting>.GetInstance().assetBundleCmn);
 
 		lock (instance) {
 			ExecuteDialogAnimate (true);
 		}
-		head_label.text = string.Format (Define._dialog_head_message_format, (messages.Length > 0 ? messages[0] : "").Trim ());
-		label.text = string.Format (Define._dialog_message_format, (messages.Length > 1 ? messages[1] : "").Trim ());
+		head_label.text = string.Format (Define._dialog_head_message_format, head.Trim ());
+		label.text = string.Format (Define._dialog_message_format, body.Trim ());
 		Debug.Log ("label : {0}", LoadUri.getUriName (label.transform));
 		ClearCallbackActions ();
 		// buttons must contain every selector key, or the lookup throws. Null entries are skipped.

@@ -318,14 +318,16 @@ public class LargeDialogController : BRINENEX_Animator_Controll
         Dictionary<DialogController.selector, DialogController.Customize> setting)
     {
         // [0] is the title and [1] is the body; a missing entry is shown as empty.
-        Debug.Log("Large ExecuteDialog : {0}/ {1}", messages.Length > 0 ? messages[0] : "", messages.Length > 1 ? messages[1] : "");
+        string head = messages.Length > 0 ? messages[0] : "";
+        string body = messages.Length > 1 ? messages[1] : "";
+        Debug.Log("Large ExecuteDialog : {0}/ {1}", head, body);
         SystemBase<AudioManager2>.Instance.ReqSE(AudioClipsetting.CallSE.se_Window.ToString() , Singleton<AudioManager_DefineSetting>.GetInstance().assetBundleCmn);
         
         lock (instance)ExecuteDialogAnimate(true);
 
         // ダイアログのメッセージを設定
-        head_label.text = string.Format(Define._dialog_head_message_format, (messages.Length > 0 ? messages[0] : "").Trim());
-        label.text = string.Format(Define._dialog_message_format, (messages.Length > 1 ? messages[1] : "").Trim());
+        head_label.text = string.Format(Define._dialog_head_message_format, head.Trim());
+        label.text = string.Format(Define._dialog_message_format, body.Trim());
         // Resets scrolling so a new message does not open at the previous scroll offset.
         UIScrollView scroll = label.transform.parent.GetComponent<UIScrollView>();
         if(scroll){
