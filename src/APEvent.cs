@@ -30,6 +30,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 		{ typeof( LLState_Purchase                  ) , LocationKind.lab },
 		{ typeof( LLState_Lobby_ShopItem            ) , LocationKind.lab },
 		{ typeof( LLState_Lobby_ShopPoint           ) , LocationKind.lab },
+		{ typeof( LLState_Lobby_ShopParts           ) , LocationKind.lab },
 		{ typeof( LLState_Lobby_ShopItemRecovery    ) , LocationKind.lab },
 		{ typeof( LLState_Lobby_ShopTelmerio           ) , LocationKind.shop00 },
 		{ typeof( LLState_Lobby_View	            ) , LocationKind.home },
