@@ -529,9 +529,9 @@ internal class APEvent_BootFrame : AttachPrefabEvent_Base
 
     private void Event_Select_TitleDebugMenu()
     {
-        LoadBase.isLoading(true, this);
         if (0 < LoaderSetting.instance.Debug_LoadPrefab_Level)
         {
+            LoadBase.isLoading(true, this);
             LocationEntityBase<TitleDebugMenu>.LoadLocation(delegate
             {
                 LoadBase.isLoading(false, this);

@@ -115,6 +115,25 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The title's debug menu chosen with the debug level off (as the title's debug switch
+		/// leaves it): no menu opens and the title is not left loading.
+		/// </summary>
+		[Fact]
+		public void TheDebugMenuWithTheDebugLevelOffLeavesTheTitleNotLoading()
+		{
+			using (var server = new GameServer())
+			{
+				Assert.True(GameFlow.BootToTitle(server));
+				Assert.True(RunUntil(() => !LoadBase.isLoading()));
+				LoaderSetting.instance.Debug_LoadPrefab_Level = 0;
+				GameFlow.TitleButton("Event_Select_TitleDebugMenu");
+				EngineLoop.Run(1f, true);
+				Assert.False(LoadBase.isLoading());
+				Assert.Null(LocationEntityBase<TitleDebugMenu>.getInstance());
+			}
+		}
+
 		[Fact]
 		public void RebootLoadsTheBootSceneAgain()
 		{
