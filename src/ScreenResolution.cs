@@ -191,7 +191,7 @@ public class ScreenResolution : SingletonByMonoBehaviour<ScreenResolution> {
 			yield return true;
 		}
 
-		int toindex = 0;
+		int toindex = (int)(hit >= setting.fps_under_count ? setting.setting_lowspec : setting.setting_normal).graphic;
 		Set(toindex);
 
 		if(BackGroundFrame.data_other_settings != null){

@@ -183,6 +183,29 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The automatic graphic check applies, saves and reports the quality for what it measured:
+		/// the low spec setting's when enough frames are slow, else the normal setting's.
+		/// </summary>
+		[Theory]
+		[InlineData(1000f, APEvent_Lobby_OtherSettings.GraphicQuality.Middle)]
+		[InlineData(0f, APEvent_Lobby_OtherSettings.GraphicQuality.High)]
+		public void TheGraphicCheckAppliesTheQualityForTheFramesItMeasured(float fpsBorder, APEvent_Lobby_OtherSettings.GraphicQuality quality)
+		{
+			LobbyParts.Lobby(server);
+			var setting = LoaderSetting.instance.graphicPerformanceSetting;
+			setting.fps_border = fpsBorder;
+			setting.setting_normal.graphic = APEvent_Lobby_OtherSettings.GraphicQuality.High;
+			setting.setting_lowspec.graphic = APEvent_Lobby_OtherSettings.GraphicQuality.Middle;
+			var screen = SingletonByMonoBehaviour<ScreenResolution>.Instance;
+			screen.checkGraphicPerformance();
+			Assert.True(RunUntil(() => screen.autocheck_step == ScreenResolution.checkGraphicPerformanceStep.Stop));
+			Assert.Equal(quality, screen.autocheck_quality);
+			Assert.Equal((int)quality, screen.current);
+			Assert.Equal((int)quality, Saved.graphic_quality);
+			Assert.True(Saved.quality_checked);
+		}
+
+		/// <summary>
 		/// A key that another action has: the keyboard list keeps both as they were, the pad list
 		/// swaps the two.
 		/// </summary>
