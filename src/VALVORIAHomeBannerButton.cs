@@ -135,9 +135,6 @@ public class VALVORIAHomeBannerButton : VALVORIADefault
 
 		var list = LoadJsons_BannerList.getBannerList(BannerList.CategoryEnum.Home);
 		assetLoadMaxCount = list.Count();
-		// With no home banners the routine ends here, before the template is taken off the
-		// progress list or destroyed.
-		if (assetLoadMaxCount == 0) yield break;
 
 		banner_loading.Clear();
 

@@ -439,6 +439,22 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// With no home banners in the server's list the banner template still goes and the home's
+		/// loading ends, so the footer's buttons answer.
+		/// </summary>
+		[Fact]
+		public void WithNoHomeBannersTheTemplateGoesAndTheFooterAnswers()
+		{
+			LobbyParts.Lobby(server, new Dictionary<string, string> { { "GetBannerInfoData", GameServer.Ok(
+				"[{\"Category\":\"FooterEvent\",\"SubCategory\":\"LLState_Lobby_Battle\",\"Image\":\"ev_battle\"}]") } });
+			var wrap = BannerLine();
+			Assert.True(RunUntil(() => wrap.Find("banner") == null && LLState_Lobby.isProgressFinishAll()));
+			Assert.Equal(0, wrap.childCount);
+			LobbyParts.Send("APEvent_Lobby", "Event_Select_Lab");
+			Assert.True(RunUntil(() => Shown(typeof(LLState_Lobby_Lab)) && GameFlow.InLobby));
+		}
+
+		/// <summary>
 		/// The banner list is asked for once and then served from memory, until the banner manager
 		/// asks for a reload or the list is older than the reload interval.
 		/// </summary>
