@@ -262,6 +262,11 @@ public class ParticleController : MonoBehaviour {
                 transform.ResetLocalScale();
                 // エフェクトにオフセット値を加算
                 if( UseWorlPosition == true ) {
+			// The root object starts again from its parent, so the offsets are not added once more
+			// on every call.
+			RootObject.transform.ResetLocalPosition();
+			RootObject.transform.localRotation = Quaternion.identity;
+			RootObject.transform.ResetLocalScale();
                         RootObject.transform.AddLocalPosition( _ParticleSetting.offsetPosition );
 			RootObject.transform.localEulerAngles += _ParticleSetting.offsetEulerAngle;
 			RootObject.transform.localScale += _ParticleSetting.offsetScale;

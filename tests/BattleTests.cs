@@ -212,6 +212,48 @@ namespace Tests
 	}
 
 	/// <summary>
+	/// Effects that a camera step spawns on its target: the step's Effect action places them with
+	/// the offsets on the effect's own object (world position), and a following effect is placed
+	/// again on every frame.
+	/// </summary>
+	public class BattleCameraEffectTests : EngineTest
+	{
+		public override void Dispose()
+		{
+			BattleStage.End();
+			base.Dispose();
+		}
+
+		/// <summary>
+		/// The own team's camera that the finished battle moves to starts a following effect one
+		/// unit above the camera marker; frames later it is still one unit above it.
+		/// </summary>
+		[Fact]
+		public void FollowingEffect_KeepsItsOffsetFrameAfterFrame()
+		{
+			using (var server = new GameServer())
+			{
+				server.Reply("EndBattle", GameServer.Ok("[]"));
+				BattleStage.StartFriendMatch(server);
+				BattleStage.Table(new ParticleSetting { index = "fx", effectName = "fx", isParent = true, lifeTime = 10f, offset_anchor = "0,1,0" });
+				var step = new CameraSetting { index = "0", target_index = "p1",
+					trigger_actions = new[] { new CameraTriggerAction { tgt = "p1", command = "Effect", parameter = "fx" } } };
+				BattleStage.Table(new[] { "republic_cam", "empire_cam", "result_win", "result_lose" }.Select(o =>
+					new CameraStack { index = o, data = o == "republic_cam" ? new List<CameraSetting> { step } : new List<CameraSetting>() }).ToArray());
+				BattleStage.Begin();
+
+				PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.otherPlayers[0]);
+				Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ParticleController>() != null, 2f));
+				var effect = UnityEngine.Object.FindObjectOfType<ParticleController>();
+				EngineLoop.Run(0.5f);
+
+				Assert.True(effect.isPlaying);
+				Assert.Equal(new Vector3(0f, 1f, 0f), effect.RootObject.transform.localPosition);
+			}
+		}
+	}
+
+	/// <summary>
 	/// What a battle finds around it in the game: the lobby it starts from, the quest screen, the
 	/// battle field and HUD objects of its prefabs, and master tables.
 	/// The battle's own steps from the quest's loading on (BattleSystemManager's TransitionQuest,
