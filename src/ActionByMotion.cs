@@ -60,7 +60,8 @@ public class ActionByMotion<T> : ActionBase<T> where T : Component
     }
     public override void Execute()
     {
-        if (IsStart == false || IsEnd == true)
+        // A playing motion still runs past the end so that the bool is switched off below.
+        if (IsStart == false || (IsEnd == true && _PlayMotion == false))
         {
             return;
         }
