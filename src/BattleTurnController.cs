@@ -92,7 +92,8 @@ public class BattleTurnController : MonoBehaviour, IBattleTurnController {
 				type = TelopDefines.Telop.GameOver;
 				return;
 			}
-			type = TelopDefines.Telop.Player;
+			// The banner names the side whose turn starts.
+			type = ( turn_state_current != Turn.Player ) ? TelopDefines.Telop.Player : TelopDefines.Telop.Enemy;
 			next_action = ( ) => {
 				// Flip sides, run the callback kept by the previous Next, then keep this call's
 				// action for the following switch.
