@@ -221,12 +221,12 @@ public class MeleeShieldWeapon : WeaponBase
 
     public override void Exec(CharacterCore _target = null)
     {
-        if (!UseCost())
+        if (_Executing)
         {
             return;
         }
 
-        if (_Executing)
+        if (!UseCost())
         {
             return;
         }

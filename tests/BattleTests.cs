@@ -254,6 +254,37 @@ namespace Tests
 	}
 
 	/// <summary>
+	/// Melee weapons made by the weapon manager for a unit of the own player.
+	/// </summary>
+	public class BattleMeleeTests : EngineTest
+	{
+		/// <summary>
+		/// A second use of the shield dash while the first dash still runs does nothing, and so
+		/// costs no energy.
+		/// </summary>
+		[Fact]
+		public void ShieldDash_UsedAgainWhileDashing_CostsNoEnergy()
+		{
+			BattleStage.StartOffline(3);
+			// The dash of the unit's model ("TEST_01"): 6 ahead from frame 0 to 30.
+			BattleStage.Table(new AttackSetting { index = "TEST",
+				MeleeMoveStartFrame = new Dictionary<string, int> { { "ATK_01", 0 } }, MeleeMoveEndFrame = new Dictionary<string, int> { { "ATK_01", 30 } },
+				MelleMoveLength = new Dictionary<string, float> { { "ATK_01", 6f } } });
+			var owner = BattleStage.Player(2, ChrDefine.UnitTeam.Republic, "C", true);
+			BattleStage.Table(new WeaponStatus { index = "21", Kind = WeaponKind.Shield, Collider = Vector3.one });
+			var weapon = WeaponManager.Instance.CreateWeapon(owner, new WeaponStatus { index = "20", Kind = WeaponKind.MeleeShield, _MotionName = "ATK_01", SubWeaponId = "21", Cost = 10 });
+			// Energy for three uses.
+			owner.Energy = 30;
+
+			weapon.Exec();
+			EngineLoop.Step();
+			weapon.Exec();
+
+			Assert.Equal(20, owner.Energy);
+		}
+	}
+
+	/// <summary>
 	/// What a battle finds around it in the game: the lobby it starts from, the quest screen, the
 	/// battle field and HUD objects of its prefabs, and master tables.
 	/// The battle's own steps from the quest's loading on (BattleSystemManager's TransitionQuest,
