@@ -99,12 +99,11 @@ public class LoadJsons_SetMissionData : ILoadJsonUserNlib<JsonData_SetMissionDat
 	}
 
 	/// <summary>
-	/// This uses the same API name as LoadJsons_GetMissionList but posts type and clear_count
-	/// instead of mission_info_id.
+	/// Posts type and clear_count to the mission data update API.
 	/// </summary>
 	public override string getMyApiName ()
 	{
-		return ApiTarget.Name.GetMissionDetailInfo.ToString();
+		return ApiTarget.Name.SetMissionData.ToString();
 	}
 	
 	protected override Dictionary<string, object> getNlibPostParameter ()
