@@ -64,7 +64,7 @@ public class GachaResultLotteryButtonCharge : GachaResultLotteryButton {
 		if( ( data.onceGacha != null ) && ( btn_once ) ) {
 			bool isEnable = true;
 
-			isEnable = isEnough(data.onceGacha);
+			isEnable = ( isEnough(data.onceGacha) == false );
 
 			_SetButtonEnable( btn_once, isEnable );
 		}
