@@ -316,8 +316,8 @@ public class Container : UIControllBase
 
 	public void Lottery(int type, int num)
 	{
-		// Stays set until GachaResult runs or an under_cost warning arrives. Until then, repeated
-		// taps are ignored.
+		// Stays set until GachaResult runs or a warning arrives. Until then, repeated taps are
+		// ignored.
 		if (mLockLotteryButton) { return; }
 		SystemBase<AudioManager2>.Instance.ReqSE("SYS_ENTER");
 		mLockLotteryButton = true;
@@ -349,7 +349,8 @@ public class Container : UIControllBase
 
 	private void Event_Warning(LoadJsons_GachaMain.DataStatus status)
 	{
-		// under_cost restarts the full load from Init instead of flagging an API error.
+		// Both paths restart the full load from Init; under_cost shows no message and flags no API
+		// error.
 		if (status == LoadJsons_GachaMain.DataStatus.under_cost)
 		{
 			containerStep = ContainerStep.Init;
@@ -358,6 +359,8 @@ public class Container : UIControllBase
 		}
 		LoadJsons_GachaMain.WarningMessage(status);
 		isApiError = true;
+		containerStep = ContainerStep.Init;
+		mLockLotteryButton = false;
 	}
 
 	private void GachaResult(GachaMainResult val)

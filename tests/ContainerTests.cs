@@ -158,6 +158,26 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// A draw of an unlocked container answered with a data status (inventory full) shows its
+		/// warning and lets the container be opened again.
+		/// </summary>
+		[Fact]
+		public void ADrawAnsweredWithADataStatusShowsTheWarningAndFreesTheScreen()
+		{
+			using (var server = new GameServer())
+			{
+				var container = Open(server, Profile().Replace("\"battleContainer_1\":501", "\"battleContainer_1\":501,\"battleContainerStatus_1\":1"),
+					new Dictionary<string, string> { { "GachaMain", GameServer.Ok("[]", (int)LoadJsons_GachaMain.DataStatus.inventory_over) } });
+				Click(container, "button0/container_01/btn_open");
+				Assert.True(RunUntil(() => server.Requests.Any(r => r.Api == "GachaMain") && GameFlow.DialogShown));
+				DialogController.ActionOfYes();
+				Assert.True(RunUntil(() => container.Step == Container.ContainerStep.ContainerList && !SystemBase<LobbyFooterController>.Instance.IsLoeck));
+				Click(container, "button0/container_01/btn_open");
+				Assert.True(RunUntil(() => server.Requests.Count(r => r.Api == "GachaMain") == 2));
+			}
+		}
+
 		[Fact]
 		public void WithTooFewPaidPointsOpeningAtOnceOffersTheShopInstead()
 		{
