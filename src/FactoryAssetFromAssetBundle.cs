@@ -11,12 +11,12 @@ public class FactoryAssetFromAssetBundle<T> where T: class{
 
 	static object hundler = new object();
 
-	public static IEnumerator Load(string bundlename, string prefabname, T result){
+	public static IEnumerator Load(string bundlename, string prefabname, Action<T> result){
 		var loader = new FactoryPrefabFromAssetBundle();
 		LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(loader.loadAsync(bundlename, prefabname, true, true));
 		var loop = new TryLoop().setMethod(()=>!loader.isLoaded);
 		while(loop.Next()){ yield return true; }
-		result = loader.LoadAsyncResult as T;
+		result(loader.LoadAsyncResult as T);
 	}
 	public bool ifOnetimeToUnload = true;
 
