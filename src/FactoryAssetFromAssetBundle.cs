@@ -12,7 +12,7 @@ public class FactoryAssetFromAssetBundle<T> where T: class{
 	static object hundler = new object();
 
 	public static IEnumerator Load(string bundlename, string prefabname, Action<T> result){
-		var loader = new FactoryPrefabFromAssetBundle();
+		var loader = new FactoryAssetFromAssetBundle<T>();
 		LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(loader.loadAsync(bundlename, prefabname, true, true));
 		var loop = new TryLoop().setMethod(()=>!loader.isLoaded);
 		while(loop.Next()){ yield return true; }
