@@ -338,6 +338,7 @@ public class MyUtility
 	#region  データ暗号化クラス
 	[System.Serializable]
 	public class CryptValue<T> : System.ICloneable , ICryptValue where T : System.IEquatable<T> {
+		[UnityEngine.SerializeField]
 		private uint mSeed;
 		[UnityEngine.SerializeField]
 		private byte[] mParam;
@@ -426,7 +427,7 @@ public class MyUtility
 		}
 		
 		private T Xor(byte[] n) {
-            if (mParamCopy.Length != n.Length) mParamCopy = new byte[n.Length];
+            if (mParamCopy == null || mParamCopy.Length != n.Length) mParamCopy = new byte[n.Length];
             Array.Copy(n, mParamCopy, mParamCopy.Length);
             PackUtility.cryptXOR(mParamCopy, 0, mParamCopy.Length, mSeed);
             object o = bytesToObject(mParamCopy);
