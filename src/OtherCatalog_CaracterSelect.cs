@@ -196,8 +196,8 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
         {
             m_PilotIndex = 0;
         }
-        // Assumes at least one owned entry; an empty list throws here.
-        m_subPilot = m_PilotList[m_PilotIndex];
+        // With no owned entry there is none to show.
+        m_subPilot = m_PilotList.ElementAtOrDefault(m_PilotIndex);
 
         // キャラクター非表示
         LobbyCharacterManager.Instance.HideCharacter();
@@ -244,7 +244,7 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
 		UserProfile prof = ParameterUserProfile.OwnerProfile;
     	// The entry already in use gets no popup choices. The popup value is cleared in both
     	// branches so no earlier choice carries over.
-    	if (prof != null && m_subPilot.index == prof.useSubPilotId.ToString())
+    	if (prof != null && m_subPilot != null && m_subPilot.index == prof.useSubPilotId.ToString())
     	{
     		TelmerioSelect.FindGameObject("main_btn/popolist_btn").SetActive(false);
 		    TelmerioSelect.FindComponent<UIPopupList>("main_btn").value = string.Empty;
@@ -433,7 +433,7 @@ public class OtherCatalog_CaracterSelect : LabMenuRoot
         }
         
         m_PilotIndex = 0;
-        m_subPilot = m_PilotList[m_PilotIndex];
+        m_subPilot = m_PilotList.ElementAtOrDefault(m_PilotIndex);
 
         // キャラクター非表示
         LobbyCharacterManager.Instance.HideCharacter();

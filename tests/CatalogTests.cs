@@ -88,6 +88,26 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// With no sub pilot owned the character catalog still opens, with no card.
+		/// </summary>
+		[Fact]
+		public void TheCharacterCatalogOpensEmptyWhenNoSubPilotIsOwned()
+		{
+			using (var server = new GameServer())
+			{
+				Screens.Json("MstSubPilot", Pilots);
+				Assert.True(Screens.Other(server, new Dictionary<string, string> { { "GetAllUserDataList", GameServer.Ok("[{\"subPilot\":[]}]") } }));
+				Screens.Click("Lobby_Other/catalog");
+				Assert.True(RunUntil(() => Screens.Active(typeof(LLState_Lobby_OtherCatalog))));
+
+				var screen = CharacterCatalog();
+				Assert.True(RunUntil(() => screen.GetComponent<OtherCatalog_CaracterSelect>().m_CatalogWindow != null));
+				Assert.True(screen.GetComponent<OtherCatalog_CaracterSelect>().m_CatalogWindow.activeInHierarchy);
+				Assert.Empty(Cards());
+			}
+		}
+
 		static UICardControllCaracter[] Cards()
 		{
 			var list = Object.FindObjectsOfType<ListControllerCharacterCatalog>().FirstOrDefault();
