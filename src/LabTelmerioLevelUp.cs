@@ -85,9 +85,9 @@ public class LabTelmerioLevelUp : LabMenuRoot {
             if (!mCCPFlag)
             {
                 mCCPCode = ".PGuide_Home_tutorial_02";
+                mCCPFlag = true;
                 if (!APEvent_PlayerGuide.isClear(mCCPCode))
                 {
-                    mCCPFlag = true;
                     mCCPAction = () => { };
 
                     IEnumerator coroutine = Coroutine_ChckPlayerGuide_WaitGuide();

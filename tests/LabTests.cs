@@ -111,6 +111,41 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The lab's level up screen of the unit list (LabTelmerioLevelUp with its LabTelmerioSelect,
+		/// the prefab parts handed to it as the loader hands them), its guide of the home tutorial
+		/// already cleared: the list is set up, and the unit's detail opened from it stays shown.
+		/// </summary>
+		[Fact]
+		public void WithItsGuideClearedTheLevelUpScreensListIsSetUpAndKeepsTheDetailOpened()
+		{
+			using (var server = new GameServer())
+			{
+				Parts.Lobby(server, typeof(LLState_Lobby_LabTelmerioLevelUp), new Dictionary<string, string> {
+					{ "GetUserData", LobbyParts.Profile().Replace(".PGuide_Home\"", ".PGuide_Home,.PGuide_Home_tutorial_02\"") }, { "GetAllUserDataList", Unit(1) } });
+				LobbyParts.Character();
+				var screen = LobbyParts.Parts(LocationEntityBase<Lobby_LabTelmerioLevelUp>.getInstance().gameObject, "LabTelmerioLevelUp");
+				var parts = new Dictionary<string, GameObject>();
+				parts["TelmerioSelect"] = LobbyParts.Parts(screen, "select", "select/arrow:UIWidget", "select/main_btn:UIPopupList", "select/main_btn/popolist_btn");
+				parts["TelmerioDetail"] = LobbyParts.Parts(screen, new[] { "detail", "detail/detail_window/bg", "detail/detail_window/attribute_icon/icon:UISprite" }
+					.Concat(new[] { "zoid_name", "type_name", "attribute_icon", "cost/num", "Lv./num", "HP/num", "EN/num", "attack/num", "defense/num", "moving_speed/num", "search/num" }
+						.Select(label => "detail/detail_window/" + label + ":UILabel")).ToArray());
+				foreach (var part in new[] { "TelmerioCatalog", "TelmerioLevelUp", "TelmerioLevelUpEffect", "prefabListView", "prefabTelmerioIcon", "prefabTelmerioCatalogDetail", "prefabTelmerioCatalogSort" })
+					parts[part] = LobbyParts.Parts(screen, part);
+				screen.AddComponent<LabTelmerioLevelUp>();
+				screen.AddComponent<LabTelmerioSelect>();
+				foreach (var part in parts)
+					screen.SendMessage("Attach", new VALVORIASendMessageTelegram { gameObject = part.Value, Parameter = part.Key });
+				// The list set up: its unit's button to make it the main one shows.
+				Assert.True(RunUntil(() => parts["TelmerioSelect"].transform.Find("main_btn").GetComponent<UIPopupList>().value == "-------"));
+
+				LobbyParts.Send("APEvent_Lobby_LabTelmerioLevelUp", "Event_Select_Detail");
+				Assert.True(parts["TelmerioDetail"].activeSelf);
+				EngineLoop.Run(0.5f, true);
+				Assert.True(parts["TelmerioDetail"].activeSelf);
+			}
+		}
+
+		/// <summary>
 		/// Into the lab's parts screen (LLState_Lobby_LabEquip, as the lab's button of handler opens
 		/// it) owning part 7 at level of max 10, as a new account at the home tutorial's parts step
 		/// if tutorial. The screen's prefab parts are handed to it as the loader hands them (Attach
