@@ -167,14 +167,13 @@ public class ABundleHundler : ABSettingFormat
 		readtype = GetAttribute (p, getAttributeKey( ASSETBUNDLE_DL_ATTRIBUTES.readtype));
 		revision = GetAttribute (p, getAttributeKey( ASSETBUNDLE_DL_ATTRIBUTES.revision));
 		reboot = bool.Parse( GetAttribute (p, getAttributeKey( ASSETBUNDLE_DL_ATTRIBUTES.reboot)) ?? "false");
-		// These six platform attributes have no default. GetAttribute returns null for missing or
-		// empty values, and uint.Parse throws on null.
-		CRC_WebPlayer = uint.Parse( GetAttribute (p, "CRC_WebPlayer"));
-		CONTENTS_CRC_WebPlayer = uint.Parse( GetAttribute (p, "CONTENTS_CRC_WebPlayer"));
-		CRC_Android = uint.Parse( GetAttribute (p, "CRC_Android"));
-		CONTENTS_CRC_Android = uint.Parse( GetAttribute (p, "CONTENTS_CRC_Android"));
-		CRC_iPhone = uint.Parse( GetAttribute (p, "CRC_iPhone"));
-		CONTENTS_CRC_iPhone = uint.Parse( GetAttribute (p, "CONTENTS_CRC_iPhone"));
+		// A missing or empty platform CRC reads as 0, as crc and contents_crc do.
+		CRC_WebPlayer = uint.Parse( GetAttribute (p, "CRC_WebPlayer") ?? "0");
+		CONTENTS_CRC_WebPlayer = uint.Parse( GetAttribute (p, "CONTENTS_CRC_WebPlayer") ?? "0");
+		CRC_Android = uint.Parse( GetAttribute (p, "CRC_Android") ?? "0");
+		CONTENTS_CRC_Android = uint.Parse( GetAttribute (p, "CONTENTS_CRC_Android") ?? "0");
+		CRC_iPhone = uint.Parse( GetAttribute (p, "CRC_iPhone") ?? "0");
+		CONTENTS_CRC_iPhone = uint.Parse( GetAttribute (p, "CONTENTS_CRC_iPhone") ?? "0");
 
 		Key = name;
 		// Serialized display copies only, for example "123 / 456" for crc 123 and contents crc

@@ -117,6 +117,21 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// An entry that names only some platforms' CRCs is still read, the others counting as 0.
+		/// </summary>
+		[Fact]
+		public void AnEntryWithoutTheOtherPlatformsCrcsIsStillDownloaded()
+		{
+			using (var server = new GameServer())
+			{
+				Fresh();
+				WriteList(Item(1).Replace(" CRC_WebPlayer='0' CONTENTS_CRC_WebPlayer='0'", "").Replace(" CRC_iPhone='0' CONTENTS_CRC_iPhone='0'", ""));
+				server.Reply(Bundle + ".unity3d", Package("hello tips"));
+				Assert.Equal("hello tips", BootAndLoad(server, ABundleHundler.downloadType.download));
+			}
+		}
+
 		[Theory]
 		[InlineData(2, "1.1", false, "v2")]
 		[InlineData(2, null, false, "v1")]
