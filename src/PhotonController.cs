@@ -1684,9 +1684,8 @@ public class PhotonController : Photon.MonoBehaviour
         _SendDataBuilder.Length = 0;
         for (int index = 0; index < sendDatas.Length; index++)
         {
-            // Each element is preceded by '|', so the built string starts with '|'. Example: {3,
-            // "x"} gives "|3|x", which is sent as "type||3|x" with an empty second field.
-            _SendDataBuilder.Append("|");
+            // Elements are joined by '|' as in the string overload: {3, "x"} is sent as "type|3|x".
+            if (index > 0) _SendDataBuilder.Append("|");
             _SendDataBuilder.Append(sendDatas[index]);
         }
 
