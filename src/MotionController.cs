@@ -453,6 +453,16 @@ public class MotionController<T> : MonoBehaviour where T : Component {
             return;
         }
 
+        // The start callbacks run on reserving, as in PlayMotion, which skips them when it plays the
+        // reservation.
+        if (_StartActionCallback.ContainsKey(tag) &&
+            _ReservationMotionTag != tag) {
+
+            foreach (Action<T> action in _StartActionCallback[tag]) {
+                action(_Target);
+            }
+        }
+
         _ReservationMotionTag = tag;
     }
 
